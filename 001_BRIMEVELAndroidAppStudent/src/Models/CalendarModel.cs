@@ -1,0 +1,16 @@
+namespace BRIMEVEL.AndroidApp.Student.Models
+{
+    /// <summary>
+    /// Date and Day are kept as strings. Nothing here parses or checks them.
+    /// </summary>
+    public class CalendarModel
+    {
+        public string Date { get; set; }
+        public string Day { get; set; }
+        public bool IsDesc { get; set; }
+        public bool ScrollHere { get; set; }
+        public bool Selected { get; set; }
+        public string Tag { get; set; }
+        public long PriorityForScroll { get; set; }
+    }
+}

@@ -1,0 +1,56 @@
+using System;
+using Java.Net;
+using static Android.OS.AsyncTask;
+using Android.Content;
+using Iceteck.SiliCompressorrLib;
+using Java.IO;
+using Android.Media;
+using Android.Provider;
+using Android.Net;
+using Android.OS;
+using Android.Database;
+using Android.Graphics;
+
+namespace BRIMEVEL.AndroidApp.Student
+{
+    /// <summary>
+    /// Compresses a video with SiliCompressor off the UI thread, then hands the resulting path to
+    /// callback on the UI thread.
+    /// </summary>
+    class MyCompressVideo : AsyncTask<string, string, string>
+    {
+        Context context;
+        Action<string> callback;
+
+        public MyCompressVideo(Context context, Action<string> callback)
+        {
+            this.context = context;
+            this.callback = callback;
+        }
+        /// <summary>
+        /// Expects two params, both passed straight to CompressVideo. Fewer than two params throws.
+        /// </summary>
+        protected override string RunInBackground(params string[] @params)
+        {
+            string filePath = null;
+            try
+            {
+                filePath = SiliCompressor.With(context).CompressVideo(@params[0], @params[1]);
+            }
+            catch (URISyntaxException e)
+            {
+                e.PrintStackTrace();
+            }
+            return filePath;
+        }
+
+        /// <summary>
+        /// result is null when compression failed with a URISyntaxException.
+        /// </summary>
+        protected override void OnPostExecute(string result)
+        {
+            base.OnPostExecute(result);
+            callback.Invoke(result);
+        }
+    }
+}

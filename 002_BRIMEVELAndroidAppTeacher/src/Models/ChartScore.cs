@@ -1,0 +1,20 @@
+using System;
+using System.Collections.Generic;
+
+namespace BRIMEVEL.AndroidApp.Teacher.Models
+{
+    public class ChartScore
+    {
+        public bool IsSelected;
+        private string skillTitle;
+        private List<Score> scores;
+
+        public string SkillTitle { get => skillTitle; set => skillTitle = value; }
+        public List<Score> Scores { get => scores; set => scores = value; }
+
+        public static implicit operator Java.Lang.Object(ChartScore v)
+        {
+            return ((Java.Lang.Object)v);
+        }
+    }
+}
