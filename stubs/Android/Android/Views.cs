@@ -1,0 +1,201 @@
+// Stand-in for Android.Views: views keep their state and raise their events when the device
+// clicks or types; nothing is drawn.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Android.Content;
+using Android.Graphics;
+using Android.Graphics.Drawables;
+
+namespace Android.Views
+{
+	public enum ViewStates { Visible = 0, Invisible = 4, Gone = 8 }
+
+	public enum WindowFeatures { NoTitle = 1, ActionBar = 8 }
+
+	public interface IViewParent : Android.Runtime.IJavaObject { }
+
+	public interface IAttributeSet : Android.Runtime.IJavaObject
+	{
+		string GetAttributeValue(string namespaceUri, string name);
+		int AttributeCount { get; }
+	}
+
+	public class View : Java.Lang.Object, IViewParent
+	{
+		public View(Context context) { Context = context; }
+		public View(Context context, IAttributeSet attrs) : this(context) { Attributes = attrs as Android.StandIn.AttributeSet; }
+
+		public Context Context { get; }
+		/// <summary>The attributes of the layout it was inflated from, if any.</summary>
+		internal Android.StandIn.AttributeSet Attributes { get; }
+		public int Id { get; set; }
+		public Java.Lang.Object Tag { get; set; }
+		public ViewStates Visibility { get; set; }
+		public virtual bool Enabled { get; set; } = true;
+		public bool Clickable { get; set; } = true;
+		public float Alpha { get; set; } = 1;
+		public Drawable Background { get; set; }
+		public ViewGroup.LayoutParams LayoutParameters { get; set; }
+		public IViewParent Parent { get; internal set; }
+		public int PaddingLeft { get; private set; }
+		public int PaddingTop { get; private set; }
+		public int PaddingRight { get; private set; }
+		public int PaddingBottom { get; private set; }
+		public virtual int MeasuredHeight => LayoutParameters != null && LayoutParameters.Height > 0 ? LayoutParameters.Height : 0;
+		public virtual int MeasuredWidth => LayoutParameters != null && LayoutParameters.Width > 0 ? LayoutParameters.Width : 0;
+		public int Height => MeasuredHeight;
+		public int Width => MeasuredWidth;
+
+		public event EventHandler Click;
+		public event EventHandler<LongClickEventArgs> LongClick;
+
+		/// <summary>Raises Click, as a tap does; a disabled view takes no tap.</summary>
+		public virtual bool PerformClick()
+		{
+			if (!Enabled)
+				return false;
+			var handlers = Click;
+			OnClick();
+			handlers?.Invoke(this, EventArgs.Empty);
+			return handlers != null;
+		}
+
+		internal virtual void OnClick() { }
+
+		public bool PerformLongClick()
+		{
+			var handlers = LongClick;
+			handlers?.Invoke(this, new LongClickEventArgs(true));
+			return handlers != null;
+		}
+
+		public class LongClickEventArgs : EventArgs
+		{
+			public LongClickEventArgs(bool handled) { Handled = handled; }
+			public bool Handled { get; set; }
+		}
+
+		public View FindViewById(int id) => Find(id);
+		public T FindViewById<T>(int id) where T : View => (T)Find(id);
+
+		internal virtual View Find(int id) => Id == id && id != 0 ? this : null;
+
+		public void SetPadding(int left, int top, int right, int bottom) { PaddingLeft = left; PaddingTop = top; PaddingRight = right; PaddingBottom = bottom; }
+		public void SetBackgroundResource(int resid) => Background = resid == 0 ? null : new Drawable { ResourceId = resid };
+		public void SetBackgroundColor(Color color) => Background = new ColorDrawable(color);
+		public bool Post(Action action) { Android.OS.Looper.MainLooper.Post(action); return true; }
+		public bool PostDelayed(Action action, long delayMillis) { Android.OS.Looper.MainLooper.Post(action, delayMillis); return true; }
+		public virtual void RequestLayout() { }
+		public void Invalidate() { }
+
+		/// <summary>What the device's screen shows of this view besides its id and type.</summary>
+		public virtual string ScreenState => null;
+	}
+
+	public class ViewGroup : View
+	{
+		readonly List<View> children = new List<View>();
+		public ViewGroup(Context context) : base(context) { }
+		public ViewGroup(Context context, IAttributeSet attrs) : base(context, attrs) { }
+
+		public int ChildCount => children.Count;
+		public View GetChildAt(int index) => index >= 0 && index < children.Count ? children[index] : null;
+		internal IReadOnlyList<View> Children => children;
+
+		public virtual void AddView(View child) => AddView(child, -1);
+		public virtual void AddView(View child, int index)
+		{
+			(child.Parent as ViewGroup)?.RemoveView(child);
+			if (index < 0 || index > children.Count)
+				children.Add(child);
+			else
+				children.Insert(index, child);
+			child.Parent = this;
+		}
+		public virtual void AddView(View child, LayoutParams lp) { child.LayoutParameters = lp; AddView(child); }
+		public virtual void RemoveView(View child) { if (children.Remove(child)) child.Parent = null; }
+		public virtual void RemoveAllViews() { foreach (var c in children) c.Parent = null; children.Clear(); }
+		public void RemoveViewAt(int index) => RemoveView(children[index]);
+		public int IndexOfChild(View child) => children.IndexOf(child);
+
+		internal override View Find(int id)
+		{
+			var found = base.Find(id);
+			if (found != null)
+				return found;
+			foreach (var child in children.ToList())
+			{
+				found = child.Find(id);
+				if (found != null)
+					return found;
+			}
+			return null;
+		}
+
+		public class LayoutParams : Java.Lang.Object
+		{
+			public const int MatchParent = -1;
+			public const int FillParent = -1;
+			public const int WrapContent = -2;
+			public LayoutParams(int width, int height) { Width = width; Height = height; }
+			public LayoutParams(LayoutParams source) : this(source.Width, source.Height) { }
+			public int Width { get; set; }
+			public int Height { get; set; }
+		}
+
+		public class MarginLayoutParams : LayoutParams
+		{
+			public MarginLayoutParams(int width, int height) : base(width, height) { }
+			public int LeftMargin, TopMargin, RightMargin, BottomMargin;
+			public void SetMargins(int left, int top, int right, int bottom) { LeftMargin = left; TopMargin = top; RightMargin = right; BottomMargin = bottom; }
+		}
+	}
+
+	public class LayoutInflater : Java.Lang.Object
+	{
+		readonly Context context;
+		LayoutInflater(Context context) { this.context = context; }
+		public static LayoutInflater From(Context context) => new LayoutInflater(context);
+		public Context Context => context;
+		public View Inflate(int resource, ViewGroup root) => Inflate(resource, root, root != null);
+		public View Inflate(int resource, ViewGroup root, bool attachToRoot) => Android.StandIn.Inflater.Inflate(context, resource, root, attachToRoot);
+	}
+
+	public class Display : Java.Lang.Object
+	{
+		public const int WidthPixels = 1080, HeightPixels = 2340;
+		public void GetRealSize(Point outSize) { outSize.X = WidthPixels; outSize.Y = HeightPixels; }
+		public void GetSize(Point outSize) { outSize.X = WidthPixels; outSize.Y = HeightPixels - 120; }
+		public int Width => WidthPixels;
+		public int Height => HeightPixels;
+	}
+
+	public interface IWindowManager : Android.Runtime.IJavaObject
+	{
+		Display DefaultDisplay { get; }
+	}
+
+	internal sealed class WindowManagerImpl : Java.Lang.Object, IWindowManager
+	{
+		public static readonly WindowManagerImpl Instance = new WindowManagerImpl();
+		public Display DefaultDisplay { get; } = new Display();
+	}
+
+	public class WindowManagerLayoutParams : ViewGroup.LayoutParams
+	{
+		public WindowManagerLayoutParams() : base(ViewGroup.LayoutParams.MatchParent, ViewGroup.LayoutParams.MatchParent) { }
+	}
+
+	public class Window : Java.Lang.Object
+	{
+		public Window(Context context) { Context = context; }
+		public Context Context { get; }
+		public View DecorView { get; internal set; }
+		public WindowManagerLayoutParams Attributes { get; set; } = new WindowManagerLayoutParams();
+		public bool RequestFeature(WindowFeatures featureId) { Features |= (int)featureId; return true; }
+		public int Features { get; private set; }
+		public void SetLayout(int width, int height) { Attributes.Width = width; Attributes.Height = height; }
+		public void SetBackgroundDrawable(Drawable drawable) { }
+	}
+}

@@ -1,0 +1,272 @@
+// The device stand-in: the activity stack, the main looper, the screen as text and the user's
+// commands (click, type, item, back). stubs/Host is its console; examples and tests call it too.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text;
+using Android.App;
+using Android.Content;
+using Android.OS;
+using Android.Views;
+using Android.Widget;
+
+namespace Android.StandIn
+{
+	/// <summary>A list view whose items the screen shows row by row.</summary>
+	public interface IScreenList
+	{
+		/// <summary>The rows on the screen, each with its items' positions and views.</summary>
+		IEnumerable<IList<(int position, View view)>> VisibleRows();
+		/// <summary>Brings the item at a position onto the screen and returns its view.</summary>
+		View ShowItem(int position);
+	}
+
+	public static class Device
+	{
+		static readonly List<Activity> stack = new List<Activity>();
+
+		public static string PackageName { get; set; } = "standin.app";
+		static string dataDir;
+		/// <summary>The app's data folder on this device (its files, preferences, pictures).</summary>
+		public static string DataDir
+		{
+			get => dataDir ??= System.IO.Path.Combine(System.IO.Path.GetTempPath(), "standin-" + PackageName + "-" + Environment.ProcessId);
+			set => dataDir = value;
+		}
+		public static IReadOnlyList<Activity> Activities => stack;
+		public static Activity Top => stack.LastOrDefault(a => !a.IsFinishing) ?? stack.LastOrDefault();
+
+		/// <summary>Starts an activity as the launcher does, then runs the looper until idle.</summary>
+		public static Activity Start(Type activityType, Intent intent = null)
+		{
+			StartActivity(null, intent ?? new Intent(null, activityType), null);
+			Run();
+			return Top;
+		}
+
+		public static int Run() => Looper.MainLooper.RunUntilIdle();
+
+		/// <summary>A device as after a restart: no activity, nothing posted.</summary>
+		public static void Reset()
+		{
+			stack.Clear();
+			Looper.MainLooper.Clear();
+		}
+
+		internal static void StartActivity(Context from, Intent intent, int? requestCode)
+		{
+			var type = intent.Component ?? throw new ActivityNotFoundException("No Activity found to handle " + intent.Action);
+			var caller = from as Activity;
+			Looper.MainLooper.Post(() =>
+			{
+				var previous = Top;
+				previous?.OnPause();
+				var activity = (Activity)Activator.CreateInstance(type);
+				activity.Intent = intent;
+				activity.Caller = caller;
+				activity.RequestCodeFromCaller = requestCode ?? -1;
+				stack.Add(activity);
+				activity.OnCreate(null);
+				activity.OnStart();
+				activity.OnResume();
+				previous?.OnStop();
+			});
+		}
+
+		internal static void Finish(Activity activity)
+		{
+			if (activity.IsFinishing)
+				return;
+			activity.IsFinishing = true;
+			Looper.MainLooper.Post(() =>
+			{
+				bool wasTop = stack.LastOrDefault() == activity;
+				activity.OnPause();
+				stack.Remove(activity);
+				foreach (var dialog in activity.dialogs.ToList())
+					dialog.Dismiss();
+				if (activity.Caller != null && activity.RequestCodeFromCaller >= 0 && stack.Contains(activity.Caller))
+					activity.Caller.OnActivityResult(activity.RequestCodeFromCaller, activity.ResultCode, activity.ResultData);
+				if (wasTop && stack.Count > 0)
+				{
+					var top = stack.Last();
+					top.OnRestart();
+					top.OnStart();
+					top.OnResume();
+				}
+				activity.OnStop();
+				activity.OnDestroy();
+				activity.IsDestroyed = true;
+			});
+		}
+
+		/// <summary>The back key: the top dialog is cancelled if it lets itself be, otherwise the top activity goes back.</summary>
+		public static void Back()
+		{
+			var top = Top;
+			var dialog = top?.Dialogs.LastOrDefault();
+			if (dialog != null)
+			{
+				if (dialog.Cancelable)
+					dialog.Cancel();
+			}
+			else
+				top?.OnBackPressed();
+			Run();
+		}
+
+		/// <summary>The roots on the screen, topmost first: the open dialogs, then the activity's content.</summary>
+		static IEnumerable<View> Roots()
+		{
+			var top = Top;
+			if (top == null)
+				yield break;
+			foreach (var dialog in top.Dialogs.Reverse())
+				if (dialog.Window.DecorView != null)
+					yield return dialog.Window.DecorView;
+			if (top.ContentView != null)
+				yield return top.ContentView;
+		}
+
+		/// <summary>The visible view with this id name, searched in the topmost dialog first.</summary>
+		public static View Find(string idName)
+		{
+			int id = ResourceTable.IdOf("Id", idName);
+			if (id == 0)
+				throw new ArgumentException("No id named " + idName);
+			foreach (var root in Roots())
+			{
+				var found = FindVisible(root, id);
+				if (found != null)
+					return found;
+			}
+			throw new ArgumentException("No view " + idName + " on the screen");
+		}
+
+		static View FindVisible(View view, int id)
+		{
+			if (view.Visibility != ViewStates.Visible)
+				return null;
+			if (view.Id == id)
+				return view;
+			if (view is IScreenList list)
+			{
+				foreach (var row in list.VisibleRows())
+					foreach (var item in row)
+					{
+						var found = FindVisible(item.view, id);
+						if (found != null)
+							return found;
+					}
+				return null;
+			}
+			if (view is ViewGroup group)
+				for (int i = 0; i < group.ChildCount; i++)
+				{
+					var found = FindVisible(group.GetChildAt(i), id);
+					if (found != null)
+						return found;
+				}
+			return null;
+		}
+
+		public static void Click(string idName)
+		{
+			Find(idName).PerformClick();
+			Run();
+		}
+
+		public static void Type(string idName, string text)
+		{
+			var view = Find(idName) as TextView ?? throw new ArgumentException(idName + " takes no text");
+			view.Text = text;
+			Run();
+		}
+
+		/// <summary>Taps item n of a list, or the view childId inside it.</summary>
+		public static void Item(string listIdName, int position, string childIdName = null)
+		{
+			var list = Find(listIdName) as IScreenList ?? throw new ArgumentException(listIdName + " is no list");
+			var itemView = list.ShowItem(position) ?? throw new ArgumentException("No item " + position + " in " + listIdName);
+			var target = childIdName == null ? itemView : FindVisible(itemView, ResourceTable.IdOf("Id", childIdName)) ?? throw new ArgumentException("No " + childIdName + " in item " + position);
+			target.PerformClick();
+			Run();
+		}
+
+		/// <summary>The screen as text: the activity, each visible view, list items under their list, then open dialogs.</summary>
+		public static string Screen()
+		{
+			var sb = new StringBuilder();
+			var top = Top;
+			if (top == null)
+				return "(no activity)\n";
+			sb.Append(top.GetType().FullName).Append('\n');
+			if (top.ContentView != null)
+				Print(top.ContentView, 1, sb);
+			foreach (var dialog in top.Dialogs)
+			{
+				sb.Append("dialog ").Append(dialog.Title ?? dialog.Owner?.GetType().Name ?? dialog.GetType().Name).Append('\n');
+				if (dialog.Window.DecorView != null)
+					Print(dialog.Window.DecorView, 1, sb);
+			}
+			return sb.ToString();
+		}
+
+		static string Describe(View view)
+		{
+			var id = view.Id != 0 ? ResourceTable.NameOf(view.Id) : null;
+			var state = view.ScreenState;
+			if (id == null && (state == null || state == "\"\""))
+				return null;
+			var text = (id == null ? "" : id + " ") + view.GetType().Name + (state == null ? "" : " " + state);
+			return view.Enabled ? text : text + " (disabled)";
+		}
+
+		static void Print(View view, int depth, StringBuilder sb)
+		{
+			if (view.Visibility != ViewStates.Visible)
+				return;
+			var line = Describe(view);
+			if (line != null || view is IScreenList)
+				sb.Append(' ', depth * 2).Append(line ?? view.GetType().Name).Append('\n');
+			if (view is IScreenList list)
+			{
+				foreach (var row in list.VisibleRows())
+					sb.Append(' ', depth * 2 + 2).Append(string.Join(" | ", row.Select(item => "[" + item.position + "] " + Flatten(item.view)))).Append('\n');
+				return;
+			}
+			if (view is ViewGroup group)
+				for (int i = 0; i < group.ChildCount; i++)
+					Print(group.GetChildAt(i), depth, sb);
+		}
+
+		/// <summary>An item's visible views on one line.</summary>
+		static string Flatten(View view)
+		{
+			var parts = new List<string>();
+			void Walk(View v)
+			{
+				if (v.Visibility != ViewStates.Visible)
+					return;
+				var line = Describe(v);
+				if (line != null)
+					parts.Add(line);
+				if (v is IScreenList)
+					return;
+				if (v is ViewGroup g)
+					for (int i = 0; i < g.ChildCount; i++)
+						Walk(g.GetChildAt(i));
+			}
+			Walk(view);
+			return string.Join(", ", parts);
+		}
+	}
+}
+
+namespace Android.Content
+{
+	public class ActivityNotFoundException : Java.Lang.RuntimeException
+	{
+		public ActivityNotFoundException(string message) : base(message) { }
+	}
+}
