@@ -10,7 +10,7 @@ namespace Android.App
 {
 	public enum Result { Canceled = 0, Ok = -1, FirstUser = 1 }
 
-	public class Application : ContextWrapper
+	public partial class Application : ContextWrapper
 	{
 		public Application() { }
 		public Application(IntPtr handle, Android.Runtime.JniHandleOwnership transfer) { }
@@ -18,7 +18,7 @@ namespace Android.App
 		public virtual void OnCreate() { }
 	}
 
-	public class Activity : ContextWrapper
+	public partial class Activity : ContextWrapper
 	{
 		internal readonly List<Dialog> dialogs = new List<Dialog>();
 		View content;
@@ -69,7 +69,7 @@ namespace Android.App
 		public IReadOnlyList<Dialog> Dialogs => dialogs;
 	}
 
-	public class Dialog : Java.Lang.Object, IDialogInterface
+	public partial class Dialog : Java.Lang.Object, IDialogInterface
 	{
 		public Dialog(Context context) { Context = context; Window = new Window(context); }
 		public Dialog(Context context, int themeResId) : this(context) { }

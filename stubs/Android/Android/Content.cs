@@ -5,7 +5,7 @@ using Android.OS;
 
 namespace Android.Content
 {
-	public abstract class Context : Java.Lang.Object
+	public abstract partial class Context : Java.Lang.Object
 	{
 		public virtual Context ApplicationContext => Android.App.Application.Context ?? this;
 		public virtual string PackageName => Android.StandIn.Device.PackageName;
@@ -15,7 +15,7 @@ namespace Android.Content
 		public virtual void StartActivity(Type type) => StartActivity(new Intent(this, type));
 	}
 
-	public class ContextWrapper : Context
+	public partial class ContextWrapper : Context
 	{
 		public ContextWrapper() { }
 		public ContextWrapper(Context baseContext) { BaseContext = baseContext; }
@@ -28,7 +28,7 @@ namespace Android.Content
 		void Dismiss();
 	}
 
-	public class Intent : Java.Lang.Object
+	public partial class Intent : Java.Lang.Object
 	{
 		internal readonly Bundle extras = new Bundle();
 		public Intent() { }
@@ -91,7 +91,7 @@ namespace Android.Content
 
 namespace Android.Content.Res
 {
-	public class Resources : Java.Lang.Object
+	public partial class Resources : Java.Lang.Object
 	{
 		public static Resources System { get; } = new Resources();
 
@@ -101,7 +101,7 @@ namespace Android.Content.Res
 			return Android.StandIn.ResourceTable.ValueText("string", name) ?? throw new NotFoundException("String resource ID #0x" + id.ToString("x"));
 		}
 
-		public class NotFoundException : Java.Lang.RuntimeException
+		public partial class NotFoundException : Java.Lang.RuntimeException
 		{
 			public NotFoundException(string message) : base(message) { }
 		}
@@ -110,7 +110,7 @@ namespace Android.Content.Res
 
 namespace Android.Net
 {
-	public class Uri : Java.Lang.Object
+	public partial class Uri : Java.Lang.Object
 	{
 		readonly string text;
 		protected Uri(string text) { this.text = text; }
@@ -127,7 +127,7 @@ namespace Android.Net
 
 namespace Java.IO
 {
-	public class File : Java.Lang.Object
+	public partial class File : Java.Lang.Object
 	{
 		readonly string path;
 		public File(string path) { this.path = path; }

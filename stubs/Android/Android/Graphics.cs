@@ -32,7 +32,7 @@ namespace Android.Graphics
 		public static implicit operator int(Color c) => c.ToArgb();
 	}
 
-	public class Point : Java.Lang.Object
+	public partial class Point : Java.Lang.Object
 	{
 		public int X;
 		public int Y;
@@ -43,7 +43,7 @@ namespace Android.Graphics
 
 	public enum TypefaceStyle { Normal = 0, Bold = 1, Italic = 2, BoldItalic = 3 }
 
-	public class Typeface : Java.Lang.Object
+	public partial class Typeface : Java.Lang.Object
 	{
 		public string Name { get; }
 		public TypefaceStyle Style { get; }
@@ -59,14 +59,14 @@ namespace Android.Graphics
 
 namespace Android.Graphics.Drawables
 {
-	public class Drawable : Java.Lang.Object
+	public partial class Drawable : Java.Lang.Object
 	{
 		public Drawable() { }
 		/// <summary>The resource it came from, or 0.</summary>
 		public int ResourceId { get; internal set; }
 	}
 
-	public class ColorDrawable : Drawable
+	public partial class ColorDrawable : Drawable
 	{
 		public Color Color { get; set; }
 		public ColorDrawable(Color color) { Color = color; }
@@ -75,5 +75,5 @@ namespace Android.Graphics.Drawables
 
 namespace Android.Content.Res
 {
-	public class AssetManager : Java.Lang.Object { }
+	public partial class AssetManager : Java.Lang.Object { }
 }

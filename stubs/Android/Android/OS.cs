@@ -6,7 +6,7 @@ using System.Threading;
 
 namespace Android.OS
 {
-	public sealed class Looper : Java.Lang.Object
+	public sealed partial class Looper : Java.Lang.Object
 	{
 		public static Looper MainLooper { get; } = new Looper();
 		public static Looper MyLooper() => MainLooper;
@@ -84,7 +84,7 @@ namespace Android.OS
 	}
 
 	/// <summary>Awaits on the main thread come back to the main looper, as on Android.</summary>
-	public sealed class LooperSynchronizationContext : SynchronizationContext
+	public sealed partial class LooperSynchronizationContext : SynchronizationContext
 	{
 		public static readonly LooperSynchronizationContext Instance = new LooperSynchronizationContext();
 		public override void Post(SendOrPostCallback d, object state) => Looper.MainLooper.Post(() => d(state));
@@ -92,7 +92,7 @@ namespace Android.OS
 		public override SynchronizationContext CreateCopy() => this;
 	}
 
-	public class Handler : Java.Lang.Object
+	public partial class Handler : Java.Lang.Object
 	{
 		readonly Looper looper;
 		public Handler() : this(Looper.MainLooper) { }
@@ -104,7 +104,7 @@ namespace Android.OS
 		public bool PostDelayed(Java.Lang.IRunnable runnable, long delayMillis) { looper.Post(runnable.Run, delayMillis); return true; }
 	}
 
-	public class Bundle : Java.Lang.Object
+	public partial class Bundle : Java.Lang.Object
 	{
 		readonly Dictionary<string, object> values = new Dictionary<string, object>();
 		public Bundle() { }

@@ -18,7 +18,7 @@ namespace Android.Runtime
 	}
 
 	[AttributeUsage(AttributeTargets.Class | AttributeTargets.Interface | AttributeTargets.Method | AttributeTargets.Property | AttributeTargets.Constructor | AttributeTargets.Field, AllowMultiple = false)]
-	public sealed class RegisterAttribute : Attribute
+	public sealed partial class RegisterAttribute : Attribute
 	{
 		public RegisterAttribute(string name) { Name = name; }
 		public RegisterAttribute(string name, string signature, string connector) { Name = name; Signature = signature; Connector = connector; }
@@ -30,10 +30,10 @@ namespace Android.Runtime
 	}
 
 	[AttributeUsage(AttributeTargets.Parameter | AttributeTargets.ReturnValue)]
-	public sealed class GeneratedEnumAttribute : Attribute { }
+	public sealed partial class GeneratedEnumAttribute : Attribute { }
 
 	[AttributeUsage(AttributeTargets.Assembly)]
-	public sealed class ResourceDesignerAttribute : Attribute
+	public sealed partial class ResourceDesignerAttribute : Attribute
 	{
 		public ResourceDesignerAttribute(string fullName) { FullName = fullName; }
 		public string FullName { get; }
@@ -41,7 +41,7 @@ namespace Android.Runtime
 	}
 
 	/// <summary>Sets the libraries' resource ids to the application's numbers, once.</summary>
-	public static class ResourceIdManager
+	public static partial class ResourceIdManager
 	{
 		static bool done;
 
@@ -69,7 +69,7 @@ namespace Android.Runtime
 namespace Android.Runtime
 {
 	/// <summary>Makes a managed wrapper of a handle: the type's (IntPtr, JniHandleOwnership) constructor, or an interface's invoker.</summary>
-	public static class PeerFactory
+	public static partial class PeerFactory
 	{
 		public static object Wrap(Type type, IntPtr handle, Java.Lang.Object peer)
 		{

@@ -21,7 +21,7 @@ namespace Android.Views
 		int AttributeCount { get; }
 	}
 
-	public class View : Java.Lang.Object, IViewParent
+	public partial class View : Java.Lang.Object, IViewParent
 	{
 		public View(Context context) { Context = context; }
 		public View(Context context, IAttributeSet attrs) : this(context) { Attributes = attrs as Android.StandIn.AttributeSet; }
@@ -70,7 +70,7 @@ namespace Android.Views
 			return handlers != null;
 		}
 
-		public class LongClickEventArgs : EventArgs
+		public partial class LongClickEventArgs : EventArgs
 		{
 			public LongClickEventArgs(bool handled) { Handled = handled; }
 			public bool Handled { get; set; }
@@ -93,7 +93,7 @@ namespace Android.Views
 		public virtual string ScreenState => null;
 	}
 
-	public class ViewGroup : View
+	public partial class ViewGroup : View
 	{
 		readonly List<View> children = new List<View>();
 		public ViewGroup(Context context) : base(context) { }
@@ -133,7 +133,7 @@ namespace Android.Views
 			return null;
 		}
 
-		public class LayoutParams : Java.Lang.Object
+		public partial class LayoutParams : Java.Lang.Object
 		{
 			public const int MatchParent = -1;
 			public const int FillParent = -1;
@@ -144,7 +144,7 @@ namespace Android.Views
 			public int Height { get; set; }
 		}
 
-		public class MarginLayoutParams : LayoutParams
+		public partial class MarginLayoutParams : LayoutParams
 		{
 			public MarginLayoutParams(int width, int height) : base(width, height) { }
 			public int LeftMargin, TopMargin, RightMargin, BottomMargin;
@@ -152,7 +152,7 @@ namespace Android.Views
 		}
 	}
 
-	public class LayoutInflater : Java.Lang.Object
+	public partial class LayoutInflater : Java.Lang.Object
 	{
 		readonly Context context;
 		LayoutInflater(Context context) { this.context = context; }
@@ -162,7 +162,7 @@ namespace Android.Views
 		public View Inflate(int resource, ViewGroup root, bool attachToRoot) => Android.StandIn.Inflater.Inflate(context, resource, root, attachToRoot);
 	}
 
-	public class Display : Java.Lang.Object
+	public partial class Display : Java.Lang.Object
 	{
 		public const int WidthPixels = 1080, HeightPixels = 2340;
 		public void GetRealSize(Point outSize) { outSize.X = WidthPixels; outSize.Y = HeightPixels; }
@@ -182,12 +182,12 @@ namespace Android.Views
 		public Display DefaultDisplay { get; } = new Display();
 	}
 
-	public class WindowManagerLayoutParams : ViewGroup.LayoutParams
+	public partial class WindowManagerLayoutParams : ViewGroup.LayoutParams
 	{
 		public WindowManagerLayoutParams() : base(ViewGroup.LayoutParams.MatchParent, ViewGroup.LayoutParams.MatchParent) { }
 	}
 
-	public class Window : Java.Lang.Object
+	public partial class Window : Java.Lang.Object
 	{
 		public Window(Context context) { Context = context; }
 		public Context Context { get; }

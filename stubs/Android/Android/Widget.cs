@@ -6,7 +6,7 @@ using Android.Views;
 
 namespace Android.Widget
 {
-	public class TextView : View
+	public partial class TextView : View
 	{
 		string text = "";
 		public TextView(Context context) : base(context) { }
@@ -44,20 +44,20 @@ namespace Android.Widget
 		public override string ScreenState => "\"" + text + "\"";
 	}
 
-	public class Button : TextView
+	public partial class Button : TextView
 	{
 		public Button(Context context) : base(context) { }
 		public Button(Context context, IAttributeSet attrs) : base(context, attrs) { }
 	}
 
-	public class EditText : TextView
+	public partial class EditText : TextView
 	{
 		public EditText(Context context) : base(context) { }
 		public EditText(Context context, IAttributeSet attrs) : base(context, attrs) { }
 		public override string ScreenState => "[" + Text + "]" + (string.IsNullOrEmpty(Text) && Hint != null ? " (" + Hint + ")" : "");
 	}
 
-	public class ImageView : View
+	public partial class ImageView : View
 	{
 		public ImageView(Context context) : base(context) { }
 		public ImageView(Context context, IAttributeSet attrs) : base(context, attrs) { }
@@ -65,7 +65,7 @@ namespace Android.Widget
 		public void SetImageResource(int resId) => ImageResource = resId;
 	}
 
-	public class LinearLayout : ViewGroup
+	public partial class LinearLayout : ViewGroup
 	{
 		public LinearLayout(Context context) : base(context) { }
 		public LinearLayout(Context context, IAttributeSet attrs) : base(context, attrs) { }
@@ -74,19 +74,19 @@ namespace Android.Widget
 
 	public enum Orientation { Horizontal = 0, Vertical = 1 }
 
-	public class FrameLayout : ViewGroup
+	public partial class FrameLayout : ViewGroup
 	{
 		public FrameLayout(Context context) : base(context) { }
 		public FrameLayout(Context context, IAttributeSet attrs) : base(context, attrs) { }
 	}
 
-	public class RelativeLayout : ViewGroup
+	public partial class RelativeLayout : ViewGroup
 	{
 		public RelativeLayout(Context context) : base(context) { }
 		public RelativeLayout(Context context, IAttributeSet attrs) : base(context, attrs) { }
 	}
 
-	public class ScrollView : FrameLayout
+	public partial class ScrollView : FrameLayout
 	{
 		public ScrollView(Context context) : base(context) { }
 		public ScrollView(Context context, IAttributeSet attrs) : base(context, attrs) { }
@@ -101,7 +101,7 @@ namespace Android.Views
 
 namespace Android.Text
 {
-	public class TextChangedEventArgs : EventArgs
+	public partial class TextChangedEventArgs : EventArgs
 	{
 		public TextChangedEventArgs(string text) { Text = text; }
 		public string Text { get; }

@@ -10,18 +10,18 @@ using Android.Views;
 
 namespace AndroidX.Activity
 {
-	public class ComponentActivity : Android.App.Activity { }
+	public partial class ComponentActivity : Android.App.Activity { }
 }
 
 namespace AndroidX.Fragment.App
 {
-	public class FragmentActivity : AndroidX.Activity.ComponentActivity
+	public partial class FragmentActivity : AndroidX.Activity.ComponentActivity
 	{
 		FragmentManager manager;
 		public FragmentManager SupportFragmentManager => manager ??= new FragmentManager(this);
 	}
 
-	public class Fragment : Java.Lang.Object
+	public partial class Fragment : Java.Lang.Object
 	{
 		public FragmentActivity Activity { get; internal set; }
 		public Context Context => Activity;
@@ -58,7 +58,7 @@ namespace AndroidX.Fragment.App
 		public virtual void OnDetach() { }
 	}
 
-	public class DialogFragment : Fragment, IDialogInterfaceOnDismissListener
+	public partial class DialogFragment : Fragment, IDialogInterfaceOnDismissListener
 	{
 		public Dialog Dialog { get; private set; }
 		public bool Cancelable { get; set; } = true;
@@ -100,7 +100,7 @@ namespace AndroidX.Fragment.App
 
 	public interface IDialogInterfaceOnDismissListener { void OnDismiss(IDialogInterface dialog); }
 
-	public class FragmentManager : Java.Lang.Object
+	public partial class FragmentManager : Java.Lang.Object
 	{
 		readonly FragmentActivity activity;
 		readonly List<Fragment> fragments = new List<Fragment>();
@@ -171,7 +171,7 @@ namespace AndroidX.Fragment.App
 		}
 	}
 
-	public class FragmentTransaction : Java.Lang.Object
+	public partial class FragmentTransaction : Java.Lang.Object
 	{
 		readonly FragmentManager manager;
 		readonly List<Action> operations = new List<Action>();
@@ -208,7 +208,7 @@ namespace AndroidX.Fragment.App
 
 namespace Java.Lang
 {
-	public class IllegalStateException : RuntimeException
+	public partial class IllegalStateException : RuntimeException
 	{
 		public IllegalStateException(string message) : base(message) { }
 	}

@@ -10,7 +10,7 @@ using Android.Views;
 
 namespace AndroidX.RecyclerView.Widget
 {
-	public class RecyclerView : ViewGroup, Android.StandIn.IScreenList
+	public partial class RecyclerView : ViewGroup, Android.StandIn.IScreenList
 	{
 		public const int ScrollStateIdle = 0, ScrollStateDragging = 1, ScrollStateSettling = 2;
 		public const int RowHeight = 40, DefaultRows = 12;
@@ -185,7 +185,7 @@ namespace AndroidX.RecyclerView.Widget
 			return bound.TryGetValue(position, out var holder) ? holder.ItemView : null;
 		}
 
-		public abstract class Adapter : Java.Lang.Object
+		public abstract partial class Adapter : Java.Lang.Object
 		{
 			readonly List<RecyclerView> views = new List<RecyclerView>();
 			internal void Attach(RecyclerView view) => views.Add(view);
@@ -210,7 +210,7 @@ namespace AndroidX.RecyclerView.Widget
 			public void NotifyItemMoved(int fromPosition, int toPosition) => NotifyDataSetChanged();
 		}
 
-		public abstract class ViewHolder : Java.Lang.Object
+		public abstract partial class ViewHolder : Java.Lang.Object
 		{
 			protected ViewHolder(View itemView) { ItemView = itemView ?? throw new ArgumentNullException(nameof(itemView), "itemView may not be null"); }
 			public View ItemView { get; }
@@ -224,18 +224,18 @@ namespace AndroidX.RecyclerView.Widget
 			public int AbsoluteAdapterPosition => AdapterPosition;
 		}
 
-		public abstract class OnScrollListener : Java.Lang.Object
+		public abstract partial class OnScrollListener : Java.Lang.Object
 		{
 			public virtual void OnScrollStateChanged(RecyclerView recyclerView, int newState) { }
 			public virtual void OnScrolled(RecyclerView recyclerView, int dx, int dy) { }
 		}
 
-		public abstract class LayoutManager : Java.Lang.Object
+		public abstract partial class LayoutManager : Java.Lang.Object
 		{
 		}
 	}
 
-	public class LinearLayoutManager : RecyclerView.LayoutManager
+	public partial class LinearLayoutManager : RecyclerView.LayoutManager
 	{
 		public const int Vertical = 1, Horizontal = 0;
 		public LinearLayoutManager(Context context) { }
@@ -243,14 +243,14 @@ namespace AndroidX.RecyclerView.Widget
 		public int Orientation { get; set; } = Vertical;
 	}
 
-	public class GridLayoutManager : LinearLayoutManager
+	public partial class GridLayoutManager : LinearLayoutManager
 	{
 		public GridLayoutManager(Context context, int spanCount) : base(context) { SpanCount = spanCount; }
 		public int SpanCount { get; set; }
 		internal SpanSizeLookup Lookup { get; private set; }
 		public void SetSpanSizeLookup(SpanSizeLookup lookup) => Lookup = lookup;
 
-		public abstract class SpanSizeLookup : Java.Lang.Object
+		public abstract partial class SpanSizeLookup : Java.Lang.Object
 		{
 			public abstract int GetSpanSize(int position);
 		}

@@ -21,7 +21,7 @@ namespace Android.StandIn
 		View ShowItem(int position);
 	}
 
-	public static class Device
+	public static partial class Device
 	{
 		static readonly List<Activity> stack = new List<Activity>();
 
@@ -265,7 +265,7 @@ namespace Android.StandIn
 
 namespace Android.Content
 {
-	public class ActivityNotFoundException : Java.Lang.RuntimeException
+	public partial class ActivityNotFoundException : Java.Lang.RuntimeException
 	{
 		public ActivityNotFoundException(string message) : base(message) { }
 	}

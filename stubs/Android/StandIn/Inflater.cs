@@ -10,7 +10,7 @@ using Android.Views;
 namespace Android.StandIn
 {
 	/// <summary>The attributes of one layout element.</summary>
-	public sealed class AttributeSet : Java.Lang.Object, IAttributeSet
+	public sealed partial class AttributeSet : Java.Lang.Object, IAttributeSet
 	{
 		public const string AndroidNamespace = "http://schemas.android.com/apk/res/android";
 		readonly XElement element;
@@ -21,7 +21,7 @@ namespace Android.StandIn
 		public string Android(string name) => GetAttributeValue(AndroidNamespace, name);
 	}
 
-	public static class Inflater
+	public static partial class Inflater
 	{
 		static Dictionary<string, Type> viewTypes;
 		static readonly string[] simpleNamespaces = { "Android.Widget", "Android.Views", "Android.Webkit", "Android.Widget.Inline" };

@@ -9,7 +9,7 @@ using System.Xml.Linq;
 
 namespace Android.StandIn
 {
-	public static class ResourceTable
+	public static partial class ResourceTable
 	{
 		static readonly object gate = new object();
 		static Dictionary<int, (string type, string name)> names;
