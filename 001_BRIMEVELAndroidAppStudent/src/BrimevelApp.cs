@@ -10,7 +10,7 @@ using Android.Widget;
 using BRIMEVEL.AndroidApp.Student.Database;
 using BRIMEVEL.AndroidApp.Student.Helpers;
 using SQLite;
-using Welvozo.Matisse.Internal.Utils;
+using Welvozo.MatisseLib.Internals.Utils;
 using System.IO;
 using Android.Locations;
 using System.Linq;

@@ -6,7 +6,6 @@ using BRIMEVEL.AndroidApp.Student.Models;
 using Console = System.Console;
 using static BRIMEVEL.AndroidApp.Student.Models.NotifyItems;
 using JsonConvert = Newtonsoft.Json.JsonConvert;
-using ApiObjects.JsonObjects;
 using Android.Graphics;
 using Java.Lang;
 using BRIMEVEL.AndroidApp.Student.Helpers;

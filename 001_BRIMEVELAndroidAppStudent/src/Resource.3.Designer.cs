@@ -8,7 +8,7 @@ namespace BRIMEVEL.AndroidApp.Student {
 	/// </summary>
 	public partial class Resource {
 		
-		public class String {
+		public partial class String {
 			
 			public const int abc_action_bar_home_description = 2131820554;
 			

@@ -13,7 +13,6 @@ using Java.IO;
 using Java.Lang;
 using AndroidX.RecyclerView.Widget;
 using Android.Util;
-using BRIMEVEL.AndroidApp.Student.Utils;
 
 namespace BRIMEVEL.AndroidApp.Student.Adapters
 {

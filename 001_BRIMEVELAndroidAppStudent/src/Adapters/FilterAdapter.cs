@@ -9,7 +9,6 @@ using Android.Widget;
 using BRIMEVEL.AndroidApp.Student.Widgets;
 using AndroidX.AppCompat.App;
 using AndroidX.AppCompat.Widget;
-using BRIMEVEL.AndroidApp.Student.Tools;
 using Refractored.Controls;
 using Java.Lang;
 using Android.Util;

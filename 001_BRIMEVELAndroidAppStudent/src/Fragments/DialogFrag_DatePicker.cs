@@ -18,8 +18,6 @@ using AndroidX.RecyclerView.Widget;
 using BRIMEVEL.AndroidApp.Student.Adapters;
 using BRIMEVEL.AndroidApp.Student.Helpers;
 using BRIMEVEL.AndroidApp.Student.Models;
-using BRIMEVEL.AndroidApp.Student.ViewModels;
-using BRIMEVEL.AndroidApp.Student.ViewModels.NightPlace;
 
 using Newtonsoft.Json;
 

@@ -9,7 +9,7 @@ using Java.Nio.Channels;
 using BRIMEVEL.AndroidApp.Student.Helpers;
 using BRIMEVEL.AndroidApp.Student.Models;
 using BRIMEVEL.AndroidApp.Student.Models.OnlineRegister;
-using Welvozo.Matisse.Internal.Utils;
+using Welvozo.MatisseLib.Internals.Utils;
 using static Android.Icu.Text.CaseMap;
 
 namespace BRIMEVEL.AndroidApp.Student.Fragments

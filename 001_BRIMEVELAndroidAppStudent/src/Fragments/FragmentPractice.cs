@@ -19,7 +19,7 @@ using BRIMEVEL.AndroidApp.Student.Helpers.DB_Helper;
 using System.Net;
 using BRIMEVEL.AndroidApp.Student.Widgets;
 using Xamarin.Essentials;
-using Welvozo.Matisse;
+using Welvozo.MatisseLib;
 using System.Linq;
 using Newtonsoft.Json;
 using Uri = Android.Net.Uri;
@@ -368,7 +368,7 @@ namespace BRIMEVEL.AndroidApp.Student.Fragments
             ReadedInvoked.Add(obj.Id);
         }
 
-        public void OnActivityResult(int requestCode, Result resultCode, Intent data)
+        public void OnActivityResult(int requestCode, Android.App.Result resultCode, Intent data)
         {
             // A cancelled picker result carries no data, so it returns before data.Data is read.
             if (resultCode == Result.Canceled) return;

@@ -31,6 +31,7 @@ using System.Threading.Tasks;
 using Android.SweetAlerts;
 using AndroidApplication = Android.App.Application;
 using AndroidAppCompatActivity = AndroidX.AppCompat.App.AppCompatActivity;
+using Activity = Android.App.Activity;
 
 namespace BRIMEVEL.AndroidApp.Student.Helpers
 {
@@ -196,11 +197,11 @@ namespace BRIMEVEL.AndroidApp.Student.Helpers
         /// entry carries its date as data. The list must not be empty, because the label is read
         /// from the first item.
         /// </summary>
-        public static LineDataSet createChartSpot(List<ClassScore.DetailScore> scores, int color)
+        public static LineDataSet createChartSpot(List<Models.ClassScore.DetailScore> scores, int color)
         {
             var index = 1;
             var spots = new List<Entry>();
-            foreach (ClassScore.DetailScore entry in scores)
+            foreach (Models.ClassScore.DetailScore entry in scores)
                 spots.Add(new Entry(index++, entry.SkillScore, entry.Date));
 
             var lineDataSet = new LineDataSet(spots, scores[0].SkillTitle);
@@ -427,7 +428,7 @@ namespace BRIMEVEL.AndroidApp.Student.Helpers
         /// One line per dictionary entry. Colors start at index 1 and follow the dictionary's
         /// enumeration order. Every list must be non-empty.
         /// </summary>
-        public static List<ILineDataSet> SetChartDataFromDetailScore(Dictionary<string, List<ClassScore.DetailScore>> detailScores)
+        public static List<ILineDataSet> SetChartDataFromDetailScore(Dictionary<string, List<Models.ClassScore.DetailScore>> detailScores)
         {
             var dataSets = new List<ILineDataSet>(detailScores.Count + 1);
 
@@ -445,7 +446,7 @@ namespace BRIMEVEL.AndroidApp.Student.Helpers
         /// <summary>
         /// Wraps a single line in a list, so a chart can take it directly.
         /// </summary>
-        public static List<ILineDataSet> setChartDataFromDetailScore(List<ClassScore.DetailScore> detailScores, int color)
+        public static List<ILineDataSet> setChartDataFromDetailScore(List<Models.ClassScore.DetailScore> detailScores, int color)
         {
             var dataSets = new List<ILineDataSet>(detailScores.Count + 1);
 

@@ -16,5 +16,7 @@ namespace BRIMEVEL.AndroidApp.Student.Models
         public bool DataRecived { get; set; }
         public int RetryCount { get; set; }
         public bool NeedRetry { get; set; }
+        public int StatusCode { get; set; }
+        public bool IsContentEncrypted { get; set; }
     }
 }

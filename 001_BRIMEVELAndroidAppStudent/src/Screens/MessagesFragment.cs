@@ -13,7 +13,6 @@ using BRIMEVEL.AndroidApp.Student.Fragments.HomePageFragments;
 using BRIMEVEL.AndroidApp.Student.Helpers;
 using BRIMEVEL.AndroidApp.Student.Helpers.DB_Helper;
 using BRIMEVEL.AndroidApp.Student.Models;
-using BRIMEVEL.AndroidApp.Student.Models.Menu;
 using BRIMEVEL.AndroidApp.Student.Widgets;
 using Newtonsoft.Json;
 using System;

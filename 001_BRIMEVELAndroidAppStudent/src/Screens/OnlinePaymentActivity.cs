@@ -181,7 +181,7 @@ namespace BRIMEVEL.AndroidApp.Student.Screens
             }
         }
 
-        protected override void OnActivityResult(int requestCode, [GeneratedEnum] Result resultCode, Intent data)
+        protected override void OnActivityResult(int requestCode, [GeneratedEnum] Android.App.Result resultCode, Intent data)
         {
             try
             {

@@ -15,7 +15,6 @@ using System;
 using System.Linq;
 using System.Threading.Tasks;
 using BRIMEVEL.AndroidApp.Student.Models.Student;
-using BRIMEVEL.AndroidApp.Student.Enums;
 using BRIMEVEL.AndroidApp.Student.Apis;
 using Java.IO;
 using Java.Nio.Channels;
@@ -30,7 +29,7 @@ namespace BRIMEVEL.AndroidApp.Student.Screens
         ProgressBar horizontalProgress;
         ProgressBar mainProgress;
         Button btnCancel;
-        MohsenTextView tvDesc;
+        WelnenexTextView tvDesc;
         ViewGroup mainForm;
 
         bool isCanceled;
@@ -194,7 +193,7 @@ namespace BRIMEVEL.AndroidApp.Student.Screens
             mainForm = FindViewById<ViewGroup>(Resource.Id.mainForm);
             btnCancel = FindViewById<Button>(Resource.Id.btnCancel);
             btnCancel.Visibility = ViewStates.Gone;
-            tvDesc = FindViewById<MohsenTextView>(Resource.Id.tvDesc);
+            tvDesc = FindViewById<WelnenexTextView>(Resource.Id.tvDesc);
             recycler = FindViewById<RecyclerView>(Resource.Id.recyclerView);
             recycler.SetLayoutManager(new LinearLayoutManager(this, LinearLayoutManager.Vertical, false));
         }

@@ -7,7 +7,6 @@ using BRIMEVEL.AndroidApp.Student.Adapters;
 using BRIMEVEL.AndroidApp.Student.Fragments.HomePageFragments;
 using BRIMEVEL.AndroidApp.Student.Helpers;
 using BRIMEVEL.AndroidApp.Student.Models;
-using BRIMEVEL.AndroidApp.Student.Models.Menu;
 using BRIMEVEL.AndroidApp.Student.Widgets;
 using Android.Graphics;
 using AndroidX.RecyclerView.Widget;

@@ -12,7 +12,6 @@ using Android.OS;
 using Android.Views.Animations;
 using BRIMEVEL.AndroidApp.Student.Adapters;
 using BRIMEVEL.AndroidApp.Student.Apis;
-using BRIMEVEL.AndroidApp.Student.Enums;
 using BRIMEVEL.AndroidApp.Student.Fragments;
 using BRIMEVEL.AndroidApp.Student.Helpers;
 using BRIMEVEL.AndroidApp.Student.Models;

@@ -13,7 +13,6 @@ using BRIMEVEL.AndroidApp.Student.Helpers;
 using BRIMEVEL.AndroidApp.Student.Models;
 using BRIMEVEL.AndroidApp.Student.Models.Rollcall;
 using BRIMEVEL.AndroidApp.Student.Widgets;
-using BRIMEVEL.AndroidApp.Student.Models.Menu;
 using Android.Net;
 using System;
 using Android.Graphics;

@@ -13,7 +13,7 @@ using Newtonsoft.Json;
 using Refractored.Controls;
 using System.Collections.Generic;
 
-using Com.Welvozo.Matisse;
+using Welvozo.MatisseLib;
 using Android.Graphics;
 using Android.Net;
 using AndroidX.RecyclerView.Widget;
@@ -21,7 +21,7 @@ using Android.Content.Res;
 
 namespace BRIMEVEL.AndroidApp.Student.Screens
 {
-    [Activity(ScreenOrientation = ScreenOrientation.Portrait, Theme = "@style/AppTheme.NoActionBar", Exported = true)]
+    [Activity(ScreenOrientation = Android.Content.PM.ScreenOrientation.Portrait, Theme = "@style/AppTheme.NoActionBar", Exported = true)]
     class RegisterOnlineActivity : BaseActivity
     {
         /// <summary>

@@ -1218,7 +1218,7 @@ namespace BRIMEVEL.AndroidApp.Student.Screens
             }
         }
         #endregion
-        protected override void OnActivityResult(int requestCode, Result resultCode, Intent data)
+        protected override void OnActivityResult(int requestCode, Android.App.Result resultCode, Intent data)
         {
             if (requestCode == 28 && (int)resultCode == (int)Result.Ok)
             {

@@ -9,7 +9,6 @@ using Android.Runtime;
 using Android.Views;
 using Android.Widget;
 using BRIMEVEL.AndroidApp.Student.Adapters;
-using BRIMEVEL.AndroidApp.Student.Constants;
 using BRIMEVEL.AndroidApp.Student.Helpers;
 using BRIMEVEL.AndroidApp.Student.Models;
 using BRIMEVEL.AndroidApp.Student.Models.Student;
@@ -79,7 +78,7 @@ namespace BRIMEVEL.AndroidApp.Student.Screens
 
 
 
-                result = await HttpClientHelper.RequestWebApiAsync(this, string.Format(AppConstant.GetTeacherOrEmployeeList, surveyType == CourseEntryStatusConstants.FILLING_TEACHER_SURVEY ? "GetTeacherList" : "GetEmployeeList", termId), RequestTypes.GetData);
+                result = await HttpClientHelper.RequestWebApiAsync(this, string.Format(AppConstant.GetTeacherOrEmployeeList, surveyType == AppConstant.SurveyTypes.Teacher ? "GetTeacherList" : "GetEmployeeList", termId), RequestTypes.GetData);
 
                 if (result.Success)
                 {

@@ -14,7 +14,6 @@ using BRIMEVEL.AndroidApp.Student.Helpers;
 using BRIMEVEL.AndroidApp.Student.Helpers.DB_Helper;
 using static BRIMEVEL.AndroidApp.Student.Helpers.Utils;
 using BRIMEVEL.AndroidApp.Student.Models;
-using BRIMEVEL.AndroidApp.Student.Screens.Dialogs;
 using BRIMEVEL.AndroidApp.Student.Widgets;
 using Newtonsoft.Json;
 using Refractored.Controls;

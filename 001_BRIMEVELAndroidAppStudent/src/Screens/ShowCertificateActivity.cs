@@ -11,12 +11,10 @@ using Android.Widget;
 using AndroidX.RecyclerView.Widget;
 
 using BRIMEVEL.AndroidApp.Student.Adapters;
-using BRIMEVEL.AndroidApp.Student.Converters;
 using BRIMEVEL.AndroidApp.Student.Database;
 using BRIMEVEL.AndroidApp.Student.Helpers;
 using BRIMEVEL.AndroidApp.Student.Models;
 using BRIMEVEL.AndroidApp.Student.Models.Connection;
-using BRIMEVEL.AndroidApp.Student.Models.filters;
 
 namespace BRIMEVEL.AndroidApp.Student.Screens
 {

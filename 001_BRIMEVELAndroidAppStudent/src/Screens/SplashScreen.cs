@@ -13,7 +13,6 @@ using Android.Widget;
 
 using AndroidX.AppCompat.App;
 
-using BRIMEVEL.AndroidApp.Student.Converters;
 using BRIMEVEL.AndroidApp.Student.Database;
 using BRIMEVEL.AndroidApp.Student.Helpers;
 using BRIMEVEL.AndroidApp.Student.Models;

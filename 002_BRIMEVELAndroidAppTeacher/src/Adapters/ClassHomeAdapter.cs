@@ -7,7 +7,6 @@ using BRIMEVEL.AndroidApp.Teacher.Helpers;
 using BRIMEVEL.AndroidApp.Teacher.Models;
 using Refractored.Controls;
 using System.Collections.Generic;
-using static BRIMEVEL.AndroidApp.Teacher.Models.SoftMessageModel;
 
 namespace BRIMEVEL.AndroidApp.Teacher.Adapters
 {

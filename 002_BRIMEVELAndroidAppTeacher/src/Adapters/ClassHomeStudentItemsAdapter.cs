@@ -5,7 +5,6 @@ using AndroidX.RecyclerView.Widget;
 using BRIMEVEL.AndroidApp.Teacher.Models;
 using BRIMEVEL.AndroidApp.Teacher.Widgets;
 using System.Collections.Generic;
-using static BRIMEVEL.AndroidApp.Teacher.Models.SoftMessageModel;
 
 namespace BRIMEVEL.AndroidApp.Teacher.Adapters
 {

@@ -13,7 +13,6 @@ using BRIMEVEL.AndroidApp.Teacher.Widgets;
 using Newtonsoft.Json;
 using Refractored.Controls;
 using System.Linq;
-using static BRIMEVEL.AndroidApp.Teacher.Models.SoftMessageModel;
 using static Xamarin.Essentials.Permissions;
 using Exception = System.Exception;
 

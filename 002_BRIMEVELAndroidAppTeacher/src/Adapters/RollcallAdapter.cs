@@ -6,7 +6,6 @@ using Android.Widget;
 using AndroidX.AppCompat.Widget;
 using AndroidX.Core.Content;
 using AndroidX.RecyclerView.Widget;
-using BRIMEVEL.AndroidApp.Teacher.Extentions;
 using BRIMEVEL.AndroidApp.Teacher.Fragments;
 using BRIMEVEL.AndroidApp.Teacher.Helpers;
 using BRIMEVEL.AndroidApp.Teacher.Models;

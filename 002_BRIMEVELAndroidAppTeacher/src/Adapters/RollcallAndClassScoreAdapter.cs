@@ -6,7 +6,6 @@ using Android.Views;
 using Android.Widget;
 using AndroidX.Core.Content;
 using AndroidX.RecyclerView.Widget;
-using BRIMEVEL.AndroidApp.Teacher.Extentions;
 using BRIMEVEL.AndroidApp.Teacher.Helpers;
 using BRIMEVEL.AndroidApp.Teacher.Models;
 using BRIMEVEL.AndroidApp.Teacher.Widgets;

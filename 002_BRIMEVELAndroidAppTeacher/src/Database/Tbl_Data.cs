@@ -1,5 +1,4 @@
 using SQLite;
-using Table = SQLite.TableAttribute;
 
 namespace BRIMEVEL.AndroidApp.Teacher.Database
 {

@@ -116,7 +116,7 @@ namespace BRIMEVEL.AndroidApp.Teacher.Fragments
                         if (!string.IsNullOrEmpty(prsResult.Message))
                             noDataForm.Text = prsResult.Message;
 
-                        Utils.ShowHideViewWithAnimation(noDataForm, mainProgressBar, hide: true);
+                        Utils.ShowHideViewWithAnimation(noDataForm, mainProgressBar, hideProgress: true);
                         return;
                     }
 
@@ -125,20 +125,20 @@ namespace BRIMEVEL.AndroidApp.Teacher.Fragments
                     if (items?.Any() == true)
                     {
                         InitViews();
-                        Utils.ShowHideViewWithAnimation(mainForm, mainProgressBar, hide: true);
+                        Utils.ShowHideViewWithAnimation(mainForm, mainProgressBar, hideProgress: true);
                         // Returning here skips the final call below, which would otherwise replace
                         // the main form with the no-data view.
                         return;
                     }
                     else
-                        Utils.ShowHideViewWithAnimation(noDataForm, mainProgressBar, hide: true);
+                        Utils.ShowHideViewWithAnimation(noDataForm, mainProgressBar, hideProgress: true);
 
                 }
                 else
                 {
                     if (!result.Online)
                     {
-                        Utils.ShowHideViewWithAnimation(mainForm, mainProgressBar, true, changeToOfflineMode: true);
+                        Utils.ShowHideViewWithAnimation(mainForm, mainProgressBar, true, gotOffline: true);
                         Utils.ToastShow(Context, Resource.String.NoInternet, true);
                     }
                     else
@@ -155,7 +155,7 @@ namespace BRIMEVEL.AndroidApp.Teacher.Fragments
             }
             // Reached when the request fails, the list is empty or an exception is thrown, so the
             // spinner is always replaced by the no-data view.
-            Utils.ShowHideViewWithAnimation(noDataForm, mainProgressBar, hide: true);
+            Utils.ShowHideViewWithAnimation(noDataForm, mainProgressBar, hideProgress: true);
         }
 
         void InitWidget(View view)

@@ -26,6 +26,7 @@ using System.Net;
 using System.Text;
 
 using static BRIMEVEL.AndroidApp.Teacher.Helpers.FileManager;
+using Result = Android.App.Result;
 
 namespace BRIMEVEL.AndroidApp.Teacher.Fragments
 {
@@ -44,7 +45,7 @@ namespace BRIMEVEL.AndroidApp.Teacher.Fragments
         const int REQUEST_CODE_CHOOSE_FROM_FILEMANAGER = 103;
         LinearLayout llAttachFile;
         FileModel editFile;
-        DB_Helper.Data dbData;
+        Helpers.DB_Helper.Data dbData;
         int viewGroupFilesHeight, viewGroupFilesWidth;
         public event Action<long> OnFileChecked;
         public bool IsSuccessUploaded
@@ -74,7 +75,7 @@ namespace BRIMEVEL.AndroidApp.Teacher.Fragments
         {
             base.OnCreate(savedInstanceState);
 
-            dbData = new DB_Helper.Data();
+            dbData = new Helpers.DB_Helper.Data();
 
             var bundle = Arguments;
             var json = bundle.GetString("MODEL");

@@ -24,7 +24,7 @@ using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
 
-namespace Fragments
+namespace BRIMEVEL.AndroidApp.Teacher.Fragments
 {
     /// <summary>
     /// Dialog for attaching photos to one calendar entry. Images always ends with one page that has

@@ -4,7 +4,6 @@ using Android.Runtime;
 using AndroidX.Fragment.App;
 using AndroidX.RecyclerView.Widget;
 using BRIMEVEL.AndroidApp.Teacher.Adapters;
-using BRIMEVEL.AndroidApp.Teacher.Adapters.ViewHolder;
 using BRIMEVEL.AndroidApp.Teacher.Helpers;
 using BRIMEVEL.AndroidApp.Teacher.Models;
 using Newtonsoft.Json;

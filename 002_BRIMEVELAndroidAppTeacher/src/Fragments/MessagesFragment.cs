@@ -17,7 +17,6 @@ using BRIMEVEL.AndroidApp.Teacher.Helpers;
 using BRIMEVEL.AndroidApp.Teacher.Helpers.Delegates;
 using BRIMEVEL.AndroidApp.Teacher.Models;
 using BRIMEVEL.AndroidApp.Teacher.Widgets;
-using Com.Bumptech.Glide.Load;
 using Exception = System.Exception;
 using Thread = System.Threading.Thread;
 using Toolbar = AndroidX.AppCompat.Widget.Toolbar;
@@ -95,7 +94,7 @@ namespace BRIMEVEL.AndroidApp.Teacher.Fragments
                 if (!AccessPageHelper.CanOpen("MessagesFragment"))
                 {
                     Utils.ShowAlert(Activity, Resources.GetString(Resource.String.PermissionError), Resources.GetString(Resource.String.PermissionErrorDetail), InteractiveAlertStyle.Error);
-                    Utils.ShowHideViewWithAnimation(noDataForm, progressBar, hide: true);
+                    Utils.ShowHideViewWithAnimation(noDataForm, progressBar, hideProgress: true);
                     return;
 
                 }
@@ -110,7 +109,7 @@ namespace BRIMEVEL.AndroidApp.Teacher.Fragments
                     noDataForm.Alpha = 0;
                     progressBar.Alpha = 1;
                     progressBar.Visibility = ViewStates.Visible;
-                    Utils.ShowHideViewWithAnimation(rv, progressBar, hide: false);
+                    Utils.ShowHideViewWithAnimation(rv, progressBar, hideProgress: false);
                 }
 
 
@@ -120,7 +119,7 @@ namespace BRIMEVEL.AndroidApp.Teacher.Fragments
                     var messages                = Newtonsoft.Json.JsonConvert.DeserializeObject<List<MessagesModel>>(result.Content);
                     if (messages == null)
                     {
-                        Utils.ShowHideViewWithAnimation(noDataForm, progressBar, hide: true);
+                        Utils.ShowHideViewWithAnimation(noDataForm, progressBar, hideProgress: true);
                         return;
                     }
                 
@@ -147,7 +146,7 @@ namespace BRIMEVEL.AndroidApp.Teacher.Fragments
                         
                     }
                     else if(items.Count == 0)
-                        Utils.ShowHideViewWithAnimation(noDataForm, progressBar, hide: true);
+                        Utils.ShowHideViewWithAnimation(noDataForm, progressBar, hideProgress: true);
 
 
                 }
@@ -155,7 +154,7 @@ namespace BRIMEVEL.AndroidApp.Teacher.Fragments
                 {
                     if (!result.Online)
                     {
-                        Utils.ShowHideViewWithAnimation(rv, progressBar, true, changeToOfflineMode: true);
+                        Utils.ShowHideViewWithAnimation(rv, progressBar, true, gotOffline: true);
                         Utils.ToastShow(context, Resource.String.NoInternet, true);
                     }
                     else Utils.ToastShow(context, result.Message, true);
@@ -187,7 +186,7 @@ namespace BRIMEVEL.AndroidApp.Teacher.Fragments
                 if (page == 1)
                 {
 
-                    Utils.ShowHideViewWithAnimation(rv, progressBar, hide: true, pixles: 333);
+                    Utils.ShowHideViewWithAnimation(rv, progressBar, hideProgress: true, dur: 333);
                 }
             }
             catch (Java.Lang.Exception ex)
@@ -241,7 +240,7 @@ namespace BRIMEVEL.AndroidApp.Teacher.Fragments
             {
                 // Pending requests are cancelled before switching the view to offline mode.
                 BrimevelApp.Instance.CancelPendingRequests();
-                Utils.ShowHideViewWithAnimation(rv, progressBar, hide: false, changeToOfflineMode: true);
+                Utils.ShowHideViewWithAnimation(rv, progressBar, hideProgress: false, gotOffline: true);
             }
         }
 

@@ -15,6 +15,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using static Android.Net.Http.SslCertificate;
 using static BRIMEVEL.AndroidApp.Teacher.Models.UploadFileApiModel;
+using Result = BRIMEVEL.AndroidApp.Teacher.Models.Result;
 
 namespace BRIMEVEL.AndroidApp.Teacher.Helpers
 {

@@ -2,7 +2,6 @@ using Android.App;
 using Android.Content;
 using BRIMEVEL.AndroidApp.Teacher.Database;
 using BRIMEVEL.AndroidApp.Teacher.Screens;
-using BRIMEVEL.AndroidApp.Teacher.Utilities;
 using System;
 using System.Linq;
 

@@ -41,7 +41,7 @@ namespace BRIMEVEL.AndroidApp.Teacher.Helpers
     /// Shared helpers for messages, alerts, fades, picture loading, screen, network and running-app
     /// checks, links, store pages, file size text and logout; all members are static.
     /// </summary>
-    internal class Utils
+    internal partial class Utils
     {
         /// <summary>
         /// Bound to the main looper, so actions posted through it run on the UI thread whichever
@@ -704,7 +704,7 @@ namespace BRIMEVEL.AndroidApp.Teacher.Helpers
         /// Alert helpers need a live AppCompatActivity. Any other context, or a destroyed activity,
         /// shows nothing.
         /// </summary>
-        public class Alert
+        public partial class Alert
         {
             /// <summary>
             /// Shows a non-cancellable loading dialog. The returned handle is null when nothing was
@@ -953,9 +953,9 @@ namespace BRIMEVEL.AndroidApp.Teacher.Helpers
                                 {  "DeviceInfo", DeviceInfo },
                                 {  "FirebaseProjectId", pid }
                             };
-                    // auth is true, so this needs the session token; that is why the token is
+                    // useCookie is true, so this needs the session token; that is why the token is
                     // cleared only after the request.
-                    var result = await HttpClientHelper.RequestWebApiAsync(url: logOut, requestType: RequestTypes.PostDataByDictionary, contentObj: null, singleParamValue: param, auth: true);
+                    var result = await HttpClientHelper.RequestWebApiAsync(logOut, RequestTypes.PostDataByDictionary, null, param, true);
                     if (result.Success)
                     {
                         try

@@ -8,11 +8,7 @@ namespace BRIMEVEL.AndroidApp.Teacher.Models
     {
         public class ChatModel
         {
-            /// <summary>
-            /// Fully qualified with global:: because ContactModel lives in the root Models
-            /// namespace, not this one.
-            /// </summary>
-            public List<global::Models.ContactModel> Contacts { get; set; }
+            public List<ContactModel> Contacts { get; set; }
             public string Me { get; set; }
             public bool BlockPrivateChat { get; set; }
         }

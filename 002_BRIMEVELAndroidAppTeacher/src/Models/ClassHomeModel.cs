@@ -1,4 +1,3 @@
-using ApiClassesTeacher;
 using System.Collections.Generic;
 
 namespace BRIMEVEL.AndroidApp.Teacher.Models

@@ -1,7 +1,4 @@
-using ApiClassesTeacher;
-using BRIMEVEL.AndroidApp.Teacher.ApiClasses;
 using Brimevel.ForAndroid;
-using Models;
 using System.Collections.Generic;
 
 namespace BRIMEVEL.AndroidApp.Teacher.Models

@@ -44,6 +44,17 @@ namespace BRIMEVEL.AndroidApp.Teacher.Models
         {
             get; set;
         }
+
+        /// <summary>
+        /// The values of NotifyType: a system message, or a private or group chat message.
+        /// </summary>
+        public static class NotifyTypes
+        {
+            public const long SysAlert = 0;
+            public const long ChatMessage = 1;
+            public const long GroupMessage = 2;
+        }
+
         /// <summary>
         /// A positive ChatGroupId marks a group chat: the group's ids are sent, otherwise the
         /// sender's signin ids.

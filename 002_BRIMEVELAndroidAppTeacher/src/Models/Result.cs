@@ -14,5 +14,24 @@ namespace BRIMEVEL.AndroidApp.Teacher.Models
         public bool NeedRetry { get; set; }
         public bool OperationCanceled { get; set; } = false;
         public bool SuccessLogin { get; set; } = false;
+
+        /// <summary>
+        /// The parsed reply, set by the typed requests (BrimevelApp.networkOperations).
+        /// </summary>
+        public object Data { get; set; }
+        public ErrorCode Code => Success ? ErrorCode.NoError : ErrorCode.RequestFailed;
+        public string GetErrorMsg() => Message;
+
+        public enum ErrorCode
+        {
+            NoError,
+            RequestFailed,
+        }
+
+        /// <summary>
+        /// The values of OperationResult&lt;T&gt;.Status.
+        /// </summary>
+        public const int Successfull = 0;
+        public const int Error = 1;
     }
 }

@@ -1,6 +1,4 @@
 using Android.Accessibility;
-using BRIMEVEL.AndroidApp.Teacher.ApiClasses;
-using Models;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;

@@ -1,5 +1,4 @@
 using Brimevel.ForAndroid;
-using Models;
 
 namespace BRIMEVEL.AndroidApp.Teacher.Models
 {
@@ -9,6 +8,7 @@ namespace BRIMEVEL.AndroidApp.Teacher.Models
     /// </summary>
     public class SessionFileModel
     {
+        public string Id { get; set; }
         public long ClassId { get; set; }
         public string ClassTitle { get; set; }
         public long EducationalCalendarId { get; set; }

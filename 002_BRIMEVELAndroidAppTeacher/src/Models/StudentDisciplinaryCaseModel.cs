@@ -1,5 +1,4 @@
 using Brimevel.ForAndroid;
-using Models;
 using System;
 
 namespace BRIMEVEL.AndroidApp.Teacher.Models

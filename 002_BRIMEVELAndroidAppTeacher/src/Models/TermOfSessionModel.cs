@@ -1,5 +1,3 @@
-using BRIMEVEL.AndroidApp.Teacher.ApiClasses;
-using BRIMEVEL.AndroidApp.Teacher.Services;
 using Brimevel.ForAndroid;
 using Xamarin.Essentials;
 using System.Collections.Generic;

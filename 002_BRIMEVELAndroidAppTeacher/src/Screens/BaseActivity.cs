@@ -25,7 +25,7 @@ using Fragment = AndroidX.Fragment.App.Fragment;
 namespace BRIMEVEL.AndroidApp.Teacher.Screens
 {
     [Activity]
-    public abstract class BaseActivity : AppCompatActivity
+    public abstract partial class BaseActivity : AppCompatActivity
     {
         /// <summary>
         /// These keys are read from the Bundle passed to OnCreate, not from the Intent, except

@@ -9,7 +9,7 @@ using Android.Runtime;
 using Android.Views;
 using Android.Widget;
 
-using Fragments;
+using BRIMEVEL.AndroidApp.Teacher.Fragments;
 
 using BRIMEVEL.AndroidApp.Teacher.Helpers;
 using Android.Database;

@@ -69,7 +69,7 @@ namespace BRIMEVEL.AndroidApp.Teacher.Screens
             }
             else
             {
-                ShowAlert(res.GetErrorMsg());
+                Utils.ShowAlert(this, res.GetErrorMsg());
             }
         }
 

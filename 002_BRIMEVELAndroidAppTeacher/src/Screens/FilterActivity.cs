@@ -93,7 +93,7 @@ namespace BRIMEVEL.AndroidApp.Teacher.Screens
                     SetAcademySelectorProperties();
                     break;
                 case Models.Result.Error:
-                    ShowAlert(result.Message);
+                    Utils.ShowAlert(this, result.Message);
                     break;
             }
         }

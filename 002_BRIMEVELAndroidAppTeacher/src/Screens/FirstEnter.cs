@@ -96,7 +96,7 @@ namespace BRIMEVEL.AndroidApp.Teacher.Screens
             else
             {
                 var submitLoadingInProgress2 = FindViewById<ProgressBar>(Resource.Id.submit_loading_in_progress);
-                Utils.ShowHideViewWithAnimation(viewMain, submitLoadingInProgress2, show: true);
+                Utils.ShowHideViewWithAnimation(viewMain, submitLoadingInProgress2, hideProgress: true);
             }
 
             // This runs after the normal setup, so the progress view and buttons it touches
@@ -218,7 +218,7 @@ namespace BRIMEVEL.AndroidApp.Teacher.Screens
 
             var submitLoadingInProgress1 = FindViewById<ProgressBar>(Resource.Id.submit_loading_in_progress);
 
-            Utils.ShowHideViewWithAnimation(viewMain, submitLoadingInProgress1, show: true);
+            Utils.ShowHideViewWithAnimation(viewMain, submitLoadingInProgress1, hideProgress: true);
         }
 
         void InitWidgets()
@@ -593,7 +593,7 @@ namespace BRIMEVEL.AndroidApp.Teacher.Screens
                             {
                                 var submitLoadingInProgress2 = FindViewById<ProgressBar>(Resource.Id.submit_loading_in_progress);
 
-                                Utils.ShowHideViewWithAnimation(viewMain, submitLoadingInProgress2, show: true);
+                                Utils.ShowHideViewWithAnimation(viewMain, submitLoadingInProgress2, hideProgress: true);
                                 return;
                             }
                         }

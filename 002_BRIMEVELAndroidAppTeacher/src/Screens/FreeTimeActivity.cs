@@ -72,7 +72,7 @@ namespace BRIMEVEL.AndroidApp.Teacher.Screens
         /// </summary>
         public async void InitRequestsAsync()
         {
-            var result = await HttpClientHelper.RequestWebApiAsync(AppConstant.GetFreeTime, RequestTypes.Get);
+            var result = await HttpClientHelper.RequestWebApiAsync(AppConstant.GetFreeTime, RequestTypes.GetData);
             if (result.Success)
             {
                 DataBaseResult dr = JsonConvert.DeserializeObject<DataBaseResult>(result.Content);

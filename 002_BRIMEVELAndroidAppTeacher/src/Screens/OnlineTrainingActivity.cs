@@ -9,7 +9,6 @@ using AndroidX.RecyclerView.Widget;
 using BRIMEVEL.AndroidApp.Teacher.Adapters;
 using BRIMEVEL.AndroidApp.Teacher.Helpers;
 using BRIMEVEL.AndroidApp.Teacher.Models;
-using BRIMEVEL.AndroidApp.Teacher.Screens.TouchImageView;
 using BRIMEVEL.AndroidApp.Teacher.Widgets;
 using Newtonsoft.Json;
 using System;

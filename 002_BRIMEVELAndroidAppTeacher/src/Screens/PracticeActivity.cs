@@ -22,7 +22,7 @@ using static BRIMEVEL.AndroidApp.Teacher.Helpers.Utils;
 namespace BRIMEVEL.AndroidApp.Teacher.Screens
 {
     [Activity(Theme = "@style/AppTheme.NoActionBar", ScreenOrientation = ScreenOrientation.Portrait)]
-    public class PracticeActivity : Fragments.BasePracticeActivity
+    public class PracticeActivity : BasePracticeActivity
     {
         PracticeAndAnswerModel model;
         ClassScoreForPracticeModel csModel;
@@ -450,12 +450,7 @@ namespace BRIMEVEL.AndroidApp.Teacher.Screens
         async void InitRequestsAsync()
         {
 
-            var task1 = HttpClientHelper.RequestWebApiAsync("Api/Teacher/GetPracticeAndAnswer", Models.RequestTypes.GetWithQuery, new
-            {
-                entryId = csModel.EntryId,
-                calendarId = csModel.CalendarId
-            }
-           );
+            var task1 = HttpClientHelper.RequestWebApiAsync(string.Format(AppConstant.GetPracticeAndAnswer, csModel.CalendarId, csModel.EntryId), Models.RequestTypes.GetData);
 
           
 

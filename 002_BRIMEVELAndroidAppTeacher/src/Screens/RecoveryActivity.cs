@@ -163,7 +163,7 @@ namespace BRIMEVEL.AndroidApp.Teacher.Screens
                     var res = await HttpClientHelper.RequestWebApiAsync(this,
                                                      AppConstant.GET_RECOVERY_MESSAGE,
                                                      RequestTypes.PostDataByDictionary,
-                                                     dic: dic);
+                                                     parameters: dic);
                     if (res.Success)
                     {
                         try

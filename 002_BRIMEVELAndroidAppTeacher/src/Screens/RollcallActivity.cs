@@ -44,7 +44,7 @@ namespace BRIMEVEL.AndroidApp.Teacher.Screens
         bool loading;
         FragmentPractice fragmentPractice;
         List<UploadFileModel> listUpload;
-        DB_Helper.Data dbData;
+        Helpers.DB_Helper.Data dbData;
         Button btnPreSession, btnNextSession;
         ViewGroup layoutDeadLine;
         ViewGroup rlDescDefaultPractice;
@@ -61,7 +61,7 @@ namespace BRIMEVEL.AndroidApp.Teacher.Screens
                 bundle.PutString(ACTIVITY_TITLE, GetString(Resource.String.rollcall));
                 base.OnCreate(bundle);
 
-                dbData = new DB_Helper.Data();
+                dbData = new Helpers.DB_Helper.Data();
 
                 // An absent extra yields 0, which is treated as "no session": widgets are prepared
                 // but nothing is requested.

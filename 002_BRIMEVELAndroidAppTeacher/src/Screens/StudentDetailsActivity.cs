@@ -10,7 +10,6 @@ using AndroidX.Fragment.App;
 using AndroidX.RecyclerView.Widget;
 using AndroidX.ViewPager.Widget;
 using BRIMEVEL.AndroidApp.Teacher.Adapters;
-using BRIMEVEL.AndroidApp.Teacher.Adapters.RecyclerViews;
 using BRIMEVEL.AndroidApp.Teacher.Adapters.TabPager;
 using BRIMEVEL.AndroidApp.Teacher.Fragments;
 using BRIMEVEL.AndroidApp.Teacher.Helpers;
@@ -77,7 +76,7 @@ namespace BRIMEVEL.AndroidApp.Teacher.Screens
                 }
             });
 
-            var result = await HttpClientHelper.RequestWebApiAsyncWithProgress(AppConstant.GetStudentScoresWithClasses, RequestTypes.SendDataByDynamic,
+            var result = await HttpClientHelper.RequestWebApiAsync(AppConstant.GetStudentScoresWithClasses, RequestTypes.SendDataByDynamic,
                 postData, null, true);
 
             // On failure nothing is shown; TestIsOnline or Reload retries the whole request.

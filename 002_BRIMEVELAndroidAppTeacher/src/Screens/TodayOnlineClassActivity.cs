@@ -6,7 +6,6 @@ using Android.OS;
 using Android.Widget;
 using AndroidX.Fragment.App;
 using AndroidX.RecyclerView.Widget;
-using BRIMEVEL.AndroidApp.Teacher.AcitivitiesAndFragments;
 using BRIMEVEL.AndroidApp.Teacher.Adapters;
 using BRIMEVEL.AndroidApp.Teacher.Fragments;
 using BRIMEVEL.AndroidApp.Teacher.Helpers;

@@ -14,7 +14,6 @@ using AndroidX.CardView.Widget;
 using AndroidX.Core.Content;
 using AndroidX.Fragment.App;
 using AndroidX.RecyclerView.Widget;
-using BRIMEVEL.AndroidApp.Teacher.AcitivitiesAndFragments;
 using BRIMEVEL.AndroidApp.Teacher.Adapters;
 using BRIMEVEL.AndroidApp.Teacher.Adapters.Teachers;
 using BRIMEVEL.AndroidApp.Teacher.Fragments;

@@ -12,7 +12,6 @@ using Android.Views;
 using Android.Widget;
 using AndroidX.Core.App;
 using AndroidX.Core.Content;
-using BRIMEVEL.AndroidApp.Teacher.AcitivitiesAndFragments;
 using BRIMEVEL.AndroidApp.Teacher.Helpers;
 using BRIMEVEL.AndroidApp.Teacher.Models;
 using Newtonsoft.Json;

@@ -83,7 +83,7 @@ namespace Android.App
 		public event EventHandler DismissEvent;
 		public event EventHandler CancelEvent;
 
-		public void SetTitle(string title) => Title = title;
+		public virtual void SetTitle(string title) => Title = title;
 		public void SetCancelable(bool flag) => Cancelable = flag;
 		public void SetContentView(View view) => Window.DecorView = view;
 		public void SetContentView(int layoutResID) => SetContentView(LayoutInflater.From(Context).Inflate(layoutResID, null, false));
@@ -94,8 +94,11 @@ namespace Android.App
 			if (IsShowing)
 				return;
 			IsShowing = true;
-			(Context as Activity ?? Android.StandIn.Device.Top)?.dialogs.Add(this);
+			((Context as Activity)?.Host ?? Android.StandIn.Device.Top)?.dialogs.Add(this);
+			Shown();
 		}
+
+		partial void Shown();
 
 		public virtual void Dismiss()
 		{

@@ -85,6 +85,7 @@ namespace Android.Content
 		ClearTop = 0x4000000,
 		SingleTop = 0x20000000,
 		NoHistory = 0x40000000,
+		NoAnimation = 0x10000,
 		GrantReadUriPermission = 1,
 	}
 }
@@ -110,37 +111,190 @@ namespace Android.Content.Res
 
 namespace Android.Net
 {
+	/// <summary>
+	/// A URI read the way Android reads it: scheme, authority, path, query and fragment split by
+	/// hand, the host kept in the case it was written in, segments and parameters decoded.
+	/// </summary>
 	public partial class Uri : Java.Lang.Object
 	{
 		readonly string text;
 		protected Uri(string text) { this.text = text; }
 		public static Uri Parse(string uriString) => uriString == null ? null : new Uri(uriString);
-		public static Uri FromFile(Java.IO.File file) => new Uri("file://" + file.AbsolutePath);
-		public string Scheme => text.Contains(":") ? text.Substring(0, text.IndexOf(':')) : null;
-		public string Path => global::System.Uri.TryCreate(text, UriKind.Absolute, out var u) ? global::System.Uri.UnescapeDataString(u.AbsolutePath) : text;
-		public string Host => global::System.Uri.TryCreate(text, UriKind.Absolute, out var u) ? u.Host : null;
+		public static Uri FromFile(Java.IO.File file) => new Uri("file://" + Encode(file.AbsolutePath, "/"));
+
+		/// <summary>Percent-encodes all but letters, digits, "_-!.~'()*" and the allowed characters.</summary>
+		public static string Encode(string s) => Encode(s, null);
+		public static string Encode(string s, string allow)
+		{
+			if (s == null)
+				return null;
+			var sb = new global::System.Text.StringBuilder();
+			foreach (byte b in global::System.Text.Encoding.UTF8.GetBytes(s))
+			{
+				char c = (char)b;
+				if (b < 0x80 && (char.IsAsciiLetterOrDigit(c) || "_-!.~'()*".IndexOf(c) >= 0 || (allow != null && allow.IndexOf(c) >= 0)))
+					sb.Append(c);
+				else
+					sb.Append('%').Append(b.ToString("X2"));
+			}
+			return sb.ToString();
+		}
+
+		public static string Decode(string s) => s == null ? null : global::System.Uri.UnescapeDataString(s);
+
+		int SchemeEnd
+		{
+			get
+			{
+				for (int i = 0; i < text.Length; i++)
+				{
+					char c = text[i];
+					if (c == ':')
+						return i;
+					if (c == '/' || c == '?' || c == '#')
+						return -1;
+				}
+				return -1;
+			}
+		}
+
+		string AfterScheme => text.Substring(SchemeEnd + 1);
+		string WithoutFragment => text.IndexOf('#') is int f && f >= 0 ? text.Substring(0, f) : text;
+
+		public string Scheme => SchemeEnd > 0 ? text.Substring(0, SchemeEnd) : null;
+
+		public string EncodedAuthority
+		{
+			get
+			{
+				var rest = AfterScheme;
+				if (!rest.StartsWith("//"))
+					return null;
+				int end = rest.IndexOfAny(new[] { '/', '?', '#' }, 2);
+				return end < 0 ? rest.Substring(2) : rest.Substring(2, end - 2);
+			}
+		}
+
+		public string Authority => Decode(EncodedAuthority);
+
+		public string Host
+		{
+			get
+			{
+				var authority = EncodedAuthority;
+				if (authority == null)
+					return null;
+				int at = authority.LastIndexOf('@');
+				var host = authority.Substring(at + 1);
+				if (host.StartsWith("["))
+					return Decode(host.Substring(0, host.IndexOf(']') + 1));
+				int colon = host.LastIndexOf(':');
+				return Decode(colon < 0 ? host : host.Substring(0, colon));
+			}
+		}
+
+		public string EncodedPath
+		{
+			get
+			{
+				var rest = AfterScheme;
+				int start = 0;
+				if (rest.StartsWith("//"))
+				{
+					start = rest.IndexOfAny(new[] { '/', '?', '#' }, 2);
+					if (start < 0)
+						return "";
+				}
+				else if (SchemeEnd > 0 && !rest.StartsWith("/"))
+					return null;
+				int end = rest.IndexOfAny(new[] { '?', '#' }, start);
+				return end < 0 ? rest.Substring(start) : rest.Substring(start, end - start);
+			}
+		}
+
+		public string Path => Decode(EncodedPath);
+
+		public global::System.Collections.Generic.IList<string> PathSegments
+		{
+			get
+			{
+				var segments = new global::System.Collections.Generic.List<string>();
+				foreach (var segment in (EncodedPath ?? "").Split('/'))
+					if (segment.Length > 0)
+						segments.Add(Decode(segment));
+				return segments;
+			}
+		}
+
+		public string LastPathSegment => PathSegments is var segments && segments.Count > 0 ? segments[segments.Count - 1] : null;
+
+		public string EncodedQuery
+		{
+			get
+			{
+				var rest = WithoutFragment;
+				int q = rest.IndexOf('?');
+				return q < 0 ? null : rest.Substring(q + 1);
+			}
+		}
+
+		public string Query => Decode(EncodedQuery);
+
+		public string Fragment => text.IndexOf('#') is int f && f >= 0 ? Decode(text.Substring(f + 1)) : null;
+
+		/// <summary>The first value of a query parameter, decoded ('+' reads as a space); null when it is absent.</summary>
+		public string GetQueryParameter(string key)
+		{
+			var query = EncodedQuery;
+			if (query == null)
+				return null;
+			var encodedKey = Encode(key);
+			foreach (var pair in query.Split('&'))
+			{
+				int eq = pair.IndexOf('=');
+				var name = eq < 0 ? pair : pair.Substring(0, eq);
+				if (name == encodedKey)
+					return eq < 0 ? "" : Decode(pair.Substring(eq + 1).Replace('+', ' '));
+			}
+			return null;
+		}
+
+		public Builder BuildUpon() => new Builder(text);
+
 		public override string ToString() => text;
 		public override bool Equals(object obj) => obj is Uri other && other.text == text;
 		public override int GetHashCode() => text.GetHashCode();
-	}
-}
 
-namespace Java.IO
-{
-	public partial class File : Java.Lang.Object
-	{
-		readonly string path;
-		public File(string path) { this.path = path; }
-		public File(string parent, string child) { path = global::System.IO.Path.Combine(parent, child); }
-		public File(File parent, string child) : this(parent.AbsolutePath, child) { }
-		public string AbsolutePath => global::System.IO.Path.GetFullPath(path);
-		public string Path => path;
-		public string Name => global::System.IO.Path.GetFileName(path);
-		public bool Exists() => global::System.IO.File.Exists(path) || global::System.IO.Directory.Exists(path);
-		public bool IsDirectory => global::System.IO.Directory.Exists(path);
-		public long Length() => global::System.IO.File.Exists(path) ? new global::System.IO.FileInfo(path).Length : 0;
-		public bool Mkdirs() { global::System.IO.Directory.CreateDirectory(path); return true; }
-		public bool Delete() { if (global::System.IO.File.Exists(path)) { global::System.IO.File.Delete(path); return true; } return false; }
-		public override string ToString() => path;
+		public sealed partial class Builder : Java.Lang.Object
+		{
+			string beforeQuery;
+			string query;
+			string fragment;
+
+			public Builder() { beforeQuery = ""; }
+
+			internal Builder(string text)
+			{
+				int hash = text.IndexOf('#');
+				if (hash >= 0)
+				{
+					fragment = text.Substring(hash + 1);
+					text = text.Substring(0, hash);
+				}
+				int q = text.IndexOf('?');
+				beforeQuery = q < 0 ? text : text.Substring(0, q);
+				query = q < 0 ? null : text.Substring(q + 1);
+			}
+
+			public Builder AppendQueryParameter(string key, string value)
+			{
+				var pair = Encode(key) + "=" + Encode(value);
+				query = string.IsNullOrEmpty(query) ? pair : query + "&" + pair;
+				return this;
+			}
+
+			public Uri Build() => new Uri(beforeQuery + (query == null ? "" : "?" + query) + (fragment == null ? "" : "#" + fragment));
+			public override string ToString() => Build().ToString();
+		}
 	}
 }

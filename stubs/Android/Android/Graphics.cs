@@ -4,7 +4,7 @@ using System.Globalization;
 
 namespace Android.Graphics
 {
-	public struct Color
+	public partial struct Color
 	{
 		public byte A, R, G, B;
 		public Color(int r, int g, int b, int a = 255) { R = (byte)r; G = (byte)g; B = (byte)b; A = (byte)a; }

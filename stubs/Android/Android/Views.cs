@@ -13,7 +13,10 @@ namespace Android.Views
 
 	public enum WindowFeatures { NoTitle = 1, ActionBar = 8 }
 
-	public interface IViewParent : Android.Runtime.IJavaObject { }
+	public interface IViewParent : Android.Runtime.IJavaObject
+	{
+		IViewParent Parent { get; }
+	}
 
 	public interface IAttributeSet : Android.Runtime.IJavaObject
 	{
@@ -57,17 +60,27 @@ namespace Android.Views
 				return false;
 			var handlers = Click;
 			OnClick();
+			bool handled = handlers != null;
+			ClickListeners(ref handled);
 			handlers?.Invoke(this, EventArgs.Empty);
-			return handlers != null;
+			return handled;
 		}
 
 		internal virtual void OnClick() { }
+		partial void ClickListeners(ref bool handled);
 
+		/// <summary>Raises LongClick; when no handler takes it, a view registered for a context menu opens it.</summary>
 		public bool PerformLongClick()
 		{
 			var handlers = LongClick;
-			handlers?.Invoke(this, new LongClickEventArgs(true));
-			return handlers != null;
+			if (handlers != null)
+			{
+				var e = new LongClickEventArgs(true);
+				handlers(this, e);
+				if (e.Handled)
+					return true;
+			}
+			return Android.StandIn.Device.OpenContextMenu(this);
 		}
 
 		public partial class LongClickEventArgs : EventArgs

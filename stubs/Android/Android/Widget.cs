@@ -24,9 +24,13 @@ namespace Android.Widget
 			set
 			{
 				var before = text;
-				text = value ?? "";
-				if (before != text)
-					TextChanged?.Invoke(this, new Android.Text.TextChangedEventArgs(text));
+				var after = value ?? "";
+				if (before == after)
+					return;
+				TextChanging(before, after);
+				text = after;
+				TextChanged?.Invoke(this, new Android.Text.TextChangedEventArgs(text));
+				TextChangedAfter();
 			}
 		}
 		public string Hint { get; set; }
@@ -40,6 +44,8 @@ namespace Android.Widget
 		public void SetTypeface(Typeface typeface, TypefaceStyle style) => Typeface = typeface;
 
 		public event EventHandler<Android.Text.TextChangedEventArgs> TextChanged;
+		partial void TextChanging(string before, string after);
+		partial void TextChangedAfter();
 
 		public override string ScreenState => "\"" + text + "\"";
 	}
@@ -62,7 +68,9 @@ namespace Android.Widget
 		public ImageView(Context context) : base(context) { }
 		public ImageView(Context context, IAttributeSet attrs) : base(context, attrs) { }
 		public int ImageResource { get; private set; }
-		public void SetImageResource(int resId) => ImageResource = resId;
+		public void SetImageResource(int resId) { ImageResource = resId; ImageResourceSet(resId); }
+		void ImageResourceSetTo(int resId) => ImageResource = resId;
+		partial void ImageResourceSet(int resId);
 	}
 
 	public partial class LinearLayout : ViewGroup

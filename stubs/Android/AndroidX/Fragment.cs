@@ -30,6 +30,8 @@ namespace AndroidX.Fragment.App
 		public string Tag { get; internal set; }
 		public int Id { get; internal set; }
 		public bool IsAdded { get; internal set; }
+		public bool IsDetached { get; internal set; }
+		internal ViewGroup Container { get; set; }
 		public bool IsVisible => IsAdded && View != null && View.Visibility == ViewStates.Visible;
 		internal FragmentManager Manager { get; set; }
 		public FragmentManager FragmentManager => Manager;
@@ -56,13 +58,29 @@ namespace AndroidX.Fragment.App
 		public virtual void OnDestroyView() { }
 		public virtual void OnDestroy() { }
 		public virtual void OnDetach() { }
+
+		/// <summary>The user allows every permission asked for; the answer comes to this fragment on the looper.</summary>
+		public void RequestPermissions(string[] permissions, int requestCode) =>
+			Looper.MainLooper.Post(() => OnRequestPermissionsResult(requestCode, permissions, permissions.Select(p => Android.Content.PM.Permission.Granted).ToArray()));
+		public virtual void OnRequestPermissionsResult(int requestCode, string[] permissions, [Android.Runtime.GeneratedEnum] Android.Content.PM.Permission[] grantResults) { }
 	}
 
 	public partial class DialogFragment : Fragment, IDialogInterfaceOnDismissListener
 	{
 		public Dialog Dialog { get; private set; }
-		public bool Cancelable { get; set; } = true;
+		bool cancelable = true;
 		bool dismissed;
+
+		/// <summary>Whether the back key closes the dialog; set on a shown dialog, it applies to it at once.</summary>
+		public bool Cancelable
+		{
+			get => cancelable;
+			set
+			{
+				cancelable = value;
+				Dialog?.SetCancelable(value);
+			}
+		}
 
 		public virtual Dialog OnCreateDialog(Bundle savedInstanceState) => new Dialog(Activity);
 
@@ -112,7 +130,7 @@ namespace AndroidX.Fragment.App
 		public Fragment FindFragmentById(int id) => fragments.LastOrDefault(f => f.Id == id);
 		public bool ExecutePendingTransactions() { Looper.MainLooper.RunUntilIdle(); return true; }
 
-		internal void Add(Fragment fragment, int containerId, string tag)
+		internal void Add(Fragment fragment, int containerId, string tag, ViewGroup containerView = null)
 		{
 			fragment.Activity = activity;
 			fragment.Manager = this;
@@ -139,18 +157,48 @@ namespace AndroidX.Fragment.App
 			}
 			else
 			{
-				var container = containerId == 0 ? null : activity.FindViewById(containerId) as ViewGroup;
-				var view = fragment.OnCreateView(inflater, container, null);
-				fragment.View = view;
-				if (view != null)
-				{
-					if (container != null && view.Parent == null)
-						container.AddView(view);
-					fragment.OnViewCreated(view, null);
-				}
+				fragment.Container = containerView ?? (containerId == 0 ? null : activity.FindViewById(containerId) as ViewGroup);
+				CreateView(fragment);
 				fragment.OnActivityCreated(null);
 				fragment.OnStart();
 			}
+			fragment.OnResume();
+		}
+
+		void CreateView(Fragment fragment)
+		{
+			var container = fragment.Container;
+			var view = fragment.OnCreateView(LayoutInflater.From(activity), container, null);
+			fragment.View = view;
+			if (view != null)
+			{
+				if (container != null && view.Parent == null)
+					container.AddView(view);
+				fragment.OnViewCreated(view, null);
+			}
+		}
+
+		/// <summary>Takes the fragment's view down; the fragment stays with the manager.</summary>
+		internal void Detach(Fragment fragment)
+		{
+			if (fragment.IsDetached || !fragments.Contains(fragment))
+				return;
+			fragment.OnPause();
+			fragment.OnStop();
+			(fragment.View?.Parent as ViewGroup)?.RemoveView(fragment.View);
+			fragment.OnDestroyView();
+			fragment.View = null;
+			fragment.IsDetached = true;
+		}
+
+		/// <summary>Builds the view of a detached fragment again into its container.</summary>
+		internal void Attach(Fragment fragment)
+		{
+			if (!fragment.IsDetached)
+				return;
+			fragment.IsDetached = false;
+			CreateView(fragment);
+			fragment.OnStart();
 			fragment.OnResume();
 		}
 

@@ -13,6 +13,7 @@ namespace AndroidX.RecyclerView.Widget
 	public partial class RecyclerView : ViewGroup, Android.StandIn.IScreenList
 	{
 		public const int ScrollStateIdle = 0, ScrollStateDragging = 1, ScrollStateSettling = 2;
+		public const int Horizontal = 0, Vertical = 1;
 		public const int RowHeight = 40, DefaultRows = 12;
 
 		Adapter adapter;
@@ -55,7 +56,8 @@ namespace AndroidX.RecyclerView.Widget
 		public LayoutManager GetLayoutManager() => layoutManager;
 		public void AddOnScrollListener(OnScrollListener listener) => scrollListeners.Add(listener);
 		public void RemoveOnScrollListener(OnScrollListener listener) => scrollListeners.Remove(listener);
-		public void SetHasFixedSize(bool hasFixedSize) { }
+		public void SetHasFixedSize(bool hasFixedSize) => HasFixedSize = hasFixedSize;
+		public bool HasFixedSize { get; set; }
 
 		public override void RequestLayout()
 		{
@@ -126,7 +128,7 @@ namespace AndroidX.RecyclerView.Widget
 				holder.Owner = adapter;
 				bound[position] = holder;
 				AddView(holder.ItemView);
-				adapter.OnBindViewHolder(holder, position);
+				adapter.OnBindViewHolder(holder, position, new List<Java.Lang.Object>());
 			}
 		}
 
@@ -149,6 +151,19 @@ namespace AndroidX.RecyclerView.Widget
 		}
 
 		public void SmoothScrollToPosition(int position) => ScrollToPosition(position);
+
+		/// <summary>The bound items of the range are bound again at once: with the payload a partial bind, without one a full one.</summary>
+		internal void ItemsChanged(int start, int count, Java.Lang.Object payload)
+		{
+			Post(() =>
+			{
+				if (layoutPending || adapter == null)
+					return;
+				for (int position = start; position < start + count; position++)
+					if (bound.TryGetValue(position, out var holder))
+						adapter.OnBindViewHolder(holder, position, payload == null ? new List<Java.Lang.Object>() : new List<Java.Lang.Object> { payload });
+			});
+		}
 
 		internal void ItemsInserted(int start, int count)
 		{
@@ -194,19 +209,26 @@ namespace AndroidX.RecyclerView.Widget
 			public abstract int ItemCount { get; }
 			public abstract ViewHolder OnCreateViewHolder(ViewGroup parent, int viewType);
 			public abstract void OnBindViewHolder(ViewHolder holder, int position);
+			/// <summary>A bind with the payloads of the changes since the last one; none means a full bind.</summary>
+			public virtual void OnBindViewHolder(ViewHolder holder, int position, IList<Java.Lang.Object> payloads) => OnBindViewHolder(holder, position);
 			public virtual int GetItemViewType(int position) => 0;
 			public virtual long GetItemId(int position) => -1;
 			public bool HasStableIds { get; set; }
 			public virtual void OnAttachedToRecyclerView(RecyclerView recyclerView) { }
 			public virtual void OnDetachedFromRecyclerView(RecyclerView recyclerView) { }
 
-			public void NotifyDataSetChanged() { foreach (var v in views) { v.knownCount = ItemCount; v.RequestLayout(); } }
-			public void NotifyItemChanged(int position) => NotifyDataSetChanged();
-			public void NotifyItemRangeChanged(int positionStart, int itemCount) => NotifyDataSetChanged();
+			/// <summary>Raised on every change the adapter notifies (a ViewPager2 lays its page out again).</summary>
+			internal event Action Changed;
+
+			public void NotifyDataSetChanged() { foreach (var v in views) { v.knownCount = ItemCount; v.RequestLayout(); } Changed?.Invoke(); }
+			public void NotifyItemChanged(int position) => NotifyItemRangeChanged(position, 1, null);
+			public void NotifyItemChanged(int position, Java.Lang.Object payload) => NotifyItemRangeChanged(position, 1, payload);
+			public void NotifyItemRangeChanged(int positionStart, int itemCount) => NotifyItemRangeChanged(positionStart, itemCount, null);
+			public void NotifyItemRangeChanged(int positionStart, int itemCount, Java.Lang.Object payload) { foreach (var v in views) v.ItemsChanged(positionStart, itemCount, payload); Changed?.Invoke(); }
 			public void NotifyItemInserted(int position) => NotifyItemRangeInserted(position, 1);
-			public void NotifyItemRangeInserted(int positionStart, int itemCount) { foreach (var v in views) v.ItemsInserted(positionStart, itemCount); }
+			public void NotifyItemRangeInserted(int positionStart, int itemCount) { foreach (var v in views) v.ItemsInserted(positionStart, itemCount); Changed?.Invoke(); }
 			public void NotifyItemRemoved(int position) => NotifyItemRangeRemoved(position, 1);
-			public void NotifyItemRangeRemoved(int positionStart, int itemCount) { foreach (var v in views) v.ItemsRemoved(positionStart, itemCount); }
+			public void NotifyItemRangeRemoved(int positionStart, int itemCount) { foreach (var v in views) v.ItemsRemoved(positionStart, itemCount); Changed?.Invoke(); }
 			public void NotifyItemMoved(int fromPosition, int toPosition) => NotifyDataSetChanged();
 		}
 
@@ -239,13 +261,17 @@ namespace AndroidX.RecyclerView.Widget
 	{
 		public const int Vertical = 1, Horizontal = 0;
 		public LinearLayoutManager(Context context) { }
-		public LinearLayoutManager(Context context, int orientation, bool reverseLayout) { Orientation = orientation; }
+		public LinearLayoutManager(Context context, int orientation, bool reverseLayout) { Orientation = orientation; ReverseLayout = reverseLayout; }
 		public int Orientation { get; set; } = Vertical;
+		public bool ReverseLayout { get; set; }
+		/// <summary>Whether the items run right to left.</summary>
+		protected virtual bool IsLayoutRTL => false;
 	}
 
 	public partial class GridLayoutManager : LinearLayoutManager
 	{
 		public GridLayoutManager(Context context, int spanCount) : base(context) { SpanCount = spanCount; }
+		public GridLayoutManager(Context context, int spanCount, int orientation, bool reverseLayout) : base(context, orientation, reverseLayout) { SpanCount = spanCount; }
 		public int SpanCount { get; set; }
 		internal SpanSizeLookup Lookup { get; private set; }
 		public void SetSpanSizeLookup(SpanSizeLookup lookup) => Lookup = lookup;

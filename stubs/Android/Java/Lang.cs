@@ -6,7 +6,7 @@ using Android.Runtime;
 
 namespace Java.Lang
 {
-	public class Object : IJavaObject, IDisposable
+	public partial class Object : IJavaObject, IDisposable
 	{
 		static long lastHandle;
 		static readonly Dictionary<IntPtr, Object> peers = new Dictionary<IntPtr, Object>();
@@ -101,7 +101,7 @@ namespace Java.Lang
 		public override int GetHashCode() => Value?.GetHashCode() ?? 0;
 	}
 
-	public sealed class String : Boxed<string>
+	public sealed partial class String : Boxed<string>
 	{
 		public String(string value) : base(value) { }
 		public override string ToString() => Value;
@@ -125,20 +125,20 @@ namespace Java.Lang
 		public bool BooleanValue() => Value;
 	}
 
-	public class Throwable : System.Exception
+	public partial class Throwable : System.Exception
 	{
 		public Throwable() { }
 		public Throwable(string message) : base(message) { }
 		public Throwable(string message, System.Exception inner) : base(message, inner) { }
 	}
 
-	public class Exception : Throwable
+	public partial class Exception : Throwable
 	{
 		public Exception() { }
 		public Exception(string message) : base(message) { }
 	}
 
-	public class RuntimeException : Exception
+	public partial class RuntimeException : Exception
 	{
 		public RuntimeException() { }
 		public RuntimeException(string message) : base(message) { }

@@ -30,7 +30,7 @@ namespace Android.StandIn
 		/// <summary>The app's data folder on this device (its files, preferences, pictures).</summary>
 		public static string DataDir
 		{
-			get => dataDir ??= System.IO.Path.Combine(System.IO.Path.GetTempPath(), "standin-" + PackageName + "-" + Environment.ProcessId);
+			get => dataDir ??= System.IO.Path.Combine(System.IO.Path.GetTempPath(), "standin-" + PackageName + "-" + System.Environment.ProcessId);
 			set => dataDir = value;
 		}
 		public static IReadOnlyList<Activity> Activities => stack;
@@ -51,14 +51,22 @@ namespace Android.StandIn
 		{
 			stack.Clear();
 			Looper.MainLooper.Clear();
+			ResetExtras();
 		}
 
 		internal static void StartActivity(Context from, Intent intent, int? requestCode)
 		{
-			var type = intent.Component ?? throw new ActivityNotFoundException("No Activity found to handle " + intent.Action);
-			var caller = from as Activity;
+			var caller = (from as Activity)?.Host;
+			var type = intent.Component ?? ResolveImplicit(intent);
+			if (type == null)
+			{
+				StartOutside(caller, intent, requestCode);
+				return;
+			}
 			Looper.MainLooper.Post(() =>
 			{
+				if (ClearFor(type, intent))
+					return;
 				var previous = Top;
 				previous?.OnPause();
 				var activity = (Activity)Activator.CreateInstance(type);
@@ -66,6 +74,8 @@ namespace Android.StandIn
 				activity.Caller = caller;
 				activity.RequestCodeFromCaller = requestCode ?? -1;
 				stack.Add(activity);
+				if (Android.App.Application.Context != null)
+					activity.AttachTo(Android.App.Application.Context);
 				activity.OnCreate(null);
 				activity.OnStart();
 				activity.OnResume();
@@ -209,6 +219,7 @@ namespace Android.StandIn
 				if (dialog.Window.DecorView != null)
 					Print(dialog.Window.DecorView, 1, sb);
 			}
+			ScreenExtras(sb);
 			return sb.ToString();
 		}
 

@@ -25,6 +25,15 @@ namespace Android.StandIn
 	{
 		static Dictionary<string, Type> viewTypes;
 		static readonly string[] simpleNamespaces = { "Android.Widget", "Android.Views", "Android.Webkit", "Android.Widget.Inline" };
+		/// <summary>Libraries whose Java package differs from their C# namespace.</summary>
+		static readonly Dictionary<string, string> javaPackages = new Dictionary<string, string>
+		{
+			{ "de.hdodenhof.circleimageview.", "Refractored.Controls." },
+			{ "com.github.chrisbanes.photoview.", "ImageViews.Photo." },
+			{ "me.relex.circleindicator.", "Me.Relex.CircleIndicatorLib." },
+			{ "com.github.mikephil.charting.", "MikePhil.Charting." },
+			{ "com.github.clans.fab.", "Clans.Fab." },
+		};
 
 		static Type ViewType(string tag)
 		{
@@ -51,6 +60,9 @@ namespace Android.StandIn
 				return type;
 			if (tag.StartsWith("com.") && types.TryGetValue(tag.Substring(4), out type))
 				return type;
+			foreach (var package in javaPackages)
+				if (tag.StartsWith(package.Key) && types.TryGetValue(package.Value + tag.Substring(package.Key.Length), out type))
+					return type;
 			throw new InvalidOperationException("Binary XML file: Error inflating class " + tag);
 		}
 

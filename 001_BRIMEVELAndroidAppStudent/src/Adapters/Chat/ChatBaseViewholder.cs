@@ -436,7 +436,7 @@ namespace BRIMEVEL.AndroidApp.Student.Adapters.Chat
 			});
 		}
 
-		private long GetOGGDuration(string localFile)
+		internal long GetOGGDuration(string localFile)
 		{
 			try
 			{

@@ -62,7 +62,7 @@ namespace BRIMEVEL.AndroidApp.Student.Adapters.Chat
         /// Static, so one player is shared by every adapter instance. Dispose tears it down for all
         /// of them.
         /// </summary>
-        public static AudioPlayer audioPlayer;
+        public static Screens.ChatRoom.AudioPlayer audioPlayer;
         /// <summary>
         /// Static flag that any adapter sets. The constructor resets it to false and Dispose sets
         /// it to true, so it only reflects the most recently created or disposed adapter.

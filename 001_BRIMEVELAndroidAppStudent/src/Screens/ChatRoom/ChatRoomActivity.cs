@@ -29,7 +29,7 @@ using Android.Net;
 
 namespace BRIMEVEL.AndroidApp.Student.Screens.ChatRoom
 {
-    [Activity(ScreenOrientation =ScreenOrientation.Portrait, Theme = "@style/AppTheme.NoActionBar", Exported = false)]
+    [Activity(ScreenOrientation =Android.Content.PM.ScreenOrientation.Portrait, Theme = "@style/AppTheme.NoActionBar", Exported = false)]
     public class ChatRoomActivity : BaseActivity, MyFirebaseMessagingService.IChatMessage, AudioRecordView.RecordingListener, IAttachmentOptions, Android.Media.MediaScannerConnection.IOnScanCompletedListener
     {
 

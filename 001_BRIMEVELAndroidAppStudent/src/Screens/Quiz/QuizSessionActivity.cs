@@ -11,7 +11,6 @@ using AndroidX.RecyclerView.Widget;
 using BRIMEVEL.AndroidApp.Student.Adapters.Quiz;
 using BRIMEVEL.AndroidApp.Student.Helpers;
 using BRIMEVEL.AndroidApp.Student.Models;
-using BRIMEVEL.AndroidApp.Student.Models.Filter;
 using BRIMEVEL.AndroidApp.Student.Models.Quiz;
 using BRIMEVEL.AndroidApp.Student.Widgets;
 using Newtonsoft.Json;

@@ -75,7 +75,7 @@ namespace BRIMEVEL.AndroidApp.Student.Screens.Quiz
             InitRequestsAsync();
         }
 
-        protected override void OnActivityResult(int requestCode, [GeneratedEnum] Result resultCode, Intent data)
+        protected override void OnActivityResult(int requestCode, [GeneratedEnum] Android.App.Result resultCode, Intent data)
         {
             base.OnActivityResult(requestCode, resultCode, data);
             // A cancelled or failed picker leaves the current course or class selection unchanged.

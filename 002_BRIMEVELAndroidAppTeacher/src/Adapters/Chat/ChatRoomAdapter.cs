@@ -10,9 +10,9 @@ using Android.Widget;
 using AndroidX.RecyclerView.Widget;
 using BRIMEVEL.AndroidApp.Teacher.Database;
 using BRIMEVEL.AndroidApp.Teacher.Helpers;
+using BRIMEVEL.AndroidApp.Teacher.Models;
 using BRIMEVEL.AndroidApp.Teacher.Models.ChatRoom;
 using BRIMEVEL.AndroidApp.Teacher.Screens.ChatRoom;
-using Models;
 
 namespace BRIMEVEL.AndroidApp.Teacher.Adapters.Chat
 {
@@ -38,7 +38,7 @@ namespace BRIMEVEL.AndroidApp.Teacher.Adapters.Chat
 
         public long UploadLocalId;
 
-        public static AudioPlayer audioPlayer;
+        public static Screens.ChatRoom.AudioPlayer audioPlayer;
 
         public static bool Disposed;
 

@@ -8,14 +8,12 @@ using AndroidX.RecyclerView.Widget;
 using Google.Android.Material.TextField;
 using Java.Lang;
 using BRIMEVEL.AndroidApp.Teacher.Adapters.Chat;
-using BRIMEVEL.AndroidApp.Teacher.Context;
 using BRIMEVEL.AndroidApp.Teacher.Database;
 using BRIMEVEL.AndroidApp.Teacher.Helpers;
 using BRIMEVEL.AndroidApp.Teacher.Models;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Models;
 using Exception = System.Exception;
 
 namespace BRIMEVEL.AndroidApp.Teacher.Screens.ChatRoom

@@ -20,7 +20,6 @@ using BRIMEVEL.AndroidApp.Teacher.Models;
 using BRIMEVEL.AndroidApp.Teacher.Models.ChatRoom;
 using BRIMEVEL.AndroidApp.Teacher.Widgets;
 using Newtonsoft.Json;
-using ContactModel = global::Models.ContactModel;
 
 namespace BRIMEVEL.AndroidApp.Teacher.Screens.ChatRoom
 {

@@ -138,10 +138,11 @@ public class ManageFilesActivity : BaseActivity
     {
         var model = new
         {
-            SessionFileFolderId = int.Parse(SelectedSession.Id)
+            SessionFileFolderId = int.Parse(SelectedSession.Id),
+            FolderTitle = SelectedSession.FolderTitle
         };
 
-        var result = await Utils.Communication.AppTeacherGetFilesOfSessionFileFolderAsync(model, null, null);
+        var result = await Utils.Communication.AppTeacherGetFilesOfSessionFileFolderAsync(model);
 
         if (result.Success == true)
         {
@@ -157,14 +158,14 @@ public class ManageFilesActivity : BaseActivity
 
     private async Task GetOnlineTrainingFilesAsync()
     {
-        File file = new Models.File
+        var file = new
         {
             TeacherId = Helpers.Configs.TeacherId,
             ClassId = SelectedSession.ClassId,
-            SpecialModelName = Helpers.Enums.SpecialModelName.OnlineTraining
+            EducationalCalendarId = SelectedSession.EducationalCalendarId
         };
 
-        var result = await Utils.Communication.AppTeacherGetFilesAsync(file, null, null);
+        var result = await Utils.Communication.AppTeacherGetFilesAsync(file);
         if (result.Success == true)
         {
             files = result.Files;
@@ -193,7 +194,7 @@ public class ManageFilesActivity : BaseActivity
             EducationalCalendarFileId = int.Parse(SelectedSession.Id)
         };
 
-        var result = await Utils.Communication.AppTeacherGetFilesBySessionNumberAsync(model, null, null);
+        var result = await Utils.Communication.AppTeacherGetFilesBySessionNumberAsync(model);
 
         if (result.Success == true)
         {
@@ -288,7 +289,7 @@ public class ManageFilesActivity : BaseActivity
 
         rvFiles.SetAdapter(sessionAdapter);
 
-        Utils.ShowHideViewWithAnimation(mainForm, progressBar, true, false, duration: 333);
+        Utils.ShowHideViewWithAnimation(mainForm, progressBar, true, false, dur: 333);
     }
 
     public override void OnBackPressed()

@@ -50,7 +50,7 @@ public class ManageFilesClassesActivity : BaseActivity
             TeacherId = Configs.TeacherId,
         };
 
-        var result = await Utils.Communication.AppTeacherGetClassesAsync(model, null, null);
+        var result = await Utils.Communication.AppTeacherGetClassesAsync(model);
 
         if (result.Success == true)
         {
@@ -75,7 +75,7 @@ public class ManageFilesClassesActivity : BaseActivity
         classesAdapter.OnClick += Class_OnClick;
         rv.SetAdapter(classesAdapter);
 
-        Utils.ShowHideViewWithAnimation(rv, progressBar, true, false, duration: 333);
+        Utils.ShowHideViewWithAnimation(rv, progressBar, true, false, dur: 333);
     }
 
 

@@ -49,7 +49,7 @@ public class ManageFilesSessionsActivity : BaseActivity
             ClassId = SelectedClass.ClassId
         };
 
-        var result = await Utils.Communication.AppTeacherGetSessionsAsync(model, null, null);
+        var result = await Utils.Communication.AppTeacherGetSessionsAsync(model);
 
         if (result.Success == true)
         {
@@ -126,7 +126,7 @@ public class ManageFilesSessionsActivity : BaseActivity
         adapter.OnClick += Session_OnClick;
         rv.SetAdapter(adapter);
 
-        Utils.ShowHideViewWithAnimation(rv, progressBar, true, false, duration: 333);
+        Utils.ShowHideViewWithAnimation(rv, progressBar, true, false, dur: 333);
     }
 
 

@@ -9,13 +9,9 @@ using System.Collections.Generic;
 using BRIMEVEL.AndroidApp.Teacher.Adapters;
 using BRIMEVEL.AndroidApp.Teacher.Helpers;
 using BRIMEVEL.AndroidApp.Teacher.Models;
-using BRIMEVEL.AndroidApp.Teacher.Screens.AcademicPeriodTerm.Details;
-using BRIMEVEL.AndroidApp.Teacher.Screens.Common.AcademicTerm.Details.Fragments;
-using BRIMEVEL.AndroidApp.Teacher.Screens.Common.AcademicTerm.Details.Fragments.AcademicTermFragments;
 using BRIMEVEL.AndroidApp.Teacher.Screens.OfflineClass.Fragment;
 using BRIMEVEL.AndroidApp.Teacher.Widgets;
 using Newtonsoft.Json;
-using static BRIMEVEL.AndroidApp.Teacher.Screens.OfflineClass.Fragment.AcademicTermRegisterLearnerListFrag;
 using Android.Content;
 using BRIMEVEL.AndroidApp.Teacher.Screens.ChatRoom;
 using BRIMEVEL.AndroidApp.Teacher.Models.OfflineClass.CalendarModel;
@@ -25,7 +21,6 @@ using AndroidX.ViewPager.Widget;
 using AndroidX.Fragment.App;
 using AndroidX.CardView.Widget;
 using Google.Android.Material.Tabs;
-using BRIMEVEL.AndroidApp.Teacher.Screens.AcademicPeriodTerm.Details.Fragment;
 using Google.Android.Material.FloatingActionButton;
 
 namespace BRIMEVEL.AndroidApp.Teacher.Screens.OfflineClass

@@ -1,0 +1,501 @@
+// Stand-in for the rest of Android.Views: the view's position, focus, listeners and touch, its
+// property animator (the end action runs on the main looper once the duration has passed on the
+// virtual clock), menus inflated from the app's menu XML (the device chooses their items), the
+// window's insets and flags, and the input types of a key event.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Android.Content;
+using Android.Graphics;
+using Android.Graphics.Drawables;
+
+namespace Android.Views
+{
+	public enum LayoutDirection { Ltr = 0, Rtl = 1, Inherit = 2, Locale = 3 }
+
+	public enum TextAlignment { Inherit = 0, Gravity = 1, TextStart = 2, TextEnd = 3, Center = 4, ViewStart = 5, ViewEnd = 6 }
+
+	public enum FocusSearchDirection { Backward = 1, Forward = 2, Left = 17, Up = 33, Right = 66, Down = 130 }
+
+	public enum MotionEventActions { Down = 0, Up = 1, Move = 2, Cancel = 3, Outside = 4 }
+
+	public enum Keycode { Back = 4, Enter = 66, Del = 67 }
+
+	public enum KeyEventActions { Down = 0, Up = 1 }
+
+	[Flags]
+	public enum SoftInput { StateUnspecified = 0, StateHidden = 2, StateAlwaysHidden = 3, StateVisible = 4, StateAlwaysVisible = 5, AdjustResize = 16, AdjustPan = 32, AdjustNothing = 48 }
+
+	[Flags]
+	public enum WindowManagerFlags { DimBehind = 2, NotFocusable = 8, NotTouchModal = 32, KeepScreenOn = 128, LayoutNoLimits = 512, Fullscreen = 1024, Secure = 8192, TranslucentStatus = 67108864, DrawsSystemBarBackgrounds = int.MinValue }
+
+	public partial class View
+	{
+		float x, y;
+		bool focused;
+		ViewPropertyAnimator animator;
+
+		public float Rotation { get; set; }
+		public float ScaleX { get; set; } = 1;
+		public float ScaleY { get; set; } = 1;
+		public float TranslationX { get; set; }
+		public float TranslationY { get; set; }
+		public float Elevation { get; set; }
+		public bool Selected { get; set; }
+		public bool Activated { get; set; }
+		public bool Focusable { get; set; } = true;
+		public bool FocusableInTouchMode { get; set; }
+		public bool LongClickable { get; set; } = true;
+		public bool IsShown => Visibility == ViewStates.Visible && (Parent as View)?.IsShown != false;
+		public bool IsFocused => focused;
+		public bool HasFocus => focused;
+		public LayoutDirection LayoutDirection { get; set; }
+		public TextAlignment TextAlignment { get; set; }
+		public string ContentDescription { get; set; }
+		public Android.Content.Res.Resources Resources => Context.Resources;
+		public View RootView => Parent is View parent ? parent.RootView : this;
+		/// <summary>The window's token while the view is on the screen.</summary>
+		public Android.OS.IBinder WindowToken => IsAttachedToWindow ? Android.OS.Binder.Window : null;
+		public bool IsAttachedToWindow => Android.StandIn.Device.IsOnScreen(this);
+		public Animations.Animation Animation { get; private set; }
+		public int Left { get; private set; }
+		public int Top { get; private set; }
+
+		public float GetX() => x + TranslationX;
+		public float GetY() => y + TranslationY;
+		public void SetX(float value) => x = value - TranslationX;
+		public void SetY(float value) => y = value - TranslationY;
+
+		public event EventHandler<FocusChangeEventArgs> FocusChange;
+		public event EventHandler<TouchEventArgs> Touch;
+		public event EventHandler<KeyEventArgs> KeyPress;
+
+		IOnClickListener clickListener;
+		IOnTouchListener touchListener;
+
+		public void SetOnClickListener(IOnClickListener l) => clickListener = l;
+		public void SetOnTouchListener(IOnTouchListener l) => touchListener = l;
+		partial void ClickListeners(ref bool handled)
+		{
+			if (clickListener != null)
+			{
+				clickListener.OnClick(this);
+				handled = true;
+			}
+		}
+
+		/// <summary>A touch reaches the touch listener, then the Touch handlers.</summary>
+		public bool DispatchTouchEvent(MotionEvent e)
+		{
+			if (touchListener != null && touchListener.OnTouch(this, e))
+				return true;
+			var handlers = Touch;
+			if (handlers == null)
+				return false;
+			var args = new TouchEventArgs(true, e);
+			handlers(this, args);
+			return args.Handled;
+		}
+
+		public bool RequestFocus()
+		{
+			if (!Focusable || Visibility != ViewStates.Visible)
+				return false;
+			var activity = Android.StandIn.Device.Top;
+			var old = activity?.Focused;
+			if (old == this)
+				return true;
+			if (old != null)
+				old.SetFocused(false);
+			if (activity != null)
+				activity.Focused = this;
+			SetFocused(true);
+			return true;
+		}
+
+		public void ClearFocus()
+		{
+			if (!focused)
+				return;
+			var activity = Android.StandIn.Device.Top;
+			if (activity?.Focused == this)
+				activity.Focused = null;
+			SetFocused(false);
+		}
+
+		internal void SetFocused(bool value)
+		{
+			focused = value;
+			FocusChange?.Invoke(this, new FocusChangeEventArgs(true, value));
+		}
+
+		public ViewPropertyAnimator Animate() => animator ??= new ViewPropertyAnimator(this);
+
+		/// <summary>Starts the animation: its start now, its end after its duration on the main looper (an endless one never ends).</summary>
+		public void StartAnimation(Animations.Animation animation)
+		{
+			Animation = animation;
+			animation.Run(this);
+		}
+
+		public void ClearAnimation()
+		{
+			Animation?.Cancel();
+			Animation = null;
+		}
+
+		public void SetBackgroundDrawable(Drawable d) => Background = d;
+		public void SetLayerType(LayerType layerType, Paint paint) { }
+		public void SetMinimumHeight(int minHeight) { }
+		public void SetMinimumWidth(int minWidth) { }
+		public void GetLocationOnScreen(int[] outLocation) { outLocation[0] = (int)GetX(); outLocation[1] = (int)GetY(); }
+		public void GetWindowVisibleDisplayFrame(Rect outRect) { outRect.Left = 0; outRect.Top = 0; outRect.Right = Display.WidthPixels; outRect.Bottom = Display.HeightPixels; }
+		public void Measure(int widthMeasureSpec, int heightMeasureSpec) { }
+		public bool PerformHapticFeedback(FeedbackConstants feedbackConstant) => true;
+		public void BringToFront() { }
+		public void RequestDisallowInterceptTouchEvent(bool disallowIntercept) { }
+
+		public partial class FocusChangeEventArgs : EventArgs
+		{
+			public FocusChangeEventArgs(bool handled, bool hasFocus) { Handled = handled; HasFocus = hasFocus; }
+			public bool Handled { get; set; }
+			public bool HasFocus { get; }
+		}
+
+		public partial class TouchEventArgs : EventArgs
+		{
+			public TouchEventArgs(bool handled, MotionEvent e) { Handled = handled; Event = e; }
+			public bool Handled { get; set; }
+			public MotionEvent Event { get; }
+		}
+
+		public partial class KeyEventArgs : EventArgs
+		{
+			public KeyEventArgs(bool handled, Keycode keyCode, KeyEvent e) { Handled = handled; KeyCode = keyCode; Event = e; }
+			public bool Handled { get; set; }
+			public Keycode KeyCode { get; }
+			public KeyEvent Event { get; }
+		}
+
+		public interface IOnClickListener : Android.Runtime.IJavaObject
+		{
+			void OnClick(View v);
+		}
+
+		public interface IOnTouchListener : Android.Runtime.IJavaObject
+		{
+			bool OnTouch(View v, MotionEvent e);
+		}
+	}
+
+	public enum LayerType { None = 0, Software = 1, Hardware = 2 }
+
+	public enum FeedbackConstants { LongPress = 0, VirtualKey = 1, KeyboardTap = 3 }
+
+	public partial class ViewGroup
+	{
+		public Animations.LayoutAnimationController LayoutAnimation { get; set; }
+		public void ScheduleLayoutAnimation() { }
+		public DescendantFocusability DescendantFocusability { get; set; }
+	}
+
+	public enum DescendantFocusability { BeforeDescendants = 131072, AfterDescendants = 262144, BlockDescendants = 393216 }
+
+	public partial class MotionEvent : Java.Lang.Object
+	{
+		MotionEvent(MotionEventActions action, float x, float y) { Action = action; RawX = x; RawY = y; }
+		public static MotionEvent Obtain(long downTime, long eventTime, MotionEventActions action, float x, float y, int metaState) => new MotionEvent(action, x, y);
+		public MotionEventActions Action { get; }
+		public MotionEventActions ActionMasked => Action;
+		public float RawX { get; }
+		public float RawY { get; }
+		public float GetX() => RawX;
+		public float GetY() => RawY;
+	}
+
+	public partial class KeyEvent : Java.Lang.Object
+	{
+		public KeyEvent(KeyEventActions action, Keycode code) { Action = action; KeyCode = code; }
+		public KeyEventActions Action { get; }
+		public Keycode KeyCode { get; }
+	}
+
+	/// <summary>The property animator of one view: values are set when the animation ends, after its duration on the virtual clock; start and end actions run on the main looper.</summary>
+	public partial class ViewPropertyAnimator : Java.Lang.Object
+	{
+		readonly View view;
+		long duration = 300, startDelay;
+		readonly List<Action<View>> changes = new List<Action<View>>();
+		Java.Lang.IRunnable startAction, endAction;
+		int generation;
+
+		internal ViewPropertyAnimator(View view) { this.view = view; }
+
+		ViewPropertyAnimator Change(Action<View> change)
+		{
+			if (changes.Count == 0)
+				view.Post(Start);
+			changes.Add(change);
+			return this;
+		}
+
+		public ViewPropertyAnimator Alpha(float value) => Change(v => v.Alpha = value);
+		public ViewPropertyAnimator AlphaBy(float value) => Change(v => v.Alpha += value);
+		public ViewPropertyAnimator ScaleX(float value) => Change(v => v.ScaleX = value);
+		public ViewPropertyAnimator ScaleY(float value) => Change(v => v.ScaleY = value);
+		public ViewPropertyAnimator ScaleXBy(float value) => Change(v => v.ScaleX += value);
+		public ViewPropertyAnimator ScaleYBy(float value) => Change(v => v.ScaleY += value);
+		public ViewPropertyAnimator TranslationX(float value) => Change(v => v.TranslationX = value);
+		public ViewPropertyAnimator TranslationY(float value) => Change(v => v.TranslationY = value);
+		public ViewPropertyAnimator Rotation(float value) => Change(v => v.Rotation = value);
+		public ViewPropertyAnimator X(float value) => Change(v => v.SetX(value));
+		public ViewPropertyAnimator Y(float value) => Change(v => v.SetY(value));
+		public ViewPropertyAnimator SetDuration(long value) { duration = value; return this; }
+		public ViewPropertyAnimator SetStartDelay(long value) { startDelay = value; return this; }
+		public ViewPropertyAnimator SetInterpolator(Java.Lang.Object interpolator) => this;
+		public ViewPropertyAnimator WithLayer() => this;
+		public ViewPropertyAnimator WithStartAction(Java.Lang.IRunnable runnable) { startAction = runnable; return this; }
+		public ViewPropertyAnimator WithEndAction(Java.Lang.IRunnable runnable) { endAction = runnable; return this; }
+
+		/// <summary>Runs the animation set up so far (at once when called, else on the next turn of the looper).</summary>
+		public void Start()
+		{
+			if (changes.Count == 0 && startAction == null && endAction == null)
+				return;
+			var run = changes.ToList();
+			var onStart = startAction;
+			var onEnd = endAction;
+			changes.Clear();
+			startAction = null;
+			endAction = null;
+			int mine = generation;
+			var looper = Android.OS.Looper.MainLooper;
+			looper.Post(() =>
+			{
+				onStart?.Run();
+				looper.Post(() =>
+				{
+					if (mine != generation)
+						return;
+					foreach (var change in run)
+						change(view);
+					onEnd?.Run();
+				}, duration);
+			}, startDelay);
+		}
+
+		/// <summary>Stops what is pending: its values are not set and its end action does not run.</summary>
+		public void Cancel()
+		{
+			changes.Clear();
+			startAction = null;
+			endAction = null;
+			generation++;
+		}
+	}
+
+	/// <summary>A menu built by MenuInflater or by code; the device chooses an item by its id name or title.</summary>
+	public interface IMenu : Android.Runtime.IJavaObject
+	{
+		IMenuItem Add(int groupId, int itemId, int order, string title);
+		IMenuItem Add(string title);
+		IMenuItem FindItem(int id);
+		IMenuItem GetItem(int index);
+		int Size();
+		bool HasVisibleItems { get; }
+		void Clear();
+		void RemoveItem(int id);
+	}
+
+	public interface IMenuItem : Android.Runtime.IJavaObject
+	{
+		int ItemId { get; }
+		int GroupId { get; }
+		int Order { get; }
+		string TitleFormatted { get; }
+		IMenuItem SetTitle(string title);
+		IMenuItem SetTitle(int title);
+		bool IsVisible { get; }
+		IMenuItem SetVisible(bool visible);
+		bool IsEnabled { get; }
+		IMenuItem SetEnabled(bool enabled);
+		bool IsChecked { get; }
+		IMenuItem SetChecked(bool @checked);
+		IMenuItem SetIcon(int iconRes);
+		ISubMenu SubMenu { get; }
+		bool HasSubMenu { get; }
+	}
+
+	public interface ISubMenu : IMenu { }
+
+	public interface IContextMenu : IMenu
+	{
+		IContextMenu SetHeaderTitle(string title);
+	}
+
+	public interface IContextMenuContextMenuInfo : Android.Runtime.IJavaObject { }
+
+	/// <summary>A menu's items, in order; a submenu is a menu of its own.</summary>
+	internal partial class Menu : Java.Lang.Object, IContextMenu, ISubMenu
+	{
+		readonly Context context;
+		internal readonly List<MenuItem> items = new List<MenuItem>();
+		public Menu(Context context) { this.context = context; }
+		public string HeaderTitle { get; private set; }
+
+		public IMenuItem Add(int groupId, int itemId, int order, string title)
+		{
+			var item = new MenuItem(context, groupId, itemId, order, title);
+			int index = items.FindLastIndex(i => i.Order <= order);
+			items.Insert(index + 1, item);
+			return item;
+		}
+
+		public IMenuItem Add(string title) => Add(0, 0, 0, title);
+		public IMenuItem FindItem(int id) => items.FirstOrDefault(i => i.ItemId == id) ?? items.Where(i => i.HasSubMenu).Select(i => i.SubMenu.FindItem(id)).FirstOrDefault(i => i != null);
+		public IMenuItem GetItem(int index) => items[index];
+		public int Size() => items.Count;
+		public bool HasVisibleItems => items.Any(i => i.IsVisible);
+		public void Clear() => items.Clear();
+		public void RemoveItem(int id) => items.RemoveAll(i => i.ItemId == id);
+		public IContextMenu SetHeaderTitle(string title) { HeaderTitle = title; return this; }
+
+		/// <summary>The visible item whose id name or title is the given text, looking into submenus too.</summary>
+		internal MenuItem Choose(string text)
+		{
+			foreach (var item in items.Where(i => i.IsVisible))
+			{
+				if (item.TitleFormatted == text || (item.ItemId != 0 && Android.StandIn.ResourceTable.NameOf(item.ItemId) == text))
+					return item;
+				if (item.HasSubMenu && ((Menu)item.SubMenu).Choose(text) is MenuItem inner)
+					return inner;
+			}
+			return null;
+		}
+
+		/// <summary>The menu as the screen shows it: one item a line, submenus indented.</summary>
+		internal void Print(System.Text.StringBuilder sb, int depth)
+		{
+			foreach (var item in items.Where(i => i.IsVisible))
+			{
+				var id = item.ItemId != 0 ? Android.StandIn.ResourceTable.NameOf(item.ItemId) : null;
+				sb.Append(' ', depth * 2).Append(id != null ? id + " " : "").Append('"').Append(item.TitleFormatted).Append('"').Append(item.IsEnabled ? "" : " (disabled)").Append(item.IsChecked ? " (checked)" : "").Append('\n');
+				if (item.HasSubMenu)
+					((Menu)item.SubMenu).Print(sb, depth + 1);
+			}
+		}
+	}
+
+	internal partial class MenuItem : Java.Lang.Object, IMenuItem
+	{
+		readonly Context context;
+		public MenuItem(Context context, int groupId, int itemId, int order, string title) { this.context = context; GroupId = groupId; ItemId = itemId; Order = order; TitleFormatted = title; }
+		public int ItemId { get; }
+		public int GroupId { get; }
+		public int Order { get; }
+		public string TitleFormatted { get; private set; }
+		public IMenuItem SetTitle(string title) { TitleFormatted = title; return this; }
+		public IMenuItem SetTitle(int title) => SetTitle(context.GetString(title));
+		public bool IsVisible { get; private set; } = true;
+		public IMenuItem SetVisible(bool visible) { IsVisible = visible; return this; }
+		public bool IsEnabled { get; private set; } = true;
+		public IMenuItem SetEnabled(bool enabled) { IsEnabled = enabled; return this; }
+		public bool IsChecked { get; private set; }
+		public IMenuItem SetChecked(bool @checked) { IsChecked = @checked; return this; }
+		public int Icon { get; private set; }
+		public IMenuItem SetIcon(int iconRes) { Icon = iconRes; return this; }
+		public ISubMenu SubMenu { get; internal set; }
+		public bool HasSubMenu => SubMenu != null;
+	}
+
+	/// <summary>Builds a menu from the app's menu XML: each item with its id, title, order, visibility and submenu.</summary>
+	public partial class MenuInflater : Java.Lang.Object
+	{
+		readonly Context context;
+		public MenuInflater(Context context) { this.context = context; }
+
+		public void Inflate(int menuRes, IMenu menu)
+		{
+			var document = Android.StandIn.ResourceTable.Xml(menuRes) ?? throw new Android.Content.Res.Resources.NotFoundException("Resource ID #0x" + menuRes.ToString("x"));
+			Fill(document.Root, (Menu)menu, 0);
+		}
+
+		void Fill(System.Xml.Linq.XElement element, Menu menu, int groupId)
+		{
+			foreach (var child in element.Elements())
+			{
+				var attrs = new Android.StandIn.AttributeSet(child);
+				if (child.Name.LocalName == "group")
+				{
+					Fill(child, menu, Android.StandIn.ResourceTable.IdOfReference(attrs.Android("id")));
+					continue;
+				}
+				if (child.Name.LocalName != "item")
+					continue;
+				int order = int.TryParse(attrs.Android("orderInCategory"), out var o) ? o : 0;
+				var item = (MenuItem)menu.Add(groupId, Android.StandIn.ResourceTable.IdOfReference(attrs.Android("id")), order, Android.StandIn.ResourceTable.Resolve(attrs.Android("title")));
+				item.SetVisible(attrs.Android("visible") != "false");
+				item.SetEnabled(attrs.Android("enabled") != "false");
+				item.SetChecked(attrs.Android("checked") == "true");
+				item.SetIcon(Android.StandIn.ResourceTable.IdOfReference(attrs.Android("icon")));
+				var sub = child.Element("menu");
+				if (sub != null)
+				{
+					var subMenu = new Menu(context);
+					Fill(sub, subMenu, 0);
+					item.SubMenu = subMenu;
+				}
+			}
+		}
+	}
+
+	public partial class Window
+	{
+		public const int IdAndroidContent = Android.Resource.Id.Content;
+		public SoftInput SoftInputMode { get; private set; }
+		public WindowManagerFlags Flags { get; private set; }
+		public void SetSoftInputMode(SoftInput mode) => SoftInputMode = mode;
+		public void AddFlags(WindowManagerFlags flags) => Flags |= flags;
+		public void ClearFlags(WindowManagerFlags flags) => Flags &= ~flags;
+		public void SetFlags(WindowManagerFlags flags, WindowManagerFlags mask) => Flags = (Flags & ~mask) | (flags & mask);
+		public void SetGravity(GravityFlags gravity) => Attributes.Gravity = gravity;
+		public void SetStatusBarColor(Color color) => StatusBarColor = color;
+		public Color StatusBarColor { get; private set; }
+		public void SetBackgroundDrawableResource(int resId) { }
+		public View FindViewById(int id) => DecorView?.FindViewById(id);
+	}
+
+	public partial class WindowManagerLayoutParams
+	{
+		public GravityFlags Gravity { get; set; }
+		public WindowManagerFlags Flags { get; set; }
+		public float DimAmount { get; set; }
+		public int X { get; set; }
+		public int Y { get; set; }
+		public int WindowAnimations { get; set; }
+		public SoftInput SoftInputMode { get; set; }
+	}
+
+	/// <summary>The system bars' insets: a status bar at the top and a navigation bar at the bottom, as on a phone.</summary>
+	public sealed partial class WindowInsets : Java.Lang.Object
+	{
+		public const int StatusBarHeight = 63, NavigationBarHeight = 126;
+		public int SystemWindowInsetTop => StatusBarHeight;
+		public int SystemWindowInsetBottom => NavigationBarHeight;
+		public int SystemWindowInsetLeft => 0;
+		public int SystemWindowInsetRight => 0;
+		public int StableInsetTop => StatusBarHeight;
+		public int StableInsetBottom => NavigationBarHeight;
+	}
+}
+
+namespace Android.OS
+{
+	public interface IBinder : Android.Runtime.IJavaObject { }
+
+	public partial class Binder : Java.Lang.Object, IBinder
+	{
+		/// <summary>The token of the device's one window.</summary>
+		internal static readonly Binder Window = new Binder();
+	}
+}

@@ -1,0 +1,211 @@
+// Stand-in for AndroidX.ViewPager: the pager puts the adapter's current page into itself (the
+// adapter adds the page's view, as on Android) once it lays out; moving to another page takes the
+// old one down and raises PageSelected. FragmentPagerAdapter pages are fragments, kept by the
+// adapter and their views built again when their page comes back.
+using System;
+using System.Collections.Generic;
+using Android.Content;
+using Android.Views;
+
+namespace AndroidX.ViewPager.Widget
+{
+	public partial class ViewPager : ViewGroup
+	{
+		PagerAdapter adapter;
+		int current;
+		Java.Lang.Object page;
+		int pagePosition = -1;
+		bool populatePending;
+
+		public ViewPager(Context context) : base(context) { }
+		public ViewPager(Context context, IAttributeSet attrs) : base(context, attrs) { }
+
+		public event EventHandler<PageSelectedEventArgs> PageSelected;
+		public event EventHandler<PageScrolledEventArgs> PageScrolled;
+		public event EventHandler<PageScrollStateChangedEventArgs> PageScrollStateChanged;
+
+		public PagerAdapter Adapter
+		{
+			get => adapter;
+			set
+			{
+				if (adapter != null)
+				{
+					adapter.Pagers.Remove(this);
+					TakeDownPage();
+				}
+				adapter = value;
+				current = 0;
+				if (adapter != null)
+				{
+					adapter.Pagers.Add(this);
+					RequestPopulate();
+				}
+			}
+		}
+
+		public int CurrentItem
+		{
+			get => current;
+			set => SetCurrentItem(value, true);
+		}
+
+		public void SetCurrentItem(int item, bool smoothScroll)
+		{
+			if (adapter == null || adapter.Count <= 0)
+				return;
+			item = Math.Max(0, Math.Min(item, adapter.Count - 1));
+			if (item == current && page != null)
+				return;
+			current = item;
+			Populate();
+			PageScrolled?.Invoke(this, new PageScrolledEventArgs(item, 0, 0));
+			PageSelected?.Invoke(this, new PageSelectedEventArgs(item));
+			PageScrollStateChanged?.Invoke(this, new PageScrollStateChangedEventArgs(ScrollStateIdle));
+		}
+
+		public const int ScrollStateIdle = 0;
+
+		void RequestPopulate()
+		{
+			if (populatePending)
+				return;
+			populatePending = true;
+			Post(() => { populatePending = false; Populate(); });
+		}
+
+		void TakeDownPage()
+		{
+			if (page == null)
+				return;
+			adapter.StartUpdate(this);
+			adapter.DestroyItem(this, pagePosition, page);
+			adapter.FinishUpdate(this);
+			page = null;
+			pagePosition = -1;
+		}
+
+		/// <summary>The current page on the screen: made by the adapter when it is not there yet.</summary>
+		void Populate()
+		{
+			if (adapter == null)
+				return;
+			int count = adapter.Count;
+			if (count == 0)
+			{
+				TakeDownPage();
+				current = 0;
+				return;
+			}
+			current = Math.Max(0, Math.Min(current, count - 1));
+			if (page != null && pagePosition == current)
+				return;
+			TakeDownPage();
+			adapter.StartUpdate(this);
+			page = adapter.InstantiateItem(this, current);
+			pagePosition = current;
+			adapter.SetPrimaryItem(this, current, page);
+			adapter.FinishUpdate(this);
+		}
+
+		/// <summary>The adapter's data changed: a page it no longer knows (POSITION_NONE) is made again.</summary>
+		internal void DataSetChanged()
+		{
+			if (page != null)
+			{
+				int position = adapter.GetItemPosition(page);
+				if (position == PagerAdapter.PositionNone || pagePosition >= adapter.Count)
+					TakeDownPage();
+				else if (position >= 0 && position != pagePosition)
+					current = pagePosition = position;
+			}
+			Populate();
+		}
+
+		public partial class PageSelectedEventArgs : EventArgs
+		{
+			public PageSelectedEventArgs(int position) { Position = position; }
+			public int Position { get; }
+		}
+
+		public partial class PageScrolledEventArgs : EventArgs
+		{
+			public PageScrolledEventArgs(int position, float positionOffset, int positionOffsetPixels) { Position = position; PositionOffset = positionOffset; PositionOffsetPixels = positionOffsetPixels; }
+			public int Position { get; }
+			public float PositionOffset { get; }
+			public int PositionOffsetPixels { get; }
+		}
+
+		public partial class PageScrollStateChangedEventArgs : EventArgs
+		{
+			public PageScrollStateChangedEventArgs(int state) { State = state; }
+			public int State { get; }
+		}
+	}
+
+	public abstract partial class PagerAdapter : Java.Lang.Object
+	{
+		public const int PositionUnchanged = -1;
+		public const int PositionNone = -2;
+		public const int POSITION_UNCHANGED = PositionUnchanged;
+		public const int POSITION_NONE = PositionNone;
+
+		internal readonly List<ViewPager> Pagers = new List<ViewPager>();
+
+		public abstract int Count { get; }
+		public abstract bool IsViewFromObject(View view, Java.Lang.Object @object);
+
+		public virtual Java.Lang.Object InstantiateItem(ViewGroup container, int position) => InstantiateItem((View)container, position);
+		public virtual Java.Lang.Object InstantiateItem(View container, int position) => throw new NotSupportedException("Required method instantiateItem was not overridden");
+		public virtual void DestroyItem(ViewGroup container, int position, Java.Lang.Object @object) => DestroyItem((View)container, position, @object);
+		public virtual void DestroyItem(View container, int position, Java.Lang.Object @object) => throw new NotSupportedException("Required method destroyItem was not overridden");
+		public virtual void StartUpdate(ViewGroup container) { }
+		public virtual void FinishUpdate(ViewGroup container) { }
+		public virtual void SetPrimaryItem(ViewGroup container, int position, Java.Lang.Object @object) { }
+		public virtual int GetItemPosition(Java.Lang.Object @object) => PositionUnchanged;
+		public virtual Java.Lang.ICharSequence GetPageTitleFormatted(int position) => null;
+		public string GetPageTitle(int position) => GetPageTitleFormatted(position)?.ToString();
+
+		public void NotifyDataSetChanged()
+		{
+			foreach (var pager in Pagers.ToArray())
+				pager.DataSetChanged();
+		}
+	}
+}
+
+namespace AndroidX.Fragment.App
+{
+	public abstract partial class FragmentPagerAdapter : AndroidX.ViewPager.Widget.PagerAdapter
+	{
+		public const int BehaviorSetUserVisibleHint = 0;
+		public const int BehaviorResumeOnlyCurrentFragment = 1;
+
+		readonly FragmentManager manager;
+		readonly Dictionary<long, Fragment> made = new Dictionary<long, Fragment>();
+
+		protected FragmentPagerAdapter(FragmentManager fm) : this(fm, BehaviorSetUserVisibleHint) { }
+		protected FragmentPagerAdapter(FragmentManager fm, int behavior) { manager = fm; }
+
+		public abstract Fragment GetItem(int position);
+		public virtual long GetItemId(int position) => position;
+
+		public override Java.Lang.Object InstantiateItem(ViewGroup container, int position)
+		{
+			long id = GetItemId(position);
+			if (made.TryGetValue(id, out var fragment) && fragment.IsAdded)
+				manager.Attach(fragment);
+			else
+			{
+				fragment = GetItem(position);
+				made[id] = fragment;
+				manager.Add(fragment, container.Id, "android:switcher:" + container.Id + ":" + id, container);
+			}
+			return fragment;
+		}
+
+		public override void DestroyItem(ViewGroup container, int position, Java.Lang.Object @object) => manager.Detach((Fragment)@object);
+
+		public override bool IsViewFromObject(View view, Java.Lang.Object @object) => ((Fragment)@object).View == view;
+	}
+}

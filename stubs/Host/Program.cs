@@ -1,0 +1,89 @@
+// The device: starts an app the way Android does (its [Application] class, then its MainLauncher
+// activity) and takes typed commands on standard input, one per line, printing the screen after
+// each. Usage: Host <student|teacher> [--data <folder>]
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using Android.StandIn;
+
+namespace StandIn.Host
+{
+	static class Program
+	{
+		static readonly (string name, string assembly)[] apps =
+		{
+			("student", "BRIMEVEL.AndroidApp.Student"),
+			("teacher", "BRIMEVEL.AndroidApp.Teacher"),
+		};
+
+		static int Main(string[] args)
+		{
+			Console.OutputEncoding = System.Text.Encoding.UTF8;
+			Console.InputEncoding = System.Text.Encoding.UTF8;
+			var app = apps.FirstOrDefault(a => a.name == args.FirstOrDefault());
+			if (app.name == null)
+			{
+				Console.Error.WriteLine("usage: Host <student|teacher> [--data <folder>]");
+				return 2;
+			}
+			int dataArg = Array.IndexOf(args, "--data");
+			var data = dataArg >= 0 && dataArg + 1 < args.Length ? args[dataArg + 1] : Path.Combine(Path.GetTempPath(), "standin-" + app.name + "-" + Guid.NewGuid().ToString("N"));
+			Directory.CreateDirectory(data);
+			// The app's files, preferences and database live in its data folder, as on a device.
+			Environment.SetEnvironmentVariable("HOME", data);
+			Device.DataDir = data;
+
+			var assembly = Assembly.Load(app.assembly);
+			Run(() => Device.Launch(assembly));
+			Console.Write(Device.Screen());
+
+			string line;
+			while ((line = Console.ReadLine()) != null)
+			{
+				line = line.Trim();
+				if (line.Length == 0 || line.StartsWith("#"))
+					continue;
+				Console.WriteLine("> " + line);
+				if (line == "quit")
+					break;
+				Run(() => Command(line));
+				Console.Write(Device.Screen());
+			}
+			return 0;
+		}
+
+		static void Command(string line)
+		{
+			var parts = line.Split(' ', 2);
+			var rest = parts.Length > 1 ? parts[1] : "";
+			var words = rest.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+			switch (parts[0])
+			{
+				case "screen": break;
+				case "wait": Device.Run(); break;
+				case "click": Device.Click(rest); break;
+				case "type":
+					var typed = rest.Split(' ', 2);
+					Device.Type(typed[0], typed.Length > 1 ? typed[1] : "");
+					break;
+				case "item": Device.Item(words[0], int.Parse(words[1]), words.Length > 2 ? words[2] : null); break;
+				case "back": Device.Back(); break;
+				default: Console.WriteLine("unknown command: " + parts[0]); break;
+			}
+		}
+
+		/// <summary>What the app throws is printed, as a crash report, and the device goes on.</summary>
+		static void Run(Action action)
+		{
+			try
+			{
+				action();
+			}
+			catch (Exception e)
+			{
+				Console.WriteLine("crash: " + (e is TargetInvocationException && e.InnerException != null ? e.InnerException : e));
+			}
+		}
+	}
+}
