@@ -200,6 +200,43 @@ namespace BRIMEVEL.AndroidApp.Student
         {
 
         }
+
+        /// <summary>
+        /// The calls that come back as the student's models.
+        /// </summary>
+        public Apis.StudentApi Api { get; } = new Apis.StudentApi();
+
+        /// <summary>
+        /// The academy's portal, which also answers the anonymous (Api/Anonymus) calls.
+        /// </summary>
+        public string BaseUrl => PreferencesManager.PortalPath;
+
+        /// <summary>
+        /// The key the directory service knows this build by: the build's coded academy id.
+        /// </summary>
+        public string StudentAppKey => SpecialApp.NumericCodedAcademyId;
+        public string ParentAppKey => SpecialApp.NumericCodedAcademyId;
+
+        /// <summary>
+        /// An anonymous call's body: the request's own fields and the session's Token.
+        /// </summary>
+        public Newtonsoft.Json.Linq.JObject CreateTokenObj<T>(T request = default)
+        {
+            var obj = request == null ? new Newtonsoft.Json.Linq.JObject() : Newtonsoft.Json.Linq.JObject.FromObject(request);
+            obj["Token"] = string.IsNullOrEmpty(sessionToken) ? userCookie : sessionToken;
+            return obj;
+        }
+
+        /// <summary>
+        /// The server no longer knows the session: it is forgotten and the user signs in again.
+        /// </summary>
+        public void OnUnAuthorized()
+        {
+            PreferencesManager.ClearSessionToken();
+            var intent = new Intent(this, typeof(Screens.LoginActivity));
+            intent.AddFlags(ActivityFlags.ClearTask | ActivityFlags.NewTask);
+            StartActivity(intent);
+        }
 		
         /// <summary>
         /// If StopActivityTransitionTimer is not called within 2000 ms, the task marks the app as

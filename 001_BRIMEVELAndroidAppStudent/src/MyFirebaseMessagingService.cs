@@ -12,6 +12,7 @@ using BRIMEVEL.AndroidApp.Student.Helpers;
 using static BRIMEVEL.AndroidApp.Student.Database.Tbl_Chat;
 using BRIMEVEL.AndroidApp.Student.Database;
 using BRIMEVEL.AndroidApp.Student.Fragments;
+using BRIMEVEL.AndroidApp.Student.Screens;
 
 namespace BRIMEVEL.AndroidApp.Student;
 
@@ -244,7 +245,7 @@ public class MyFirebaseMessagingService : FirebaseMessagingService
 
             // Mute is looked up by the coded group id for groups and by the sender id otherwise,
             // matching how chats are stored.
-            var dbChatMute = new DB_Helper.ChatMute(
+            var dbChatMute = new Helpers.DB_Helper.ChatMute(
                 notify.ChatGroupId > 0 ? notify.CodedChatGroupId : notify.DesSigninId,
                 notify.ChatGroupId > 0);
             if (dbChatMute.IsMute())

@@ -40,7 +40,7 @@ public class RepairForNewUpdate
                     // Counted once before either pass so progress runs 0–100 across both tables
                     // together.
                     countAll += db.Table<Tbl_Chat>().Count();
-                    countAll += db.Table<Tbl_Data>().Where(x => x.Category == (int)CategoryTypes.Practice).Count();
+                    countAll += db.Table<Tbl_Data>().Where(x => x.Category == Helpers.DB_Helper.DataCategories.PracticeFile).Count();
                 }
                 RepairChat();
                 RepairPractice();
@@ -116,7 +116,7 @@ public class RepairForNewUpdate
 
             string newPath = new StringBuilder(Android.App.Application.Context.GetExternalFilesDir(string.Empty).Path).ToString();
 
-            foreach (var item in db.Table<Tbl_Data>().Where(x => x.Category == (int)CategoryTypes.Practice))
+            foreach (var item in db.Table<Tbl_Data>().Where(x => x.Category == Helpers.DB_Helper.DataCategories.PracticeFile))
             {
                 SetProgress();
                 if (!string.IsNullOrEmpty(item.Value))

@@ -33,6 +33,7 @@ namespace StandIn.Host
 			// The app's files, preferences and database live in its data folder, as on a device.
 			Environment.SetEnvironmentVariable("HOME", data);
 			Device.DataDir = data;
+			Android.OS.Looper.WaitForBackground = true;
 
 			var assembly = Assembly.Load(app.assembly);
 			Run(() => Device.Launch(assembly));

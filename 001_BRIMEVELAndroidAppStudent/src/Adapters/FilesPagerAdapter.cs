@@ -13,6 +13,7 @@ using Java.IO;
 using Java.Lang;
 using AndroidX.RecyclerView.Widget;
 using Android.Util;
+using BRIMEVEL.AndroidApp.Student.Helpers;
 
 namespace BRIMEVEL.AndroidApp.Student.Adapters
 {
@@ -78,7 +79,7 @@ namespace BRIMEVEL.AndroidApp.Student.Adapters
             var imageView = view.FindViewById<PhotoView>(Resource.Id.imageView);
             var videoView = view.FindViewById<VideoView>(Resource.Id.videoView);
             var musicImageView = view.FindViewById<ImageView>(Resource.Id.musicImageView);
-            if (tbl_file.FileType == (int)FileType.Picture)
+            if (tbl_file.FileType == (int)FileManager.FileTypes.Image)
             {
                 musicImageView.Visibility = ViewStates.Gone;
                 imageView.Visibility = ViewStates.Visible;
@@ -90,7 +91,7 @@ namespace BRIMEVEL.AndroidApp.Student.Adapters
                 imageView.SetImageURI(Android.Net.Uri.FromFile(file));
                 file.Dispose();
             }
-            else if (tbl_file.FileType == (int)FileType.Video)
+            else if (tbl_file.FileType == (int)FileManager.FileTypes.Video)
             {
                 musicImageView.Visibility = ViewStates.Gone;
                 imageView.Visibility = ViewStates.Gone;

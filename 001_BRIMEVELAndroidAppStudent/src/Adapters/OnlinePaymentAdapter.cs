@@ -7,6 +7,7 @@ using AndroidX.AppCompat.Widget;
 using AndroidX.RecyclerView.Widget;
 using BRIMEVEL.AndroidApp.Student.Models;
 using BRIMEVEL.AndroidApp.Student.Widgets;
+using BRIMEVEL.AndroidApp.Student.Helpers;
 
 namespace BRIMEVEL.AndroidApp.Student.Adapters
 {

@@ -5,6 +5,7 @@ using Android.Widget;
 using AndroidX.RecyclerView.Widget;
 using BRIMEVEL.AndroidApp.Student.Models;
 using static AndroidX.RecyclerView.Widget.RecyclerView;
+using BRIMEVEL.AndroidApp.Student.Helpers;
 
 namespace BRIMEVEL.AndroidApp.Student.Adapters
 {

@@ -7,6 +7,7 @@ using Android.Views;
 using Android.Widget;
 using Refractored.Controls;
 using BRIMEVEL.AndroidApp.Student.Widgets;
+using BRIMEVEL.AndroidApp.Student.Helpers;
 
 namespace BRIMEVEL.AndroidApp.Student.Adapters
 {

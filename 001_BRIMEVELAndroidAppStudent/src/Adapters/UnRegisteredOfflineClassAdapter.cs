@@ -9,6 +9,7 @@ using AndroidX.CardView.Widget;
 using AndroidX.RecyclerView.Widget;
 using BRIMEVEL.AndroidApp.Student.Models;
 using static AndroidX.RecyclerView.Widget.RecyclerView;
+using BRIMEVEL.AndroidApp.Student.Helpers;
 
 namespace BRIMEVEL.AndroidApp.Student.Adapters
 {

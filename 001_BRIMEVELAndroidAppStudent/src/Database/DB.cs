@@ -1,6 +1,7 @@
 using BRIMEVEL.AndroidApp.Student;
 using BRIMEVEL.AndroidApp.Student.Database;
 using BRIMEVEL.AndroidApp.Student.Helpers;
+using BRIMEVEL.AndroidApp.Student.Models;
 using SQLite;
 using System;
 using System.IO;
@@ -29,6 +30,26 @@ namespace BRIMEVEL.AndroidApp.Student.Database
     [Table("Tbl_Academy"), Preserve(AllMembers = true)]
     public class Tbl_Academy
     {
+        public Tbl_Academy()
+        {
+        }
+
+        /// <summary>
+        /// The row of an academy (branch) the directory service names.
+        /// </summary>
+        public Tbl_Academy(AcademyModel academy)
+        {
+            AcademyId = academy.AcademyId;
+            BranchId = academy.BranchId;
+            AcademyName = academy.AcademyName;
+            AcademyLogo = academy.AcademyLogo;
+            UserName = academy.UserName;
+            Password = academy.Password;
+            IsLogin = academy.IsLogin;
+            Me = academy.Me;
+            PortalUrl = academy.PortalUrl;
+        }
+
         [PrimaryKey, AutoIncrement]
         public int Id { get; set; }
 

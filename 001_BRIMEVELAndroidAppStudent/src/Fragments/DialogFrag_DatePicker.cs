@@ -21,9 +21,6 @@ using BRIMEVEL.AndroidApp.Student.Models;
 
 using Newtonsoft.Json;
 
-using static BRIMEVEL.AndroidApp.Student.ViewModels.ApiViewModel;
-using static BRIMEVEL.AndroidApp.Student.ViewModels.NightPlace.SchedulesViewModel;
-using static BRIMEVEL.AndroidApp.Student.ViewModels.ScheduleCalendarViewModel;
 
 namespace BRIMEVEL.AndroidApp.Student.Fragments
 {

@@ -394,7 +394,7 @@ namespace BRIMEVEL.AndroidApp.Student.Fragments
             });
         }
 
-        public async Task<OperationResult> OnUploadCompleted()
+        public async Task<Models.OperationResult> OnUploadCompleted()
         {
             var result = await Task.Run(() =>
             {
@@ -408,7 +408,7 @@ namespace BRIMEVEL.AndroidApp.Student.Fragments
                 if (SuccessUploaded == null)
                     return null;
                 else
-                    return new OperationResult() { Success = SuccessUploaded.Value, Message = errorMessage };
+                    return new Models.OperationResult() { Success = SuccessUploaded.Value, Message = errorMessage };
 
             });
             return result;

@@ -49,7 +49,7 @@ namespace BRIMEVEL.AndroidApp.Student.Fragments
         LinearLayout llAttachFile;
         FileModel editFile;
         public bool IsNew;
-        DB_Helper.Data dbData;
+        Helpers.DB_Helper.Data dbData;
         int viewGroupFilesHeight;
 
         MyCamera camera;
@@ -81,7 +81,7 @@ namespace BRIMEVEL.AndroidApp.Student.Fragments
         {
             base.OnCreate(savedInstanceState);
 
-            dbData = new DB_Helper.Data();
+            dbData = new Helpers.DB_Helper.Data();
 
             var args = Arguments;
             ReadOnly = args.GetBoolean("READONLY", false);
@@ -371,7 +371,7 @@ namespace BRIMEVEL.AndroidApp.Student.Fragments
         public void OnActivityResult(int requestCode, Android.App.Result resultCode, Intent data)
         {
             // A cancelled picker result carries no data, so it returns before data.Data is read.
-            if (resultCode == Result.Canceled) return;
+            if (resultCode == Android.App.Result.Canceled) return;
 
             if (requestCode == REQUEST_CODE_CHOOSE_FROM_FILEMANAGER)
             {

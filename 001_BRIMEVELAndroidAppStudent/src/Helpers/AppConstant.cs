@@ -75,6 +75,12 @@ namespace BRIMEVEL.AndroidApp.Student.Helpers
         public const string GetOnlinePayment = "Api/Student/GetOnlinePayments";
         public const string CheckDiscountCode = "Api/Student/CheckDiscountCode?discountCode={0}&u={1}";
         public const string GetSurveyList = "Api/Student/GetSurveyList";
+        public const string Survery = GetSurveyList;
+        /// <summary>
+        /// Extra keys of HaveRateActivity: opened after a survey, and the rated surveys' JSON.
+        /// </summary>
+        public const string FlagFromAfterSurvey = "FlagFromAfterSurvey";
+        public const string HaveRateModelJson = "HaveRateModelJson";
         public const string GET_STUDENT_PAYMENTLIST = "Api/Student/Payments";
         public const string ManageFilesClasses = "Api/Student/ManageFilesClasses";
         /// <summary>
@@ -269,8 +275,17 @@ namespace BRIMEVEL.AndroidApp.Student.Helpers
         public static string CHANGE_PROFILE_INFO = "Api/Student/ChangeProfileInfoNew";
         public static string GET_STUDENT_EXTRACLASS = "Api/Student/GetExtraclass/?TermId=";
         public static string GET_USERS_FOR_SURVEY = "Api/Student/GetUsersForSurvey/?termId=";
+        /// <summary>
+        /// {0} is GetTeacherList or GetEmployeeList, {1} the term.
+        /// </summary>
+        public static string GetTeacherOrEmployeeList = "Api/Student/{0}/?termId={1}";
         public static string GET_STUDENT_EXTRACLASSDETAILS = "Api/Student/GetExtraclassDetailsBranch";
         public static string GET_WORK_BOOK = "Api/Student/WorkBook/?ClassId=";
+        /// <summary>
+        /// The workbook request's body: {0} the user, {1} whether it is the student's own, {2} the
+        /// entry.
+        /// </summary>
+        public static string GET_WORKBOOKS_BY_STUDENT = "{{\"UserId\":\"{0}\",\"IsStudent\":\"{1}\",\"EntryId\":\"{2}\"}}";
 
         public static string GET_WORK_BOOK_IMAGE = "Api/Student/GetWorkBookImage/?EntryId={0}&TemplateId={1}";
 
@@ -291,6 +306,11 @@ namespace BRIMEVEL.AndroidApp.Student.Helpers
 
         public static string GET_EXTRACLASS_CLASS_TERM = "Api/Student/GetExtraclass_Term_Class";
         public static string GetClassesForRegisterClass = "Api/Student/GetClassesForRegisterClass";
+        public static string GET_REGISTER_CLASS = GetClassesForRegisterClass;
+        /// <summary>
+        /// The class's fees for registering; ClassId and DiscountCode go in the query.
+        /// </summary>
+        public static string GetRegisterOnline = "Api/Student/GetClassInfoForRegister";
         public static string GetClassesForPreRegisterClass = "Api/Student/GetClassesForPreRegisterClass";
         public static string GetFTPInfoForChat = "Api/Student/GetFTPInfoForChat";
         public static string GetClassInfoForRegister = "Api/Student/GetClassInfoForRegister/?ClassId={0}&DiscountCode={1}";

@@ -11,6 +11,7 @@ using BRIMEVEL.AndroidApp.Student.Models;
 using Java.IO;
 using Environment = Android.OS.Environment;
 using File = Java.IO.File;
+using Stream = System.IO.Stream;
 
 namespace BRIMEVEL.AndroidApp.Student.Helpers
 {

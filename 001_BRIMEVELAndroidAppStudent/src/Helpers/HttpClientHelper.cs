@@ -1,5 +1,6 @@
 using Android.App;
 using Android.Content;
+using Android.SweetAlerts;
 using Android.Util;
 using BRIMEVEL.AndroidApp.Student.Database;
 using BRIMEVEL.AndroidApp.Student.Helpers.DB_Helper;

@@ -119,6 +119,35 @@ namespace BRIMEVEL.AndroidApp.Student.Helpers
             }
         }
 
+        /// <summary>
+        /// The signed-in user's id: the Me of the academy row that is logged in.
+        /// </summary>
+        public static string UserId
+        {
+            get
+            {
+                using (DB db = new DB())
+                {
+                    return db.Table<Tbl_Academy>().Where(x => x.IsLogin).Select(x => x.Me).FirstOrDefault();
+                }
+            }
+        }
+
+        /// <summary>
+        /// Whether the student has a payment page left to pay.
+        /// </summary>
+        public static bool HasPendingPaymentPage
+        {
+            get
+            {
+                return preferences.GetBoolean(nameof(HasPendingPaymentPage), false);
+            }
+            set
+            {
+                preferences.Edit().PutBoolean(nameof(HasPendingPaymentPage), value).Apply();
+            }
+        }
+
         public static string ServerSmsNumber
         {
             get

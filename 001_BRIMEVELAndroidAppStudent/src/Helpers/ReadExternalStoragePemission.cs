@@ -10,8 +10,15 @@ using AndroidX.Core.Content;
 
 namespace BRIMEVEL.AndroidApp.Student.Helpers
 {
-    class ReadExternalStoragePemission : BasePermission
+    class ReadExternalStoragePermission : BasePermission
     {
+        /// <summary>
+        /// The request codes the screens ask with, by the permission each asks for.
+        /// </summary>
+        public const int READ_EXTERNAL_STORAGE_REQUEST_CODE = REQUEST_READ_EXTERNAL_STORAGE;
+        public const int CAMERA_READ_EXTERNAL_STORAGE_REQUEST_CODE = REQUEST_CAMERA;
+        public const int RECORD_AUDIO_READ_EXTERNAL_STORAGE_REQUEST_CODE = REQUEST_RECORD_AUDIO;
+
         static bool permissionSetted = false;
         static bool grantted = false;
         static int RequestedPermission;

@@ -38,6 +38,12 @@ namespace BRIMEVEL.AndroidApp.Student.Helpers
         /// Returns defaultVal, null unless given, when the key has never been stored; a stored null
         /// value is returned as null.
         /// </summary>
+        /// <summary>
+        /// When the last sign-in code was sent (server time), and to which mobile number.
+        /// </summary>
+        public static string LastSmsSendTime => GetValue(nameof(LastSmsSendTime));
+        public static string VerifySms_MobileNumber => GetValue(nameof(VerifySms_MobileNumber));
+
         public static string GetValue(string key, string defaultVal = null)
         {
             DB database = new DB();

@@ -25,6 +25,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Net;
+using System.Net.Http;
 using System.Text;
 using Android.Animation;
 using System.Threading.Tasks;
@@ -216,15 +217,15 @@ namespace BRIMEVEL.AndroidApp.Student.Helpers
         }
 
         /// <summary>
-        /// With hideProgress true, fades the view in while the progress bar fades out over 315 ms.
+        /// With hasData true, fades the view in while the progress bar fades out over 315 ms.
         /// With false, the progress bar comes back and the view fades out. Both views are updated
         /// in every animation frame.
         /// </summary>
-        public static void ShowHideViewWithAnimation(View view, View progressBar, bool hideProgress = true)
+        public static void ShowHideViewWithAnimation(View view, View progressBar, bool hasData = true)
         {
             try
             {
-                if (hideProgress)
+                if (hasData)
                 {
                     // Alpha is set to 0 before the view becomes visible, so it does not flash at
                     // full opacity before the first frame.
@@ -510,7 +511,7 @@ namespace BRIMEVEL.AndroidApp.Student.Helpers
         /// fails. Does nothing for a non-Activity context or a finishing activity. An empty message
         /// is replaced by the generic error string.
         /// </summary>
-        public static void ToastShow(Context context, string msg, bool isLong = true, bool forceToast = false)
+        public static void ToastShow(Context context, string msg, bool toastLong = true, bool forceToast = false)
         {
             if (!(context is Activity)) return;
             if ((context as Activity).IsFinishing) return;
@@ -528,7 +529,7 @@ namespace BRIMEVEL.AndroidApp.Student.Helpers
                         if (forceToast)
                             useToast = true;
                         else
-                            Snackbar.Make((context as Activity).FindViewById(Android.Resource.Id.Content), msg, isLong ? Snackbar.LengthLong : Snackbar.LengthShort).Show();
+                            Snackbar.Make((context as Activity).FindViewById(Android.Resource.Id.Content), msg, toastLong ? Snackbar.LengthLong : Snackbar.LengthShort).Show();
                     }
                     catch (System.Exception e)
                     {
@@ -540,7 +541,7 @@ namespace BRIMEVEL.AndroidApp.Student.Helpers
                     {
                         if (useToast)
                         {
-                            var length = isLong ? ToastLength.Long : ToastLength.Short;
+                            var length = toastLong ? ToastLength.Long : ToastLength.Short;
                             var toast = Toast.MakeText(context, msg, length);
                             // Custom toast views can be null on newer Android versions, so styling
                             // is applied only when a view exists. The first child is expected to
@@ -562,9 +563,9 @@ namespace BRIMEVEL.AndroidApp.Student.Helpers
             catch { }
         }
 
-        public static void ToastShow(Context context, int msgResource, bool isLong = true)
+        public static void ToastShow(Context context, int msgResource, bool toastLong = true)
         {
-            ToastShow(context, context.Resources.GetString(msgResource), isLong);
+            ToastShow(context, context.Resources.GetString(msgResource), toastLong);
         }
 
         /// <summary>
@@ -709,6 +710,83 @@ namespace BRIMEVEL.AndroidApp.Student.Helpers
 
         public static string FirebaseToken { get; internal set; }
 
+        /// <summary>
+        /// The directory service, where an app key finds its academies.
+        /// </summary>
+        public static string BaseAppsUrl => AppConstant.BASESERVER_PATH;
+
+        public static void ShowToast(Context context, string msg)
+        {
+            ToastShow(context, msg);
+        }
+
+        public static T ParseToObject<T>(string json)
+        {
+            return JsonConvert.DeserializeObject<T>(json);
+        }
+
+        /// <summary>
+        /// The session's credential the portal knows the user by.
+        /// </summary>
+        public static string GetToken(Context context)
+        {
+            return BrimevelApp.Instance.sessionToken;
+        }
+
+        /// <summary>
+        /// The kinds of error alert: Ok has one OK button.
+        /// </summary>
+        public enum ErrType
+        {
+            Ok,
+        }
+
+        /// <summary>
+        /// An error alert of the given kind; the method it came from is logged with it, and
+        /// dismissAction runs when it closes.
+        /// </summary>
+        public static IDisposable ShowAlert(Context context, string txt, string methodName, ErrType errType, Action dismissAction = null)
+        {
+            ErrorManager.AddLog(new System.Exception(txt), methodName);
+            return Alert.ShowAlert(context, "", txt, InteractiveAlertStyle.Error, null, null, dismissAction);
+        }
+
+        /// <summary>
+        /// Runs a request while the progress bar shows. Offline, or when the server refuses it,
+        /// the user is told and the progress bar goes; Data holds the reply's body.
+        /// </summary>
+        public static async Task<OperationResult<string>> MakeApiRequestAsync(Func<Task<HttpResponseMessage>> request, Activity activity, ProgressBar progressBar)
+        {
+            var result = new OperationResult<string>();
+            if (!IsOnline(activity))
+            {
+                progressBar.Visibility = ViewStates.Gone;
+                ToastShow(activity, Resource.String.NotInternet);
+                return result;
+            }
+            try
+            {
+                var response = await request();
+                result.Data = await response.Content.ReadAsStringAsync();
+                result.Success = response.IsSuccessStatusCode;
+                if (!result.Success)
+                {
+                    result.Message = activity.GetString(Resource.String.server_response_error) + "-" + response.StatusCode;
+                }
+            }
+            catch (System.Exception ex)
+            {
+                ErrorManager.AddLog(ex);
+                result.Message = activity.GetString(Resource.String.ProblemInConnecting);
+            }
+            if (!result.Success)
+            {
+                progressBar.Visibility = ViewStates.Gone;
+                Alert.ShowAlert(activity, "", result.Message, InteractiveAlertStyle.Error);
+            }
+            return result;
+        }
+
         #region Alert
         public class Alert
         {
@@ -740,7 +818,24 @@ namespace BRIMEVEL.AndroidApp.Student.Helpers
                 return singleton.ShowAlert(defualtConfig);
             }
 
-            public static IDisposable ShowAlert(Context context, string title, string txt, InteractiveAlertStyle alertType, InteractiveActionButton confirmButton = null, InteractiveActionButton cancelButton = null, Action dismissAction = null, bool cancelable = false, bool editableText = false, bool selectableText = false)
+            /// <summary>
+            /// An alert whose one button, functionalityText, runs action; the alert closes when
+            /// action returns true.
+            /// </summary>
+            public static IDisposable ShowAlert(Context context, string title, string txt, InteractiveAlertStyle alertType, string functionalityText, Func<bool> action)
+            {
+                return ShowAlert(context, title, txt, alertType, new InteractiveActionButton { Title = functionalityText, Action = action });
+            }
+
+            /// <summary>
+            /// An alert whose one button, okText, runs okAction and closes the alert.
+            /// </summary>
+            public static IDisposable ShowAlert(Context context, string title, string message, InteractiveAlertStyle alertType, string okText, Action okAction)
+            {
+                return ShowAlert(context, title, message, alertType, new InteractiveActionButton { Title = okText, Action = () => { okAction(); return true; } });
+            }
+
+            public static IDisposable ShowAlert(Context context, string title, string txt, InteractiveAlertStyle alertType = InteractiveAlertStyle.Success, InteractiveActionButton confirmButton = null, InteractiveActionButton cancelButton = null, Action dismissAction = null, bool cancelable = false, bool editableText = false, bool selectableText = false)
             {
                 if (!(context is AndroidAppCompatActivity)) return null;
 

@@ -23,5 +23,14 @@ namespace BRIMEVEL.AndroidApp.Student.Models
         public int QuestionCount { get; set; }
         public string SessionTitle { get; set; }
         public string Url { get; set; }
+        public bool HaveRate { get; set; }
+    }
+
+    /// <summary>
+    /// The surveys the student has already rated, handed to HaveRateActivity.
+    /// </summary>
+    public class HaveRateModel
+    {
+        public List<SurveyListItemModel> Items { get; set; }
     }
 }

@@ -56,5 +56,29 @@ namespace BRIMEVEL.AndroidApp.Student.Models
         public int SessionNumber { set; get; }
         public string TeacherDesc { get; set; }
         public long ClassId { get; set; }
+
+        public bool CanShowSurvey { get; set; }
+        public bool Survay_Answered { get; set; }
+        public bool Survey_ShowTermSurvey { get; set; }
+        public int Survey_SurveyType { get; set; }
+        public int Survey_TermID { get; set; }
+        public bool Survey_CanSkip { get; set; }
+        public bool CheckEducationalHistory { get; set; }
+        public bool HasSeenOrComplatedEducationalHistory { get; set; }
+        public bool IsInDebit { get; set; }
+        public string RemindPaymentTitle { get; set; }
+        public string RemindPaymentText { get; set; }
+        public string MoreInfoUrl { get; set; }
+    }
+
+    /// <summary>
+    /// GetWorkBooksStudentList's reply: the class's workbooks, the term's title and, when Data is
+    /// null, the server's message.
+    /// </summary>
+    public class WorkBookResult
+    {
+        public List<WorkBookModel> Data { get; set; }
+        public string TermTitle { get; set; }
+        public string Message { get; set; }
     }
 }

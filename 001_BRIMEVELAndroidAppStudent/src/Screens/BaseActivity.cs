@@ -37,6 +37,7 @@ namespace BRIMEVEL.AndroidApp.Student.Screens
         public static string CIRCLE_IV_IMAGE_CHAT_GROUP_ID = "CIRCLE_IV_IMAGE_CHAT_GROUP_ID";
 
         protected ImageView BtnSubmit;
+        protected ImageView BtnSubmit2;
         protected ProgressBar progressActionBar;
         protected WelnenexTextView retryTextView;
 
@@ -169,6 +170,7 @@ namespace BRIMEVEL.AndroidApp.Student.Screens
                 var iv = toolbar.FindViewById<ImageView>(Resource.Id.iv);
                 retryTextView = FindViewById<WelnenexTextView>(Resource.Id.retry);
                 BtnSubmit = toolbar.FindViewById<ImageView>(Resource.Id.btnSubmit);
+                BtnSubmit2 = toolbar.FindViewById<ImageView>(Resource.Id.btnSubmit2);
                 progressActionBar = toolbar.FindViewById<ProgressBar>(Resource.Id.progress);
                 ivFilter = toolbar.FindViewById<ImageView>(Resource.Id.ivFilter);
 
@@ -261,6 +263,65 @@ namespace BRIMEVEL.AndroidApp.Student.Screens
         protected virtual void FilterChanged(bool hasFilter = false)
         {
             ivFilter?.SetImageResource(hasFilter ? Resource.Drawable.filter_fill : Resource.Drawable.filter_empy);
+        }
+
+        /// <summary>
+        /// Helpers that live with the screen (MyCamera, MyGallery) hear its results here.
+        /// </summary>
+        public event Action<int, Android.App.Result, Intent> OnActivityResultEvent;
+        public event Action<int, string[], Android.Content.PM.Permission[]> OnRequestPermissionsResultEvent;
+
+        protected override void OnActivityResult(int requestCode, [Android.Runtime.GeneratedEnum] Android.App.Result resultCode, Intent data)
+        {
+            base.OnActivityResult(requestCode, resultCode, data);
+            OnActivityResultEvent?.Invoke(requestCode, resultCode, data);
+        }
+
+        public override void OnRequestPermissionsResult(int requestCode, string[] permissions, [Android.Runtime.GeneratedEnum] Android.Content.PM.Permission[] grantResults)
+        {
+            base.OnRequestPermissionsResult(requestCode, permissions, grantResults);
+            OnRequestPermissionsResultEvent?.Invoke(requestCode, permissions, grantResults);
+        }
+
+        /// <summary>
+        /// The app's shared preferences (PreferencesManager's), for the helpers that read the
+        /// portal from them.
+        /// </summary>
+        protected ISharedPreferences Preference => GetSharedPreferences(AppConstant.USER_INFO_PATH, FileCreationMode.Private);
+
+        /// <summary>
+        /// An error alert; the method it came from is logged with it.
+        /// </summary>
+        protected void ShowErrorAlert(string message, string methodName = null)
+        {
+            if (!string.IsNullOrEmpty(methodName))
+                ErrorManager.AddLog(new Exception(message), GetType().Name + "." + methodName);
+            Utils.ShowAlert(this, GetString(Resource.String.error), message, Android.SweetAlerts.InteractiveAlertStyle.Error);
+        }
+
+        protected void ShowAlertDialogMessage(string title, string message)
+        {
+            Utils.ShowAlert(this, title, message, Android.SweetAlerts.InteractiveAlertStyle.Warning);
+        }
+
+        /// <summary>
+        /// A failed WebServices call: offline shows the retry view, otherwise the reply's message.
+        /// </summary>
+        protected void ShowReTryBtn(WebServices.WebServiceResponse response)
+        {
+            if (!response.Online)
+                OnNoInternetConnected();
+            else
+                ShowErrorAlert(response.Message);
+        }
+
+        /// <summary>
+        /// Puts the "no record found" text at the top of the screen's layout.
+        /// </summary>
+        public void FillNoRecordFoundView()
+        {
+            var root = FindViewById<ViewGroup>(Android.Resource.Id.Content).GetChildAt(0) as ViewGroup;
+            root?.AddView(new WelnenexTextView(this) { Text = GetString(Resource.String.no_data), Gravity = GravityFlags.Center });
         }
 
         protected override void AttachBaseContext(Context @base)

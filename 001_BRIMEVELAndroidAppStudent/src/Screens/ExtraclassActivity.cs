@@ -58,7 +58,7 @@ namespace BRIMEVEL.AndroidApp.Student.Screens
         /// </summary>
         async void InitRequestsAsync()
         {
-            Result result = await BrimevelApp.Instance.Api.GetExtraclassesInList(classId, 1);
+            var result = await BrimevelApp.Instance.Api.GetExtraclassesInList(classId, termId);
 
             if (result.Status)
             {

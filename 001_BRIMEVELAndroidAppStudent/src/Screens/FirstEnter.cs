@@ -317,7 +317,7 @@ namespace BRIMEVEL.AndroidApp.Student.Screens
                     { "AppType", AppConstant.AppUserType},
                     { "PlatformType", "4"}
                 };
-                Result result = await HttpClientHelper.RequestWebApiAsync(this, url, RequestTypes.PostDataByDictionary, dictionary: dictionary, onlyHeaders: false, supportedToMessage: false, getBody: true);
+                Models.Result result = await HttpClientHelper.RequestWebApiAsync(this, url, RequestTypes.PostDataByDictionary, dictionary: dictionary, onlyHeaders: false, supportedToMessage: false, getBody: true);
                 if (result.Success)
                 {
                     var academies = Newtonsoft.Json.JsonConvert.DeserializeObject<List<AcademyModel>>(result.Content);

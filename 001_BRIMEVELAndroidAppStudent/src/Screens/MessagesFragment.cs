@@ -212,11 +212,11 @@ namespace BRIMEVEL.AndroidApp.Student.Screens
             else if (!response.Online)
             {
                 Utils.ShowHideViewWithAnimation(messagesRecycler, progressBar, hasData: false);
-                Utils.ToastShow(Context, Resource.String.NotInternet, isError: true);
+                Utils.ToastShow(Context, Resource.String.NotInternet, toastLong: true);
             }
             else
             {
-                Utils.ToastShow(Context, response.Message, isError: true);
+                Utils.ToastShow(Context, response.Message, toastLong: true);
             }
         }
 
@@ -245,7 +245,7 @@ namespace BRIMEVEL.AndroidApp.Student.Screens
 
             // PushNotification حذف
             // حذف نمایش تمام نوتیفیکیشن های صادر شده
-            NotificationManager mNManager = (NotificationManager)Context.GetSystemService(Context.NotificationService);
+            NotificationManager mNManager = (NotificationManager)Context.GetSystemService(Android.Content.Context.NotificationService);
             // Cancels only the notification with id 0.
             mNManager.Cancel(0);
 

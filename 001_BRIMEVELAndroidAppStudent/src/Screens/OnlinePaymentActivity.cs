@@ -187,14 +187,14 @@ namespace BRIMEVEL.AndroidApp.Student.Screens
             {
                 base.OnActivityResult(requestCode, resultCode, data);
 
-                if (resultCode == Result.Ok)
+                if (resultCode == Android.App.Result.Ok)
                 {
                     if (requestCode == 256)
                     {
                         InitRequestsAsync(rulesAccepted: true);
                     }
                 }
-                else if (resultCode == Result.Canceled)
+                else if (resultCode == Android.App.Result.Canceled)
                 {
                     if (requestCode == 256)
                     {

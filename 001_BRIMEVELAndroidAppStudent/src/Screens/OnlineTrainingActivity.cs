@@ -81,7 +81,7 @@ namespace BRIMEVEL.AndroidApp.Student.Screens
 
         private async void JoinLiveStreamAsync()
         {
-            Result Result = await BusinessApi.JoinLiveStreamAsync(this, CodedCalendarId, CodedLiveStreamLogId);
+            var Result = await BusinessApi.JoinLiveStreamAsync(this, CodedCalendarId, CodedLiveStreamLogId);
             if (Result.ResultData != null)
             {
                 if (Result.ResultData is LiveStreamModel)

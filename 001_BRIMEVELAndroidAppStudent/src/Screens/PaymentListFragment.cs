@@ -124,11 +124,11 @@ namespace BRIMEVEL.AndroidApp.Student.Screens
             {
                 // Offline hides the recycler; the no-data view is not shown for this case.
                 Utils.ShowHideViewWithAnimation(paymentListRecycler, progressBar, hasData: false);
-                Utils.ToastShow(Context, Resource.String.NotInternet, isError: true);
+                Utils.ToastShow(Context, Resource.String.NotInternet, toastLong: true);
             }
             else
             {
-                Utils.ToastShow(Context, response.Message, isError: true);
+                Utils.ToastShow(Context, response.Message, toastLong: true);
             }
         }
 

@@ -67,7 +67,7 @@ namespace BRIMEVEL.AndroidApp.Student.Screens
 
         async void InitRequestsAsync()
         {
-            Result result = await BusinessApi.GetPreRegisterClassesAsync(this);
+            var result = await BusinessApi.GetPreRegisterClassesAsync(this);
             if (result.ResultData != null)
             {
                 if (result.ResultData is List<RegisterClassModel>)

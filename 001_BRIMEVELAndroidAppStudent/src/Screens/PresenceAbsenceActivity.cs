@@ -61,7 +61,7 @@ namespace BRIMEVEL.AndroidApp.Student.Screens
 
         private async void InitRequestsAsync()
         {
-            Result result = await BusinessApi.GetPresenceAbsenceInfoAsPerStudentAssignID(this, (int)classId);
+            var result = await BusinessApi.GetPresenceAbsenceInfoAsPerStudentAssignID(this, (int)classId);
             if (result.ResultData != null)
             {
                 if (result.ResultData is List<Rollcall>)

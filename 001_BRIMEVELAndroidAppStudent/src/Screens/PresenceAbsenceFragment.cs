@@ -147,14 +147,14 @@ namespace BRIMEVEL.AndroidApp.Student.Screens
             }
             else if (!response.Online)
             {
-                Utils.ToastShow(Context, Resource.String.NotInternet, isError: true);
+                Utils.ToastShow(Context, Resource.String.NotInternet, toastLong: true);
                 // Offline shows the form anyway, with whatever adapter it still holds, unlike the
                 // messages and payments screens, which hide their lists.
                 Utils.ShowHideViewWithAnimation(View.FindViewById(Resource.Id.mainForm), progressBar, hasData: true);
             }
             else
             {
-                Utils.ToastShow(Context, response.Message, isError: true);
+                Utils.ToastShow(Context, response.Message, toastLong: true);
             }
         }
 
@@ -165,7 +165,7 @@ namespace BRIMEVEL.AndroidApp.Student.Screens
             if (listRollcall != null)
                 listRollcall.Reverse();
 
-            var adapter = new RollcallAdapter(Context, listRollcall);
+            var adapter = new RollcallAdapter(Context, listRollcall, Resource.Layout.activity_presence_absence_item);
 
             // پخش انیمیشن برای لیست
             Animation animation = AnimationUtils.LoadAnimation(Context, Resource.Animation.VerInitFromTop);

@@ -240,7 +240,7 @@ namespace BRIMEVEL.AndroidApp.Student.Screens
                                                     current.UserImageView = item.ReducedImage;
                                                     db.Update(current);
                                                 }
-                                                SetResult(Result.Ok);
+                                                SetResult(Android.App.Result.Ok);
                                                 message += GetString(Resource.String.pictureSuccessfullyChanged);
                                             }
                                             else message += item.Message;

@@ -14,7 +14,7 @@ using BRIMEVEL.AndroidApp.Student.Helpers;
 using BRIMEVEL.AndroidApp.Student.Models;
 using BRIMEVEL.AndroidApp.Student.Models.Student;
 using Newtonsoft.Json;
-using SweetAlert;
+using Android.SweetAlerts;
 using static BRIMEVEL.AndroidApp.Student.Helpers.AppConstant;
 using Extentions = BRIMEVEL.AndroidApp.Student.Helpers.Extentions;
 
@@ -130,7 +130,7 @@ namespace BRIMEVEL.AndroidApp.Student.Screens
                         // closed and the app returns to MainActivity.
                         if (Items == null || Items.Count == 0)
                         {
-                            Utils.ShowAlert(this, GetString(Resource.String.there_is_no_class_to_register), InteractiveAlertStyle.Error, action: () =>
+                            Utils.ShowAlert(this, GetString(Resource.String.there_is_no_class_to_register), InteractiveAlertStyle.Error, dismissAction: () =>
                             {
                                 Finish();
                             });
@@ -147,7 +147,7 @@ namespace BRIMEVEL.AndroidApp.Student.Screens
                 }
                 else
                 {
-                    Utils.ShowAlert(this, safeRegisterClass.Message, InteractiveAlertStyle.Error, action: () =>
+                    Utils.ShowAlert(this, safeRegisterClass.Message, InteractiveAlertStyle.Error, dismissAction: () =>
                     {
                         Finish();
                     });
@@ -354,7 +354,7 @@ namespace BRIMEVEL.AndroidApp.Student.Screens
         // before the result is handled.
         async void ShowPaymentPage()
         {
-            Result safeResult;
+            Models.Result safeResult;
             using (var progressDialog = Utils.Alert.ProgressDialog(this))
             {
                 var safeData = new { model = JsonConvert.SerializeObject(Items), request = nameof(RegisterClassPaymentActivity) };

@@ -140,7 +140,7 @@ namespace BRIMEVEL.AndroidApp.Student.Screens
                     {
                         if (res.Success)
                         {
-                            SetResult(Result.Ok);
+                            SetResult(Android.App.Result.Ok);
                             await GetSessionCourse();
                             Reload();
                         }
@@ -1220,7 +1220,7 @@ namespace BRIMEVEL.AndroidApp.Student.Screens
         #endregion
         protected override void OnActivityResult(int requestCode, Android.App.Result resultCode, Intent data)
         {
-            if (requestCode == 28 && (int)resultCode == (int)Result.Ok)
+            if (requestCode == 28 && (int)resultCode == (int)Android.App.Result.Ok)
             {
                 Reload();
             }

@@ -130,7 +130,7 @@ namespace BRIMEVEL.AndroidApp.Student.Screens
                 if (result.Success)
                 {
                     var result2 = JsonConvert.DeserializeObject<RuleModel>(result.Content);
-                    Utils.ShowAlert(this, result2.Message, result2.IsAccepted ? Android.SweetAlerts.InteractiveAlertStyle.Success : Android.SweetAlerts.InteractiveAlertStyle.Error, action: () =>
+                    Utils.ShowAlert(this, result2.Message, result2.IsAccepted ? Android.SweetAlerts.InteractiveAlertStyle.Success : Android.SweetAlerts.InteractiveAlertStyle.Error, dismissAction: () =>
                     {
                         SetResult(result2.IsAccepted ? Android.App.Result.Ok : Android.App.Result.Canceled);
                         Finish();
@@ -179,7 +179,7 @@ namespace BRIMEVEL.AndroidApp.Student.Screens
 
                     if (Rules == null)
                     {
-                        Utils.ShowAlert(this, GetString(Resource.String.no_data), Android.SweetAlerts.InteractiveAlertStyle.Error, action: () =>
+                        Utils.ShowAlert(this, GetString(Resource.String.no_data), Android.SweetAlerts.InteractiveAlertStyle.Error, dismissAction: () =>
                         {
                             Finish();
                         });

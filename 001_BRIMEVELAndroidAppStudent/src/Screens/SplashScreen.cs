@@ -260,7 +260,7 @@ namespace BRIMEVEL.AndroidApp.Student.Screens
 
             // Academies are replaced as a whole and not merged; this is reached only after a
             // successful request.
-            db.DeleteAll(typeof(Tbl_Academy));
+            db.DeleteAll<Tbl_Academy>();
 
             db.InsertAll(academies.Body.Select(x => new Tbl_Academy(x)));
 

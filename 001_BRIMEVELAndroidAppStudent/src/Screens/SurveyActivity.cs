@@ -353,6 +353,7 @@ namespace BRIMEVEL.AndroidApp.Student.Screens
                         Utils.Alert.ShowAlert(this,
                             "",
                             msg,
+                            InteractiveAlertStyle.Success,
                             functionalityText: GetString(Resource.String.BtnOk),
                             action: () =>
                             {

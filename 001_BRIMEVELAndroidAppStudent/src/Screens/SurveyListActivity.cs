@@ -111,7 +111,7 @@ namespace BRIMEVEL.AndroidApp.Student.Screens
 
             model = JsonConvert.DeserializeObject<SurverListResponseModel>(result.Content) as SurverListResponseModel;
 
-            if (!model.Status)
+            if (!model.Success)
             {
                 Toast.MakeText(this, model.Message, ToastLength.Long).Show();
                 return;

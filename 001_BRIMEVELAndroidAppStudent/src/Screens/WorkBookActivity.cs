@@ -192,7 +192,7 @@ namespace BRIMEVEL.AndroidApp.Student.Screens
                                 {
 
                                     string question = GetString(Resource.String.activity_workbook_noHaveDoEducationalHistory);
-                                    Utils.Alert.ShowAlert(this, "", question, InteractiveAlertStyle.Warning, false, false, false, GetAlertConfirmButton(), GetAlertCancelButton());
+                                    Utils.Alert.ShowAlert(this, "", question, InteractiveAlertStyle.Warning, cancelable: false, editableText: false, selectableText: false, confirmButton: GetAlertConfirmButton(), cancelButton: GetAlertCancelButton());
 
                                 }
                                 else if (workBook.IsInDebit)
@@ -222,8 +222,8 @@ namespace BRIMEVEL.AndroidApp.Student.Screens
                                     Utils.Alert.ShowAlert(this,
                                                           textQuestion, titleQuestion,
                                                           InteractiveAlertStyle.Warning,
-                                                          btnconfirm, false, false,
-                                                          (btn.Success || !hasPendingPaymentPage || !hasMoreInfoUrl) ? new InteractiveActionButton()
+                                                          cancelable: btnconfirm, editableText: false, selectableText: false,
+                                                          confirmButton: (btn.Success || !hasPendingPaymentPage || !hasMoreInfoUrl) ? new InteractiveActionButton()
                                                           {
                                                               Title = GetString(Resource.String.activity_workbook_payments),
                                                               Action = () =>
@@ -254,7 +254,7 @@ namespace BRIMEVEL.AndroidApp.Student.Screens
                                                               }
 
                                                           } : null,
-                                    hasMoreInfoUrl ? new InteractiveActionButton()
+                                    cancelButton: hasMoreInfoUrl ? new InteractiveActionButton()
                                     {
                                         Title = GetString(Resource.String.activity_workbook_moreInfo),
                                         Action = () =>

@@ -63,7 +63,7 @@ namespace BRIMEVEL.AndroidApp.Teacher.Adapters
             var videoView = view.FindViewById<VideoView>(Resource.Id.videoView);
             var musicImageView = view.FindViewById<ImageView>(Resource.Id.mImageView);
 
-            if (item.FileType == BRIMEVEL.Enums.FileType.Image)
+            if (item.FileType == (byte)Helpers.FileManager.FileTypes.Image)
             {
                 musicImageView.Visibility = ViewStates.Gone;
                 photoView.Visibility = ViewStates.Visible;
@@ -75,7 +75,7 @@ namespace BRIMEVEL.AndroidApp.Teacher.Adapters
                 photoView.SetImageURI(Android.Net.Uri.FromFile(dir));
                 dir.Dispose();
             }
-            else if (item.FileType == BRIMEVEL.Enums.FileType.Video)
+            else if (item.FileType == (byte)Helpers.FileManager.FileTypes.Video)
             {
                 musicImageView.Visibility = ViewStates.Gone;
                 photoView.Visibility = ViewStates.Gone;
@@ -85,7 +85,7 @@ namespace BRIMEVEL.AndroidApp.Teacher.Adapters
                 videoView.Tag = item.SessionFileNameId > 0 ? item.SessionFileNameId : item.EducationalCalendarFileId;
                 videoViews.Add(videoView);
             }
-            else if (item.FileType == BRIMEVEL.Enums.FileType.Audio)
+            else if (item.FileType == (byte)Helpers.FileManager.FileTypes.Audio)
             {
                 photoView.Visibility = ViewStates.Gone;
                 videoView.Visibility = ViewStates.Gone;

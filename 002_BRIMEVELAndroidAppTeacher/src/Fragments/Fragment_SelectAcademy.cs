@@ -8,7 +8,7 @@ using AndroidX.RecyclerView.Widget;
 using BRIMEVEL.AndroidApp.Teacher.Adapters;
 using BRIMEVEL.AndroidApp.Teacher.Models;
 using AcademyModel = BRIMEVEL.AndroidApp.Teacher.Models.AcademyModel;
-using Extentions = BRIMEVEL.AndroidApp.Teacher.Helpers.Extentions;
+using Extentions = BRIMEVEL.AndroidApp.Teacher.Extentions;
 using MultiBranchManage = BRIMEVEL.AndroidApp.Teacher.Helpers.MultiBranchManage;
 using Utils = BRIMEVEL.AndroidApp.Teacher.Helpers.Utils;
 

@@ -69,6 +69,7 @@ namespace BRIMEVEL.AndroidApp.Teacher.Helpers
         public static string GET_FINAL_SCORE = "Api/Teacher/GetFinalScore/?ClassId=";
         public static string GetStudentClassScore = "Api/Teacher/GetStudentClassScore/?ClassId=";
         public const string GetStudentDetails = "Api/Teacher/GetStudentDetails/?EntryId=";
+        public const string GetStudentScoresWithClasses = "Api/Teacher/GetStudentScoresWithClasses";
         
         public static string GetStudents_For_RollcallNew = "Api/Teacher/GetStudents_For_RollcallNew3/?calendarID=";
         public static string SetRollcallBranchNew = "Api/Teacher/SetRollcallBranchDyn";

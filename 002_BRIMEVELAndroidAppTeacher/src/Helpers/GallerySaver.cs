@@ -11,6 +11,7 @@ using BRIMEVEL.AndroidApp.Teacher.Models;
 using Java.IO;
 using Environment = Android.OS.Environment;
 using File = Java.IO.File;
+using Stream = System.IO.Stream;
 
 namespace BRIMEVEL.AndroidApp.Teacher.Helpers
 {

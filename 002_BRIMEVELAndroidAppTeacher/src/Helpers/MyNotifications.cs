@@ -8,6 +8,7 @@ using Android.OS;
 using AndroidX.Core.App;
 using BRIMEVEL.AndroidApp.Teacher.Models;
 using Exception = Java.Lang.Exception;
+using Environment = System.Environment;
 
 namespace BRIMEVEL.AndroidApp.Teacher.Helpers;
 

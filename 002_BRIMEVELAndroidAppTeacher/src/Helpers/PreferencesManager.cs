@@ -52,6 +52,8 @@ namespace BRIMEVEL.AndroidApp.Teacher.Helpers
             set => preferences.Edit().PutString(AppConstant.PrefrencesKey.STANDARD_CODE, value).Apply();
         }
 
+        public static Models.CurrentUserModel CurrentUser => new Models.CurrentUserModel { PersonID = StandardCode, GroupID = AppConstant.AppUserType };
+
         public static string FullName
         {
             get => preferences.GetString(AppConstant.PrefrencesKey.FULL_NAME, "");

@@ -498,7 +498,7 @@ namespace BRIMEVEL.AndroidApp.Teacher.Helpers
                     userPicOptions.DontAnimate_T();
                     userPicOptions.DontTransform_T();
                 }
-                Bumptech.Glide.Glide.With(iv.Context).Load((byte[])model.Avatar).Placeholder(userPicPlaceholder).Apply(userPicOptions).Into(iv);
+                Bumptech.Glide.Glide.With(iv.Context).Load(model.Avatar).Placeholder(userPicPlaceholder).Apply(userPicOptions).Into(iv);
             }
             catch
             {
@@ -522,7 +522,7 @@ namespace BRIMEVEL.AndroidApp.Teacher.Helpers
                     userPicOptions.DontAnimate_T();
                     userPicOptions.DontTransform_T();
                 }
-                Bumptech.Glide.Glide.With(iv.Context).Load((byte[]) model.Avatar).Placeholder(userPicPlaceholder).Apply(userPicOptions).Into(iv);
+                Bumptech.Glide.Glide.With(iv.Context).Load(model.Avatar).Placeholder(userPicPlaceholder).Apply(userPicOptions).Into(iv);
             }
             catch
             {

@@ -17,10 +17,14 @@ namespace BRIMEVEL.AndroidApp.Teacher.Models
 
         public List<ChartScoreDetailsModel> Scores { get; set; }
         public List<StudentDisciplinaryCaseModel> DisciplinaryCases { get; set; }
+        public List<StudentScoreClassModel> StudentScoreClasses { get; set; }
         /// <summary>
         /// Null means not decided, which is distinct from false.
         /// </summary>
         public Boolean? CanContinue { get; set; }
         public String Desc { get; set; }
+        public decimal FinalScoreResult { get; set; }
+        public int TotalPoining { get; set; }
+        public int TotalAbsence { get; set; }
     }
 }

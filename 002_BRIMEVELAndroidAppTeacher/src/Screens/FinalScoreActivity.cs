@@ -167,11 +167,11 @@ namespace BRIMEVEL.AndroidApp.Teacher.Screens
                     fsModel.FinalScores.ToList().ForEach(x =>
                     {
                         // Students missing from the result keep their old values.
-                        if (newAvgs.ContainsKey(x.Student.EntryId))
+                        if (newAvgs.ContainsKey(x.Student.EntryId.Value))
                         {
-                            x.Student.FinalScoreResult = newAvgs[x.Student.EntryId].Item1;
-                            x.Student.TotalPoining = newAvgs[x.Student.EntryId].Item2.Item1;
-                            x.Student.TotalAbsence = newAvgs[x.Student.EntryId].Item2.Item2;
+                            x.Student.FinalScoreResult = newAvgs[x.Student.EntryId.Value].Item1;
+                            x.Student.TotalPoining = newAvgs[x.Student.EntryId.Value].Item2.Item1;
+                            x.Student.TotalAbsence = newAvgs[x.Student.EntryId.Value].Item2.Item2;
                             adapter.NotifyDataSetChanged();
                         }
                     });

@@ -29,6 +29,7 @@ using Java.Lang;
 using SQLite;
 using Java.Net;
 using Debug = System.Diagnostics.Debug;
+using Settings = Android.Provider.Settings;
 
 namespace BRIMEVEL.AndroidApp.Teacher.Screens
 {

@@ -48,7 +48,7 @@ namespace BRIMEVEL.AndroidApp.Teacher.Screens
 
         private async void InitRequestsAsync()
         {
-            var result = await HttpClientHelper.RequestWebApiAsync(AppConstant.GetStdLegalSnapLawsDatas, RequestTypes.GetData);
+            var result = await HttpClientHelper.RequestWebApiAsync(AppConstant.GET_LEGAL_SNAP_NEW, RequestTypes.GetData);
             if (result.Success)
             {
                 // The reply is a bare list, not wrapped in a DataBaseResult as the free-time reply

@@ -458,7 +458,7 @@ namespace BRIMEVEL.AndroidApp.Teacher.Screens
 
             if (practice.Success)
             {
-                var r = JsonConvert.DeserializeObject<PracticeAndAnswerResponseModel>(practice.Content);
+                var r = JsonConvert.DeserializeObject<OperationResult<PracticeAndAnswerModel>>(practice.Content);
                 if (r.Success)
                 {
                     // The model must be set before InitViews, since the fragments and the

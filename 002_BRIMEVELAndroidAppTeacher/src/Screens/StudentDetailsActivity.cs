@@ -93,7 +93,7 @@ namespace BRIMEVEL.AndroidApp.Teacher.Screens
 
                 // The pager is revealed and the progress bar hidden only after the scores have
                 // been parsed and the tabs built.
-                Utils.ShowHideViewWithAnimation(FindViewById<ViewPager>(Resource.Id.viewPager), progressBar, true, false, FadeDuration);
+                Utils.ShowHideViewWithAnimation(FindViewById<ViewPager>(Resource.Id.viewPager), progressBar, true, false);
                 return;
             }
             catch { }

@@ -154,7 +154,7 @@ namespace BRIMEVEL.AndroidApp.Teacher.Screens
         {
             // The class id is appended straight to the endpoint; scores for every skill of the
             // class are fetched and filtered locally.
-            Models.Result result = await HttpClientHelper.RequestWebApiAsync(AppConstant.GetExamClassScores + classId, RequestTypes.GetData, null, null);
+            Models.Result result = await HttpClientHelper.RequestWebApiAsync(AppConstant.GetStudentClassScore + classId, RequestTypes.GetData, null, null);
 
             if (result.Success == false)
             {

@@ -62,7 +62,7 @@ namespace BRIMEVEL.AndroidApp.Teacher.Screens
             if (result.GetIsSuccess)
             {
                 Model = await result.Get<TodayEduCalendarModel>();
-                if (Model.EduCalendarList.Count == 0)
+                if (Model.List.Count == 0)
                 {
                     tvNoData.Visibility = Android.Views.ViewStates.Visible;
                     progress.Visibility = Android.Views.ViewStates.Gone;

@@ -41,7 +41,7 @@ namespace BRIMEVEL.AndroidApp.Teacher.Screens
         {
             try
             {
-                Result result = await HttpClientHelper.RequestWebApiAsync("Api/Teacher/GetWarningOutbox");
+                Models.Result result = await HttpClientHelper.RequestWebApiAsync("Api/Teacher/GetWarningOutbox");
                 if (result.Success)
                 {
                     var items = JsonConvert.DeserializeObject<WarningModel[]>(result.Content);

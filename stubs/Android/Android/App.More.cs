@@ -18,17 +18,13 @@ namespace Android.App
 	public sealed partial class ActivityAttribute : Attribute
 	{
 		public string Label { get; set; }
-		public string Icon { get; set; }
 		public string Theme { get; set; }
-		public string Name { get; set; }
 		public bool MainLauncher { get; set; }
 		public bool Exported { get; set; }
 		public bool NoHistory { get; set; }
 		public bool HardwareAccelerated { get; set; }
 		public ScreenOrientation ScreenOrientation { get; set; }
 		public ConfigChanges ConfigurationChanges { get; set; }
-		public LaunchMode LaunchMode { get; set; }
-		public SoftInput WindowSoftInputMode { get; set; }
 	}
 
 	[AttributeUsage(AttributeTargets.Class | AttributeTargets.Assembly, AllowMultiple = false, Inherited = false)]
@@ -46,9 +42,7 @@ namespace Android.App
 	[AttributeUsage(AttributeTargets.Class, AllowMultiple = false, Inherited = false)]
 	public sealed partial class ServiceAttribute : Attribute
 	{
-		public string Name { get; set; }
 		public bool Exported { get; set; }
-		public string Permission { get; set; }
 	}
 
 	[AttributeUsage(AttributeTargets.Class, AllowMultiple = false, Inherited = false)]
@@ -70,14 +64,6 @@ namespace Android.App
 		public string DataPathPrefix { get; set; }
 	}
 
-	public enum LaunchMode { Multiple = 0, SingleTop = 1, SingleTask = 2, SingleInstance = 3 }
-
-	public partial class Application
-	{
-		/// <summary>The device's activities' lifecycle (as registered callbacks would see it) is not reported; the app keeps its own state.</summary>
-		public virtual void OnTerminate() { }
-	}
-
 	public partial class Activity
 	{
 		public Application Application => Android.App.Application.Context as Application;
@@ -86,9 +72,7 @@ namespace Android.App
 		/// <summary>The activity that stands on the device's stack for it: itself, or the one whose tab hosts it.</summary>
 		internal Activity Host => Parent?.Host ?? this;
 		public string Title { get; set; }
-		public void SetTitle(int titleId) => Title = GetString(titleId);
 		public MenuInflater MenuInflater => new MenuInflater(this);
-		public virtual ActionBar ActionBar => null;
 		internal readonly HashSet<View> contextMenuViews = new HashSet<View>();
 
 		public bool RequestWindowFeature(WindowFeatures featureId) => Window.RequestFeature(featureId);
@@ -104,11 +88,8 @@ namespace Android.App
 		public virtual void OnCreateContextMenu(IContextMenu menu, View v, IContextMenuContextMenuInfo menuInfo) { }
 		public virtual bool OnContextItemSelected(IMenuItem item) => false;
 		public void RegisterForContextMenu(View view) => contextMenuViews.Add(view);
-		public void InvalidateOptionsMenu() { }
 
 		public virtual void OnRequestPermissionsResult(int requestCode, string[] permissions, [Android.Runtime.GeneratedEnum] Permission[] grantResults) { }
-		public void RequestPermissions(string[] permissions, int requestCode) =>
-			RunOnUiThread(() => OnRequestPermissionsResult(requestCode, permissions, permissions.Select(p => Permission.Granted).ToArray()));
 
 		/// <summary>A query through the content resolver (the activity no longer manages the cursor's lifecycle).</summary>
 		public Android.Database.ICursor ManagedQuery(Android.Net.Uri uri, string[] projection, string selection, string[] selectionArgs, string sortOrder) =>
@@ -118,12 +99,9 @@ namespace Android.App
 		internal void AttachTo(Context application) => Attach(application);
 	}
 
-	public partial class ActionBar : Java.Lang.Object { }
-
 	public partial class Dialog
 	{
 		public event EventHandler ShowEvent;
-		public virtual void OnBackPressed() => Cancel();
 		public void SetCanceledOnTouchOutside(bool cancel) { }
 		public View FindViewById(int id) => Window.DecorView?.FindViewById(id);
 		partial void Shown() => ShowEvent?.Invoke(this, EventArgs.Empty);
@@ -207,77 +185,39 @@ namespace Android.App
 			};
 		}
 
-		void SetItems(string[] items, EventHandler<DialogClickEventArgs> handler)
-		{
-			var list = new LinearLayout(Context) { Orientation = Orientation.Vertical };
-			for (int i = 0; i < items.Length; i++)
-			{
-				int which = i;
-				var item = new TextView(Context) { Id = Android.Resource.Id.Text1, Text = items[i] };
-				item.Click += (s, e) =>
-				{
-					handler?.Invoke(this, new DialogClickEventArgs(which));
-					Dismiss();
-				};
-				list.AddView(item);
-			}
-			root.AddView(list, 2);
-		}
-
 		public partial class Builder : Java.Lang.Object
 		{
 			readonly Context context;
 			string title, message;
 			View customTitle, view;
 			bool cancelable = true;
-			int icon;
-			string[] items;
-			EventHandler<DialogClickEventArgs> itemsHandler;
 			readonly List<(int which, string text, EventHandler<DialogClickEventArgs> handler)> buttonList = new List<(int, string, EventHandler<DialogClickEventArgs>)>();
-			EventHandler dismissHandler, cancelHandler;
 
 			public Builder(Context context) { this.context = context; }
-			public Builder(Context context, int themeResId) : this(context) { }
-			public Context Context => context;
 
 			public Builder SetTitle(string title) { this.title = title; return this; }
-			public Builder SetTitle(int titleId) => SetTitle(context.GetString(titleId));
 			public Builder SetMessage(string message) { this.message = message; return this; }
-			public Builder SetMessage(int messageId) => SetMessage(context.GetString(messageId));
 			public Builder SetCustomTitle(View customTitleView) { customTitle = customTitleView; return this; }
 			public Builder SetView(View view) { this.view = view; return this; }
-			public Builder SetView(int layoutResId) => SetView(LayoutInflater.From(context).Inflate(layoutResId, null));
-			public Builder SetIcon(int iconId) { icon = iconId; return this; }
 			public Builder SetCancelable(bool cancelable) { this.cancelable = cancelable; return this; }
-			public Builder SetItems(string[] items, EventHandler<DialogClickEventArgs> handler) { this.items = items; itemsHandler = handler; return this; }
 			public Builder SetPositiveButton(string text, EventHandler<DialogClickEventArgs> handler) { buttonList.Add(((int)DialogButtonType.Positive, text, handler)); return this; }
-			public Builder SetPositiveButton(int textId, EventHandler<DialogClickEventArgs> handler) => SetPositiveButton(context.GetString(textId), handler);
 			public Builder SetNegativeButton(string text, EventHandler<DialogClickEventArgs> handler) { buttonList.Add(((int)DialogButtonType.Negative, text, handler)); return this; }
 			public Builder SetNegativeButton(int textId, EventHandler<DialogClickEventArgs> handler) => SetNegativeButton(context.GetString(textId), handler);
 			public Builder SetNeutralButton(string text, EventHandler<DialogClickEventArgs> handler) { buttonList.Add(((int)DialogButtonType.Neutral, text, handler)); return this; }
 			public Builder SetNeutralButton(int textId, EventHandler<DialogClickEventArgs> handler) => SetNeutralButton(context.GetString(textId), handler);
-			public Builder SetOnDismissListener(EventHandler handler) { dismissHandler = handler; return this; }
-			public Builder SetOnCancelListener(EventHandler handler) { cancelHandler = handler; return this; }
 
 			public AlertDialog Create()
 			{
 				var dialog = new AlertDialog(context);
-				dialog.Icon = icon;
 				if (customTitle != null)
 					dialog.SetCustomTitle(customTitle);
 				else
 					dialog.SetTitle(title);
 				dialog.SetMessage(message);
-				if (items != null)
-					dialog.SetItems(items, itemsHandler);
 				dialog.SetView(view);
 				dialog.SetCancelable(cancelable);
 				foreach (var b in buttonList)
 					dialog.SetButton(b.which, b.text, b.handler);
-				if (dismissHandler != null)
-					dialog.DismissEvent += dismissHandler;
-				if (cancelHandler != null)
-					dialog.CancelEvent += cancelHandler;
 				return dialog;
 			}
 
@@ -288,8 +228,6 @@ namespace Android.App
 				return dialog;
 			}
 		}
-
-		public int Icon { get; private set; }
 	}
 
 	public enum NotificationImportance { Unspecified = -1000, None = 0, Min = 1, Low = 2, Default = 3, High = 4, Max = 5 }
@@ -336,9 +274,7 @@ namespace Android.App
 		protected NotificationManager() { }
 
 		public void CreateNotificationChannel(NotificationChannel channel) => channels[channel.Id] = channel;
-		public NotificationChannel GetNotificationChannel(string channelId) => channels.TryGetValue(channelId, out var c) ? c : null;
 
-		public void Notify(int id, Notification notification) => Notify(null, id, notification);
 		public void Notify(string tag, int id, Notification notification)
 		{
 			var posted = new Android.Service.Notification.StatusBarNotification(tag, id, notification);
@@ -352,7 +288,6 @@ namespace Android.App
 
 		public void Cancel(int id) => Cancel(null, id);
 		public void Cancel(string tag, int id) { lock (active) active.RemoveAll(n => n.Id == id && n.Tag == tag); }
-		public void CancelAll() { lock (active) active.Clear(); }
 		public Android.Service.Notification.StatusBarNotification[] GetActiveNotifications() { lock (active) return active.ToArray(); }
 	}
 
@@ -367,7 +302,6 @@ namespace Android.App
 		internal int RequestCode { get; }
 		internal Intent Intent { get; }
 		public static PendingIntent GetActivity(Context context, int requestCode, Intent intent, PendingIntentFlags flags) => new PendingIntent(context, requestCode, new Intent(intent));
-		public void Send() => Android.StandIn.Device.StartActivity(Context, new Intent(Intent), null);
 	}
 
 	public enum Importance { Foreground = 100, ForegroundService = 125, Visible = 200, Perceptible = 230, Service = 300, Cached = 400, Gone = 1000 }
@@ -405,10 +339,8 @@ namespace Android.App
 		internal static readonly List<Service> Running = new List<Service>();
 		protected Service() { }
 		protected Service(IntPtr javaReference, Android.Runtime.JniHandleOwnership transfer) { }
-		public Application Application => Android.App.Application.Context as Application;
 		public virtual void OnCreate() { lock (Running) Running.Add(this); }
 		public virtual void OnDestroy() { lock (Running) Running.Remove(this); }
-		public void StopSelf() => OnDestroy();
 	}
 
 	/// <summary>The old tab screen: its TabHost starts each tab's activity inside it (the activity's Parent is the tab screen) when the tab is first shown.</summary>
@@ -436,7 +368,6 @@ namespace Android.App
 		protected internal override void OnPause() { base.OnPause(); LocalActivityManager.CurrentActivity?.OnPause(); }
 		protected internal override void OnResume() { base.OnResume(); LocalActivityManager.CurrentActivity?.OnResume(); }
 		protected internal override void OnDestroy() { LocalActivityManager.DestroyAll(); base.OnDestroy(); }
-		protected internal override void OnActivityResult(int requestCode, Result resultCode, Intent data) { }
 	}
 
 	/// <summary>Runs the activities of an ActivityGroup's tabs, one per tag, each created once and resumed while its tab shows.</summary>
@@ -446,7 +377,6 @@ namespace Android.App
 		readonly Dictionary<string, Activity> activities = new Dictionary<string, Activity>();
 		public LocalActivityManager(Activity parent, bool singleMode) { this.parent = parent; }
 		public Activity CurrentActivity { get; private set; }
-		public Activity GetActivity(string id) => activities.TryGetValue(id, out var a) ? a : null;
 
 		/// <summary>Creates (once) and resumes the activity of a tag; returns its window's content.</summary>
 		public Window StartActivity(string id, Intent intent)
@@ -494,5 +424,14 @@ namespace Android.Service.Notification
 		public int Id { get; }
 		public Android.App.Notification Notification { get; }
 		public long PostTime { get; }
+	}
+}
+
+namespace Android.App
+{
+	/// <summary>The time-picking dialog (the code names it in a using alias).</summary>
+	public partial class TimePickerDialog : AlertDialog
+	{
+		protected TimePickerDialog(Context context) : base(context) { }
 	}
 }

@@ -24,8 +24,6 @@ namespace Android.Content
 		public const string NotificationService = "notification";
 		public const string WindowService = "window";
 		public const string LayoutInflaterService = "layout_inflater";
-		public const string VibratorService = "vibrator";
-		public const string DownloadService = "download";
 
 		static readonly Dictionary<string, string> serviceTypes = new Dictionary<string, string>
 		{
@@ -61,14 +59,10 @@ namespace Android.Content
 			}
 		}
 
-		public virtual Android.Content.Res.Resources.Theme Theme => Resources.NewTheme();
-		public virtual Android.Content.Res.AssetManager Assets => Android.Content.Res.AssetManager.Instance;
 		public virtual Android.Content.PM.PackageManager PackageManager => Android.Content.PM.PackageManager.Instance;
 		public virtual ContentResolver ContentResolver => ContentResolver.Instance;
 		public virtual Looper MainLooper => Looper.MainLooper;
-		public Android.Content.Res.Resources Res => Resources;
 
-		public Android.Graphics.Color GetColor(int id) => new Android.Graphics.Color(Resources.GetColor(id, null));
 		public Android.Graphics.Drawables.Drawable GetDrawable(int id) => Resources.GetDrawable(id, null);
 
 		/// <summary>The app's private folder on the device: its data folder.</summary>
@@ -82,18 +76,7 @@ namespace Android.Content
 		public virtual Java.IO.File FilesDir => new Java.IO.File(Folder("files"));
 		/// <summary>The app's folder on external storage, or its subfolder of a type ("Pictures", "Download"...).</summary>
 		public virtual Java.IO.File GetExternalFilesDir(string type) => new Java.IO.File(type == null ? Folder("external", "files") : Folder("external", "files", type));
-		public virtual bool DeleteFile(string name)
-		{
-			var path = Path.Combine(Folder("files"), name);
-			if (!File.Exists(path))
-				return false;
-			File.Delete(path);
-			return true;
-		}
-
 		public virtual ISharedPreferences GetSharedPreferences(string name, FileCreationMode mode) => SharedPreferences.Get(name);
-
-		public virtual Android.Content.PM.Permission CheckSelfPermission(string permission) => Android.Content.PM.Permission.Granted;
 
 		/// <summary>A context that reads resources with another configuration (a locale); the resources are the same here.</summary>
 		public virtual Context CreateConfigurationContext(Android.Content.Res.Configuration overrideConfiguration)
@@ -267,6 +250,8 @@ namespace Android.Content
 		public Intent SetPackage(string packageName) { Package = packageName; return this; }
 		public Intent AddCategory(string category) { categories.Add(category); return this; }
 		public void RemoveExtra(string name) => extras.Remove(name);
+		public Intent PutExtra(string name, byte[] value) { extras.Put(name, value); return this; }
+		public byte[] GetByteArrayExtra(string name) => extras.Get(name) as byte[];
 
 		/// <summary>A chooser: starting it starts the target, as a user who picks the first app does.</summary>
 		public static Intent CreateChooser(Intent target, string title)
@@ -308,6 +293,8 @@ namespace Android.Content
 	/// <summary>Content URIs are files here: file://path, content://authority/root/path (FileProvider's) and the media rows' content URIs each name a file of this machine.</summary>
 	public partial class ContentResolver : Java.Lang.Object
 	{
+		public const string SchemeFile = "file";
+		public const string SchemeContent = "content";
 		internal static readonly ContentResolver Instance = new ContentResolver();
 		protected ContentResolver() { }
 
@@ -398,9 +385,6 @@ namespace Android.Content
 	{
 		internal readonly Dictionary<string, object> Values = new Dictionary<string, object>();
 		public void Put(string key, string value) => Values[key] = value;
-		public void Put(string key, int value) => Values[key] = value;
-		public void Put(string key, long value) => Values[key] = value;
-		public void Put(string key, bool value) => Values[key] = value;
 	}
 
 	public partial class ClipboardManager : Java.Lang.Object

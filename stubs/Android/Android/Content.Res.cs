@@ -17,7 +17,8 @@ namespace Android.Content.Res
 		Configuration configuration;
 		public Configuration Configuration => configuration ??= new Configuration();
 		public Android.Util.DisplayMetrics DisplayMetrics { get; } = new Android.Util.DisplayMetrics();
-		public Theme NewTheme() => new Theme();
+		/// <summary>As Resources.getColor(int) did: the colour itself.</summary>
+		public Android.Graphics.Color GetColor(int id) => new Android.Graphics.Color(GetColor(id, null));
 
 		string Value(string type, int id)
 		{
@@ -25,11 +26,9 @@ namespace Android.Content.Res
 			return ResourceTable.ValueText(type, name) ?? throw new NotFoundException("Resource ID #0x" + id.ToString("x"));
 		}
 
-		public int GetColor(int id) => GetColor(id, null);
 		public int GetColor(int id, Theme theme) => Android.Graphics.Color.ParseColor(Value("color", id)).ToArgb();
 		public ColorStateList GetColorStateList(int id, Theme theme) => ColorStateList.ValueOf(new Android.Graphics.Color(GetColor(id, theme)));
 		public bool GetBoolean(int id) => bool.Parse(Value("bool", id));
-		public int GetInteger(int id) => int.Parse(Value("integer", id), CultureInfo.InvariantCulture);
 
 		/// <summary>A dimension in pixels: dp and sp count one pixel each at density 1.</summary>
 		public float GetDimension(int id)
@@ -37,14 +36,6 @@ namespace Android.Content.Res
 			var text = Value("dimen", id);
 			var number = new string(text.TakeWhile(c => char.IsDigit(c) || c == '.' || c == '-').ToArray());
 			return float.Parse(number, CultureInfo.InvariantCulture) * DisplayMetrics.Density;
-		}
-
-		public int GetDimensionPixelSize(int id) => (int)Math.Round(GetDimension(id));
-
-		public string[] GetStringArray(int id)
-		{
-			var element = ResourceTable.Value("array", ResourceTable.NameOf(id)) ?? throw new NotFoundException("Array resource ID #0x" + id.ToString("x"));
-			return element.Elements("item").Select(e => ResourceTable.Resolve(e.Value)).ToArray();
 		}
 
 		public Android.Graphics.Drawables.Drawable GetDrawable(int id, Theme theme)
@@ -68,8 +59,6 @@ namespace Android.Content.Res
 		public int GetIdentifier(string name, string defType, string defPackage) =>
 			ResourceTable.IdOfReference("@" + defType + "/" + name);
 
-		public string GetResourceName(int resid) => ResourceTable.NameOf(resid) ?? throw new NotFoundException("Unable to find resource ID #0x" + resid.ToString("x"));
-
 		public void UpdateConfiguration(Configuration config, Android.Util.DisplayMetrics metrics) => Configuration.UpdateFrom(config);
 
 		public partial class Theme : Java.Lang.Object
@@ -82,8 +71,7 @@ namespace Android.Content.Res
 	public partial class Configuration : Java.Lang.Object
 	{
 		public Configuration() { }
-		public Configuration(Configuration o) { UpdateFrom(o); }
-		public Android.Views.LayoutDirection LayoutDirection { get; private set; }
+		public Android.Views.LayoutDirection LayoutDirection { get; internal set; }
 		public Orientation Orientation { get; set; } = Orientation.Portrait;
 		partial void UpdateLocaleFrom(Configuration other);
 
@@ -129,7 +117,6 @@ namespace Android.Content.PM
 		public string PackageName { get; set; }
 		public string VersionName { get; set; }
 		public int VersionCode { get; set; }
-		public long LongVersionCode => VersionCode;
 		public IList<Signature> Signatures { get; set; }
 	}
 
@@ -192,7 +179,6 @@ namespace Android.Content.PM
 
 		public partial class NameNotFoundException : Java.Lang.Exception
 		{
-			public NameNotFoundException() { }
 			public NameNotFoundException(string name) : base(name) { }
 		}
 	}

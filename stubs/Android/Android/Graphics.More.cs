@@ -9,10 +9,7 @@ namespace Android.Graphics
 {
 	public partial struct Color
 	{
-		public static Color Argb(int alpha, int red, int green, int blue) => new Color(red, green, blue, alpha);
-		public static Color Rgb(int red, int green, int blue) => new Color(red, green, blue);
 		public static Color Orange => new Color(255, 165, 0);
-		public static Color Yellow => new Color(255, 255, 0);
 		public static Color Cyan => new Color(0, 255, 255);
 		public static Color Lime => new Color(0, 255, 0);
 		public static Color LightGray => new Color(211, 211, 211);
@@ -32,13 +29,29 @@ namespace Android.Graphics
 		public Paint() { }
 		public Paint(PaintFlags flags) { Flags = flags; }
 		public PaintFlags Flags { get; set; }
-		public Color Color { get; set; } = Color.Black;
 		public float TextSize { get; set; } = 12;
-		public Typeface Typeface { get; set; }
-		public ColorFilter ColorFilter { get; set; }
-		public void SetColorFilter(ColorFilter filter) => ColorFilter = filter;
 		/// <summary>A rough width of text: half the text size per character.</summary>
 		public float MeasureText(string text) => (text?.Length ?? 0) * TextSize / 2;
+
+		/// <summary>How many characters of the text fit in the width (counted from the start, or from the end backwards).</summary>
+		public int BreakText(string text, bool measureForwards, float maxWidth, float[] measuredWidth)
+		{
+			float each = TextSize / 2;
+			int count = each <= 0 ? text.Length : Math.Min(text.Length, (int)Math.Floor(maxWidth / each));
+			if (measuredWidth != null && measuredWidth.Length > 0)
+				measuredWidth[0] = count * Math.Max(0, each);
+			return count;
+		}
+	}
+
+	public sealed partial class Insets : Java.Lang.Object
+	{
+		Insets(int left, int top, int right, int bottom) { Left = left; Top = top; Right = right; Bottom = bottom; }
+		public static Insets Of(int left, int top, int right, int bottom) => new Insets(left, top, right, bottom);
+		public int Left { get; }
+		public int Top { get; }
+		public int Right { get; }
+		public int Bottom { get; }
 	}
 
 	public partial class Rect : Java.Lang.Object
@@ -80,7 +93,6 @@ namespace Android.Graphics
 		internal double A = 1, B, C, D, E = 1, F;
 
 		public Matrix() { }
-		public bool IsIdentity => A == 1 && B == 0 && C == 0 && D == 0 && E == 1 && F == 0;
 
 		public void Reset() { A = 1; B = 0; C = 0; D = 0; E = 1; F = 0; }
 
@@ -92,9 +104,6 @@ namespace Android.Graphics
 
 		public void SetScale(float sx, float sy) => Set(sx, 0, 0, 0, sy, 0);
 		public void SetScale(float sx, float sy, float px, float py) => Set(sx, 0, px - sx * px, 0, sy, py - sy * py);
-		public void SetTranslate(float dx, float dy) => Set(1, 0, dx, 0, 1, dy);
-		public void SetRotate(float degrees) { Reset(); PostRotate(degrees); }
-		public bool PostScale(float sx, float sy) { Post(sx, 0, 0, 0, sy, 0); return true; }
 		public bool PostTranslate(float dx, float dy) { Post(1, 0, dx, 0, 1, dy); return true; }
 		public bool PostRotate(float degrees)
 		{
@@ -124,20 +133,10 @@ namespace Android.Graphics
 
 		public int Width { get; }
 		public int Height { get; }
-		public bool IsRecycled => Pixels == null;
-		public int ByteCount => Width * Height * 4;
-		public Config GetConfig() => Config.Argb8888;
 
 		public void Recycle() => Pixels = null;
 
 		byte[] Live => Pixels ?? throw new Java.Lang.IllegalStateException("Can't call on a recycled bitmap");
-
-		public int GetPixel(int x, int y)
-		{
-			var p = Live;
-			int i = (y * Width + x) * 4;
-			return new Color(p[i], p[i + 1], p[i + 2], p[i + 3]).ToArgb();
-		}
 
 		public static Bitmap CreateBitmap(int width, int height, Config config)
 		{
@@ -145,8 +144,6 @@ namespace Android.Graphics
 				throw new Java.Lang.IllegalArgumentException("width and height must be > 0");
 			return new Bitmap(width, height, null);
 		}
-
-		public static Bitmap CreateBitmap(Bitmap source) => new Bitmap(source.Width, source.Height, (byte[])source.Live.Clone());
 
 		/// <summary>A part of the source, transformed by the matrix: the result is the transformed part's bounding box.</summary>
 		public static Bitmap CreateBitmap(Bitmap source, int x, int y, int width, int height, Matrix m, bool filter)
@@ -242,7 +239,6 @@ namespace Android.Graphics
 		{
 			Config() { }
 			public static Config Argb8888 { get; } = new Config();
-			public static Config Rgb565 { get; } = new Config();
 		}
 	}
 
@@ -261,7 +257,6 @@ namespace Android.Graphics
 			stream.CopyTo(buffer);
 			return Bitmap.Decode(buffer.ToArray(), null);
 		}
-		public static Bitmap DecodeResource(Resources res, int id) => null;
 
 		public partial class Options : Java.Lang.Object
 		{
@@ -273,7 +268,6 @@ namespace Android.Graphics
 			public bool InPurgeable { get; set; }
 			public bool InInputShareable { get; set; }
 			public byte[] InTempStorage { get; set; }
-			public Bitmap.Config InPreferredConfig { get; set; }
 		}
 	}
 
@@ -292,15 +286,6 @@ namespace Android.Graphics
 			transform.Post(m.A, m.B, m.C, m.D, m.E, m.F);
 			bitmap.Draw(source, transform, 0, 0, source.Width, source.Height);
 		}
-
-		public void DrawColor(Color color)
-		{
-			var p = bitmap.Pixels;
-			for (int i = 0; i < p.Length; i += 4)
-			{
-				p[i] = color.R; p[i + 1] = color.G; p[i + 2] = color.B; p[i + 3] = color.A;
-			}
-		}
 	}
 }
 
@@ -309,14 +294,9 @@ namespace Android.Graphics.Drawables
 	public partial class Drawable
 	{
 		public ColorFilter ColorFilter { get; private set; }
-		public int Alpha { get; set; } = 255;
 		public void SetColorFilter(ColorFilter colorFilter) => ColorFilter = colorFilter;
 		public void SetColorFilter(Color color, PorterDuff.Mode mode) => ColorFilter = new PorterDuffColorFilter(color, mode);
 		public void ClearColorFilter() => ColorFilter = null;
-		public Drawable Mutate() => this;
-		public void SetTint(int tintColor) => ColorFilter = new PorterDuffColorFilter(new Color(tintColor), PorterDuff.Mode.SrcIn);
-		public virtual int IntrinsicWidth => -1;
-		public virtual int IntrinsicHeight => -1;
 	}
 
 	public partial class BitmapDrawable : Drawable
@@ -325,13 +305,5 @@ namespace Android.Graphics.Drawables
 		public Bitmap Bitmap { get; }
 		/// <summary>Where the pixels came from (a file's URI), if known.</summary>
 		internal string Source { get; set; }
-		public override int IntrinsicWidth => Bitmap?.Width ?? -1;
-		public override int IntrinsicHeight => Bitmap?.Height ?? -1;
-	}
-
-	public partial class ColorDrawable
-	{
-		public ColorDrawable() { }
-		public ColorDrawable(int color) : this(new Color(color)) { }
 	}
 }

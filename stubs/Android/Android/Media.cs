@@ -231,6 +231,12 @@ namespace Android.Media
 			state = State.Released;
 		}
 
+		protected override void Dispose(bool disposing)
+		{
+			if (disposing)
+				Release();
+		}
+
 		public partial interface IOnPreparedListener : Android.Runtime.IJavaObject
 		{
 			void OnPrepared(MediaPlayer mp);
@@ -334,6 +340,12 @@ namespace Android.Media
 		}
 
 		public void Release() => path = null;
+
+		protected override void Dispose(bool disposing)
+		{
+			if (disposing)
+				Release();
+		}
 	}
 
 	/// <summary>Reads the orientation tag of a JPEG file's EXIF block.</summary>

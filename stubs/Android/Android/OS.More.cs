@@ -15,37 +15,30 @@ namespace Android.OS
 	/// <summary>The device the stand-in plays: a phone of the current Android release.</summary>
 	public static partial class Build
 	{
-		public const string Manufacturer = "StandIn";
 		public const string Model = "StandIn Phone";
 		public const string Device = "standin";
 		public const string Product = "standin_phone";
-		public const string Brand = "standin";
 
 		public static partial class VERSION
 		{
 			public static BuildVersionCodes SdkInt => BuildVersionCodes.UpsideDownCake;
-			public const string Release = "14";
 			public const string BaseOs = "";
 		}
 	}
 
 	public abstract partial class AsyncTask : Java.Lang.Object
 	{
-		public enum Status { Pending = 0, Running = 1, Finished = 2 }
+		internal enum Status { Pending = 0, Running = 1, Finished = 2 }
 	}
 
 	/// <summary>RunInBackground runs on a pool thread; OnPreExecute before it and OnPostExecute after it run on the main looper.</summary>
 	public abstract partial class AsyncTask<TParams, TProgress, TResult> : AsyncTask
 	{
-		public Status GetStatus() => status;
 		Status status = Status.Pending;
 
 		protected abstract TResult RunInBackground(params TParams[] @params);
 		protected virtual void OnPreExecute() { }
 		protected virtual void OnPostExecute(TResult result) { }
-		protected virtual void OnProgressUpdate(params TProgress[] values) { }
-
-		protected void PublishProgress(params TProgress[] values) => Looper.MainLooper.Post(() => OnProgressUpdate(values));
 
 		public AsyncTask<TParams, TProgress, TResult> Execute(params TParams[] @params)
 		{
@@ -83,8 +76,6 @@ namespace Android.OS
 		public const string DirectoryDownloads = "Download";
 		public const string DirectoryMovies = "Movies";
 		public const string DirectoryAudiobooks = "Audiobooks";
-		public const string DirectoryDcim = "DCIM";
-		public const string MediaMounted = "mounted";
 
 		public static Java.IO.File ExternalStorageDirectory
 		{
@@ -95,8 +86,6 @@ namespace Android.OS
 				return new Java.IO.File(path);
 			}
 		}
-
-		public static string ExternalStorageState => MediaMounted;
 		public static Java.IO.File GetExternalStoragePublicDirectory(string type) => new Java.IO.File(Path.Combine(ExternalStorageDirectory.AbsolutePath, type));
 	}
 

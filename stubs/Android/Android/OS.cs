@@ -67,6 +67,8 @@ namespace Android.OS
 					{
 						if (Volatile.Read(ref pendingWork) > 0 && posted.WaitOne(waitMillis))
 							continue;
+						if (WaitForBackground && WaitForBackgroundWork())
+							continue;
 						break;
 					}
 					count++;
@@ -78,6 +80,43 @@ namespace Android.OS
 				SynchronizationContext.SetSynchronizationContext(previous);
 			}
 			return count;
+		}
+
+		/// <summary>Whether an idle looper waits for the app's background work (the Host's apps do; a library's example has none).</summary>
+		public static bool WaitForBackground;
+		/// <summary>Real milliseconds with no background work (thread pool, timers) after which the app counts as idle.</summary>
+		public static int QuietMillis = 300;
+		/// <summary>Real milliseconds the looper waits at most for background work to post back.</summary>
+		public static int BackgroundWaitMillis = 10000;
+
+		/// <summary>
+		/// Work the app runs off the main thread (Task.Run, awaited HTTP calls, Task.Delay) posts
+		/// back later: wait while the thread pool keeps working, until something is posted or
+		/// nothing happened for QuietMillis. True when something was posted.
+		/// </summary>
+		bool WaitForBackgroundWork()
+		{
+			var watch = System.Diagnostics.Stopwatch.StartNew();
+			long completed = ThreadPool.CompletedWorkItemCount;
+			var quiet = System.Diagnostics.Stopwatch.StartNew();
+			while (watch.ElapsedMilliseconds < BackgroundWaitMillis)
+			{
+				if (posted.WaitOne(20))
+				{
+					lock (queue)
+						if (queue.Count > 0)
+							return true;
+				}
+				long now = ThreadPool.CompletedWorkItemCount;
+				if (now != completed || ThreadPool.PendingWorkItemCount > 0)
+				{
+					completed = now;
+					quiet.Restart();
+				}
+				else if (quiet.ElapsedMilliseconds >= QuietMillis)
+					return false;
+			}
+			return false;
 		}
 
 		public Thread Thread => Thread.CurrentThread;
@@ -122,6 +161,7 @@ namespace Android.OS
 		T GetValue<T>(string key, T fallback) => values.TryGetValue(key, out var v) && v is T t ? t : fallback;
 
 		public void PutString(string key, string value) => values[key] = value;
+		public string GetCharSequence(string key) => GetValue<object>(key, null)?.ToString();
 		public string GetString(string key) => GetValue<string>(key, null);
 		public string GetString(string key, string defaultValue) => GetValue(key, defaultValue);
 		public void PutInt(string key, int value) => values[key] = value;

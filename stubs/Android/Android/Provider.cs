@@ -87,6 +87,13 @@ namespace Android.Provider
 		}
 	}
 
+	/// <summary>The columns a content URI that names an openable file has.</summary>
+	public partial interface IOpenableColumns
+	{
+		public const string DisplayName = MediaStore.MediaColumns.DisplayName;
+		public const string Size = "_size";
+	}
+
 	public partial class Settings
 	{
 		public static partial class Secure

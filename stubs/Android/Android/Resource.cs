@@ -8,7 +8,6 @@ namespace Android
 		public sealed partial class Attribute
 		{
 			public const int ProgressBarStyleHorizontal = 0x01010078;
-			public const int ProgressBarStyle = 0x01010077;
 		}
 
 		public sealed partial class Id
@@ -62,7 +61,6 @@ namespace Android
 			public const string ReadExternalStorage = "android.permission.READ_EXTERNAL_STORAGE";
 			public const string RecordAudio = "android.permission.RECORD_AUDIO";
 			public const string WriteExternalStorage = "android.permission.WRITE_EXTERNAL_STORAGE";
-			public const string Internet = "android.permission.INTERNET";
 		}
 	}
 }

@@ -42,8 +42,6 @@ namespace Android.Text
 		{
 			readonly string text;
 			public Spanned(string text) { this.text = text; }
-			public int Length() => text.Length;
-			public char CharAt(int index) => text[index];
 			public override string ToString() => text;
 		}
 	}
@@ -53,18 +51,6 @@ namespace Android.Text
 		public AfterTextChangedEventArgs(string editable) { Editable = editable; }
 		public string Editable { get; }
 	}
-}
-
-namespace Android.Text.Method
-{
-	/// <summary>How a text view moves its cursor and scrolls (the code imports this namespace).</summary>
-	public interface IMovementMethod : Android.Runtime.IJavaObject { }
-}
-
-namespace Android.Text.Style
-{
-	/// <summary>A span that changes how characters look (the code imports this namespace).</summary>
-	public abstract partial class CharacterStyle : Java.Lang.Object { }
 }
 
 namespace Android.Util
@@ -80,10 +66,6 @@ namespace Android.Util
 
 		public static int Debug(string tag, string msg) => Write('D', tag, msg);
 		public static int Error(string tag, string msg) => Write('E', tag, msg);
-		public static int Error(string tag, string msg, Java.Lang.Throwable tr) => Write('E', tag, msg + "\n" + tr);
-		public static int Info(string tag, string msg) => Write('I', tag, msg);
-		public static int Warn(string tag, string msg) => Write('W', tag, msg);
-		public static int Verbose(string tag, string msg) => Write('V', tag, msg);
 	}
 
 	/// <summary>The device's display: 1080×2340 pixels at density 1 (a dp is a pixel).</summary>
@@ -91,11 +73,6 @@ namespace Android.Util
 	{
 		public float Density { get; set; } = 1;
 		public float ScaledDensity { get; set; } = 1;
-		public int DensityDpi { get; set; } = 160;
-		public int WidthPixels { get; set; } = Android.Views.Display.WidthPixels;
-		public int HeightPixels { get; set; } = Android.Views.Display.HeightPixels;
-		public float Xdpi { get; set; } = 160;
-		public float Ydpi { get; set; } = 160;
 	}
 
 	public partial class TypedValue : Java.Lang.Object
@@ -131,18 +108,6 @@ namespace Android.Util
 				throw new Java.Lang.IllegalArgumentException("bad base-64", e);
 			}
 		}
-
-		public static string EncodeToString(byte[] input, Base64Flags flags)
-		{
-			var text = Convert.ToBase64String(input);
-			if ((flags & Base64Flags.UrlSafe) != 0)
-				text = text.Replace('+', '-').Replace('/', '_');
-			if ((flags & Base64Flags.NoPadding) != 0)
-				text = text.TrimEnd('=');
-			if ((flags & Base64Flags.NoWrap) == 0)
-				text = string.Join("\n", Enumerable.Range(0, (text.Length + 75) / 76).Select(i => text.Substring(i * 76, Math.Min(76, text.Length - i * 76)))) + "\n";
-			return text;
-		}
 	}
 }
 
@@ -150,17 +115,10 @@ namespace Android.Database
 {
 	public interface ICursor : Android.Runtime.IJavaObject
 	{
-		int Count { get; }
-		int Position { get; }
 		bool MoveToFirst();
-		bool MoveToNext();
-		bool MoveToPosition(int position);
 		int GetColumnIndex(string columnName);
 		int GetColumnIndexOrThrow(string columnName);
 		string GetString(int columnIndex);
-		int GetInt(int columnIndex);
-		long GetLong(int columnIndex);
-		void Close();
 	}
 
 	/// <summary>A cursor over rows held in memory.</summary>
@@ -169,11 +127,9 @@ namespace Android.Database
 		readonly string[] columns;
 		readonly List<object[]> rows;
 		public RowCursor(string[] columns, params object[][] rows) { this.columns = columns; this.rows = rows.ToList(); }
-		public int Count => rows.Count;
-		public int Position { get; private set; } = -1;
+		int Position = -1;
 		public bool MoveToFirst() => MoveToPosition(0);
-		public bool MoveToNext() => MoveToPosition(Position + 1);
-		public bool MoveToPosition(int position)
+		bool MoveToPosition(int position)
 		{
 			Position = Math.Max(-1, Math.Min(rows.Count, position));
 			return Position >= 0 && Position < rows.Count;
@@ -186,9 +142,6 @@ namespace Android.Database
 		}
 		object Value(int columnIndex) => Position >= 0 && Position < rows.Count ? rows[Position][columnIndex] : throw new CursorIndexOutOfBoundsException("Index " + Position + " requested, with a size of " + rows.Count);
 		public string GetString(int columnIndex) => Value(columnIndex)?.ToString();
-		public int GetInt(int columnIndex) => Convert.ToInt32(Value(columnIndex));
-		public long GetLong(int columnIndex) => Convert.ToInt64(Value(columnIndex));
-		public void Close() { }
 	}
 
 	public partial class CursorIndexOutOfBoundsException : Java.Lang.IndexOutOfBoundsException
@@ -199,6 +152,5 @@ namespace Android.Database
 	public abstract partial class DataSetObserver : Java.Lang.Object
 	{
 		public virtual void OnChanged() { }
-		public virtual void OnInvalidated() { }
 	}
 }

@@ -23,13 +23,11 @@ namespace Android.Views.Animations
 		public long StartOffset { get; set; }
 		public int RepeatCount { get; set; }
 		public RepeatMode RepeatMode { get; set; } = RepeatMode.Restart;
-		public bool FillAfter { get; set; }
 		public bool HasStarted { get; private set; }
 		public bool HasEnded { get; private set; }
 
 		public event EventHandler<AnimationStartEventArgs> AnimationStart;
 		public event EventHandler<AnimationEndEventArgs> AnimationEnd;
-		public event EventHandler<AnimationRepeatEventArgs> AnimationRepeat;
 
 		/// <summary>Starts it on a view: start at once after its offset, end when every repeat has passed; an endless one runs until it is cancelled.</summary>
 		internal void Run(View view)
@@ -66,8 +64,6 @@ namespace Android.Views.Animations
 				AnimationEnd?.Invoke(this, new AnimationEndEventArgs(this));
 			}
 		}
-
-		public void Reset() { runs++; HasStarted = false; HasEnded = false; }
 	}
 
 	public partial class AnimationStartEventArgs : EventArgs
@@ -79,12 +75,6 @@ namespace Android.Views.Animations
 	public partial class AnimationEndEventArgs : EventArgs
 	{
 		public AnimationEndEventArgs(Animation animation) { Animation = animation; }
-		public Animation Animation { get; }
-	}
-
-	public partial class AnimationRepeatEventArgs : EventArgs
-	{
-		public AnimationRepeatEventArgs(Animation animation) { Animation = animation; }
 		public Animation Animation { get; }
 	}
 
@@ -124,8 +114,6 @@ namespace Android.Views.Animations
 			var document = Android.StandIn.ResourceTable.Xml(id) ?? throw new Android.Content.Res.Resources.NotFoundException("Resource ID #0x" + id.ToString("x"));
 			return new XmlAnimation(document.Root);
 		}
-
-		public static long CurrentAnimationTimeMillis() => Looper.MainLooper.Now;
 	}
 
 	/// <summary>The animation a view group gives each child as it is laid out.</summary>
@@ -142,8 +130,6 @@ namespace Android.Views.InputMethods
 {
 	public enum HideSoftInputFlags { None = 0, ImplicitOnly = 1, NotAlways = 2 }
 
-	public enum ShowFlags { Implicit = 1, Forced = 2 }
-
 	public enum ImeAction { Unspecified = 0, None = 1, Go = 2, Search = 3, Send = 4, Next = 5, Done = 6, Previous = 7 }
 
 	/// <summary>The soft keyboard: shown for a view, hidden for a window.</summary>
@@ -151,7 +137,6 @@ namespace Android.Views.InputMethods
 	{
 		protected InputMethodManager() { }
 		public bool IsKeyboardShown { get; private set; }
-		public bool IsActive => IsKeyboardShown;
 
 		public bool HideSoftInputFromWindow(IBinder windowToken, HideSoftInputFlags flags)
 		{
@@ -160,12 +145,5 @@ namespace Android.Views.InputMethods
 			return was && windowToken != null;
 		}
 
-		public bool ShowSoftInput(View view, ShowFlags flags)
-		{
-			IsKeyboardShown = true;
-			return true;
-		}
-
-		public void ToggleSoftInput(ShowFlags showFlags, HideSoftInputFlags hideFlags) => IsKeyboardShown = !IsKeyboardShown;
 	}
 }

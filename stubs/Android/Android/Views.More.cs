@@ -19,16 +19,6 @@ namespace Android.Views
 
 	public enum MotionEventActions { Down = 0, Up = 1, Move = 2, Cancel = 3, Outside = 4 }
 
-	public enum Keycode { Back = 4, Enter = 66, Del = 67 }
-
-	public enum KeyEventActions { Down = 0, Up = 1 }
-
-	[Flags]
-	public enum SoftInput { StateUnspecified = 0, StateHidden = 2, StateAlwaysHidden = 3, StateVisible = 4, StateAlwaysVisible = 5, AdjustResize = 16, AdjustPan = 32, AdjustNothing = 48 }
-
-	[Flags]
-	public enum WindowManagerFlags { DimBehind = 2, NotFocusable = 8, NotTouchModal = 32, KeepScreenOn = 128, LayoutNoLimits = 512, Fullscreen = 1024, Secure = 8192, TranslucentStatus = 67108864, DrawsSystemBarBackgrounds = int.MinValue }
-
 	public partial class View
 	{
 		float x, y;
@@ -40,26 +30,19 @@ namespace Android.Views
 		public float ScaleY { get; set; } = 1;
 		public float TranslationX { get; set; }
 		public float TranslationY { get; set; }
-		public float Elevation { get; set; }
 		public bool Selected { get; set; }
-		public bool Activated { get; set; }
 		public bool Focusable { get; set; } = true;
-		public bool FocusableInTouchMode { get; set; }
-		public bool LongClickable { get; set; } = true;
 		public bool IsShown => Visibility == ViewStates.Visible && (Parent as View)?.IsShown != false;
-		public bool IsFocused => focused;
-		public bool HasFocus => focused;
 		public LayoutDirection LayoutDirection { get; set; }
 		public TextAlignment TextAlignment { get; set; }
-		public string ContentDescription { get; set; }
 		public Android.Content.Res.Resources Resources => Context.Resources;
 		public View RootView => Parent is View parent ? parent.RootView : this;
 		/// <summary>The window's token while the view is on the screen.</summary>
 		public Android.OS.IBinder WindowToken => IsAttachedToWindow ? Android.OS.Binder.Window : null;
 		public bool IsAttachedToWindow => Android.StandIn.Device.IsOnScreen(this);
 		public Animations.Animation Animation { get; private set; }
-		public int Left { get; private set; }
-		public int Top { get; private set; }
+		/// <summary>Its top within its parent: views are not laid out, so 0.</summary>
+		public int Top => 0;
 
 		public float GetX() => x + TranslationX;
 		public float GetY() => y + TranslationY;
@@ -68,25 +51,15 @@ namespace Android.Views
 
 		public event EventHandler<FocusChangeEventArgs> FocusChange;
 		public event EventHandler<TouchEventArgs> Touch;
-		public event EventHandler<KeyEventArgs> KeyPress;
 
-		IOnClickListener clickListener;
 		IOnTouchListener touchListener;
-
-		public void SetOnClickListener(IOnClickListener l) => clickListener = l;
 		public void SetOnTouchListener(IOnTouchListener l) => touchListener = l;
-		partial void ClickListeners(ref bool handled)
-		{
-			if (clickListener != null)
-			{
-				clickListener.OnClick(this);
-				handled = true;
-			}
-		}
 
-		/// <summary>A touch reaches the touch listener, then the Touch handlers.</summary>
+		/// <summary>A touch reaches the touch listener, then the Touch handlers; true when one took it.</summary>
 		public bool DispatchTouchEvent(MotionEvent e)
 		{
+			if (!Enabled)
+				return false;
 			if (touchListener != null && touchListener.OnTouch(this, e))
 				return true;
 			var handlers = Touch;
@@ -144,15 +117,15 @@ namespace Android.Views
 			Animation = null;
 		}
 
-		public void SetBackgroundDrawable(Drawable d) => Background = d;
-		public void SetLayerType(LayerType layerType, Paint paint) { }
-		public void SetMinimumHeight(int minHeight) { }
-		public void SetMinimumWidth(int minWidth) { }
-		public void GetLocationOnScreen(int[] outLocation) { outLocation[0] = (int)GetX(); outLocation[1] = (int)GetY(); }
+		/// <summary>Calls the click handlers directly, as callOnClick does: no tap, so no state change and no check of Enabled.</summary>
+		public bool CallOnClick()
+		{
+			var handlers = Click;
+			handlers?.Invoke(this, EventArgs.Empty);
+			return handlers != null;
+		}
+
 		public void GetWindowVisibleDisplayFrame(Rect outRect) { outRect.Left = 0; outRect.Top = 0; outRect.Right = Display.WidthPixels; outRect.Bottom = Display.HeightPixels; }
-		public void Measure(int widthMeasureSpec, int heightMeasureSpec) { }
-		public bool PerformHapticFeedback(FeedbackConstants feedbackConstant) => true;
-		public void BringToFront() { }
 		public void RequestDisallowInterceptTouchEvent(bool disallowIntercept) { }
 
 		public partial class FocusChangeEventArgs : EventArgs
@@ -169,14 +142,6 @@ namespace Android.Views
 			public MotionEvent Event { get; }
 		}
 
-		public partial class KeyEventArgs : EventArgs
-		{
-			public KeyEventArgs(bool handled, Keycode keyCode, KeyEvent e) { Handled = handled; KeyCode = keyCode; Event = e; }
-			public bool Handled { get; set; }
-			public Keycode KeyCode { get; }
-			public KeyEvent Event { get; }
-		}
-
 		public interface IOnClickListener : Android.Runtime.IJavaObject
 		{
 			void OnClick(View v);
@@ -188,36 +153,17 @@ namespace Android.Views
 		}
 	}
 
-	public enum LayerType { None = 0, Software = 1, Hardware = 2 }
-
-	public enum FeedbackConstants { LongPress = 0, VirtualKey = 1, KeyboardTap = 3 }
-
 	public partial class ViewGroup
 	{
 		public Animations.LayoutAnimationController LayoutAnimation { get; set; }
-		public void ScheduleLayoutAnimation() { }
-		public DescendantFocusability DescendantFocusability { get; set; }
 	}
-
-	public enum DescendantFocusability { BeforeDescendants = 131072, AfterDescendants = 262144, BlockDescendants = 393216 }
 
 	public partial class MotionEvent : Java.Lang.Object
 	{
-		MotionEvent(MotionEventActions action, float x, float y) { Action = action; RawX = x; RawY = y; }
-		public static MotionEvent Obtain(long downTime, long eventTime, MotionEventActions action, float x, float y, int metaState) => new MotionEvent(action, x, y);
+		internal MotionEvent(MotionEventActions action, float x, float y) { Action = action; RawX = x; RawY = y; }
 		public MotionEventActions Action { get; }
-		public MotionEventActions ActionMasked => Action;
 		public float RawX { get; }
 		public float RawY { get; }
-		public float GetX() => RawX;
-		public float GetY() => RawY;
-	}
-
-	public partial class KeyEvent : Java.Lang.Object
-	{
-		public KeyEvent(KeyEventActions action, Keycode code) { Action = action; KeyCode = code; }
-		public KeyEventActions Action { get; }
-		public Keycode KeyCode { get; }
 	}
 
 	/// <summary>The property animator of one view: values are set when the animation ends, after its duration on the virtual clock; start and end actions run on the main looper.</summary>
@@ -240,19 +186,10 @@ namespace Android.Views
 		}
 
 		public ViewPropertyAnimator Alpha(float value) => Change(v => v.Alpha = value);
-		public ViewPropertyAnimator AlphaBy(float value) => Change(v => v.Alpha += value);
-		public ViewPropertyAnimator ScaleX(float value) => Change(v => v.ScaleX = value);
-		public ViewPropertyAnimator ScaleY(float value) => Change(v => v.ScaleY = value);
 		public ViewPropertyAnimator ScaleXBy(float value) => Change(v => v.ScaleX += value);
-		public ViewPropertyAnimator ScaleYBy(float value) => Change(v => v.ScaleY += value);
-		public ViewPropertyAnimator TranslationX(float value) => Change(v => v.TranslationX = value);
-		public ViewPropertyAnimator TranslationY(float value) => Change(v => v.TranslationY = value);
-		public ViewPropertyAnimator Rotation(float value) => Change(v => v.Rotation = value);
 		public ViewPropertyAnimator X(float value) => Change(v => v.SetX(value));
 		public ViewPropertyAnimator Y(float value) => Change(v => v.SetY(value));
 		public ViewPropertyAnimator SetDuration(long value) { duration = value; return this; }
-		public ViewPropertyAnimator SetStartDelay(long value) { startDelay = value; return this; }
-		public ViewPropertyAnimator SetInterpolator(Java.Lang.Object interpolator) => this;
 		public ViewPropertyAnimator WithLayer() => this;
 		public ViewPropertyAnimator WithStartAction(Java.Lang.IRunnable runnable) { startAction = runnable; return this; }
 		public ViewPropertyAnimator WithEndAction(Java.Lang.IRunnable runnable) { endAction = runnable; return this; }
@@ -298,13 +235,9 @@ namespace Android.Views
 	public interface IMenu : Android.Runtime.IJavaObject
 	{
 		IMenuItem Add(int groupId, int itemId, int order, string title);
-		IMenuItem Add(string title);
 		IMenuItem FindItem(int id);
 		IMenuItem GetItem(int index);
 		int Size();
-		bool HasVisibleItems { get; }
-		void Clear();
-		void RemoveItem(int id);
 	}
 
 	public interface IMenuItem : Android.Runtime.IJavaObject
@@ -351,13 +284,9 @@ namespace Android.Views
 			return item;
 		}
 
-		public IMenuItem Add(string title) => Add(0, 0, 0, title);
 		public IMenuItem FindItem(int id) => items.FirstOrDefault(i => i.ItemId == id) ?? items.Where(i => i.HasSubMenu).Select(i => i.SubMenu.FindItem(id)).FirstOrDefault(i => i != null);
 		public IMenuItem GetItem(int index) => items[index];
 		public int Size() => items.Count;
-		public bool HasVisibleItems => items.Any(i => i.IsVisible);
-		public void Clear() => items.Clear();
-		public void RemoveItem(int id) => items.RemoveAll(i => i.ItemId == id);
 		public IContextMenu SetHeaderTitle(string title) { HeaderTitle = title; return this; }
 
 		/// <summary>The visible item whose id name or title is the given text, looking into submenus too.</summary>
@@ -452,40 +381,51 @@ namespace Android.Views
 	public partial class Window
 	{
 		public const int IdAndroidContent = Android.Resource.Id.Content;
-		public SoftInput SoftInputMode { get; private set; }
-		public WindowManagerFlags Flags { get; private set; }
-		public void SetSoftInputMode(SoftInput mode) => SoftInputMode = mode;
-		public void AddFlags(WindowManagerFlags flags) => Flags |= flags;
-		public void ClearFlags(WindowManagerFlags flags) => Flags &= ~flags;
-		public void SetFlags(WindowManagerFlags flags, WindowManagerFlags mask) => Flags = (Flags & ~mask) | (flags & mask);
-		public void SetGravity(GravityFlags gravity) => Attributes.Gravity = gravity;
-		public void SetStatusBarColor(Color color) => StatusBarColor = color;
-		public Color StatusBarColor { get; private set; }
-		public void SetBackgroundDrawableResource(int resId) { }
 		public View FindViewById(int id) => DecorView?.FindViewById(id);
 	}
 
 	public partial class WindowManagerLayoutParams
 	{
 		public GravityFlags Gravity { get; set; }
-		public WindowManagerFlags Flags { get; set; }
-		public float DimAmount { get; set; }
-		public int X { get; set; }
-		public int Y { get; set; }
 		public int WindowAnimations { get; set; }
-		public SoftInput SoftInputMode { get; set; }
 	}
 
 	/// <summary>The system bars' insets: a status bar at the top and a navigation bar at the bottom, as on a phone.</summary>
 	public sealed partial class WindowInsets : Java.Lang.Object
 	{
+		/// <summary>The kinds of inset, as the masks GetInsets takes.</summary>
+		public static partial class Type
+		{
+			public static int StatusBars() => 1;
+			public static int NavigationBars() => 2;
+			public static int DisplayCutout() => 128;
+		}
+
+		/// <summary>The insets of the kinds the mask names: the status bar at the top, the navigation bar at the bottom, no cutout.</summary>
+		public Android.Graphics.Insets GetInsetsIgnoringVisibility(int typeMask) =>
+			Android.Graphics.Insets.Of(0, (typeMask & Type.StatusBars()) != 0 ? StatusBarHeight : 0, 0, (typeMask & Type.NavigationBars()) != 0 ? NavigationBarHeight : 0);
+
 		public const int StatusBarHeight = 63, NavigationBarHeight = 126;
-		public int SystemWindowInsetTop => StatusBarHeight;
-		public int SystemWindowInsetBottom => NavigationBarHeight;
-		public int SystemWindowInsetLeft => 0;
-		public int SystemWindowInsetRight => 0;
-		public int StableInsetTop => StatusBarHeight;
-		public int StableInsetBottom => NavigationBarHeight;
+	}
+}
+
+namespace Android.Views
+{
+	/// <summary>The window's size and insets: the whole display.</summary>
+	public sealed partial class WindowMetrics : Java.Lang.Object
+	{
+		public Android.Graphics.Rect Bounds => new Android.Graphics.Rect(0, 0, Display.WidthPixels, Display.HeightPixels);
+		public WindowInsets WindowInsets { get; } = new WindowInsets();
+	}
+
+	public partial interface IWindowManager
+	{
+		WindowMetrics CurrentWindowMetrics { get; }
+	}
+
+	internal sealed partial class WindowManagerImpl
+	{
+		public WindowMetrics CurrentWindowMetrics => new WindowMetrics();
 	}
 }
 

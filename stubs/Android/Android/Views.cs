@@ -7,6 +7,15 @@ using Android.Content;
 using Android.Graphics;
 using Android.Graphics.Drawables;
 
+namespace Android.Util
+{
+	public interface IAttributeSet : Android.Runtime.IJavaObject
+	{
+		string GetAttributeValue(string namespaceUri, string name);
+		int AttributeCount { get; }
+	}
+}
+
 namespace Android.Views
 {
 	public enum ViewStates { Visible = 0, Invisible = 4, Gone = 8 }
@@ -18,11 +27,6 @@ namespace Android.Views
 		IViewParent Parent { get; }
 	}
 
-	public interface IAttributeSet : Android.Runtime.IJavaObject
-	{
-		string GetAttributeValue(string namespaceUri, string name);
-		int AttributeCount { get; }
-	}
 
 	public partial class View : Java.Lang.Object, IViewParent
 	{
@@ -60,14 +64,11 @@ namespace Android.Views
 				return false;
 			var handlers = Click;
 			OnClick();
-			bool handled = handlers != null;
-			ClickListeners(ref handled);
 			handlers?.Invoke(this, EventArgs.Empty);
-			return handled;
+			return handlers != null;
 		}
 
 		internal virtual void OnClick() { }
-		partial void ClickListeners(ref bool handled);
 
 		/// <summary>Raises LongClick; when no handler takes it, a view registered for a context menu opens it.</summary>
 		public bool PerformLongClick()
@@ -184,12 +185,12 @@ namespace Android.Views
 		public int Height => HeightPixels;
 	}
 
-	public interface IWindowManager : Android.Runtime.IJavaObject
+	public partial interface IWindowManager : Android.Runtime.IJavaObject
 	{
 		Display DefaultDisplay { get; }
 	}
 
-	internal sealed class WindowManagerImpl : Java.Lang.Object, IWindowManager
+	internal sealed partial class WindowManagerImpl : Java.Lang.Object, IWindowManager
 	{
 		public static readonly WindowManagerImpl Instance = new WindowManagerImpl();
 		public Display DefaultDisplay { get; } = new Display();

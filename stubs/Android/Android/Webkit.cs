@@ -61,6 +61,9 @@ namespace Android.Webkit
 		/// <summary>The objects added for the page's script, by the name the script calls them.</summary>
 		public IReadOnlyDictionary<string, Java.Lang.Object> JavascriptInterfaces => interfaces;
 
+		/// <summary>On the device's screen a web view shows the URL it loaded.</summary>
+		public override string ScreenState => Url;
+
 		public void SetWebViewClient(WebViewClient client) => this.client = client;
 		public void AddJavascriptInterface(Java.Lang.Object obj, string interfaceName) => interfaces[interfaceName] = obj;
 		public void RemoveJavascriptInterface(string interfaceName) => interfaces.Remove(interfaceName);

@@ -17,16 +17,11 @@ namespace Android.Widget
 	{
 		public string Error { get; set; }
 		public Android.Text.InputTypes InputType { get; set; } = Android.Text.InputTypes.ClassText;
-		public string TextFormatted { get => Text; set => Text = value; }
 		public Paint Paint { get; } = new Paint();
-		public PaintFlags PaintFlags { get => Paint.Flags; set => Paint.Flags = value; }
-		public int MaxLines { get; set; } = int.MaxValue;
 		public int SelectionStart { get; internal set; }
 		public int SelectionEnd { get; internal set; }
 		public string ImeActionLabel { get; private set; }
 		public Android.Views.InputMethods.ImeAction ImeActionId { get; private set; }
-		public Android.Views.InputMethods.ImeAction ImeOptions { get; set; }
-		public Android.Text.Method.IMovementMethod MovementMethod { get; set; }
 
 		public event EventHandler<Android.Text.AfterTextChangedEventArgs> AfterTextChanged;
 		public event EventHandler<Android.Text.TextChangedEventArgs> BeforeTextChanged;
@@ -35,47 +30,20 @@ namespace Android.Widget
 		partial void TextChanging(string before, string after) => BeforeTextChanged?.Invoke(this, new Android.Text.TextChangedEventArgs(before));
 		partial void TextChangedAfter() => AfterTextChanged?.Invoke(this, new Android.Text.AfterTextChangedEventArgs(Text));
 
-		public void SetText(string text, BufferType type) => Text = text;
-		public void Append(string text) => Text += text;
-		public int Length() => Text.Length;
 		public void SetTextColor(Android.Content.Res.ColorStateList colors) => SetTextColor(new Color(colors.DefaultColor));
-		public void SetTextSize(float size) => TextSize = size;
-		public void SetTypeface(Typeface typeface) => Typeface = typeface;
-		public void SetHintTextColor(Color color) { }
-		public void SetSingleLine(bool singleLine) => MaxLines = singleLine ? 1 : int.MaxValue;
-		public void SetMaxLines(int maxLines) => MaxLines = maxLines;
-		public void SetLines(int lines) => MaxLines = lines;
-		public void SetError(string error, Drawable icon) => Error = error;
+		public void SetHeight(int pixels) => LayoutParameters = new ViewGroup.LayoutParams(LayoutParameters?.Width ?? ViewGroup.LayoutParams.WrapContent, pixels);
 		public void SetImeActionLabel(string label, Android.Views.InputMethods.ImeAction actionId) { ImeActionLabel = label; ImeActionId = actionId; }
-		public void SetCompoundDrawablesWithIntrinsicBounds(int left, int top, int right, int bottom) { }
-		public void SetTextIsSelectable(bool selectable) { }
-		public void SetAllCaps(bool allCaps) { }
-
-		/// <summary>The editor action the keyboard's action key sends: the EditorAction handlers decide; true when one handled it.</summary>
-		public bool OnEditorAction(Android.Views.InputMethods.ImeAction actionCode)
-		{
-			var handlers = EditorAction;
-			if (handlers == null)
-				return false;
-			var e = new EditorActionEventArgs(true, actionCode, null);
-			handlers(this, e);
-			return e.Handled;
-		}
 
 		public partial class EditorActionEventArgs : EventArgs
 		{
-			public EditorActionEventArgs(bool handled, Android.Views.InputMethods.ImeAction actionId, KeyEvent e) { Handled = handled; ActionId = actionId; Event = e; }
+			public EditorActionEventArgs(bool handled, Android.Views.InputMethods.ImeAction actionId) { Handled = handled; ActionId = actionId; }
 			public bool Handled { get; set; }
 			public Android.Views.InputMethods.ImeAction ActionId { get; }
-			public KeyEvent Event { get; }
 		}
-
-		public enum BufferType { Normal = 0, Spannable = 1, Editable = 2 }
 	}
 
 	public partial class EditText
 	{
-		public void SetSelection(int index) => SetSelection(index, index);
 		public void SetSelection(int start, int stop)
 		{
 			if (start < 0 || stop > Text.Length)
@@ -90,11 +58,6 @@ namespace Android.Widget
 	{
 		public AutoCompleteTextView(Context context) : base(context) { }
 		public AutoCompleteTextView(Context context, IAttributeSet attrs) : base(context, attrs) { }
-		public int Threshold { get; set; } = 2;
-		public IListAdapter Adapter { get; set; }
-		public void SetAdapter(IListAdapter adapter) => Adapter = adapter;
-		public void ShowDropDown() { }
-		public void DismissDropDown() { }
 	}
 
 	public partial class ImageButton : ImageView
@@ -106,10 +69,7 @@ namespace Android.Widget
 	public partial class ImageView
 	{
 		public Drawable Drawable { get; private set; }
-		public ScaleType GetScaleType() => scaleType;
-		ScaleType scaleType = ScaleType.FitCenter;
 		public Color? ColorFilter { get; private set; }
-		public bool AdjustViewBounds { get; set; }
 
 		partial void ImageResourceSet(int resId) => Drawable = resId == 0 ? null : new Drawable { ResourceId = resId };
 		public void SetImageBitmap(Bitmap bm) { ImageResourceSetTo(0); Drawable = bm == null ? null : new BitmapDrawable(Context.Resources, bm); }
@@ -120,10 +80,10 @@ namespace Android.Widget
 			var path = ContentResolver.PathOf(uri);
 			Drawable = path == null ? null : new BitmapDrawable(Context.Resources, BitmapFactory.DecodeFile(path)) { Source = uri.ToString() };
 		}
+		ScaleType scaleType = ScaleType.FitCenter;
 		public void SetScaleType(ScaleType type) => scaleType = type;
 		public void SetColorFilter(Color color, PorterDuff.Mode mode) => ColorFilter = color;
 		public void SetColorFilter(Color color) => ColorFilter = color;
-		public void SetColorFilter(ColorFilter filter) => ColorFilter = filter?.Color;
 		public void ClearColorFilter() => ColorFilter = null;
 
 		public sealed partial class ScaleType : Java.Lang.Object
@@ -131,13 +91,8 @@ namespace Android.Widget
 			readonly string name;
 			ScaleType(string name) { this.name = name; }
 			public static ScaleType Center { get; } = new ScaleType("CENTER");
-			public static ScaleType CenterCrop { get; } = new ScaleType("CENTER_CROP");
-			public static ScaleType CenterInside { get; } = new ScaleType("CENTER_INSIDE");
 			public static ScaleType FitCenter { get; } = new ScaleType("FIT_CENTER");
 			public static ScaleType FitXy { get; } = new ScaleType("FIT_XY");
-			public static ScaleType FitStart { get; } = new ScaleType("FIT_START");
-			public static ScaleType FitEnd { get; } = new ScaleType("FIT_END");
-			public static ScaleType Matrix { get; } = new ScaleType("MATRIX");
 			public override string ToString() => name;
 		}
 	}
@@ -168,7 +123,6 @@ namespace Android.Widget
 		public Drawable ProgressDrawable { get; set; }
 		public Drawable IndeterminateDrawable { get; set; }
 		public Android.Content.Res.ColorStateList IndeterminateTintList { get; set; }
-		public Android.Content.Res.ColorStateList ProgressTintList { get; set; }
 
 		public virtual int Progress
 		{
@@ -184,7 +138,6 @@ namespace Android.Widget
 		}
 
 		public void SetProgress(int value, bool animate) => Progress = value;
-		public void IncrementProgressBy(int diff) => Progress += diff;
 		internal virtual void OnProgressSet(bool fromUser) { }
 
 		public override string ScreenState => Indeterminate ? "(busy)" : progress + "/" + Max;
@@ -283,12 +236,6 @@ namespace Android.Widget
 		public CheckBox(Context context, IAttributeSet attrs) : base(context, attrs) { }
 	}
 
-	public partial class Switch : CompoundButton
-	{
-		public Switch(Context context) : base(context) { }
-		public Switch(Context context, IAttributeSet attrs) : base(context, attrs) { }
-	}
-
 	/// <summary>A tap checks it; it does not uncheck itself (its group does that).</summary>
 	public partial class RadioButton : CompoundButton
 	{
@@ -326,23 +273,6 @@ namespace Android.Widget
 			}
 		}
 
-		public void Check(int id)
-		{
-			if (id == -1)
-				ClearCheck();
-			else
-				Select(id);
-		}
-
-		public void ClearCheck()
-		{
-			updating = true;
-			foreach (var radio in Children.OfType<RadioButton>())
-				radio.Checked = false;
-			updating = false;
-			SetChecked(-1);
-		}
-
 		void Select(int id)
 		{
 			updating = true;
@@ -372,23 +302,17 @@ namespace Android.Widget
 	{
 		public HorizontalScrollView(Context context) : base(context) { }
 		public HorizontalScrollView(Context context, IAttributeSet attrs) : base(context, attrs) { }
-		public int ScrollX { get; private set; }
-		public void ScrollTo(int x, int y) => ScrollX = x;
-		public void SmoothScrollTo(int x, int y) => ScrollX = x;
-		public bool FullScroll(FocusSearchDirection direction) { ScrollX = direction == FocusSearchDirection.Right ? int.MaxValue : 0; return true; }
 	}
 
 	public partial class ScrollView
 	{
 		public int ScrollY { get; private set; }
 		public void ScrollTo(int x, int y) => ScrollY = y;
-		public void SmoothScrollTo(int x, int y) => ScrollY = y;
 		public bool FullScroll(FocusSearchDirection direction) { ScrollY = direction == FocusSearchDirection.Down ? int.MaxValue : 0; return true; }
 	}
 
 	public partial class LinearLayout
 	{
-		public float WeightSum { get; set; }
 		public void SetGravity(GravityFlags gravity) => Gravity = gravity;
 		public GravityFlags Gravity { get; set; }
 
@@ -396,9 +320,7 @@ namespace Android.Widget
 		{
 			public LayoutParams(int width, int height) : base(width, height) { }
 			public LayoutParams(int width, int height, float weight) : base(width, height) { Weight = weight; }
-			public LayoutParams(ViewGroup.LayoutParams source) : base(source.Width, source.Height) { }
 			public float Weight { get; set; }
-			public GravityFlags Gravity { get; set; }
 		}
 	}
 
@@ -412,11 +334,7 @@ namespace Android.Widget
 		{
 			readonly Dictionary<LayoutRules, int> rules = new Dictionary<LayoutRules, int>();
 			public LayoutParams(int width, int height) : base(width, height) { }
-			public LayoutParams(ViewGroup.LayoutParams source) : base(source.Width, source.Height) { }
-			public void AddRule(LayoutRules verb) => rules[verb] = True;
 			public void AddRule(LayoutRules verb, int subject) => rules[verb] = subject;
-			public void RemoveRule(LayoutRules verb) => rules.Remove(verb);
-			public int[] GetRules() => Enum.GetValues(typeof(LayoutRules)).Cast<LayoutRules>().Select(r => rules.TryGetValue(r, out var v) ? v : 0).ToArray();
 		}
 	}
 
@@ -425,8 +343,6 @@ namespace Android.Widget
 		public new partial class LayoutParams : ViewGroup.MarginLayoutParams
 		{
 			public LayoutParams(int width, int height) : base(width, height) { }
-			public LayoutParams(int width, int height, GravityFlags gravity) : base(width, height) { Gravity = gravity; }
-			public LayoutParams(ViewGroup.LayoutParams source) : base(source.Width, source.Height) { }
 			public GravityFlags Gravity { get; set; }
 		}
 	}
@@ -441,18 +357,13 @@ namespace Android.Widget
 		public string Text { get; private set; }
 		public ToastLength Duration { get; set; }
 		public View View { get; set; }
-		public GravityFlags Gravity { get; private set; }
 
 		public static Toast MakeText(Context context, string text, ToastLength duration) => new Toast(context) { Text = text, Duration = duration };
 		public static Toast MakeText(Context context, int resId, ToastLength duration) => MakeText(context, context.GetString(resId), duration);
-		public void SetText(string s) => Text = s;
-		public void SetText(int resId) => Text = Context.GetString(resId);
-		public void SetGravity(GravityFlags gravity, int xOffset, int yOffset) => Gravity = gravity;
 
 		/// <summary>Its text, or the text of the views a custom toast shows.</summary>
 		internal string Shown => Text ?? Android.StandIn.Device.TextOf(View);
 		public void Show() => Android.StandIn.Device.Record(this);
-		public void Cancel() { }
 	}
 
 	public interface IAdapter : Android.Runtime.IJavaObject
@@ -472,11 +383,6 @@ namespace Android.Widget
 		View GetDropDownView(int position, View convertView, ViewGroup parent);
 	}
 
-	public interface IFilterable : Android.Runtime.IJavaObject
-	{
-		Filter Filter { get; }
-	}
-
 	/// <summary>Holds the observers of an adapter and tells them when its data changes.</summary>
 	public abstract partial class BaseAdapter : Java.Lang.Object, IListAdapter, ISpinnerAdapter
 	{
@@ -491,14 +397,8 @@ namespace Android.Widget
 		public virtual void NotifyDataSetChanged() { foreach (var o in observers.ToList()) o.OnChanged(); }
 	}
 
-	public abstract partial class BaseAdapter<T> : BaseAdapter
-	{
-		public abstract T this[int position] { get; }
-		public override Java.Lang.Object GetItem(int position) => this[position] as Java.Lang.Object;
-	}
-
 	/// <summary>A list of items, each shown as the text of a TextView made from its layout (or the TextView of the given id in it).</summary>
-	public partial class ArrayAdapter : BaseAdapter, IFilterable
+	public partial class ArrayAdapter : BaseAdapter
 	{
 		readonly Context context;
 		readonly int resource, textViewResourceId;
@@ -507,13 +407,10 @@ namespace Android.Widget
 
 		public ArrayAdapter(Context context, int resource) : this(context, resource, 0) { }
 		public ArrayAdapter(Context context, int resource, int textViewResourceId) { this.context = context; this.resource = resource; this.textViewResourceId = textViewResourceId; dropDownResource = resource; }
-		public Context Context => context;
 		public override int Count => items.Count;
 		public override Java.Lang.Object GetItem(int position) => items[position] as Java.Lang.Object ?? (items[position] == null ? null : new Java.Lang.String(items[position].ToString()));
 		public override long GetItemId(int position) => position;
 		public void SetDropDownViewResource(int resource) => dropDownResource = resource;
-		public void Clear() { items.Clear(); NotifyDataSetChanged(); }
-		public Filter Filter => null;
 
 		public override View GetView(int position, View convertView, ViewGroup parent) => Make(position, convertView, parent, resource);
 		public override View GetDropDownView(int position, View convertView, ViewGroup parent) => Make(position, convertView, parent, dropDownResource);
@@ -533,45 +430,7 @@ namespace Android.Widget
 	{
 		public ArrayAdapter(Context context, int resource) : base(context, resource) { }
 		public ArrayAdapter(Context context, int resource, IList<T> objects) : base(context, resource) { items.AddRange(objects.Cast<object>()); }
-		public ArrayAdapter(Context context, int resource, T[] objects) : base(context, resource) { items.AddRange(objects.Cast<object>()); }
-		public ArrayAdapter(Context context, int resource, int textViewResourceId, IList<T> objects) : base(context, resource, textViewResourceId) { items.AddRange(objects.Cast<object>()); }
 		public void Add(T item) { items.Add(item); NotifyDataSetChanged(); }
-		public void AddAll(ICollection<T> collection) { items.AddRange(collection.Cast<object>()); NotifyDataSetChanged(); }
-		public void Remove(T item) { items.Remove(item); NotifyDataSetChanged(); }
-		public new T GetItem(int position) => (T)items[position];
-		public int GetPosition(T item) => items.IndexOf(item);
-	}
-
-	/// <summary>Filters an adapter's items: PerformFiltering on a pool thread, PublishResults on the main looper.</summary>
-	public abstract partial class Filter : Java.Lang.Object
-	{
-		protected abstract FilterResults PerformFiltering(Java.Lang.ICharSequence constraint);
-		protected abstract void PublishResults(Java.Lang.ICharSequence constraint, FilterResults results);
-
-		public void InvokeFilter(string constraint)
-		{
-			var text = constraint == null ? null : new Java.Lang.String(constraint);
-			var looper = Android.OS.Looper.MainLooper;
-			looper.BeginWork();
-			System.Threading.Tasks.Task.Run(() =>
-			{
-				try
-				{
-					var results = PerformFiltering(text);
-					looper.Post(() => PublishResults(text, results));
-				}
-				finally
-				{
-					looper.EndWork();
-				}
-			});
-		}
-
-		public partial class FilterResults : Java.Lang.Object
-		{
-			public Java.Lang.Object Values { get; set; }
-			public int Count { get; set; }
-		}
 	}
 
 	/// <summary>A view that shows an adapter's items: one view for each, kept as its children; the device taps them.</summary>
@@ -584,7 +443,6 @@ namespace Android.Widget
 
 		public const int InvalidPosition = -1;
 		public event EventHandler<ItemClickEventArgs> ItemClick;
-		public event EventHandler<ItemLongClickEventArgs> ItemLongClick;
 		public event EventHandler<ItemSelectedEventArgs> ItemSelected;
 		public event EventHandler<NothingSelectedEventArgs> NothingSelected;
 
@@ -602,7 +460,6 @@ namespace Android.Widget
 		}
 
 		public int Count => adapter?.Count ?? 0;
-		public Java.Lang.Object GetItemAtPosition(int position) => adapter?.GetItem(position);
 		internal virtual void OnAdapterSet() { }
 		internal virtual void Rebuild()
 		{
@@ -656,16 +513,6 @@ namespace Android.Widget
 			public long Id { get; }
 		}
 
-		public partial class ItemLongClickEventArgs : EventArgs
-		{
-			public ItemLongClickEventArgs(bool handled, AdapterView parent, View view, int position, long id) { Handled = handled; Parent = parent; View = view; Position = position; Id = id; }
-			public bool Handled { get; set; }
-			public AdapterView Parent { get; }
-			public View View { get; }
-			public int Position { get; }
-			public long Id { get; }
-		}
-
 		public partial class ItemSelectedEventArgs : EventArgs
 		{
 			public ItemSelectedEventArgs(AdapterView parent, View view, int position, long id) { Parent = parent; View = view; Position = position; Id = id; }
@@ -698,10 +545,7 @@ namespace Android.Widget
 
 		public ISpinnerAdapter Adapter { get => RawAdapter as ISpinnerAdapter; set => RawAdapter = value; }
 		public int SelectedItemPosition => selected;
-		public long SelectedItemId => selected == InvalidPosition ? long.MinValue : Adapter.GetItemId(selected);
 		public Java.Lang.Object SelectedItem => selected == InvalidPosition ? null : Adapter.GetItem(selected);
-		public View SelectedView => GetChildAt(selected);
-		public string Prompt { get; set; }
 
 		internal override void OnAdapterSet()
 		{
@@ -747,22 +591,7 @@ namespace Android.Widget
 		public override string ScreenState => selected == InvalidPosition ? "(none)" : "(selected " + selected + ")";
 	}
 
-	public partial class ListView : AbsListView
-	{
-		public ListView(Context context) : base(context) { }
-		public ListView(Context context, IAttributeSet attrs) : base(context, attrs) { }
-		public IListAdapter Adapter { get => RawAdapter as IListAdapter; set => RawAdapter = value; }
-	}
-
-	public partial class GridView : AbsListView
-	{
-		public GridView(Context context) : base(context) { }
-		public GridView(Context context, IAttributeSet attrs) : base(context, attrs) { }
-		public IListAdapter Adapter { get => RawAdapter as IListAdapter; set => RawAdapter = value; }
-		public int NumColumns { get; set; } = 1;
-	}
-
-	/// <summary>A search box: typing into it raises QueryTextChange, submitting raises QueryTextSubmit.</summary>
+	/// <summary>A search box: typing into it raises QueryTextChange.</summary>
 	public partial class SearchView : LinearLayout
 	{
 		readonly EditText query;
@@ -776,16 +605,7 @@ namespace Android.Widget
 
 		public string Query => query.Text;
 		public bool Iconified { get; set; } = true;
-		public string QueryHint { get => query.Hint; set => query.Hint = value; }
 		public event EventHandler<QueryTextChangeEventArgs> QueryTextChange;
-		public event EventHandler<QueryTextSubmitEventArgs> QueryTextSubmit;
-		public void SetQuery(string text, bool submit)
-		{
-			query.Text = text;
-			if (submit)
-				QueryTextSubmit?.Invoke(this, new QueryTextSubmitEventArgs(true, text));
-		}
-		public void SetIconifiedByDefault(bool iconified) => Iconified = iconified;
 		public override string ScreenState => "[" + Query + "]";
 
 		public partial class QueryTextChangeEventArgs : EventArgs
@@ -794,83 +614,30 @@ namespace Android.Widget
 			public bool Handled { get; set; }
 			public string NewText { get; }
 		}
-
-		public partial class QueryTextSubmitEventArgs : EventArgs
-		{
-			public QueryTextSubmitEventArgs(bool handled, string query) { Handled = handled; Query = query; }
-			public bool Handled { get; set; }
-			public string Query { get; }
-		}
 	}
 
-	/// <summary>A menu shown on top of the screen by a view; the device chooses its items, which raise MenuItemClick.</summary>
-	public partial class PopupMenu : Java.Lang.Object
-	{
-		readonly Context context;
-		internal readonly Menu menu;
-		public PopupMenu(Context context, View anchor) { this.context = context; Anchor = anchor; menu = new Menu(context); }
-		public PopupMenu(Context context, View anchor, GravityFlags gravity) : this(context, anchor) { }
-		public View Anchor { get; }
-		public IMenu Menu => menu;
-		public MenuInflater MenuInflater => new MenuInflater(context);
-		public void Inflate(int menuRes) => MenuInflater.Inflate(menuRes, menu);
-		public event EventHandler<MenuItemClickEventArgs> MenuItemClick;
-		public event EventHandler<DismissEventArgs> DismissEvent;
-		public void Show() => Android.StandIn.Device.ShowMenu(this);
-		public void Dismiss()
-		{
-			if (Android.StandIn.Device.HideMenu(this))
-				DismissEvent?.Invoke(this, new DismissEventArgs(this));
-		}
-
-		internal bool Choose(IMenuItem item)
-		{
-			var handlers = MenuItemClick;
-			var e = new MenuItemClickEventArgs(true, item);
-			handlers?.Invoke(this, e);
-			Dismiss();
-			return handlers != null && e.Handled;
-		}
-
-		public partial class MenuItemClickEventArgs : EventArgs
-		{
-			public MenuItemClickEventArgs(bool handled, IMenuItem item) { Handled = handled; Item = item; }
-			public bool Handled { get; set; }
-			public IMenuItem Item { get; }
-		}
-
-		public partial class DismissEventArgs : EventArgs
-		{
-			public DismissEventArgs(PopupMenu menu) { Menu = menu; }
-			public PopupMenu Menu { get; }
-		}
-	}
-
-	/// <summary>Tabs: each with an indicator view in the tab widget and content (a view, or an activity run by the local activity manager) in the tab content frame.</summary>
+	/// <summary>Tabs: each with an indicator view in the tab widget and an activity (run by the local activity manager) in the tab content frame.</summary>
 	public partial class TabHost : FrameLayout
 	{
 		readonly List<TabSpec> tabs = new List<TabSpec>();
 		int current = -1;
 		Android.App.LocalActivityManager activityManager;
 
-		public TabHost(Context context) : base(context) { }
 		public TabHost(Context context, IAttributeSet attrs) : base(context, attrs) { }
 
 		public TabWidget TabWidget => FindViewById<TabWidget>(Android.Resource.Id.Tabs);
 		public FrameLayout TabContentView => FindViewById<FrameLayout>(Android.Resource.Id.Tabcontent);
 		public event EventHandler<TabChangeEventArgs> TabChanged;
 
-		public void Setup() { }
 		public void Setup(Android.App.LocalActivityManager activityGroup) => activityManager = activityGroup;
-		public TabSpec NewTabSpec(string tag) => new TabSpec(this, tag);
-		public string CurrentTabTag => current >= 0 ? tabs[current].Tag : null;
+		public TabSpec NewTabSpec(string tag) => new TabSpec(tag);
 		public View CurrentView { get; private set; }
 
 		public void AddTab(TabSpec tabSpec)
 		{
 			if (tabSpec.Indicator == null)
 				throw new Java.Lang.IllegalArgumentException("you must specify a way to create the tab indicator.");
-			if (tabSpec.ContentIntent == null && tabSpec.ContentId == 0 && tabSpec.ContentFactory == null)
+			if (tabSpec.ContentIntent == null)
 				throw new Java.Lang.IllegalArgumentException("you must specify a way to create the tab content");
 			tabs.Add(tabSpec);
 			int index = tabs.Count - 1;
@@ -880,21 +647,11 @@ namespace Android.Widget
 				SetCurrentTab(0, false);
 		}
 
-		public void ClearAllTabs()
-		{
-			TabWidget.RemoveAllViews();
-			TabContentView.RemoveAllViews();
-			tabs.Clear();
-			current = -1;
-		}
-
 		public int CurrentTab
 		{
 			get => current;
 			set => SetCurrentTab(value, true);
 		}
-
-		public void SetCurrentTabByTag(string tag) => CurrentTab = tabs.FindIndex(t => t.Tag == tag);
 
 		void SetCurrentTab(int index, bool notify)
 		{
@@ -902,17 +659,9 @@ namespace Android.Widget
 				return;
 			current = index;
 			var spec = tabs[index];
-			View content;
-			if (spec.ContentIntent != null)
-			{
-				if (activityManager == null)
-					throw new Java.Lang.IllegalStateException("Did you forget to call 'public void setup(LocalActivityManager activityGroup)'?");
-				content = activityManager.StartActivity(spec.Tag, spec.ContentIntent).DecorView;
-			}
-			else if (spec.ContentFactory != null)
-				content = spec.ContentFactory(spec.Tag);
-			else
-				content = RootView.FindViewById(spec.ContentId);
+			if (activityManager == null)
+				throw new Java.Lang.IllegalStateException("Did you forget to call 'public void setup(LocalActivityManager activityGroup)'?");
+			var content = activityManager.StartActivity(spec.Tag, spec.ContentIntent).DecorView;
 			var frame = TabContentView;
 			for (int i = 0; i < frame.ChildCount; i++)
 				frame.GetChildAt(i).Visibility = ViewStates.Gone;
@@ -932,22 +681,13 @@ namespace Android.Widget
 
 		public partial class TabSpec : Java.Lang.Object
 		{
-			readonly TabHost host;
-			internal TabSpec(TabHost host, string tag) { this.host = host; Tag = tag; }
+			internal TabSpec(string tag) { Tag = tag; }
 			public string Tag { get; }
 			internal View Indicator { get; private set; }
 			internal Intent ContentIntent { get; private set; }
-			internal int ContentId { get; private set; }
-			internal Func<string, View> ContentFactory { get; private set; }
 
 			public TabSpec SetIndicator(View view) { Indicator = view; return this; }
-			public TabSpec SetIndicator(string label)
-			{
-				Indicator = new TextView(host.Context) { Text = label };
-				return this;
-			}
 			public TabSpec SetContent(Intent intent) { ContentIntent = intent; return this; }
-			public TabSpec SetContent(int viewId) { ContentId = viewId; return this; }
 		}
 
 		public partial class TabChangeEventArgs : EventArgs
@@ -961,7 +701,6 @@ namespace Android.Widget
 	{
 		public TabWidget(Context context) : base(context) { }
 		public TabWidget(Context context, IAttributeSet attrs) : base(context, attrs) { }
-		public int TabCount => ChildCount;
 		public View GetChildTabViewAt(int index) => GetChildAt(index);
 	}
 }

@@ -22,6 +22,8 @@ namespace AndroidX.RecyclerView.Widget
 		readonly Dictionary<int, ViewHolder> bound = new Dictionary<int, ViewHolder>();
 		readonly Dictionary<int, Stack<ViewHolder>> pool = new Dictionary<int, Stack<ViewHolder>>();
 		int anchor;
+		/// <summary>Whether the list was scrolled since its adapter was set (a list stacked from its end stays at its end till then).</summary>
+		bool scrolled;
 		int knownCount;
 		bool layoutPending;
 
@@ -41,6 +43,7 @@ namespace AndroidX.RecyclerView.Widget
 			pool.Clear();
 			adapter = newAdapter;
 			anchor = 0;
+			scrolled = false;
 			knownCount = 0;
 			if (adapter != null)
 			{
@@ -52,7 +55,13 @@ namespace AndroidX.RecyclerView.Widget
 		}
 
 		public Adapter GetAdapter() => adapter;
-		public void SetLayoutManager(LayoutManager manager) { layoutManager = manager; RequestLayout(); }
+		public void SetLayoutManager(LayoutManager manager)
+		{
+			layoutManager = manager;
+			if (manager != null)
+				manager.Owner = this;
+			RequestLayout();
+		}
 		public LayoutManager GetLayoutManager() => layoutManager;
 		public void AddOnScrollListener(OnScrollListener listener) => scrollListeners.Add(listener);
 		public void RemoveOnScrollListener(OnScrollListener listener) => scrollListeners.Remove(listener);
@@ -95,6 +104,8 @@ namespace AndroidX.RecyclerView.Widget
 				return result;
 			anchor = Math.Max(0, Math.Min(anchor, count - 1));
 			var rows = Rows(count);
+			if (!scrolled && layoutManager is LinearLayoutManager { StackFromEnd: true })
+				anchor = Array.IndexOf(rows, Math.Max(0, rows[count - 1] - VisibleRowCount + 1));
 			int first = rows[anchor], last = first + VisibleRowCount - 1;
 			for (int i = 0; i < count; i++)
 				if (rows[i] >= first && rows[i] <= last)
@@ -140,6 +151,9 @@ namespace AndroidX.RecyclerView.Widget
 			if (count == 0 || position < 0 || position >= count)
 				return;
 			var rows = Rows(count);
+			if (!scrolled && layoutManager is LinearLayoutManager { StackFromEnd: true })
+				anchor = Array.IndexOf(rows, Math.Max(0, rows[count - 1] - VisibleRowCount + 1));
+			scrolled = true;
 			anchor = Math.Max(0, Math.Min(anchor, count - 1));
 			int first = rows[anchor], rows_ = VisibleRowCount;
 			int target = rows[position];
@@ -236,7 +250,8 @@ namespace AndroidX.RecyclerView.Widget
 		{
 			protected ViewHolder(View itemView) { ItemView = itemView ?? throw new ArgumentNullException(nameof(itemView), "itemView may not be null"); }
 			public View ItemView { get; }
-			internal int Position { get; set; } = -1;
+			/// <summary>The item's position (the old name of LayoutPosition).</summary>
+			public int Position { get; internal set; } = -1;
 			internal Adapter Owner { get; set; }
 			public int ItemViewType { get; internal set; }
 			/// <summary>The item's position, or -1 once it is no longer bound.</summary>
@@ -254,6 +269,26 @@ namespace AndroidX.RecyclerView.Widget
 
 		public abstract partial class LayoutManager : Java.Lang.Object
 		{
+			internal RecyclerView Owner { get; set; }
+
+			/// <summary>Where the list is scrolled to: its first item on the screen.</summary>
+			public virtual Java.Lang.Object OnSaveInstanceState() => new SavedState(Owner?.anchor ?? 0);
+
+			public virtual void OnRestoreInstanceState(Java.Lang.Object state)
+			{
+				if (state is SavedState saved && Owner != null)
+				{
+					Owner.anchor = saved.Anchor;
+					Owner.scrolled = true;
+					Owner.RequestLayout();
+				}
+			}
+
+			sealed class SavedState : Java.Lang.Object
+			{
+				internal SavedState(int anchor) { Anchor = anchor; }
+				internal int Anchor { get; }
+			}
 		}
 	}
 
@@ -264,6 +299,8 @@ namespace AndroidX.RecyclerView.Widget
 		public LinearLayoutManager(Context context, int orientation, bool reverseLayout) { Orientation = orientation; ReverseLayout = reverseLayout; }
 		public int Orientation { get; set; } = Vertical;
 		public bool ReverseLayout { get; set; }
+		/// <summary>Whether the list fills from its end: the last items are the ones on the screen.</summary>
+		public bool StackFromEnd { get; set; }
 		/// <summary>Whether the items run right to left.</summary>
 		protected virtual bool IsLayoutRTL => false;
 	}
@@ -272,6 +309,13 @@ namespace AndroidX.RecyclerView.Widget
 	{
 		public GridLayoutManager(Context context, int spanCount) : base(context) { SpanCount = spanCount; }
 		public GridLayoutManager(Context context, int spanCount, int orientation, bool reverseLayout) : base(context, orientation, reverseLayout) { SpanCount = spanCount; }
+		/// <summary>The grid of a layout's app:spanCount and android:orientation.</summary>
+		public GridLayoutManager(Context context, IAttributeSet attrs, int defStyleAttr, int defStyleRes) : base(context)
+		{
+			SpanCount = int.TryParse(attrs?.GetAttributeValue("http://schemas.android.com/apk/res-auto", "spanCount"), out var span) ? span : 1;
+			if (attrs?.GetAttributeValue(Android.StandIn.AttributeSet.AndroidNamespace, "orientation") == "horizontal")
+				Orientation = Horizontal;
+		}
 		public int SpanCount { get; set; }
 		internal SpanSizeLookup Lookup { get; private set; }
 		public void SetSpanSizeLookup(SpanSizeLookup lookup) => Lookup = lookup;

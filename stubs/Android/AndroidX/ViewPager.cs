@@ -66,6 +66,9 @@ namespace AndroidX.ViewPager.Widget
 
 		public const int ScrollStateIdle = 0;
 
+		/// <summary>How many pages either side of the current one the app asks to keep; only the current page is made here.</summary>
+		public int OffscreenPageLimit { get; set; } = 1;
+
 		void RequestPopulate()
 		{
 			if (populatePending)

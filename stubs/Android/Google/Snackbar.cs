@@ -1,7 +1,6 @@
-// Stand-in for Google.Android.Material.Snackbar: the message shows at the foot of the activity's
-// content frame (or the nearest CoordinatorLayout) until it is dismissed or the next snackbar takes
-// its place, as only one shows at a time; the virtual clock would end its timeout before anyone saw it.
-using Android.Content;
+// Stand-in for Google.Android.Material.Snackbar: a snackbar needs a frame to show in (the nearest
+// CoordinatorLayout, else the activity's content frame or the outermost frame above the view); once
+// shown, the device's screen reports its message once, as it does a toast's.
 using Android.Views;
 using Android.Widget;
 
@@ -13,20 +12,17 @@ namespace Google.Android.Material.Snackbar
 		public const int LengthShort = -1;
 		public const int LengthLong = 0;
 
-		static Snackbar current;
-		readonly ViewGroup parent;
-		readonly SnackbarLayout view;
-
 		Snackbar(ViewGroup parent, string text, int duration)
 		{
-			this.parent = parent;
+			Parent = parent;
+			Text = text;
 			Duration = duration;
-			view = new SnackbarLayout(parent.Context) { Text = text };
 		}
 
+		internal ViewGroup Parent { get; }
+		public string Text { get; }
 		public int Duration { get; set; }
-		public View View => view;
-		public bool IsShown => view.Parent != null;
+		public bool IsShown { get; private set; }
 
 		/// <summary>The snackbar for the frame that holds the view: a CoordinatorLayout, or the content frame.</summary>
 		public static Snackbar Make(View view, string text, int duration)
@@ -50,22 +46,18 @@ namespace Google.Android.Material.Snackbar
 
 		public void Show()
 		{
-			current?.Dismiss();
-			current = this;
-			parent.AddView(view);
+			IsShown = true;
+			global::Android.StandIn.Device.Record(this);
 		}
 
-		public void Dismiss()
-		{
-			if (current == this)
-				current = null;
-			parent.RemoveView(view);
-		}
+		public void Dismiss() => IsShown = false;
+	}
+}
 
-		public partial class SnackbarLayout : TextView
-		{
-			public SnackbarLayout(Context context) : base(context) { }
-			public override string ScreenState => "snackbar " + base.ScreenState;
-		}
+namespace Android.StandIn
+{
+	public static partial class Device
+	{
+		internal static void Record(Google.Android.Material.Snackbar.Snackbar snackbar) => events.Add("snackbar \"" + snackbar.Text + "\"");
 	}
 }

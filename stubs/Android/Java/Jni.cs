@@ -214,7 +214,7 @@ namespace Java.Interop
 				var p = parameters[i];
 				values[i] = types[i] switch
 				{
-					"Z" => p.z != 0,
+					"Z" => (object)(p.z != 0),
 					"I" or "B" or "C" or "S" => p.i,
 					"J" => p.j,
 					"F" => p.f,

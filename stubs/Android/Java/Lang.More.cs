@@ -5,29 +5,18 @@ using System.Linq;
 
 namespace Java.Lang
 {
-	public interface ICharSequence : Android.Runtime.IJavaObject
-	{
-		int Length();
-		char CharAt(int index);
-	}
+	public interface ICharSequence : Android.Runtime.IJavaObject { }
 
 	public sealed partial class String : ICharSequence
 	{
 		public String() : this("") { }
-		public int Length() => Value.Length;
-		public char CharAt(int index) => Value[index];
 		public static string ValueOf(int i) => i.ToString(System.Globalization.CultureInfo.InvariantCulture);
 	}
 
-	public sealed partial class StringBuilder : Object, ICharSequence
+	public sealed partial class StringBuilder : Object
 	{
 		readonly System.Text.StringBuilder text = new System.Text.StringBuilder();
-		public StringBuilder() { }
-		public StringBuilder(string str) { text.Append(str); }
 		public StringBuilder Append(string s) { text.Append(s ?? "null"); return this; }
-		public StringBuilder Append(object o) { text.Append(o?.ToString() ?? "null"); return this; }
-		public int Length() => text.Length;
-		public char CharAt(int index) => text[index];
 		public override string ToString() => text.ToString();
 	}
 
@@ -35,7 +24,6 @@ namespace Java.Lang
 	{
 		/// <summary>Java's round: the closest int, halves rounded up.</summary>
 		public static int Round(float a) => (int)System.Math.Floor(a + 0.5f);
-		public static long Round(double a) => (long)System.Math.Floor(a + 0.5d);
 	}
 
 	public static partial class JavaSystem
@@ -46,7 +34,6 @@ namespace Java.Lang
 	public partial class Throwable
 	{
 		public Throwable(string message, Throwable cause) : base(message, cause) { }
-		public string LocalizedMessage => Message;
 		public void PrintStackTrace() => Console.Error.WriteLine(GetType().FullName + ": " + Message + "\n" + StackTrace);
 	}
 
@@ -55,32 +42,23 @@ namespace Java.Lang
 		public Exception(string message, Throwable cause) : base(message, cause) { }
 	}
 
-	public partial class RuntimeException
-	{
-		public RuntimeException(string message, Throwable cause) : base(message, cause) { }
-	}
-
 	public partial class Error : Throwable
 	{
-		public Error() { }
 		public Error(string message) : base(message) { }
 	}
 
 	public partial class VirtualMachineError : Error
 	{
-		public VirtualMachineError() { }
 		public VirtualMachineError(string message) : base(message) { }
 	}
 
 	public partial class OutOfMemoryError : VirtualMachineError
 	{
-		public OutOfMemoryError() { }
 		public OutOfMemoryError(string message) : base(message) { }
 	}
 
 	public partial class IllegalArgumentException : RuntimeException
 	{
-		public IllegalArgumentException() { }
 		public IllegalArgumentException(string message) : base(message) { }
 		public IllegalArgumentException(string message, System.Exception cause) : base(message) { }
 	}
@@ -127,13 +105,11 @@ namespace Java.Lang
 	public sealed partial class Float : Boxed<float>
 	{
 		public Float(float value) : base(value) { }
-		public float FloatValue() => Value;
 	}
 
 	public sealed partial class Double : Boxed<double>
 	{
 		public Double(double value) : base(value) { }
-		public double DoubleValue() => Value;
 	}
 
 	public partial class Throwable

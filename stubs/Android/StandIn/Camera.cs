@@ -1,35 +1,30 @@
 // Stand-in for the device's camera app: it answers MediaStore.ActionImageCapture by writing a real
 // small photo (a 64x48 grey baseline JPEG) to the URI of the intent's ExtraOutput, through the
 // content resolver as a camera app does, and returns Ok; without ExtraOutput it returns Canceled.
+// Device.OutsideApps names Camera.TakePicture for that action.
 using System.Collections.Generic;
 using System.IO;
 using Android.App;
-using Android.OS;
+using Android.Content;
 using Android.Provider;
 
 namespace Android.StandIn
 {
-	[IntentFilter(new[] { MediaStore.ActionImageCapture })]
-	public class CameraActivity : Activity
+	public static class Camera
 	{
 		/// <summary>The URIs photos were taken into, the oldest first.</summary>
 		public static IReadOnlyList<Android.Net.Uri> Photos => photos;
 		static readonly List<Android.Net.Uri> photos = new List<Android.Net.Uri>();
 
-		protected internal override void OnCreate(Bundle savedInstanceState)
+		/// <summary>What the camera app hands back for an ActionImageCapture intent.</summary>
+		public static (Result result, Intent data) TakePicture(Intent intent)
 		{
-			base.OnCreate(savedInstanceState);
-			var output = Intent?.GetParcelableExtra(MediaStore.ExtraOutput) as Android.Net.Uri;
-			if (output == null)
-				SetResult(Result.Canceled);
-			else
-			{
-				using (var stream = ContentResolver.OpenOutputStream(output))
-					stream.Write(GreyJpeg(64, 48));
-				photos.Add(output);
-				SetResult(Result.Ok);
-			}
-			Finish();
+			if (intent.GetParcelableExtra(MediaStore.ExtraOutput) is not Android.Net.Uri output)
+				return (Result.Canceled, null);
+			using (var stream = ContentResolver.Instance.OpenOutputStream(output))
+				stream.Write(GreyJpeg(64, 48));
+			photos.Add(output);
+			return (Result.Ok, null);
 		}
 
 		/// <summary>

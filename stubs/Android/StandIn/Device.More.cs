@@ -1,7 +1,7 @@
 // The device stand-in, continued: intents that name no class (the app's own intent filters, then
 // the apps outside it: a browser, a viewer, a share sheet, and what other stand-ins register, such
-// as the camera), the launch flags that clear the stack, menus (the options menu, popup and context
-// menus) and dialog buttons chosen by the user, and the toasts, notifications and outside launches
+// as the camera), the launch flags that clear the stack, touches, menus (the options menu and
+// context menus) and dialog buttons chosen by the user, and the toasts, notifications and outside launches
 // that the screen reports once each.
 using System;
 using System.Collections.Generic;
@@ -126,10 +126,10 @@ namespace Android.StandIn
 			{
 				OutsideLaunches.Add(intent);
 				events.Add("opened " + intent);
-				caller?.OnPause();
+				caller?.Host.OnPause();
 				var (result, data) = app(intent);
-				caller?.OnResume();
-				if (caller != null && requestCode >= 0 && stack.Contains(caller))
+				caller?.Host.OnResume();
+				if (caller != null && requestCode >= 0 && stack.Contains(caller.Host))
 					caller.OnActivityResult(requestCode.Value, result, data);
 			});
 		}
@@ -230,14 +230,12 @@ namespace Android.StandIn
 			return true;
 		}
 
-		internal static void ShowMenu(PopupMenu popup)
+		/// <summary>A finger on the visible view with this id name: down, move or up, at a point of the screen.</summary>
+		public static void Touch(string idName, MotionEventActions action, float x = 0, float y = 0)
 		{
-			if (menus.Any(m => m.menu == popup.menu))
-				return;
-			menus.Add((popup.menu, item => popup.Choose(item), "popup menu"));
+			Find(idName).DispatchTouchEvent(new MotionEvent(action, x, y));
+			Run();
 		}
-
-		internal static bool HideMenu(PopupMenu popup) => menus.RemoveAll(m => m.menu == popup.menu) > 0;
 
 		/// <summary>Long-presses the visible view with this id name.</summary>
 		public static void LongClick(string idName)
@@ -246,7 +244,7 @@ namespace Android.StandIn
 			Run();
 		}
 
-		/// <summary>Chooses a menu item by its id name or title: in the open popup or context menu, else in the top activity's options menu.</summary>
+		/// <summary>Chooses a menu item by its id name or title: in the open context menu, else in the top activity's options menu.</summary>
 		public static void Menu(string item)
 		{
 			if (menus.Count > 0)

@@ -56,7 +56,7 @@ namespace Android.StandIn
 
 		internal static void StartActivity(Context from, Intent intent, int? requestCode)
 		{
-			var caller = (from as Activity)?.Host;
+			var caller = from as Activity;
 			var type = intent.Component ?? ResolveImplicit(intent);
 			if (type == null)
 			{
@@ -95,7 +95,7 @@ namespace Android.StandIn
 				stack.Remove(activity);
 				foreach (var dialog in activity.dialogs.ToList())
 					dialog.Dismiss();
-				if (activity.Caller != null && activity.RequestCodeFromCaller >= 0 && stack.Contains(activity.Caller))
+				if (activity.Caller != null && activity.RequestCodeFromCaller >= 0 && stack.Contains(activity.Caller.Host))
 					activity.Caller.OnActivityResult(activity.RequestCodeFromCaller, activity.ResultCode, activity.ResultData);
 				if (wasTop && stack.Count > 0)
 				{

@@ -114,11 +114,44 @@ namespace Android.StandIn
 			}
 			if (attrs.Android("enabled") == "false")
 				view.Enabled = false;
+			var background = attrs.Android("background");
+			if (background != null)
+				view.Background = Background(background);
+			var onClick = attrs.Android("onClick");
+			if (onClick != null)
+				view.Click += (s, e) => CallOnClick(context, onClick, view);
 			view.LayoutParameters = new ViewGroup.LayoutParams(Size(attrs.Android("layout_width")), Size(attrs.Android("layout_height")));
 			if (view is ViewGroup group)
 				foreach (var child in element.Elements())
 					group.AddView(Build(context, child));
 			return view;
+		}
+
+		/// <summary>A colour (#rgb, @color/x) or a drawable resource (@drawable/x), as its drawable.</summary>
+		static Android.Graphics.Drawables.Drawable Background(string value)
+		{
+			var resolved = value.StartsWith("@color/") || value.StartsWith("@android:color/") ? ResourceTable.Resolve(value) : value;
+			if (resolved.StartsWith("#"))
+				return new Android.Graphics.Drawables.ColorDrawable(Android.Graphics.Color.ParseColor(resolved)) { ResourceId = ResourceTable.IdOfReference(value) };
+			return new Android.Graphics.Drawables.Drawable { ResourceId = ResourceTable.IdOfReference(value) };
+		}
+
+		/// <summary>android:onClick: the method of that name (or [Export] name) on the context, an activity, called with the view.</summary>
+		static void CallOnClick(Context context, string name, View view)
+		{
+			var target = context is ContextWrapper wrapper && !(context is Android.App.Activity) ? (object)wrapper.BaseContext ?? context : context;
+			var method = target.GetType().GetMethods(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance)
+				.FirstOrDefault(m => (m.Name == name || m.GetCustomAttribute<Java.Interop.ExportAttribute>()?.Name == name)
+					&& m.GetParameters().Length == 1 && m.GetParameters()[0].ParameterType.IsAssignableFrom(typeof(View)))
+				?? throw new Java.Lang.IllegalStateException("Could not find method " + name + "(View) in the activity class " + target.GetType().Name + " for onClick handler on view " + view.GetType().Name);
+			try
+			{
+				method.Invoke(target, new object[] { view });
+			}
+			catch (TargetInvocationException e) when (e.InnerException != null)
+			{
+				System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e.InnerException).Throw();
+			}
 		}
 
 		/// <summary>match_parent, wrap_content, or a size in dp (taken as pixels at density 1).</summary>

@@ -93,10 +93,23 @@ namespace Android.StandIn
 		{
 			if (string.IsNullOrEmpty(reference) || reference[0] != '@')
 				return 0;
+			if (reference.StartsWith("@android:") || reference.StartsWith("@+android:"))
+				return FrameworkId(reference.Substring(reference.IndexOf(':') + 1));
 			var parts = reference.TrimStart('@', '+').Split('/');
 			if (parts.Length != 2 || !referenceTypes.TryGetValue(parts[0], out var type))
 				return 0;
 			return IdOf(type, parts[1].Replace('.', '_'));
+		}
+
+		/// <summary>A framework resource (type/name, as android:id/text1) by its Android.Resource constant (Id.Text1); 0 when there is none.</summary>
+		static int FrameworkId(string reference)
+		{
+			var parts = reference.Split('/');
+			if (parts.Length != 2 || !referenceTypes.TryGetValue(parts[0], out var type))
+				return 0;
+			var name = string.Concat(parts[1].Split('_', '.').Where(p => p.Length > 0).Select(p => char.ToUpperInvariant(p[0]) + p.Substring(1)));
+			var field = typeof(Android.Resource).GetNestedType(type == "Animation" ? "Animation" : type)?.GetField(name);
+			return field != null ? (int)field.GetValue(null) : 0;
 		}
 
 		static readonly Dictionary<string, string> folders = new Dictionary<string, string>

@@ -16,6 +16,7 @@ using System;
 using System.Collections.Generic;
 
 
+using Style = Android.SweetAlerts.InteractiveAlertStyle;
 namespace BRIMEVEL.AndroidApp.Student.Fragments.RegisterOnline
 {
     /// <summary>

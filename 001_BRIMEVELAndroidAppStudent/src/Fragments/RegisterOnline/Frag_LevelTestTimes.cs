@@ -16,6 +16,7 @@ using System.Collections.Generic;
 using System.Threading.Tasks;
 
 
+using Style = Android.SweetAlerts.InteractiveAlertStyle;
 namespace BRIMEVEL.AndroidApp.Student.Fragments.RegisterOnline
 {
     /// <summary>

@@ -24,10 +24,9 @@ using Newtonsoft.Json;
 namespace BRIMEVEL.AndroidApp.Student.Screens.ChatRoom
 {
     [Activity(ScreenOrientation = ScreenOrientation.Portrait, Theme = "@style/AppTheme.NoActionBar")]
-    public partial class ChatRoomHomeActivity : BaseActivity, MyFirebaseMessagingService.IChatHomeMessage
+    public class ChatRoomHomeActivity : BaseActivity, MyFirebaseMessagingService.IChatHomeMessage
     {
         public static int RequestResult = 133;
-        public const int MenuId = Resource.Id.action_chat;
 
         SearchView? searchView;
         RecyclerView recycler;
@@ -200,7 +199,7 @@ namespace BRIMEVEL.AndroidApp.Student.Screens.ChatRoom
                 intent.PutExtra(ChatRoomActivity.CODED_CHAT_USER_ID, contact.Id);
                 intent.PutExtra(ChatRoomActivity.CHAT_USER_ID, contact.NewId);
                 intent.PutExtra(ChatRoomActivity.CHAT_FROM_USER_ID, Me);
-                intent.PutExtra("CHAT_USER_PICTURE", contact.Avatar);
+                intent.PutExtra(ChatRoomActivity.AVATAR, contact.Avatar);
                 intent.PutExtra(BaseActivity.ACTIONBAR_CHAT, true);
                 intent.PutExtra(BaseActivity.ACTIVITY_TITLE, contact.FullName);
                 intent.PutExtra(ChatRoomActivity.IS_GROUP, contact.IsGroup);
@@ -211,12 +210,49 @@ namespace BRIMEVEL.AndroidApp.Student.Screens.ChatRoom
         public override void GotToOffLineMode()
         {
             BrimevelApp.Instance.CancelPendingRequests();
-            Utils.ShowHideViewWithAnimation(recycler, progressBar, false, false);
+            Utils.ShowHideViewWithAnimation(recycler, progressBar, false);
         }
 
-        public override void TestIsOnline()
+        public override void OnInternetConnected()
         {
             InitRequestsAsync(false);
+        }
+
+        /// <summary>
+        /// Loads the chats the user has. On resume the list already shown is kept and refreshed
+        /// in place (RefreshUnreadChats); otherwise it is loaded anew.
+        /// </summary>
+        async void InitRequestsAsync(bool isResume)
+        {
+            if (isResume)
+            {
+                RefreshUnreadChats();
+                return;
+            }
+
+            string request;
+
+            if (AppConstant.IsAppParent)
+                request = string.Format(AppConstant.GetContactsHasMessageForParent, Me);
+            else
+                request = AppConstant.GetContactsHasMessage;
+
+            var res = await HttpClientHelper.RequestWebApiAsync(this, request, RequestTypes.GetData);
+            if (res.Success)
+            {
+                var chatModel = JsonConvert.DeserializeObject<ChatModel>(res.Content);
+                Contacts = chatModel.Contacts ?? new List<ContactModel>();
+                InitViews();
+                Utils.ShowHideViewWithAnimation(recycler, progressBar, true);
+            }
+            else if (!res.Online)
+            {
+                OnNoInternetConnected();
+            }
+            else
+            {
+                Utils.ShowAlert(this, res.Message, InteractiveAlertStyle.Error);
+            }
         }
 
         public void OnMessageRecived()

@@ -3,6 +3,7 @@ using Android.Content;
 using Android.Content.PM;
 using Android.Graphics;
 using Android.OS;
+using Android.Runtime;
 using Android.SweetAlerts;
 using Android.Views;
 using Android.Widget;
@@ -79,7 +80,7 @@ namespace BRIMEVEL.AndroidApp.Student.Screens.Quiz
         {
             base.OnActivityResult(requestCode, resultCode, data);
             // A cancelled or failed picker leaves the current course or class selection unchanged.
-            if (resultCode != Result.Ok)
+            if (resultCode != Android.App.Result.Ok)
                 return;
             if (requestCode == SelectCourseRequestCode)
             {

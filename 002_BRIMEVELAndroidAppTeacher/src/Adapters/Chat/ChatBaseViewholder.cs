@@ -399,7 +399,7 @@ namespace BRIMEVEL.AndroidApp.Teacher.Adapters.Chat
         /// Returns the duration in milliseconds, or 0 if the file has no readable duration or
         /// cannot be opened.
         /// </summary>
-        long GetOGGDuration(string localFile)
+        internal long GetOGGDuration(string localFile)
         {
             try
             {

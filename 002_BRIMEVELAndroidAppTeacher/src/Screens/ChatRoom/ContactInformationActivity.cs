@@ -73,7 +73,7 @@ namespace BRIMEVEL.AndroidApp.Teacher.Screens.ChatRoom
 
             bundle.PutBoolean(BaseActivity.ACTIONBAR_CHAT, true);
             base.OnCreate(bundle);
-            tv_alarm_number.Visibility = ViewStates.Gone;
+            FindViewById(Resource.Id.tv_alarm_number).Visibility = ViewStates.Gone;
             Initwidget();
 
             mutter = new ChatMute(codedChatUserId, IsGroup);

@@ -294,7 +294,7 @@ namespace BRIMEVEL.AndroidApp.Teacher.Screens.OfflineClass
 
         public async Task ChangeStatusSession()
         {
-            var model = new CalendarModel()
+            var model = new Models.OfflineClass.CalendarModel.CalendarModel()
             {
                 ID = currentSession.Id,
                 TermID = (int)currentSession.TermOfId,

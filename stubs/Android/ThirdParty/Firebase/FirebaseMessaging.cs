@@ -2,8 +2,8 @@
 // Firebase options come from its string resources (project_id, google_app_id), as the
 // google-services step writes them; the device's token is made once and kept in its data folder,
 // and the app's messaging service hears of it (OnNewToken). A push (Device.Push) goes to the app's
-// FirebaseMessagingService: made and created on the first one, kept for the next, as Android keeps
-// a running service.
+// FirebaseMessagingService: made and created on the first one, kept for the next while the app
+// runs, as Android keeps a running service.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -26,19 +26,23 @@ namespace Firebase
 		static FirebaseApp instance;
 		FirebaseApp(FirebaseOptions options) { Options = options; }
 		public FirebaseOptions Options { get; }
+		/// <summary>The application it was made in: a new start of the app begins without one.</summary>
+		Context application;
 
-		public static FirebaseApp Instance => instance ?? throw new Java.Lang.IllegalStateException("Default FirebaseApp is not initialized in this process " + Android.StandIn.Device.PackageName + ". Make sure to call FirebaseApp.initializeApp(Context) first.");
+		static FirebaseApp Current => instance != null && instance.application == Android.App.Application.Context ? instance : null;
+
+		public static FirebaseApp Instance => Current ?? throw new Java.Lang.IllegalStateException("Default FirebaseApp is not initialized in this process " + Android.StandIn.Device.PackageName + ". Make sure to call FirebaseApp.initializeApp(Context) first.");
 
 		/// <summary>The default app from the resources; null when they hold no Firebase options.</summary>
 		public static FirebaseApp InitializeApp(Context context)
 		{
-			if (instance != null)
-				return instance;
+			if (Current != null)
+				return Current;
 			var applicationId = Android.StandIn.ResourceTable.ValueText("string", "google_app_id");
 			var projectId = Android.StandIn.ResourceTable.ValueText("string", "project_id");
 			if (applicationId == null && projectId == null)
 				return null;
-			return instance = new FirebaseApp(new FirebaseOptions(projectId, applicationId));
+			return instance = new FirebaseApp(new FirebaseOptions(projectId, applicationId)) { application = Android.App.Application.Context };
 		}
 	}
 }
@@ -57,18 +61,22 @@ namespace Firebase.Messaging
 		public virtual void OnNewToken(string token) { }
 
 		static FirebaseMessagingService running;
+		static Context runningIn;
 
-		/// <summary>The app's messaging service, made and created on first use.</summary>
+		/// <summary>The app's messaging service (in the assembly of its Application), made and created on first use in each start of the app.</summary>
 		internal static FirebaseMessagingService Running()
 		{
-			if (running != null)
+			var application = Android.App.Application.Context;
+			if (running != null && runningIn == application)
 				return running;
-			var type = AppDomain.CurrentDomain.GetAssemblies().Where(a => !a.IsDynamic)
-				.SelectMany(a => { try { return a.GetTypes(); } catch (ReflectionTypeLoadException e) { return e.Types.Where(t => t != null).ToArray(); } })
-				.FirstOrDefault(t => typeof(FirebaseMessagingService).IsAssignableFrom(t) && t != typeof(FirebaseMessagingService) && !t.IsAbstract);
+			var assembly = application?.GetType().Assembly;
+			Type[] types;
+			try { types = assembly?.GetTypes() ?? new Type[0]; } catch (ReflectionTypeLoadException e) { types = e.Types.Where(t => t != null).ToArray(); }
+			var type = types.FirstOrDefault(t => typeof(FirebaseMessagingService).IsAssignableFrom(t) && !t.IsAbstract);
 			if (type == null)
 				return null;
 			running = (FirebaseMessagingService)Activator.CreateInstance(type);
+			runningIn = application;
 			running.OnCreate();
 			return running;
 		}
@@ -76,15 +84,17 @@ namespace Firebase.Messaging
 
 	public partial class FirebaseMessaging : Java.Lang.Object
 	{
+		readonly Firebase.FirebaseApp app;
 		static FirebaseMessaging instance;
-		FirebaseMessaging() { }
+		FirebaseMessaging(Firebase.FirebaseApp app) { this.app = app; }
 
+		/// <summary>The messaging of the default app, which must be initialized.</summary>
 		public static FirebaseMessaging Instance
 		{
 			get
 			{
 				var app = Firebase.FirebaseApp.Instance;
-				return instance ??= new FirebaseMessaging();
+				return instance != null && instance.app == app ? instance : instance = new FirebaseMessaging(app);
 			}
 		}
 

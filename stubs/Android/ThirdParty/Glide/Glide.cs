@@ -1,8 +1,9 @@
 // Stand-in for Glide (Bumptech.Glide): a request chains its options and ends by setting its source
 // on the ImageView, on the main looper as a finished load does: a drawable resource by its id, a
-// bitmap decoded from bytes, a file, URI or URL as the view's URI (nothing is downloaded). A null
-// source, bytes that decode to nothing or a local file that is not there fail: the placeholder
-// stays and the listener hears of it. Submit().Get() decodes a local file into a bitmap.
+// bitmap decoded from bytes, a file or URI as the view's URI, a web address as a drawable that
+// records it (nothing is downloaded); a newer load into the view, or Clear, ends one still under
+// way. A null source, bytes that decode to nothing or a local file that is not there fail: the
+// placeholder stays and the listener hears of it. Submit().Get() decodes a local file into a bitmap.
 using System;
 using Android.Content;
 using Android.Graphics;
@@ -33,6 +34,16 @@ namespace Bumptech.Glide
 		public RequestBuilder Load(byte[] model) => AsDrawable().Load(model);
 		public RequestBuilder Load(Java.IO.File model) => AsDrawable().Load(model);
 		public RequestBuilder Load(Java.Lang.Object model) => AsDrawable().Load(model);
+
+		/// <summary>The loads of each view; a newer load, or Clear, ends the one before.</summary>
+		internal static readonly System.Runtime.CompilerServices.ConditionalWeakTable<Android.Views.View, object> Loads = new System.Runtime.CompilerServices.ConditionalWeakTable<Android.Views.View, object>();
+
+		/// <summary>Ends the view's load and takes away what it shows.</summary>
+		public void Clear(Android.Views.View view)
+		{
+			Loads.AddOrUpdate(view, new object());
+			(view as ImageView)?.SetImageDrawable(null);
+		}
 	}
 
 	public partial class RequestBuilder : Java.Lang.Object
@@ -92,10 +103,14 @@ namespace Bumptech.Glide
 		public ViewTarget Into(ImageView view)
 		{
 			var target = new ViewTarget(view);
+			var load = new object();
+			RequestManager.Loads.AddOrUpdate(view, load);
 			if (options.PlaceholderDrawable != null)
 				view.SetImageDrawable(options.PlaceholderDrawable);
 			view.Post(() =>
 			{
+				if (!RequestManager.Loads.TryGetValue(view, out var current) || current != load)
+					return;
 				var failure = Failure();
 				if (failure != null)
 				{
@@ -103,7 +118,6 @@ namespace Bumptech.Glide
 						Console.WriteLine("Glide: load failed for " + model + ": " + failure);
 					return;
 				}
-				var source = model is Java.IO.File file ? Android.Net.Uri.FromFile(file) : model as Android.Net.Uri;
 				if (listener != null && listener.OnResourceReady(null, ModelObject, target, model is string s && s.Contains("://") ? DataSource.Remote : DataSource.Local, true))
 					return;
 				switch (model)
@@ -114,8 +128,15 @@ namespace Bumptech.Glide
 					case byte[] bytes:
 						view.SetImageBitmap(BitmapFactory.DecodeByteArray(bytes, 0, bytes.Length));
 						break;
+					case Java.IO.File file:
+						view.SetImageURI(Android.Net.Uri.FromFile(file));
+						break;
 					default:
-						view.SetImageURI(source ?? Android.Net.Uri.Parse(model.ToString()));
+						var uri = model as Android.Net.Uri ?? Android.Net.Uri.Parse(model.ToString());
+						if (uri.Scheme == "http" || uri.Scheme == "https")
+							view.SetImageDrawable(new BitmapDrawable(view.Context.Resources, null) { Source = uri.ToString() });
+						else
+							view.SetImageURI(uri);
 						break;
 				}
 			});

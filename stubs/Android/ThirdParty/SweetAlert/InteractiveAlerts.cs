@@ -84,22 +84,3 @@ namespace Android.SweetAlerts
 		}
 	}
 }
-
-namespace SweetAlert
-{
-	/// <summary>A one-button message alert.</summary>
-	public static partial class SimpleDialog
-	{
-		public static IDisposable ShowMessageResult(Context context, string title, string message, Android.SweetAlerts.InteractiveAlertStyle style)
-		{
-			Android.SweetAlerts.InteractiveAlerts.Init(() => context as AndroidX.AppCompat.App.AppCompatActivity);
-			return Android.SweetAlerts.InteractiveAlerts.Instance.ShowAlert(new Android.SweetAlerts.InteractiveAlertConfig
-			{
-				Title = title,
-				Message = message,
-				Style = style,
-				OkButton = new Android.SweetAlerts.InteractiveActionButton { Title = "OK" },
-			});
-		}
-	}
-}

@@ -109,7 +109,7 @@ namespace BRIMEVEL.AndroidApp.Teacher.Screens.OfflineClass.Fragment
             try
             {
                 string Path = $"Api/Teacher/Select_TermTest?TermOfSessionId={currentSession.Id}&EntryId={entryId}";
-                Result result = await HttpClientHelper.RequestWebApiAsync(Activity, Path, RequestTypes.GetData);
+                Models.Result result = await HttpClientHelper.RequestWebApiAsync(Activity, Path, RequestTypes.GetData);
 
                 // Transport failure and server operation failure both show the message as a toast
                 // and leave the layout unchanged.

@@ -2,8 +2,9 @@ using System;
 using System.Linq;
 using Android.Content;
 using Android.Graphics;
+using BRIMEVEL.AndroidApp.Teacher.Helpers;
 
-namespace BRIMEVEL.AndroidApp.Teacher.Helpers
+namespace BRIMEVEL.AndroidApp.Teacher
 {
     /// <summary>
     /// The teacher app's extension methods: digits in the app's language, Shamsi dates and
@@ -79,6 +80,18 @@ namespace BRIMEVEL.AndroidApp.Teacher.Helpers
         /// A picture sent by the server as base64 text.
         /// </summary>
         public static Bitmap ToBitmap(this string base64) => string.IsNullOrEmpty(base64) ? null : Convert.FromBase64String(base64).ToBitmap();
+
+        /// <summary>
+        /// The picture as PNG bytes.
+        /// </summary>
+        public static byte[] ToByteArray(this Bitmap bitmap)
+        {
+            using (var stream = new System.IO.MemoryStream())
+            {
+                bitmap.Compress(Bitmap.CompressFormat.Png, 100, stream);
+                return stream.ToArray();
+            }
+        }
 
         public static int ToDip(this int dp, Context context) => (int)(dp * context.Resources.DisplayMetrics.Density + 0.5f);
 
