@@ -14,6 +14,7 @@ namespace BRIMEVEL.AndroidApp.Student.Models
         public decimal DiscountPrice { get; set; }
         public string Tag { get; set; }
         public string JsonModel { get; set; }
+        public string Callback { get; set; }
         public bool IsSelected { get; set; }
         public bool IsPayPart { get; set; }
         public bool ShowDiscount { get; set; }

@@ -37,6 +37,11 @@ namespace BRIMEVEL.AndroidApp.Student.Screens
         };
 
         protected List<MyFragment> fragments = new List<MyFragment>();
+
+        /// <summary>
+        /// Set once the home tab's data has loaded.
+        /// </summary>
+        protected bool MainSuccessLoaded;
         protected MyFragment currentFragment;
 
         public abstract void FragMainCreated(View viewMain);

@@ -40,6 +40,11 @@ namespace BRIMEVEL.AndroidApp.Student.Screens
         private TextView tvDesc;
         private OnlinePaymentAdapter adapter;
         private string priceUnit;
+
+        /// <summary>
+        /// The signed-in student, whose payments are asked for.
+        /// </summary>
+        private string StudentId => PreferencesManager.UserId;
         private ViewGroup vgSubmit;
 
         #endregion
@@ -155,7 +160,7 @@ namespace BRIMEVEL.AndroidApp.Student.Screens
 
         private async void InitRequestsAsync(bool rulesAccepted = false)
         {
-            var response = await HttpClientHelper.RequestWebApiAsync(this, $"Api/Student/GetOnlinePayment{(string.IsNullOrEmpty(PreferencesManager.ApiVersion) ? "s" : PreferencesManager.ApiVersion)}", RequestTypes.GetDataById, StudentId, null, rulesAccepted);
+            var response = await HttpClientHelper.RequestWebApiAsync(this, $"Api/Student/GetOnlinePayment{(string.IsNullOrEmpty(PreferencesManager.ApiVersion) ? "s" : PreferencesManager.ApiVersion)}", RequestTypes.GetDataById, StudentId, null, true);
 
             if (response.Success)
             {

@@ -111,7 +111,7 @@ namespace BRIMEVEL.AndroidApp.Student.Screens
             RequestWindowFeature(Android.Views.WindowFeatures.NoTitle);
             SetContentView(Resource.Layout.RegisteredOfflineClassDetails);
 
-            dbData = new Helpers.DB_Helper.Data(this);
+            dbData = new Helpers.DB_Helper.Data();
 
             await GetPermissions();
 

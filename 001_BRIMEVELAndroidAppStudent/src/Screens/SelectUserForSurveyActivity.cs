@@ -53,6 +53,32 @@ namespace BRIMEVEL.AndroidApp.Student.Screens
         int termId;
         int surveyType;
 
+        /// <summary>
+        /// Lists the term's teachers (or employees) the survey asks about; skip opens the workbook
+        /// when the survey may be skipped.
+        /// </summary>
+        protected override void OnCreate(Bundle savedInstanceState)
+        {
+            SetContentView(Resource.Layout.activity_select_user_for_survey);
+
+            surveyType = Intent.GetIntExtra(SURVEY_TYPE, 0);
+            termId = Intent.GetIntExtra(TERM_ID, 0);
+            canSkip = Intent.GetBooleanExtra(CAN_SKIP, false);
+            classId = Intent.GetLongExtra(CLASS_ID, 0);
+            classTitle = Intent.GetStringExtra(CLASS_TITLE);
+            sessionTitle = Intent.GetStringExtra(SESSION_TITLE);
+
+            var bundle = new Bundle();
+            bundle.PutString(ACTIVITY_TITLE, Intent.GetStringExtra(TERM_TITLE));
+            base.OnCreate(bundle);
+
+            progressBar = FindViewById<ProgressBar>(Resource.Id.progressBar);
+            var btnSkip = FindViewById<Button>(Resource.Id.btnSkip);
+            btnSkip.Visibility = canSkip ? ViewStates.Visible : ViewStates.Gone;
+            btnSkip.Click += BtnSkip_Click;
+            // The list loads in OnResume, and again each time the screen comes back.
+        }
+
         private void BtnSkip_Click(object sender, EventArgs e)
         {
             Intent intent = new Intent(this, typeof(WorkBookActivity))
@@ -162,9 +188,8 @@ namespace BRIMEVEL.AndroidApp.Student.Screens
         }
 
         /// <summary>
-        /// termId is never assigned in this class, so it stays 0 and this reload runs only if it is
-        /// set elsewhere. When it runs, clicks are blocked until InitView rebuilds the adapter and
-        /// sets canClickOnUser back to true, so a stale list cannot open a survey.
+        /// Clicks are blocked until InitView rebuilds the adapter and sets canClickOnUser back to
+        /// true, so a stale list cannot open a survey.
         /// </summary>
         protected override void OnResume()
         {

@@ -60,7 +60,7 @@ namespace BRIMEVEL.AndroidApp.Teacher.Widgets
                     ShowAttachmentOptionView();
             };
             editTextMessage.TextChanged += (s, e) => ShowSendOrAudio();
-            imageViewAudio.Touch += ImageViewAudio_Touch;
+            imageViewAudio.SetOnTouchListener(new AudioTouchListener(this));
             // A locked recording is sent by the send button; the screen's own handler sends text.
             imageViewSend.Click += (s, e) =>
             {
@@ -145,35 +145,47 @@ namespace BRIMEVEL.AndroidApp.Teacher.Widgets
             imageViewAudio.Visibility = send ? ViewStates.Gone : ViewStates.Visible;
         }
 
-        void ImageViewAudio_Touch(object sender, View.TouchEventArgs e)
+        /// <summary>
+        /// Follows the finger on the microphone: down starts, a slide cancels or locks, up sends.
+        /// </summary>
+        class AudioTouchListener : Java.Lang.Object, View.IOnTouchListener
         {
-            var motion = e.Event;
-            switch (motion.Action)
+            readonly AudioRecordView view;
+
+            public AudioTouchListener(AudioRecordView view)
             {
-                case MotionEventActions.Down:
-                    startX = motion.RawX;
-                    startY = motion.RawY;
-                    recording = true;
-                    recordingListener?.OnRecordingStarted();
-                    break;
-                case MotionEventActions.Move:
-                    if (!recording || locked)
-                        break;
-                    if (startX - motion.RawX > slideDistance)
-                        StopRecording(complete: false);
-                    else if (startY - motion.RawY > slideDistance)
-                    {
-                        locked = true;
-                        ShowSendOrAudio();
-                        recordingListener?.OnRecordingLocked();
-                    }
-                    break;
-                case MotionEventActions.Up:
-                    if (recording && !locked)
-                        StopRecording(complete: true);
-                    break;
+                this.view = view;
             }
-            e.Handled = true;
+
+            public bool OnTouch(View v, MotionEvent motion)
+            {
+                switch (motion.Action)
+                {
+                    case MotionEventActions.Down:
+                        view.startX = motion.RawX;
+                        view.startY = motion.RawY;
+                        view.recording = true;
+                        view.recordingListener?.OnRecordingStarted();
+                        break;
+                    case MotionEventActions.Move:
+                        if (!view.recording || view.locked)
+                            break;
+                        if (view.startX - motion.RawX > slideDistance)
+                            view.StopRecording(complete: false);
+                        else if (view.startY - motion.RawY > slideDistance)
+                        {
+                            view.locked = true;
+                            view.ShowSendOrAudio();
+                            view.recordingListener?.OnRecordingLocked();
+                        }
+                        break;
+                    case MotionEventActions.Up:
+                        if (view.recording && !view.locked)
+                            view.StopRecording(complete: true);
+                        break;
+                }
+                return true;
+            }
         }
 
         void StopRecording(bool complete)

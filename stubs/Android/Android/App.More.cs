@@ -107,7 +107,7 @@ namespace Android.App
 		partial void Shown() => ShowEvent?.Invoke(this, EventArgs.Empty);
 	}
 
-	/// <summary>Title, message, items or a view, and up to three buttons, laid out as views: the device's screen shows them and a tap on a button raises its handler and closes the dialog.</summary>
+	/// <summary>Title, message or a view, and up to three buttons, laid out as views: the device's screen shows them and a tap on a button raises its handler and closes the dialog.</summary>
 	public partial class AlertDialog : Dialog
 	{
 		readonly LinearLayout root;
@@ -388,7 +388,9 @@ namespace Android.App
 				activity = (Activity)Activator.CreateInstance(intent.Component);
 				activity.Parent = parent;
 				activity.Intent = intent;
-				activity.AttachTo(parent.BaseContext ?? Android.App.Application.Context);
+				var baseContext = parent.BaseContext ?? Android.App.Application.Context;
+				if (baseContext != null)
+					activity.AttachTo(baseContext);
 				activities[id] = activity;
 				CurrentActivity = activity;
 				activity.OnCreate(null);

@@ -1,7 +1,7 @@
 // Stand-in for the rest of Android.Views: the view's position, focus, listeners and touch, its
 // property animator (the end action runs on the main looper once the duration has passed on the
-// virtual clock), menus inflated from the app's menu XML (the device chooses their items), the
-// window's insets and flags, and the input types of a key event.
+// virtual clock), menus inflated from the app's menu XML (the device chooses their items), and the
+// window's size and insets.
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,7 +1,7 @@
 // Stand-in for the rest of Android.Widget: each widget keeps its state (text, error, input type,
 // checked, progress, image, selection) for the device's screen and raises its events when the
-// device taps or types; Spinner and AdapterView lists make a view for each item of their adapter;
-// Toast records its text on the device; TabHost hosts its tabs' content (views or activities).
+// device taps or types; a Spinner makes a view for each item of its adapter; Toast records its
+// text on the device; TabHost hosts its tabs' activities.
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -28,8 +28,6 @@ namespace AndroidX.Activity
 		internal OnBackPressedDispatcher(System.Action fallback) { this.fallback = fallback; }
 
 		public void AddCallback(AndroidX.Lifecycle.ILifecycleOwner owner, OnBackPressedCallback onBackPressedCallback) => callbacks.Add(onBackPressedCallback);
-		public void AddCallback(OnBackPressedCallback onBackPressedCallback) => callbacks.Add(onBackPressedCallback);
-		public bool HasEnabledCallbacks => callbacks.Any(c => c.Enabled);
 
 		public void OnBackPressed()
 		{

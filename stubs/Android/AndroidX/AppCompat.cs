@@ -12,9 +12,8 @@ namespace AndroidX.AppCompat.App
 {
 	public partial class AppCompatActivity : AndroidX.Fragment.App.FragmentActivity
 	{
-		/// <summary>The toolbar that stands as the action bar, if one was set.</summary>
-		public AndroidX.AppCompat.Widget.Toolbar SupportActionBarView { get; private set; }
-		public void SetSupportActionBar(AndroidX.AppCompat.Widget.Toolbar toolbar) => SupportActionBarView = toolbar;
+		/// <summary>The toolbar becomes the action bar; headless, it has nothing more to show than the toolbar itself.</summary>
+		public void SetSupportActionBar(AndroidX.AppCompat.Widget.Toolbar toolbar) { }
 		/// <summary>Up goes nowhere: no activity names a parent.</summary>
 		public virtual bool OnSupportNavigateUp() => false;
 	}
@@ -54,17 +53,12 @@ namespace AndroidX.AppCompat.App
 		{
 			readonly Context context;
 			string title, message;
-			bool cancelable = true;
 			readonly List<(string text, EventHandler<DialogClickEventArgs> handler, int which)> buttonList = new List<(string, EventHandler<DialogClickEventArgs>, int)>();
 
 			public Builder(Context context) { this.context = context; }
-			public Context Context => context;
 
 			public Builder SetTitle(string title) { this.title = title; return this; }
 			public Builder SetMessage(string message) { this.message = message; return this; }
-			public Builder SetCancelable(bool cancelable) { this.cancelable = cancelable; return this; }
-			public Builder SetPositiveButton(string text, EventHandler<DialogClickEventArgs> handler) { buttonList.Add((text, handler, (int)DialogButtonType.Positive)); return this; }
-			public Builder SetNegativeButton(string text, EventHandler<DialogClickEventArgs> handler) { buttonList.Add((text, handler, (int)DialogButtonType.Negative)); return this; }
 			public Builder SetNeutralButton(string text, EventHandler<DialogClickEventArgs> handler) { buttonList.Add((text, handler, (int)DialogButtonType.Neutral)); return this; }
 
 			public AlertDialog Create()
@@ -72,16 +66,8 @@ namespace AndroidX.AppCompat.App
 				var dialog = new AlertDialog(context);
 				dialog.SetTitle(title);
 				dialog.SetMessage(message);
-				dialog.SetCancelable(cancelable);
 				foreach (var b in buttonList)
 					dialog.AddButton(b.text, b.handler, b.which);
-				return dialog;
-			}
-
-			public AlertDialog Show()
-			{
-				var dialog = Create();
-				dialog.Show();
 				return dialog;
 			}
 		}

@@ -52,9 +52,6 @@ namespace AndroidX.Core.App
 
 	public partial class NotificationCompat : Java.Lang.Object
 	{
-		public const string ExtraTitle = Notification.ExtraTitle;
-		public const string ExtraText = Notification.ExtraText;
-		public const string ExtraSubText = Notification.ExtraSubText;
 		public const string ExtraBigText = Notification.ExtraBigText;
 
 		public partial class Builder : Java.Lang.Object
@@ -87,9 +84,9 @@ namespace AndroidX.Core.App
 			public Notification Build()
 			{
 				var extras = new Android.OS.Bundle();
-				extras.PutString(ExtraTitle, title);
-				extras.PutString(ExtraText, text);
-				extras.PutString(ExtraSubText, subText);
+				extras.PutString(Notification.ExtraTitle, title);
+				extras.PutString(Notification.ExtraText, text);
+				extras.PutString(Notification.ExtraSubText, subText);
 				if (style is BigTextStyle big)
 					extras.PutString(ExtraBigText, big.Text);
 				return new Notification

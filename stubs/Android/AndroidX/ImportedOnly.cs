@@ -16,6 +16,7 @@ namespace AndroidX.Annotations
 
 namespace AndroidX.AppCompat.Content.Res { internal static class ImportedOnly { } }
 namespace AndroidX.Collection { internal static class ImportedOnly { } }
+namespace Google.Android.Material.BottomNavigation { internal static class ImportedOnly { } }
 namespace Google.Android.Material.CheckBox { internal static class ImportedOnly { } }
 namespace Google.Android.Material.Dialog { internal static class ImportedOnly { } }
 namespace Google.Android.Material.Internal { internal static class ImportedOnly { } }

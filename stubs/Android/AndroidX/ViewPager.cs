@@ -1,7 +1,8 @@
 // Stand-in for AndroidX.ViewPager: the pager puts the adapter's current page into itself (the
 // adapter adds the page's view, as on Android) once it lays out; moving to another page takes the
-// old one down and raises PageSelected. FragmentPagerAdapter pages are fragments, kept by the
-// adapter and their views built again when their page comes back.
+// old one down and raises PageSelected. FragmentPagerAdapter pages are fragments: a page taken down
+// is detached and stays with the fragment manager under its tag, and a page of that tag (from this
+// adapter or a later one on the same pager) attaches it again, its view built anew.
 using System;
 using System.Collections.Generic;
 using Android.Content;
@@ -21,8 +22,6 @@ namespace AndroidX.ViewPager.Widget
 		public ViewPager(Context context, IAttributeSet attrs) : base(context, attrs) { }
 
 		public event EventHandler<PageSelectedEventArgs> PageSelected;
-		public event EventHandler<PageScrolledEventArgs> PageScrolled;
-		public event EventHandler<PageScrollStateChangedEventArgs> PageScrollStateChanged;
 
 		public PagerAdapter Adapter
 		{
@@ -59,12 +58,8 @@ namespace AndroidX.ViewPager.Widget
 				return;
 			current = item;
 			Populate();
-			PageScrolled?.Invoke(this, new PageScrolledEventArgs(item, 0, 0));
 			PageSelected?.Invoke(this, new PageSelectedEventArgs(item));
-			PageScrollStateChanged?.Invoke(this, new PageScrollStateChangedEventArgs(ScrollStateIdle));
 		}
-
-		public const int ScrollStateIdle = 0;
 
 		/// <summary>How many pages either side of the current one the app asks to keep; only the current page is made here.</summary>
 		public int OffscreenPageLimit { get; set; } = 1;
@@ -81,9 +76,7 @@ namespace AndroidX.ViewPager.Widget
 		{
 			if (page == null)
 				return;
-			adapter.StartUpdate(this);
 			adapter.DestroyItem(this, pagePosition, page);
-			adapter.FinishUpdate(this);
 			page = null;
 			pagePosition = -1;
 		}
@@ -104,11 +97,8 @@ namespace AndroidX.ViewPager.Widget
 			if (page != null && pagePosition == current)
 				return;
 			TakeDownPage();
-			adapter.StartUpdate(this);
 			page = adapter.InstantiateItem(this, current);
 			pagePosition = current;
-			adapter.SetPrimaryItem(this, current, page);
-			adapter.FinishUpdate(this);
 		}
 
 		/// <summary>The adapter's data changed: a page it no longer knows (POSITION_NONE) is made again.</summary>
@@ -130,20 +120,6 @@ namespace AndroidX.ViewPager.Widget
 			public PageSelectedEventArgs(int position) { Position = position; }
 			public int Position { get; }
 		}
-
-		public partial class PageScrolledEventArgs : EventArgs
-		{
-			public PageScrolledEventArgs(int position, float positionOffset, int positionOffsetPixels) { Position = position; PositionOffset = positionOffset; PositionOffsetPixels = positionOffsetPixels; }
-			public int Position { get; }
-			public float PositionOffset { get; }
-			public int PositionOffsetPixels { get; }
-		}
-
-		public partial class PageScrollStateChangedEventArgs : EventArgs
-		{
-			public PageScrollStateChangedEventArgs(int state) { State = state; }
-			public int State { get; }
-		}
 	}
 
 	public abstract partial class PagerAdapter : Java.Lang.Object
@@ -162,9 +138,6 @@ namespace AndroidX.ViewPager.Widget
 		public virtual Java.Lang.Object InstantiateItem(View container, int position) => throw new NotSupportedException("Required method instantiateItem was not overridden");
 		public virtual void DestroyItem(ViewGroup container, int position, Java.Lang.Object @object) => DestroyItem((View)container, position, @object);
 		public virtual void DestroyItem(View container, int position, Java.Lang.Object @object) => throw new NotSupportedException("Required method destroyItem was not overridden");
-		public virtual void StartUpdate(ViewGroup container) { }
-		public virtual void FinishUpdate(ViewGroup container) { }
-		public virtual void SetPrimaryItem(ViewGroup container, int position, Java.Lang.Object @object) { }
 		public virtual int GetItemPosition(Java.Lang.Object @object) => PositionUnchanged;
 		public virtual Java.Lang.ICharSequence GetPageTitleFormatted(int position) => null;
 		public string GetPageTitle(int position) => GetPageTitleFormatted(position)?.ToString();
@@ -181,28 +154,24 @@ namespace AndroidX.Fragment.App
 {
 	public abstract partial class FragmentPagerAdapter : AndroidX.ViewPager.Widget.PagerAdapter
 	{
-		public const int BehaviorSetUserVisibleHint = 0;
-		public const int BehaviorResumeOnlyCurrentFragment = 1;
-
 		readonly FragmentManager manager;
-		readonly Dictionary<long, Fragment> made = new Dictionary<long, Fragment>();
 
-		protected FragmentPagerAdapter(FragmentManager fm) : this(fm, BehaviorSetUserVisibleHint) { }
-		protected FragmentPagerAdapter(FragmentManager fm, int behavior) { manager = fm; }
+		protected FragmentPagerAdapter(FragmentManager fm) { manager = fm; }
 
 		public abstract Fragment GetItem(int position);
 		public virtual long GetItemId(int position) => position;
 
+		/// <summary>The fragment the manager holds under the page's tag, attached again; else the adapter's, added.</summary>
 		public override Java.Lang.Object InstantiateItem(ViewGroup container, int position)
 		{
-			long id = GetItemId(position);
-			if (made.TryGetValue(id, out var fragment) && fragment.IsAdded)
+			var tag = "android:switcher:" + container.Id + ":" + GetItemId(position);
+			var fragment = manager.FindFragmentByTag(tag);
+			if (fragment != null)
 				manager.Attach(fragment);
 			else
 			{
 				fragment = GetItem(position);
-				made[id] = fragment;
-				manager.Add(fragment, container.Id, "android:switcher:" + container.Id + ":" + id, container);
+				manager.Add(fragment, container.Id, tag, container);
 			}
 			return fragment;
 		}

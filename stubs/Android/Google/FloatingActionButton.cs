@@ -8,7 +8,5 @@ namespace Google.Android.Material.FloatingActionButton
 	{
 		public FloatingActionButton(Context context) : base(context) { }
 		public FloatingActionButton(Context context, IAttributeSet attrs) : base(context, attrs) { }
-		public void Show() => Visibility = ViewStates.Visible;
-		public void Hide() => Visibility = ViewStates.Gone;
 	}
 }

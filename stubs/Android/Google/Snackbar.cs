@@ -8,7 +8,6 @@ namespace Google.Android.Material.Snackbar
 {
 	public partial class Snackbar : Java.Lang.Object
 	{
-		public const int LengthIndefinite = -2;
 		public const int LengthShort = -1;
 		public const int LengthLong = 0;
 
@@ -20,9 +19,8 @@ namespace Google.Android.Material.Snackbar
 		}
 
 		internal ViewGroup Parent { get; }
-		public string Text { get; }
-		public int Duration { get; set; }
-		public bool IsShown { get; private set; }
+		internal string Text { get; }
+		internal int Duration { get; }
 
 		/// <summary>The snackbar for the frame that holds the view: a CoordinatorLayout, or the content frame.</summary>
 		public static Snackbar Make(View view, string text, int duration)
@@ -44,13 +42,7 @@ namespace Google.Android.Material.Snackbar
 			return new Snackbar(fallback, text, duration);
 		}
 
-		public void Show()
-		{
-			IsShown = true;
-			global::Android.StandIn.Device.Record(this);
-		}
-
-		public void Dismiss() => IsShown = false;
+		public void Show() => global::Android.StandIn.Device.Record(this);
 	}
 }
 

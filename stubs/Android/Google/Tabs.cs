@@ -20,8 +20,6 @@ namespace Google.Android.Material.Tabs
 		public TabLayout(Context context) : base(context) { }
 		public TabLayout(Context context, IAttributeSet attrs) : base(context, attrs) { }
 
-		public int TabCount => tabs.Count;
-		public int SelectedTabPosition => selected?.Position ?? -1;
 		public Tab GetTabAt(int index) => index >= 0 && index < tabs.Count ? tabs[index] : null;
 		public Tab NewTab() => new Tab(this);
 

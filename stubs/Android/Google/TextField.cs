@@ -34,13 +34,6 @@ namespace Google.Android.Material.TextField
 
 		public override string ScreenState => ErrorEnabled && !string.IsNullOrEmpty(error) ? "error \"" + error + "\"" : null;
 	}
-
-	/// <summary>The text field a TextInputLayout wraps.</summary>
-	public partial class TextInputEditText : global::Android.Widget.EditText
-	{
-		public TextInputEditText(Context context) : base(context) { }
-		public TextInputEditText(Context context, IAttributeSet attrs) : base(context, attrs) { }
-	}
 }
 
 namespace Google.Android.Material.Textfield

@@ -9,6 +9,8 @@ namespace BRIMEVEL.AndroidApp.Student.Models.Student
         public string ClassTitle { set; get; }
         public long EducationalCalendarId { set; get; }
         public long SessionFileId { set; get; }
+        public long SessionId { set; get; }
+        public string FolderTag { set; get; }
         /// <summary>
         /// Several session file IDs packed into one string for term folders.
         /// </summary>

@@ -49,7 +49,7 @@ namespace BRIMEVEL.AndroidApp.Student.Screens.ManageFiles
 
             base.OnCreate(savedInstanceState);
 
-            mediaController = new BRIMEVELMediaController(this);
+            mediaController = new MediaController(this);
             mediaController.SetMediaPlayer(this);
 
 

@@ -121,6 +121,14 @@ namespace BRIMEVEL.AndroidApp.Student.Screens.Quiz
         /// replaces the old one. On any failure, Init is passed as the alert callback so the user
         /// can retry.
         /// </summary>
+        /// <summary>
+        /// Loads the results again (an alert's retry).
+        /// </summary>
+        void Init()
+        {
+            InitRequestsAsync();
+        }
+
         private async void InitRequestsAsync()
         {
             //سابقه آزمون

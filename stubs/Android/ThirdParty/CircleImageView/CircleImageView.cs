@@ -10,7 +10,6 @@ namespace Refractored.Controls
 		public _BaseCircleImageView(Context context, IAttributeSet attrs) : base(context, attrs) { }
 
 		public int BorderColor { get; set; } = Android.Graphics.Color.Black;
-		public int BorderWidth { get; set; }
 		public void SetBorderColorResource(int borderColorRes) => BorderColor = Context.Resources.GetColor(borderColorRes, null);
 	}
 

@@ -44,7 +44,6 @@ namespace Clans.Fab
 				Toggle(true);
 		}
 
-		public void Open(bool animate) => Show(true);
 		public void Close(bool animate) => Show(false);
 		public void Toggle(bool animate) => Show(!IsOpened);
 

@@ -259,7 +259,6 @@ namespace Bumptech.Glide.Load.Engine
 		DiskCacheStrategy(string name) { this.name = name; }
 		public static DiskCacheStrategy All { get; } = new DiskCacheStrategy("ALL");
 		public static DiskCacheStrategy None { get; } = new DiskCacheStrategy("NONE");
-		public static DiskCacheStrategy Data { get; } = new DiskCacheStrategy("DATA");
 		public static DiskCacheStrategy Resource { get; } = new DiskCacheStrategy("RESOURCE");
 		public static DiskCacheStrategy Automatic { get; } = new DiskCacheStrategy("AUTOMATIC");
 		public override string ToString() => name;

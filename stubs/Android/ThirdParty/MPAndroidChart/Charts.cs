@@ -154,9 +154,6 @@ namespace MikePhil.Charting.Data
 			readonly string name;
 			Mode(string name) { this.name = name; }
 			public static Mode Linear { get; } = new Mode("LINEAR");
-			public static Mode Stepped { get; } = new Mode("STEPPED");
-			public static Mode CubicBezier { get; } = new Mode("CUBIC_BEZIER");
-			public static Mode HorizontalBezier { get; } = new Mode("HORIZONTAL_BEZIER");
 			public override string ToString() => name;
 		}
 	}
