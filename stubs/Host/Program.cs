@@ -1,6 +1,6 @@
 // The device: starts an app the way Android does (its [Application] class, then its MainLauncher
 // activity) and takes typed commands on standard input, one per line, printing the screen after
-// each. Usage: Host <student|teacher> [--data <folder>]
+// each (screen, click, type, item, menu, dialog, back, wait, quit). Usage: Host <student|teacher> [--data <folder>]
 using System;
 using System.IO;
 using System.Linq;
@@ -70,6 +70,8 @@ namespace StandIn.Host
 					break;
 				case "item": Device.Item(words[0], int.Parse(words[1]), words.Length > 2 ? words[2] : null); break;
 				case "back": Device.Back(); break;
+				case "menu": Device.Menu(rest); break;
+				case "dialog": Device.DialogButton(rest); break;
 				default: Console.WriteLine("unknown command: " + parts[0]); break;
 			}
 		}

@@ -27,6 +27,7 @@ namespace Android.StandIn
 		{
 			{ Intent.ActionView, intent => (Result.Canceled, null) },
 			{ Intent.ActionSend, intent => (Result.Canceled, null) },
+			{ Android.Provider.MediaStore.ActionImageCapture, Camera.TakePicture },
 		};
 
 		static readonly List<string> events = new List<string>();
