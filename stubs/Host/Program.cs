@@ -1,6 +1,6 @@
 // The device: starts an app the way Android does (its [Application] class, then its MainLauncher
 // activity) and takes typed commands on standard input, one per line, printing the screen after
-// each (screen, click, type, item, menu, dialog, back, wait, quit). Usage: Host <student|teacher> [--data <folder>]
+// each (screen, click, type, item, menu, dialog, back, push, wait, quit). Usage: Host <student|teacher> [--data <folder>]
 using System;
 using System.IO;
 using System.Linq;
@@ -72,6 +72,7 @@ namespace StandIn.Host
 				case "back": Device.Back(); break;
 				case "menu": Device.Menu(rest); break;
 				case "dialog": Device.DialogButton(rest); break;
+				case "push": Device.Push(File.ReadAllText(rest)); break;
 				default: Console.WriteLine("unknown command: " + parts[0]); break;
 			}
 		}

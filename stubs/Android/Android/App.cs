@@ -42,7 +42,14 @@ namespace Android.App
 		internal Intent ResultData { get; private set; }
 
 		public virtual void SetContentView(int layoutResID) => SetContentView(LayoutInflater.Inflate(layoutResID, null, false));
-		public virtual void SetContentView(View view) { content = view; Window.DecorView = view; }
+		/// <summary>The view goes into the window's content frame (android.R.id.content), as on Android.</summary>
+		public virtual void SetContentView(View view)
+		{
+			var frame = new Android.Widget.FrameLayout(this) { Id = Android.Resource.Id.Content };
+			frame.AddView(view);
+			content = frame;
+			Window.DecorView = frame;
+		}
 		public View FindViewById(int id) => content?.FindViewById(id);
 		public T FindViewById<T>(int id) where T : View => (T)content?.FindViewById(id);
 
