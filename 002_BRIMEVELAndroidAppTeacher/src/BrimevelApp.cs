@@ -222,7 +222,7 @@ namespace BRIMEVEL.AndroidApp.Teacher
             }
             return JsonConvert.DeserializeObject<OperationResult<T>>(result.Content);
         }
-		
+
         /// <summary>
         /// If StopActivityTransitionTimer is not called within 2000 ms, the task marks the app as
         /// in background.

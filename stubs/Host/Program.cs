@@ -17,6 +17,9 @@ namespace StandIn.Host
 			("teacher", "BRIMEVEL.AndroidApp.Teacher"),
 		};
 
+		/// <summary>The line after each screen.</summary>
+		const string EndOfScreen = "---";
+
 		static int Main(string[] args)
 		{
 			Console.OutputEncoding = System.Text.Encoding.UTF8;
@@ -38,6 +41,7 @@ namespace StandIn.Host
 			var assembly = Assembly.Load(app.assembly);
 			Run(() => Device.Launch(assembly));
 			Console.Write(Device.Screen());
+			Console.WriteLine(EndOfScreen);
 
 			string line;
 			while ((line = Console.ReadLine()) != null)
@@ -50,6 +54,7 @@ namespace StandIn.Host
 					break;
 				Run(() => Command(line));
 				Console.Write(Device.Screen());
+				Console.WriteLine(EndOfScreen);
 			}
 			return 0;
 		}

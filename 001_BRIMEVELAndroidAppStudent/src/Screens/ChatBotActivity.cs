@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using Android.App;
 using Android.Content.PM;
 using Android.OS;
@@ -9,8 +8,8 @@ using BRIMEVEL.AndroidApp.Student.Helpers;
 namespace BRIMEVEL.AndroidApp.Student.Screens
 {
     /// <summary>
-    /// The academy's chat bot (HomePage.HasChatBot): the portal's chat bot page in a web view,
-    /// signed in with the session's credential.
+    /// The academy's chat bot (HomePage.HasChatBot): the portal's chat bot page in a web view; the
+    /// session's credential goes in its query.
     /// </summary>
     [Activity(ScreenOrientation = ScreenOrientation.Portrait, Theme = "@style/AppTheme.NoActionBar")]
     public class ChatBotActivity : BaseActivity
@@ -40,22 +39,7 @@ namespace BRIMEVEL.AndroidApp.Student.Screens
 
         void LoadPage()
         {
-            var headers = new Dictionary<string, string>();
-            if (string.IsNullOrEmpty(BrimevelApp.Instance.userCookie))
-                headers["Authorization"] = "Bearer " + BrimevelApp.Instance.sessionToken;
-            else
-                headers[AppConstant.COOKIE_KEY] = AppConstant.SESSION_COOKIE + "=" + BrimevelApp.Instance.userCookie;
-            webView.LoadUrl(PreferencesManager.PortalPath + ChatBotPage, headers);
-        }
-
-        public override void OnBackPressed()
-        {
-            if (webView.CanGoBack())
-            {
-                webView.GoBack();
-                return;
-            }
-            base.OnBackPressed();
+            webView.LoadUrl(PreferencesManager.PortalPath + ChatBotPage + "?token=" + System.Uri.EscapeDataString(string.IsNullOrEmpty(BrimevelApp.Instance.sessionToken) ? BrimevelApp.Instance.userCookie : BrimevelApp.Instance.sessionToken));
         }
 
         public override void GotToOffLineMode()

@@ -219,7 +219,7 @@ namespace BRIMEVEL.AndroidApp.Teacher.Screens
         {
             if (tabs != null)
             {
-                tabs.ForEach(x => x.Reload());
+                ReloadTabs();
                 return;
             }
 
@@ -326,7 +326,16 @@ namespace BRIMEVEL.AndroidApp.Teacher.Screens
         {
             base.OnActivityResult(requestCode, resultCode, data);
             if (requestCode == ClassHomeTabActivity.REQUEST_CODE_OPEN_ClassHomeTabActivity || requestCode == REQUEST_CODE_OPEN_EducationalHistoryActivity)
-                tabs?.ForEach(x => x.Reload());
+                ReloadTabs();
+        }
+
+        /// <summary>
+        /// Only the tabs shown so far are reloaded (or told the device is offline); the others load
+        /// when first shown.
+        /// </summary>
+        void ReloadTabs()
+        {
+            tabs?.Where(x => ((Fragment)x).View != null).ToList().ForEach(x => x.Reload());
         }
 
         /// <summary>
@@ -350,7 +359,7 @@ namespace BRIMEVEL.AndroidApp.Teacher.Screens
             BrimevelApp.Instance.CancelPendingRequests();
             if (retryTextView != null)
                 retryTextView.Visibility = ViewStates.Visible;
-            tabs?.ForEach(x => x.GotToOffLineMode());
+            tabs?.Where(x => ((Fragment)x).View != null).ToList().ForEach(x => x.GotToOffLineMode());
         }
 
         public override void TestIsOnline()

@@ -117,6 +117,14 @@ namespace Android.StandIn
 			var background = attrs.Android("background");
 			if (background != null)
 				view.Background = Background(background);
+			var viewTag = attrs.Android("tag");
+			if (viewTag != null)
+				view.Tag = ResourceTable.Resolve(viewTag);
+			if (float.TryParse(attrs.Android("alpha"), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out var alpha))
+				view.Alpha = alpha;
+			var src = attrs.Android("src");
+			if (src != null && view is Android.Widget.ImageView image)
+				image.SetImageResource(ResourceTable.IdOfReference(src));
 			var onClick = attrs.Android("onClick");
 			if (onClick != null)
 				view.Click += (s, e) => CallOnClick(context, onClick, view);
