@@ -189,26 +189,32 @@ namespace StandIn.Portal
 			var academy = store.AcademyById(call["AcademyId"]) ?? store.AcademyByCode(call["AcademyId"]);
 			var userName = call["UserName"]?.Trim();
 			var password = call["Password"];
+			long branch = call.Long("InstituteBranch");
+			object Refuse(string message, bool needRefreshBranch = false, bool block = false, bool active = true)
+			{
+				Program.Say("sign-in of " + userName + " (AppType " + call["AppType"] + ", branch " + branch + ") refused: " + message);
+				return new { NeedRefreshBranch = needRefreshBranch, Result = false, Block = block, Active = active, Message = message };
+			}
 			if (string.IsNullOrEmpty(userName) || string.IsNullOrEmpty(password))
-				return Refused("Enter your username and password.");
+				return Refuse("Enter your username and password.");
 
 			var user = store.Seed.Users.FirstOrDefault(u => u.AcademyId == academy?.AcademyId && u.UserName == userName
 				&& (u.Role == role && (role != "Parent" || parentRoute)
 					|| role == "Parent" && !parentRoute && u.Role == "Student" && store.Seed.Users.Any(p => p.Role == "Parent" && p.Children.Contains(u.Id))));
 			if (user == null || user.Password != password)
-				return Refused("The username or password is wrong.");
+				return Refuse("The username or password is wrong.");
 			if (!user.Active)
-				return new { NeedRefreshBranch = false, Result = false, Block = false, Active = false, Message = "This account is not active." };
+				return Refuse("This account is not active.", active: false);
 			if (user.Block)
-				return new { NeedRefreshBranch = false, Result = false, Block = true, Active = true, Message = "This account is blocked." };
-			long branch = call.Long("InstituteBranch");
+				return Refuse("This account is blocked.", block: true);
 			if (!user.Branches.Contains(branch))
-				return new { NeedRefreshBranch = true, Result = false, Block = false, Active = true, Message = "This branch is not yours; the branches are being refreshed." };
+				return Refuse("This branch is not yours; the branches are being refreshed.", needRefreshBranch: true);
 
 			var token = Guid.NewGuid().ToString("N");
 			store.SignIns[token] = new SignIn { Token = token, User = user, Academy = academy, Branch = branch, AppType = call["AppType"] };
 			store.Logins.Add(new Dictionary<string, string>(call.Values) { { "User", user.Id.ToString() }, { "At", DateTime.Now.ToString("s") } });
 			store.Logins[^1].Remove("Password");
+			Program.Say("sign-in of " + userName + " (AppType " + call["AppType"] + ", branch " + branch + ") as " + user.Name);
 			if (cookie)
 				call.Context.Response.Cookies.Append("BrimevelNetV3", token, new CookieOptions { Path = "/", HttpOnly = true });
 			else
@@ -230,8 +236,6 @@ namespace StandIn.Portal
 					: null,
 			};
 		}
-
-		static object Refused(string message) => new { NeedRefreshBranch = false, Result = false, Block = false, Active = true, Message = message };
 
 		/// <summary>
 		/// The branches of the user whose username the request names, in the academy given or in

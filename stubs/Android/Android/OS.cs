@@ -82,6 +82,32 @@ namespace Android.OS
 			return count;
 		}
 
+		static Looper()
+		{
+			// HTTP calls in flight count as outside work: the looper waits for their answers.
+			System.Diagnostics.DiagnosticListener.AllListeners.Subscribe(new HttpWatcher());
+		}
+
+		sealed class HttpWatcher : IObserver<System.Diagnostics.DiagnosticListener>, IObserver<KeyValuePair<string, object>>
+		{
+			public void OnNext(System.Diagnostics.DiagnosticListener listener)
+			{
+				if (listener.Name == "HttpHandlerDiagnosticListener")
+					listener.Subscribe(this);
+			}
+
+			public void OnNext(KeyValuePair<string, object> e)
+			{
+				if (e.Key == "System.Net.Http.HttpRequestOut.Start")
+					MainLooper.BeginWork();
+				else if (e.Key == "System.Net.Http.HttpRequestOut.Stop")
+					MainLooper.EndWork();
+			}
+
+			public void OnCompleted() { }
+			public void OnError(Exception error) { }
+		}
+
 		/// <summary>Whether an idle looper waits for the app's background work (the Host's apps do; a library's example has none).</summary>
 		public static bool WaitForBackground;
 		/// <summary>Real milliseconds with no background work (thread pool, timers) after which the app counts as idle.</summary>
@@ -108,7 +134,9 @@ namespace Android.OS
 							return true;
 				}
 				long now = ThreadPool.CompletedWorkItemCount;
-				if (now != completed || ThreadPool.PendingWorkItemCount > 0)
+				ThreadPool.GetMaxThreads(out int maxWorkers, out _);
+				ThreadPool.GetAvailableThreads(out int freeWorkers, out _);
+				if (now != completed || ThreadPool.PendingWorkItemCount > 0 || maxWorkers > freeWorkers || Volatile.Read(ref pendingWork) > 0)
 				{
 					completed = now;
 					quiet.Restart();

@@ -225,6 +225,8 @@ namespace Android.StandIn
 
 		static string Describe(View view)
 		{
+			if (view.Id == Android.Resource.Id.Content)
+				return null;
 			var id = view.Id != 0 ? ResourceTable.NameOf(view.Id) : null;
 			var state = view.ScreenState;
 			if (id == null && (state == null || state == "\"\""))
