@@ -35,6 +35,12 @@ namespace StandIn.Host
 			Directory.CreateDirectory(data);
 			// The app's files, preferences and database live in its data folder, as on a device.
 			Environment.SetEnvironmentVariable("HOME", data);
+			// .NET names the app's own folders under HOME (Personal is HOME/Documents) only once they exist.
+			foreach (var folder in new[] { "Documents", ".local/share", ".config" })
+				Directory.CreateDirectory(Path.Combine(data, folder));
+			Environment.CurrentDirectory = data;
+			// The app's own folder (Personal) exists from the start, as on a device.
+			Environment.GetFolderPath(Environment.SpecialFolder.Personal, Environment.SpecialFolderOption.Create);
 			Device.DataDir = data;
 			Android.OS.Looper.WaitForBackground = true;
 

@@ -144,6 +144,7 @@ namespace StandIn.Portal
 				{
 					var signIn = call.SignIn;
 					store.SignIns.Remove(signIn.Token);
+					Program.Say("sign-out of " + signIn.User.UserName + " (AppType " + signIn.AppType + ")");
 					store.Devices.RemoveAll(d => d.GetValueOrDefault("DeviceId") == call["DeviceId"] && d.GetValueOrDefault("User") == signIn.User.Id.ToString());
 					return signIn.Academy.Branches.Where(b => signIn.User.Branches.Contains(b.BranchId)).Select(b => (object)AcademyModel(store, signIn.Academy, b, signIn.User)).ToList();
 				});
