@@ -11,5 +11,6 @@ namespace AndroidX.CardView.Widget
 		public CardView(Context context, IAttributeSet attrs) : base(context, attrs) { }
 		public Color CardBackgroundColor { get; private set; } = Color.White;
 		public void SetCardBackgroundColor(Color color) => CardBackgroundColor = color;
+		public void SetCardBackgroundColor(int color) => CardBackgroundColor = new Color(color);
 	}
 }

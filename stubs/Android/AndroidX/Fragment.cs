@@ -24,6 +24,7 @@ namespace AndroidX.Fragment.App
 	public partial class Fragment : Java.Lang.Object
 	{
 		public FragmentActivity Activity { get; internal set; }
+		public LayoutInflater LayoutInflater => LayoutInflater.From(Activity);
 		public Context Context => Activity;
 		public View View { get; internal set; }
 		public Bundle Arguments { get; set; }
