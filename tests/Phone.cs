@@ -4,7 +4,9 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Net.Sockets;
+using System.Reflection;
 using System.Text;
+using System.Text.RegularExpressions;
 using System.Threading;
 using Xunit;
 
@@ -18,11 +20,10 @@ namespace Tests
 
 		public PortalFixture()
 		{
-			var root = AppContext.BaseDirectory;
-			while (!File.Exists(Path.Combine(root, "BRIMEVEL.sln")))
-				root = Path.GetDirectoryName(root);
+			var root = typeof(PortalFixture).Assembly.GetCustomAttributes<AssemblyMetadataAttribute>().First(a => a.Key == "RepositoryRoot").Value;
 			process = Process.Start(new ProcessStartInfo("dotnet", "run --no-build --project " + Path.Combine(root, "stubs", "Portal"))
 			{
+				RedirectStandardInput = true,
 				RedirectStandardOutput = true,
 				RedirectStandardError = true,
 				UseShellExecute = false,
@@ -43,6 +44,25 @@ namespace Tests
 		/// <summary>What the Portal printed (requests, the SMS codes it "sent").</summary>
 		public string Output { get { lock (output) return output.ToString(); } }
 
+		/// <summary>The first group of what the Portal prints, after position from of its output, that matches pattern (waited for a while).</summary>
+		public string Printed(string pattern, int from)
+		{
+			for (var deadline = DateTime.Now.AddSeconds(10); ; Thread.Sleep(50))
+			{
+				var match = Regex.Match(Output.Substring(from), pattern);
+				if (match.Success || DateTime.Now > deadline)
+					return match.Success ? match.Groups[1].Value : throw new InvalidOperationException("The Portal printed no " + pattern + ":\n" + Output.Substring(from));
+			}
+		}
+
+		/// <summary>Takes the server of a host name down (it answers nothing) or up again, on the Portal's console.</summary>
+		public void Offline(string host, bool offline)
+		{
+			int from = Output.Length;
+			process.StandardInput.WriteLine((offline ? "offline " : "online ") + host);
+			Printed("(" + host + " is)", from);
+		}
+
 		public void Dispose()
 		{
 			if (!process.HasExited)
@@ -59,11 +79,14 @@ namespace Tests
 		readonly Process process;
 		readonly List<string> lines = new List<string>();
 		readonly SemaphoreSlim screens = new SemaphoreSlim(0);
-		readonly string data = Path.Combine(Path.GetTempPath(), "phone-" + Guid.NewGuid().ToString("N"));
+		/// <summary>The device's data folder: a fresh one, or that of an earlier phone (the same device started again).</summary>
+		public readonly string Data;
 
-		public Phone(string app)
+		/// <summary>options: the Host's own, such as --set Type.Field=Value.</summary>
+		public Phone(string app, string options = "", string data = null)
 		{
-			process = Process.Start(new ProcessStartInfo("dotnet", Path.Combine(AppContext.BaseDirectory, "Host.dll") + " " + app + " --data " + data)
+			Data = data ?? Path.Combine(Path.GetTempPath(), "phone-" + Guid.NewGuid().ToString("N"));
+			process = Process.Start(new ProcessStartInfo("dotnet", Path.Combine(AppContext.BaseDirectory, "Host.dll") + " " + app + " --data " + Data + " " + options)
 			{
 				RedirectStandardInput = true,
 				RedirectStandardOutput = true,
@@ -111,7 +134,7 @@ namespace Tests
 			try { process.StandardInput.WriteLine("quit"); process.WaitForExit(5000); } catch (IOException) { }
 			if (!process.HasExited)
 				process.Kill(true);
-			try { Directory.Delete(data, true); } catch (IOException) { }
+			try { Directory.Delete(Data, true); } catch (IOException) { }
 		}
 	}
 }

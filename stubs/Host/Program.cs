@@ -1,6 +1,8 @@
 // The device: starts an app the way Android does (its [Application] class, then its MainLauncher
 // activity) and takes typed commands on standard input, one per line, printing the screen after
-// each (screen, click, type, item, menu, dialog, back, push, wait, quit). Usage: Host <student|teacher> [--data <folder>]
+// each (screen, click, type, item, swipe, menu, dialog, back, push, wait, quit). Usage:
+//   Host <student|teacher> [--data <folder>] [--set <Type.Field>=<value>]...
+// --set gives a public static field of the app a value before it starts, as another build would.
 using System;
 using System.IO;
 using System.Linq;
@@ -27,7 +29,7 @@ namespace StandIn.Host
 			var app = apps.FirstOrDefault(a => a.name == args.FirstOrDefault());
 			if (app.name == null)
 			{
-				Console.Error.WriteLine("usage: Host <student|teacher> [--data <folder>]");
+				Console.Error.WriteLine("usage: Host <student|teacher> [--data <folder>] [--set <Type.Field>=<value>]...");
 				return 2;
 			}
 			int dataArg = Array.IndexOf(args, "--data");
@@ -45,6 +47,9 @@ namespace StandIn.Host
 			Android.OS.Looper.WaitForBackground = true;
 
 			var assembly = Assembly.Load(app.assembly);
+			for (int i = 1; i + 1 < args.Length; i++)
+				if (args[i] == "--set")
+					Set(assembly, args[i + 1]);
 			Run(() => Device.Launch(assembly));
 			Console.Write(Device.Screen());
 			Console.WriteLine(EndOfScreen);
@@ -80,12 +85,26 @@ namespace StandIn.Host
 					Device.Type(typed[0], typed.Length > 1 ? typed[1] : "");
 					break;
 				case "item": Device.Item(words[0], int.Parse(words[1]), words.Length > 2 ? words[2] : null); break;
+				case "swipe": Device.Swipe(words[0], int.Parse(words[1])); break;
 				case "back": Device.Back(); break;
 				case "menu": Device.Menu(rest); break;
 				case "dialog": Device.DialogButton(rest); break;
 				case "push": Device.Push(File.ReadAllText(rest)); break;
 				default: Console.WriteLine("unknown command: " + parts[0]); break;
 			}
+		}
+
+		/// <summary>Sets a public static field (Type or Namespace.Type, then .Field) to a value: an enum member's name, or text converted to the field's type.</summary>
+		static void Set(Assembly assembly, string assignment)
+		{
+			var parts = assignment.Split('=', 2);
+			int dot = parts[0].LastIndexOf('.');
+			var typeName = dot > 0 ? parts[0].Substring(0, dot) : "";
+			var type = assembly.GetTypes().FirstOrDefault(t => t.FullName == typeName || t.Name == typeName);
+			var field = type?.GetField(parts[0].Substring(dot + 1), BindingFlags.Public | BindingFlags.Static);
+			if (field == null || parts.Length < 2)
+				throw new ArgumentException("--set: no public static field " + parts[0] + " in " + assembly.GetName().Name);
+			field.SetValue(null, field.FieldType.IsEnum ? Enum.Parse(field.FieldType, parts[1]) : Convert.ChangeType(parts[1], field.FieldType, System.Globalization.CultureInfo.InvariantCulture));
 		}
 
 		/// <summary>What the app throws is printed, as a crash report, and the device goes on.</summary>

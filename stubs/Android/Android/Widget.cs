@@ -60,7 +60,8 @@ namespace Android.Widget
 	{
 		public EditText(Context context) : base(context) { }
 		public EditText(Context context, IAttributeSet attrs) : base(context, attrs) { }
-		public override string ScreenState => "[" + Text + "]" + (string.IsNullOrEmpty(Text) && Hint != null ? " (" + Hint + ")" : "");
+		public override string ScreenState => "[" + Text + "]" + (string.IsNullOrEmpty(Text) && Hint != null ? " (" + Hint + ")" : "")
+			+ (string.IsNullOrEmpty(Error) ? "" : " error \"" + Error + "\"");
 	}
 
 	public partial class ImageView : View

@@ -203,13 +203,29 @@ namespace Android.StandIn
 			Run();
 		}
 
+		/// <summary>Swipes a pager (ViewPager, ViewPager2) to page n, which it selects as a swipe does.</summary>
+		public static void Swipe(string pagerIdName, int page)
+		{
+			switch (Find(pagerIdName))
+			{
+				case AndroidX.ViewPager.Widget.ViewPager pager: pager.CurrentItem = page; break;
+				case AndroidX.ViewPager2.Widget.ViewPager2 pager2: pager2.CurrentItem = page; break;
+				default: throw new ArgumentException(pagerIdName + " is no pager");
+			}
+			Run();
+		}
+
 		/// <summary>The screen as text: the activity, each visible view, list items under their list, then open dialogs.</summary>
 		public static string Screen()
 		{
 			var sb = new StringBuilder();
 			var top = Top;
 			if (top == null)
-				return "(no activity)\n";
+			{
+				sb.Append("(no activity)\n");
+				ScreenExtras(sb);
+				return sb.ToString();
+			}
 			sb.Append(top.GetType().FullName).Append('\n');
 			if (top.ContentView != null)
 				Print(top.ContentView, 1, sb);
