@@ -1,8 +1,9 @@
 // The device: starts an app the way Android does (its [Application] class, then its MainLauncher
 // activity) and takes typed commands on standard input, one per line, printing the screen after
 // each (screen, click, type, item, swipe, menu, dialog, back, push, wait, quit). Usage:
-//   Host <student|teacher> [--data <folder>] [--set <Type.Field>=<value>]...
-// --set gives a public static field of the app a value before it starts, as another build would.
+//   Host <student|teacher> [--data <folder>] [--set <Type.Field>=<value>]... [--extra <name>=<text>]...
+// --set gives a public static field of the app a value before it starts, as another build would;
+// --extra puts a text extra on the launch intent, as a tapped notification does.
 using System;
 using System.IO;
 using System.Linq;
@@ -29,7 +30,7 @@ namespace StandIn.Host
 			var app = apps.FirstOrDefault(a => a.name == args.FirstOrDefault());
 			if (app.name == null)
 			{
-				Console.Error.WriteLine("usage: Host <student|teacher> [--data <folder>] [--set <Type.Field>=<value>]...");
+				Console.Error.WriteLine("usage: Host <student|teacher> [--data <folder>] [--set <Type.Field>=<value>]... [--extra <name>=<text>]...");
 				return 2;
 			}
 			int dataArg = Array.IndexOf(args, "--data");
@@ -47,10 +48,19 @@ namespace StandIn.Host
 			Android.OS.Looper.WaitForBackground = true;
 
 			var assembly = Assembly.Load(app.assembly);
+			Android.OS.Bundle extras = null;
 			for (int i = 1; i + 1 < args.Length; i++)
+			{
 				if (args[i] == "--set")
 					Set(assembly, args[i + 1]);
-			Run(() => Device.Launch(assembly));
+				else if (args[i] == "--extra")
+				{
+					var extra = args[i + 1].Split('=', 2);
+					extras ??= new Android.OS.Bundle();
+					extras.PutString(extra[0], extra.Length > 1 ? extra[1] : "");
+				}
+			}
+			Run(() => Device.Launch(assembly, extras));
 			Console.Write(Device.Screen());
 			Console.WriteLine(EndOfScreen);
 

@@ -147,6 +147,7 @@ namespace BRIMEVEL.AndroidApp.Teacher.Screens
             PreferencesManager.ServerDate = info.ServerDate;
             Utils.AccessPages = new AccessPagesModel { DenyPages = info.DenyPages, HidePages = info.HideMenus };
             SetMe(info.Me);
+            InvalidateOptionsMenu();
 
             if (homePage.UpdateInfo?.IsNewVersion == true && homePage.UpdateInfo.IsForce)
             {
@@ -286,9 +287,15 @@ namespace BRIMEVEL.AndroidApp.Teacher.Screens
             }
         }
 
+        /// <summary>
+        /// The screens in the home data's hide list leave the menu.
+        /// </summary>
         public override bool OnCreateOptionsMenu(IMenu menu)
         {
             MenuInflater.Inflate(Resource.Menu.menu_main, menu);
+            var hideMenus = homePage?.HomePageInfo?.HideMenus ?? new string[0];
+            foreach (var screen in menuScreens)
+                menu.FindItem(screen.Key)?.SetVisible(!hideMenus.Contains(screen.Value.Name));
             return base.OnCreateOptionsMenu(menu);
         }
 

@@ -84,6 +84,8 @@ namespace Android.App
 
 		public virtual bool OnCreateOptionsMenu(IMenu menu) => true;
 		public virtual bool OnPrepareOptionsMenu(IMenu menu) => true;
+		/// <summary>The options menu is built afresh each time it opens (Device.Menu), so there is nothing to redo here.</summary>
+		public virtual void InvalidateOptionsMenu() { }
 		public virtual bool OnOptionsItemSelected(IMenuItem item) => false;
 		public virtual void OnCreateContextMenu(IContextMenu menu, View v, IContextMenuContextMenuInfo menuInfo) { }
 		public virtual bool OnContextItemSelected(IMenuItem item) => false;

@@ -111,7 +111,7 @@ namespace Android.OS
 		/// <summary>Whether an idle looper waits for the app's background work (the Host's apps do; a library's example has none).</summary>
 		public static bool WaitForBackground;
 		/// <summary>Real milliseconds with no background work (thread pool, timers) after which the app counts as idle.</summary>
-		public static int QuietMillis = 300;
+		public static int QuietMillis = 700;
 		/// <summary>Real milliseconds the looper waits at most for background work to post back.</summary>
 		public static int BackgroundWaitMillis = 10000;
 

@@ -245,7 +245,7 @@ namespace Android.StandIn
 			Run();
 		}
 
-		/// <summary>Chooses a menu item by its id name or title: in the open context menu, else in the top activity's options menu.</summary>
+		/// <summary>Chooses a menu item by its id name or title: in the open menu, else in the top activity's options menu. With no item, opens the options menu (the overflow button), which shows under the screen until an item is chosen or back closes it.</summary>
 		public static void Menu(string item)
 		{
 			if (menus.Count > 0)
@@ -263,9 +263,14 @@ namespace Android.StandIn
 				var menu = new Menu(host);
 				if (!host.OnCreateOptionsMenu(menu) || !host.OnPrepareOptionsMenu(menu))
 					throw new ArgumentException(host.GetType().Name + " shows no options menu");
-				var chosen = menu.Choose(item) ?? throw new ArgumentException("No item " + item + " in the options menu of " + host.GetType().Name);
-				if (chosen.IsEnabled)
-					host.OnOptionsItemSelected(chosen);
+				if (string.IsNullOrEmpty(item))
+					menus.Add((menu, chosen => host.OnOptionsItemSelected(chosen), "options menu"));
+				else
+				{
+					var chosen = menu.Choose(item) ?? throw new ArgumentException("No item " + item + " in the options menu of " + host.GetType().Name);
+					if (chosen.IsEnabled)
+						host.OnOptionsItemSelected(chosen);
+				}
 			}
 			Run();
 		}

@@ -80,6 +80,15 @@ namespace Android.StandIn
 				activity.OnStart();
 				activity.OnResume();
 				previous?.OnStop();
+				// An activity declared NoHistory is finished once another covers it.
+				if (previous != null && !previous.IsFinishing && stack.Contains(previous)
+					&& System.Reflection.CustomAttributeExtensions.GetCustomAttribute<ActivityAttribute>(previous.GetType(), false)?.NoHistory == true)
+				{
+					previous.IsFinishing = true;
+					stack.Remove(previous);
+					previous.OnDestroy();
+					previous.IsDestroyed = true;
+				}
 			});
 		}
 
@@ -110,12 +119,14 @@ namespace Android.StandIn
 			});
 		}
 
-		/// <summary>The back key: the top dialog is cancelled if it lets itself be, otherwise the top activity goes back.</summary>
+		/// <summary>The back key: an open menu closes, else the top dialog is cancelled if it lets itself be, otherwise the top activity goes back.</summary>
 		public static void Back()
 		{
 			var top = Top;
 			var dialog = top?.Dialogs.LastOrDefault();
-			if (dialog != null)
+			if (menus.Count > 0)
+				menus.RemoveAt(menus.Count - 1);
+			else if (dialog != null)
 			{
 				if (dialog.Cancelable)
 					dialog.Cancel();
@@ -189,6 +200,8 @@ namespace Android.StandIn
 		public static void Type(string idName, string text)
 		{
 			var view = Find(idName) as TextView ?? throw new ArgumentException(idName + " takes no text");
+			// Typing clears the error the field showed, as it does on Android.
+			view.Error = null;
 			view.Text = text;
 			Run();
 		}
@@ -253,7 +266,7 @@ namespace Android.StandIn
 
 		static void Print(View view, int depth, StringBuilder sb)
 		{
-			if (view.Visibility != ViewStates.Visible)
+			if (!Seen(view))
 				return;
 			var line = Describe(view);
 			if (line != null || view is IScreenList)
@@ -269,13 +282,16 @@ namespace Android.StandIn
 					Print(group.GetChildAt(i), depth, sb);
 		}
 
+		/// <summary>Whether the user sees the view: it is visible and not wholly transparent (a view faded out, or not yet faded in).</summary>
+		static bool Seen(View view) => view.Visibility == ViewStates.Visible && view.Alpha > 0;
+
 		/// <summary>An item's visible views on one line.</summary>
 		static string Flatten(View view)
 		{
 			var parts = new List<string>();
 			void Walk(View v)
 			{
-				if (v.Visibility != ViewStates.Visible)
+				if (!Seen(v))
 					return;
 				var line = Describe(v);
 				if (line != null)

@@ -9,8 +9,8 @@ namespace Android.StandIn
 {
 	public static partial class Device
 	{
-		/// <summary>Starts the app in this assembly and runs the looper until idle; returns the first activity.</summary>
-		public static Android.App.Activity Launch(Assembly app)
+		/// <summary>Starts the app in this assembly and runs the looper until idle; returns the first activity. Extras go on the launch intent, as a tapped notification's do.</summary>
+		public static Android.App.Activity Launch(Assembly app, Android.OS.Bundle extras = null)
 		{
 			using (var manifest = app.GetManifestResourceStream("AndroidManifest.xml"))
 				if (manifest != null)
@@ -29,7 +29,7 @@ namespace Android.StandIn
 			var launcher = types.FirstOrDefault(t => t.GetCustomAttributes(false).Any(a => a.GetType().Name == "ActivityAttribute"
 				&& a.GetType().GetProperty("MainLauncher")?.GetValue(a) is bool main && main))
 				?? throw new InvalidOperationException("No MainLauncher activity in " + app.GetName().Name);
-			return Start(launcher);
+			return Start(launcher, extras == null ? null : new Android.Content.Intent(null, launcher).PutExtras(extras));
 		}
 	}
 }
