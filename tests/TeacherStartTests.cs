@@ -153,6 +153,17 @@ namespace Tests
 		}
 
 		[Fact]
+		public void T04_SignsInWithAUserPasswordQrCode()
+		{
+			using var phone = new Phone("teacher");
+			HoldQrCode(phone, "30001-5678");
+			phone.Do("click btnLoginBarcode");
+			var screen = phone.Do("dialog OK");
+			Assert.Contains("Screens.MainActivity\n", screen);
+			Assert.Contains("snackbar \"Welcome Ali Moradi\"", screen);
+		}
+
+		[Fact]
 		public void T04_WrongPasswordShowsTheServersMessage()
 		{
 			using var phone = SignIn("9999");

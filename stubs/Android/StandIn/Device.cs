@@ -3,6 +3,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using System.Text;
 using Android.App;
 using Android.Content;
@@ -81,8 +82,7 @@ namespace Android.StandIn
 				activity.OnResume();
 				previous?.OnStop();
 				// An activity declared NoHistory is finished once another covers it.
-				if (previous != null && !previous.IsFinishing && stack.Contains(previous)
-					&& System.Reflection.CustomAttributeExtensions.GetCustomAttribute<ActivityAttribute>(previous.GetType(), false)?.NoHistory == true)
+				if (previous != null && !previous.IsFinishing && stack.Contains(previous) && previous.GetType().GetCustomAttribute<ActivityAttribute>(false)?.NoHistory == true)
 				{
 					previous.IsFinishing = true;
 					stack.Remove(previous);

@@ -16,9 +16,27 @@ namespace Android.StandIn
 		static Dictionary<(string type, string name), int> numbers;
 		static Dictionary<string, XElement> values;
 
+		/// <summary>
+		/// Set when an assembly loads, so the tables are made again. Set without taking the gate: an
+		/// assembly can load on another thread while the gate's holder waits in GetTypes for the
+		/// runtime's loader, and waiting for the gate there would hold both for ever.
+		/// </summary>
+		static volatile bool stale;
+
 		static ResourceTable()
 		{
-			AppDomain.CurrentDomain.AssemblyLoad += (s, e) => { lock (gate) { names = null; numbers = null; values = null; } };
+			AppDomain.CurrentDomain.AssemblyLoad += (s, e) => stale = true;
+		}
+
+		/// <summary>Drops the tables made before the last assembly load; called holding the gate.</summary>
+		static void DropIfStale()
+		{
+			if (!stale)
+				return;
+			stale = false;
+			names = null;
+			numbers = null;
+			values = null;
 		}
 
 		static IEnumerable<Assembly> Assemblies()
@@ -30,6 +48,7 @@ namespace Android.StandIn
 
 		static void Load()
 		{
+			DropIfStale();
 			if (names != null)
 				return;
 			Android.Runtime.ResourceIdManager.UpdateIdValues();
@@ -148,6 +167,7 @@ namespace Android.StandIn
 		{
 			lock (gate)
 			{
+				DropIfStale();
 				if (values == null)
 				{
 					var v = new Dictionary<string, XElement>();
