@@ -72,11 +72,11 @@ namespace Android.Widget
 		public Color? ColorFilter { get; private set; }
 
 		partial void ImageResourceSet(int resId) => Drawable = resId == 0 ? null : new Drawable { ResourceId = resId };
-		public void SetImageBitmap(Bitmap bm) { ImageResourceSetTo(0); Drawable = bm == null ? null : new BitmapDrawable(Context.Resources, bm); }
-		public void SetImageDrawable(Drawable drawable) { ImageResourceSetTo(drawable?.ResourceId ?? 0); Drawable = drawable; }
+		public void SetImageBitmap(Bitmap bm) { ImageResource = 0; Drawable = bm == null ? null : new BitmapDrawable(Context.Resources, bm); }
+		public void SetImageDrawable(Drawable drawable) { ImageResource = drawable?.ResourceId ?? 0; Drawable = drawable; }
 		public void SetImageURI(Android.Net.Uri uri)
 		{
-			ImageResourceSetTo(0);
+			ImageResource = 0;
 			var path = ContentResolver.PathOf(uri);
 			Drawable = path == null ? null : new BitmapDrawable(Context.Resources, BitmapFactory.DecodeFile(path)) { Source = uri.ToString() };
 		}

@@ -70,7 +70,6 @@ namespace Android.Widget
 		public ImageView(Context context, IAttributeSet attrs) : base(context, attrs) { }
 		public int ImageResource { get; private set; }
 		public void SetImageResource(int resId) { ImageResource = resId; ImageResourceSet(resId); }
-		void ImageResourceSetTo(int resId) => ImageResource = resId;
 		partial void ImageResourceSet(int resId);
 	}
 

@@ -35,10 +35,13 @@ namespace Android.StandIn
 			{ "com.github.clans.fab.", "Clans.Fab." },
 		};
 
+		static Inflater()
+		{
+			AppDomain.CurrentDomain.AssemblyLoad += (s, e) => viewTypes = null;
+		}
+
 		static Type ViewType(string tag)
 		{
-			if (viewTypes == null)
-				AppDomain.CurrentDomain.AssemblyLoad += (s, e) => viewTypes = null;
 			var types = viewTypes;
 			if (types == null)
 			{
