@@ -1,6 +1,7 @@
 // The device: starts an app the way Android does (its [Application] class, then its MainLauncher
 // activity) and takes typed commands on standard input, one per line, printing the screen after
-// each (screen, click, type, item, swipe, menu, dialog, back, push, wait, quit). Usage:
+// each (screen, click, type, item, swipe, menu, dialog, back, push, link, network, notification,
+// wait, quit). Usage:
 //   Host <student|teacher> [--data <folder>] [--set <Type.Field>=<value>]... [--extra <name>=<text>]...
 // --set gives a public static field of the app a value before it starts, as another build would;
 // --extra puts a text extra on the launch intent, as a tapped notification does.
@@ -100,6 +101,14 @@ namespace StandIn.Host
 				case "menu": Device.Menu(rest); break;
 				case "dialog": Device.DialogButton(rest); break;
 				case "push": Device.Push(File.ReadAllText(rest)); break;
+				case "link": Device.Link(rest); break;
+				case "network": Device.Network(rest == "on"); break;
+				case "notification":
+					if (rest.Length == 0)
+						Console.WriteLine(Device.NotificationList());
+					else
+						Device.TapNotification(int.Parse(rest));
+					break;
 				default: Console.WriteLine("unknown command: " + parts[0]); break;
 			}
 		}

@@ -1,5 +1,6 @@
-// Stand-in for Android.Net's connectivity service: the stand-in device is online, on one
-// connected network. (Android.Net.Uri is in Content.cs.)
+// Stand-in for Android.Net's connectivity service: the stand-in device is on one connected network
+// while Device.Online (the Host's `network on|off`), and has no active network otherwise.
+// (Android.Net.Uri is in Content.cs.)
 namespace Android.Net
 {
 	public partial class ConnectivityManager : Java.Lang.Object
@@ -8,7 +9,7 @@ namespace Android.Net
 
 		protected ConnectivityManager() { }
 
-		public NetworkInfo ActiveNetworkInfo { get; } = new NetworkInfo(true);
+		public NetworkInfo ActiveNetworkInfo => Android.StandIn.Device.Online ? new NetworkInfo(true) : null;
 	}
 
 	public partial class NetworkInfo : Java.Lang.Object
