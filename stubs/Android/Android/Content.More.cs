@@ -74,8 +74,13 @@ namespace Android.Content
 		}
 
 		public virtual Java.IO.File FilesDir => new Java.IO.File(Folder("files"));
-		/// <summary>The app's folder on external storage, or its subfolder of a type ("Pictures", "Download"...).</summary>
-		public virtual Java.IO.File GetExternalFilesDir(string type) => new Java.IO.File(type == null ? Folder("external", "files") : Folder("external", "files", type));
+		/// <summary>The app's folder on external storage, holding the standard folders a phone has, or its subfolder of a type ("Pictures", "Download"...).</summary>
+		public virtual Java.IO.File GetExternalFilesDir(string type)
+		{
+			foreach (var standard in new[] { Android.OS.Environment.DirectoryDownloads, Android.OS.Environment.DirectoryPictures, Android.OS.Environment.DirectoryDocuments, Android.OS.Environment.DirectoryMovies })
+				Folder("external", "files", standard);
+			return new Java.IO.File(type == null ? Folder("external", "files") : Folder("external", "files", type));
+		}
 		public virtual ISharedPreferences GetSharedPreferences(string name, FileCreationMode mode) => SharedPreferences.Get(name);
 
 		/// <summary>A context that reads resources with another configuration (a locale); the resources are the same here.</summary>
