@@ -10,7 +10,7 @@ using System.Text.Json;
 
 namespace StandIn.Portal
 {
-	class Seed
+	partial class Seed
 	{
 		/// <summary>
 		/// The academies by their coded id (an opaque key, as the apps' builds hold it).
@@ -117,7 +117,7 @@ namespace StandIn.Portal
 	/// <summary>
 	/// A student, a parent (with children) or a teacher of an academy.
 	/// </summary>
-	class User
+	partial class User
 	{
 		public long Id { get; set; }
 		public string Role { get; set; }

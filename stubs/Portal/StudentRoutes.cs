@@ -63,26 +63,28 @@ namespace StandIn.Portal
 			app.Get(prefix + "OnlineTrainingDashboard", call =>
 			{
 				var now = DateTime.Now;
-				var live = store.SessionsOf(call.User, call.Branch).FirstOrDefault(s => s.Class.Online && s.StartAt <= now && now < s.EndAt);
-				if (live == null)
+				var stream = StudentLearningRoutes.LiveOf(store, call.User, call.Branch);
+				if (stream == null)
 					return new { Success = true, Message = "", HasOnlineClass = false };
-				var teacher = store.UserById(live.Class.Teacher);
+				var c = store.ClassById(stream.Class);
+				var live = store.Sessions.Where(s => s.Class == c).OrderBy(s => Math.Abs((s.Date - store.Today).TotalDays)).FirstOrDefault();
+				var teacher = store.UserById(c.Teacher);
 				return (object)new
 				{
 					Success = true,
 					Message = "",
 					HasOnlineClass = true,
-					ClassId = live.Class.Id,
-					ClassTitle = live.Class.Title,
+					ClassId = c.Id,
+					ClassTitle = c.Title,
 					TeacherName = teacher?.Name,
 					TeacherCodedSigId = teacher?.Me,
-					CodedCalendarId = live.Id.ToString(),
-					CodedLiveStreamLogId = live.Id.ToString(),
+					CodedCalendarId = live?.Id.ToString(),
+					CodedLiveStreamLogId = stream.Id.ToString(),
 					HasPic = !string.IsNullOrEmpty(teacher?.Picture),
-					StartTime = live.Start,
-					EndTime = live.End,
-					RemainingTime = ((int)(live.EndAt - now).TotalMinutes).ToString(),
-					Date = Store.Shamsi(live.Date),
+					StartTime = live?.Start,
+					EndTime = live?.End,
+					RemainingTime = live == null ? null : Math.Max(0, (int)(live.EndAt - now).TotalMinutes).ToString(),
+					Date = Store.Shamsi(live?.Date ?? store.Today),
 				};
 			});
 

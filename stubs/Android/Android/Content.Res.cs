@@ -138,13 +138,15 @@ namespace Android.Content.PM
 		public string PackageName { get; set; }
 	}
 
-	/// <summary>This app is the one package installed: its version comes from its AndroidManifest.xml.</summary>
+	/// <summary>This app, with its version from its AndroidManifest.xml, and the outside apps of Device.InstalledApps are the packages installed.</summary>
 	public abstract partial class PackageManager : Java.Lang.Object
 	{
 		internal static readonly PackageManager Instance = new DevicePackageManager();
 
 		public virtual PackageInfo GetPackageInfo(string packageName, PackageInfoFlags flags)
 		{
+			if (Device.InstalledApps.TryGetValue(packageName ?? "", out var version))
+				return new PackageInfo { PackageName = packageName, VersionName = version, VersionCode = 1, Signatures = new List<Signature>() };
 			if (packageName != Device.PackageName)
 				throw new NameNotFoundException(packageName);
 			var manifest = Device.Manifest;

@@ -30,6 +30,12 @@ namespace Android.StandIn
 			{ Android.Provider.MediaStore.ActionImageCapture, Camera.TakePicture },
 		};
 
+		/// <summary>The apps installed besides this one, by package, with their version: a browser.</summary>
+		public static readonly Dictionary<string, string> InstalledApps = new Dictionary<string, string>
+		{
+			{ "com.android.chrome", "120.0.6099.144" },
+		};
+
 		static readonly List<string> events = new List<string>();
 		static int eventsShown;
 		static readonly List<(Menu menu, Func<IMenuItem, bool> choose, string title)> menus = new List<(Menu, Func<IMenuItem, bool>, string)>();
