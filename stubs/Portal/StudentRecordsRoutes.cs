@@ -1,0 +1,218 @@
+// The academy portal's student records (Api/Student/, api/Student/): the workbook (report card)
+// and its picture, the educational history the student fills in, certificates, the class files of
+// the sessions, and the surveys. Answers come from data.json and from what the student posted.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text.Json;
+using System.Text.Json.Nodes;
+using Microsoft.AspNetCore.Builder;
+using Microsoft.AspNetCore.Http;
+
+namespace StandIn.Portal
+{
+	partial class Seed
+	{
+		public List<WorkBook> WorkBooks { get; set; } = new List<WorkBook>();
+		public List<HistoryRow> EducationalHistories { get; set; } = new List<HistoryRow>();
+	}
+
+	/// <summary>
+	/// A student's report card of a class; its skills' scores are the student's averages there.
+	/// </summary>
+	class WorkBook
+	{
+		public long EntryId { get; set; }
+		public long Student { get; set; }
+		public long Class { get; set; }
+		public int TemplateId { get; set; }
+		public int Status { get; set; }
+		public string StatusText { get; set; }
+		public string StatusGrade { get; set; }
+		public string TeacherDesc { get; set; }
+		/// <summary>
+		/// The card opens only once the student has filled in an educational history.
+		/// </summary>
+		public bool CheckEducationalHistory { get; set; }
+		/// <summary>
+		/// The survey (Surveys' Id) the student answers before the card opens; 0 for none.
+		/// </summary>
+		public long Survey { get; set; }
+		public bool SurveyCanSkip { get; set; }
+	}
+
+	/// <summary>
+	/// A row of a student's educational history: a class taken before, elsewhere.
+	/// </summary>
+	class HistoryRow
+	{
+		public long Id { get; set; }
+		public long Student { get; set; }
+		public string Course { get; set; }
+		public string ClassTitle { get; set; }
+		public string Teacher { get; set; }
+		public string FromDate { get; set; }
+		public string ToDate { get; set; }
+		public string Level { get; set; }
+	}
+
+	static class StudentRecordsRoutes
+	{
+		const string prefix = "Api/Student/";
+
+		public static void Map(WebApplication app, Store store)
+		{
+			app.Get(prefix + "GetWorkBooksStudentList", call =>
+			{
+				long classId = call.Long("classId");
+				var books = store.Seed.WorkBooks.Where(w => w.Student == call.User.Id && store.ClassById(w.Class)?.Branch == call.Branch && (classId == 0 || w.Class == classId)).ToList();
+				if (books.Count == 0 && classId != 0)
+					return new { Data = (object)null, TermTitle = "", Message = "This class has no workbook yet." };
+				return new
+				{
+					Data = books.Select(w => WorkBookOf(store, call, w)).ToList(),
+					TermTitle = books.Select(w => store.ClassById(w.Class).Term).FirstOrDefault() ?? "",
+					Message = "",
+				};
+			});
+
+			app.Get(prefix + "GetWorkBookImage", call =>
+			{
+				var book = store.Seed.WorkBooks.FirstOrDefault(w => w.EntryId == call.Long("EntryId") && w.Student == call.User.Id);
+				if (book == null || book.TemplateId != call.Long("TemplateId"))
+					return new { Result = false, Message = "This workbook has no picture.", CatchMessage = "", ResultID = 0m };
+				return new { Result = true, Message = call.PortalUrl("Api/Student/WorkBookPicture/?EntryId=" + book.EntryId), CatchMessage = "", ResultID = (decimal)book.EntryId };
+			});
+
+			// The workbook's picture, drawn from the card: a bar for each skill's score.
+			app.MapGet(prefix + "WorkBookPicture", (HttpContext context) =>
+			{
+				lock (store)
+				{
+					var book = store.Seed.WorkBooks.FirstOrDefault(w => w.EntryId.ToString() == context.Request.Query["EntryId"]);
+					if (book == null)
+						return Results.NotFound();
+					var skills = Skills(store, book.Student, book.Class);
+					int w = 40 + 30 * skills.Count, h = 120;
+					return Results.Bytes(Png.Encode(w, h, (x, y) =>
+					{
+						int i = (x - 20) / 30;
+						if (x >= 20 && i < skills.Count && (x - 20) % 30 < 20 && h - 10 - y < (int)skills[i].percent)
+							return ((byte)(book.Status == 3 ? 40 : 180), 120, 60);
+						return (250, 250, 245);
+					}), "image/png");
+				}
+			});
+
+			app.Get(prefix + "EducationalHistory", call =>
+			{
+				return store.Seed.EducationalHistories.Where(r => r.Student == call.User.Id).OrderBy(r => r.Id).Select(r => new
+				{
+					r.ClassTitle,
+					ClassID = r.Id,
+					r.Course,
+					r.FromDate,
+					r.ToDate,
+					r.Teacher,
+					TeacherID = 0L,
+					r.Level,
+					FinalScore = "",
+					ShowScore = false,
+				}).ToList();
+			});
+
+			// A row added (ClassID 0) or edited; the answer is the row as kept.
+			app.Post(prefix + "SetEducationalHistory", call =>
+			{
+				long id = call.Long("ClassID");
+				var row = id == 0 ? null : store.Seed.EducationalHistories.FirstOrDefault(r => r.Id == id && r.Student == call.User.Id);
+				if (id != 0 && row == null)
+					return new { Result = false, Message = "This row is not in your educational history.", CatchMessage = "", ResultID = 0m };
+				if (string.IsNullOrWhiteSpace(call["Course"]))
+					return new { Result = false, Message = "Write the course's name.", CatchMessage = "", ResultID = 0m };
+				if (row == null)
+				{
+					row = new HistoryRow { Id = store.Seed.EducationalHistories.Select(r => r.Id).DefaultIfEmpty().Max() + 1, Student = call.User.Id };
+					store.Seed.EducationalHistories.Add(row);
+				}
+				row.Course = call["Course"];
+				row.ClassTitle = call["ClassTitle"];
+				row.Teacher = call["Teacher"];
+				row.FromDate = call["FromDate"];
+				row.ToDate = call["ToDate"];
+				row.Level = call["Level"];
+				return new { Result = true, Message = "Saved.", CatchMessage = "", ResultID = (decimal)row.Id };
+			});
+
+			app.Get(prefix + "DeleteEducationalHistory", call =>
+			{
+				int removed = store.Seed.EducationalHistories.RemoveAll(r => r.Id == call.Long("id") && r.Student == call.User.Id);
+				return new { Result = removed > 0, Message = removed > 0 ? "Deleted." : "This row is not in your educational history.", CatchMessage = "", ResultID = 0m };
+			});
+		}
+
+		/// <summary>
+		/// The student's average in each of the class's skills, and its percentage of the skill's maximum.
+		/// </summary>
+		static List<(string title, decimal score, decimal max, decimal percent)> Skills(Store store, long student, long classId)
+		{
+			var c = store.ClassById(classId);
+			return c.Skills.Select(k =>
+			{
+				var scores = store.Seed.Scores.Where(s => s.Student == student && s.Class == classId && s.Skill == k.Title).Select(s => s.Value).ToList();
+				decimal score = scores.Count == 0 ? 0 : Math.Round(scores.Average(), 1);
+				return (k.Title, score, k.Max, k.Max == 0 ? 0 : Math.Round(score * 100 / k.Max));
+			}).ToList();
+		}
+
+		static object WorkBookOf(Store store, Call call, WorkBook w)
+		{
+			var c = store.ClassById(w.Class);
+			var skills = Skills(store, w.Student, w.Class);
+			long owed = store.Seed.Fees.Where(f => f.Student == w.Student && f.Branch == c.Branch).Sum(f => f.Amount)
+				- store.Seed.Payments.Where(p => p.Student == w.Student && p.Branch == c.Branch).Sum(p => p.Amount);
+			var survey = store.Seed.Surveys.FirstOrDefault(s => s.Id == w.Survey);
+			decimal average = skills.Count == 0 ? 0 : Math.Round(skills.Average(s => s.percent));
+			return new
+			{
+				w.EntryId,
+				ClassId = c.Id,
+				CodedClassID = c.Id.ToString(),
+				ClassTitle = c.Title,
+				TermTitle = c.Term,
+				IsQualitify = false,
+				SkillList = skills.Select(s => new
+				{
+					Title = s.title,
+					Score = s.score,
+					FromScore = s.max,
+					FinalScoreText = s.score.ToString("0.#"),
+					Status = s.percent >= 70 ? 3 : s.percent >= 50 ? 2 : 1,
+					ScorePercent = s.percent,
+					IsSubSkill = false,
+					ParentId = "",
+				}).ToList(),
+				ShowStatus = true,
+				w.Status,
+				w.StatusText,
+				w.StatusGrade,
+				StatusScore = average.ToString("0"),
+				WorkBookTemplateID = w.TemplateId == 0 ? (int?)null : w.TemplateId,
+				CanShowWorkbook = w.TemplateId != 0,
+				w.TeacherDesc,
+				w.CheckEducationalHistory,
+				HasSeenOrComplatedEducationalHistory = store.Seed.EducationalHistories.Any(r => r.Student == w.Student),
+				IsInDebit = owed > 0,
+				RemindPaymentTitle = owed > 0 ? "Payment reminder" : "",
+				RemindPaymentText = owed > 0 ? "You owe " + owed.ToString("N0") + " in this branch; pay it to see your workbook." : "",
+				MoreInfoUrl = "",
+				CanShowSurvey = survey != null,
+				Survay_Answered = survey != null && survey.DoneBy.Contains(w.Student),
+				Survey_ShowTermSurvey = survey != null,
+				Survey_SurveyType = survey?.Type ?? 0,
+				Survey_TermID = survey?.TermId ?? 0,
+				Survey_CanSkip = w.SurveyCanSkip,
+			};
+		}
+	}
+}
