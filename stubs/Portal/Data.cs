@@ -48,6 +48,10 @@ namespace StandIn.Portal
 		public bool OtpLogin { get; set; }
 		public string ApiVersion { get; set; }
 		public bool AllowEditProfile { get; set; }
+		/// <summary>
+		/// The largest practice answer file the academy takes, in KB.
+		/// </summary>
+		public int PracticeUploadLimitKB { get; set; } = 1024;
 		public string StoreLink { get; set; }
 		public string StorePackage { get; set; }
 		public List<Branch> Branches { get; set; } = new List<Branch>();
@@ -228,6 +232,7 @@ namespace StandIn.Portal
 		public int Day { get; set; }
 		public string Text { get; set; }
 		public int DeadlineDays { get; set; }
+		public List<PracticeFile> Files { get; set; } = new List<PracticeFile>();
 	}
 
 	class HomeworkAnswer
@@ -236,6 +241,39 @@ namespace StandIn.Portal
 		public int Day { get; set; }
 		public long Student { get; set; }
 		public string Text { get; set; }
+		public List<PracticeFile> Files { get; set; } = new List<PracticeFile>();
+		/// <summary>
+		/// The teacher's tip on the answer; null until the teacher has looked at it.
+		/// </summary>
+		public PracticeFeedback Feedback { get; set; }
+	}
+
+	/// <summary>
+	/// A file of a practice, an answer or a tip: its Path among Files; IsVoice marks a recording.
+	/// </summary>
+	class PracticeFile
+	{
+		public long Id { get; set; }
+		public string Path { get; set; }
+		public bool IsVoice { get; set; }
+		/// <summary>
+		/// The teacher's remark on this file of an answer.
+		/// </summary>
+		public string TipAnswer { get; set; }
+	}
+
+	class PracticeFeedback
+	{
+		public string Text { get; set; }
+		public string Voice { get; set; }
+		public List<PracticeFile> Files { get; set; } = new List<PracticeFile>();
+		/// <summary>
+		/// Accepted or not; null when the teacher has not judged it.
+		/// </summary>
+		public bool? Accept { get; set; }
+		public bool Read { get; set; }
+		public int Day { get; set; }
+		public string Time { get; set; }
 	}
 
 	class Fee

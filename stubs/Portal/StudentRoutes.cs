@@ -195,7 +195,7 @@ namespace StandIn.Portal
 		/// <summary>
 		/// A session as the student's calendar and practice lists show it.
 		/// </summary>
-		static object Calendar(Store store, User u, Session s)
+		internal static object Calendar(Store store, User u, Session s)
 		{
 			var homework = store.HomeworkOf(s);
 			var rollcall = store.Seed.Rollcalls.FirstOrDefault(r => r.Student == u.Id && r.Class == s.Class.Id && r.Day == s.Day);
