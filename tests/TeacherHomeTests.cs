@@ -10,6 +10,7 @@ namespace Tests
 	public class TeacherHomeTests
 	{
 		const string Tor = "--set SpecialApp.AcademyName=CyroTor";
+		const string Lin = "--set SpecialApp.AcademyName=CyleLin";
 		readonly PortalFixture portal;
 
 		public TeacherHomeTests(PortalFixture portal) => this.portal = portal;
@@ -86,6 +87,39 @@ namespace Tests
 			using var again = new Phone("teacher", "", first.Data);
 			Assert.Contains("Screens.MainActivity\n", again.Screen);
 			Assert.True(File.Exists(Path.Combine(first.Data, "storage", "Ir.exampleacademy.teacher", "practice", "later.jpg")));
+		}
+
+		[Fact]
+		public void T11_PopupsOkOpensItsLink()
+		{
+			using var phone = SignIn(new Phone("teacher", Lin), "30002", "2468");
+			Assert.Contains("txtText TextView \"Registration for the winter term opens on Saturday.\"", phone.Screen);
+			var screen = phone.Do("dialog OK");
+			Assert.Contains("opened Intent { act=android.intent.action.VIEW dat=https://portal.example/Register/Winter }", screen);
+			Assert.DoesNotContain("dialog Fragment_Popup", screen);
+			Assert.Contains("Screens.MainActivity\n", screen);
+		}
+
+		[Fact]
+		public void T11_PopupsCancelClosesTheApp()
+		{
+			using var phone = SignIn(new Phone("teacher", Lin), "30002", "2468");
+			Assert.Contains("(no activity)", phone.Do("dialog Close the app"));
+		}
+
+		[Fact]
+		public void T12_BackTwiceAsksForARatingWhoseButtonOpensTheStoreOnce()
+		{
+			using var phone = SignIn();
+			Assert.Contains("Press back again to exit.", phone.Do("back"));
+			Assert.Contains("txtTitle TextView \"Rate the app\"", phone.Do("back"));
+			var screen = phone.Do("dialog Rate");
+			Assert.Contains("opened Intent { act=android.intent.action.VIEW dat=bazaar://details?id=Ir.exampleacademy.teacher }", screen);
+			Assert.Contains("(no activity)", screen);
+
+			using var again = new Phone("teacher", "", phone.Data);
+			again.Do("back");
+			Assert.Contains("(no activity)", again.Do("back"));
 		}
 	}
 }
