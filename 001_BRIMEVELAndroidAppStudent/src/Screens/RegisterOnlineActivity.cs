@@ -111,13 +111,23 @@ namespace BRIMEVEL.AndroidApp.Student.Screens
         }
 
         /// <summary>
-        /// The techniques form shows as a dialog; OK goes on to the level test's times.
+        /// The techniques question stands over the path step (no step of the list is current):
+        /// No goes on to the level test's times, Yes and Back return to the path.
         /// </summary>
         void ShowPlacmentTest()
         {
             var placmentTest = new Frag_PlacmentTest();
             placmentTest.OnOkClick += ShowLevelTestTimes;
+            placmentTest.OnCancelClick += ShowLastStep;
+            Fragments.ForEach(x => x.IsCurrent = false);
             SupportFragmentManager.BeginTransaction().Replace(Resource.Id.fl_register_online, placmentTest, nameof(Frag_PlacmentTest)).Commit();
+        }
+
+        void ShowLastStep()
+        {
+            var last = Fragments[Fragments.Count - 1];
+            last.IsCurrent = true;
+            SupportFragmentManager.BeginTransaction().Replace(Resource.Id.fl_register_online, last.Fragment, last.Tag).Commit();
         }
 
         void ShowPayment(PaymentListModel payModel)
@@ -139,12 +149,15 @@ namespace BRIMEVEL.AndroidApp.Student.Screens
 
         public override void OnBackPressed()
         {
+            if (Fragments.Count > 0 && !Fragments[Fragments.Count - 1].IsCurrent)
+            {
+                ShowLastStep();
+                return;
+            }
             if (Fragments.Count > 1)
             {
                 Fragments.RemoveAt(Fragments.Count - 1);
-                var previous = Fragments[Fragments.Count - 1];
-                previous.IsCurrent = true;
-                SupportFragmentManager.BeginTransaction().Replace(Resource.Id.fl_register_online, previous.Fragment, previous.Tag).Commit();
+                ShowLastStep();
                 return;
             }
             base.OnBackPressed();

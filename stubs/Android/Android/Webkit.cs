@@ -1,11 +1,13 @@
 // Stand-in for Android.Webkit: a headless web view. It keeps the URL it was asked to load and
 // the JavaScript interfaces added to it, tells its client that the page started and finished (on
-// the main looper), and lets the device call an interface's [JavascriptInterface] method the
+// the main looper), fetches a web page that may call those interfaces and delivers its scripts'
+// calls to them, and lets the device call an interface's [JavascriptInterface] method the
 // way the page's script would.
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using System.Text.RegularExpressions;
 using Android.Content;
 using Android.OS;
 using Android.Util;
@@ -68,18 +70,65 @@ namespace Android.Webkit
 		public void AddJavascriptInterface(Java.Lang.Object obj, string interfaceName) => interfaces[interfaceName] = obj;
 		public void RemoveJavascriptInterface(string interfaceName) => interfaces.Remove(interfaceName);
 
-		/// <summary>Records the URL; the client hears that the page started, then that it finished.</summary>
+		/// <summary>
+		/// Records the URL; the client hears that the page started, then that it finished. A web
+		/// page (http or https) is fetched when script is on and an interface was added, and the
+		/// calls its scripts make to those interfaces are delivered, as the page loads.
+		/// </summary>
 		public void LoadUrl(string url)
 		{
 			Url = url;
 			LoadedUrls.Add(url);
+			bool fetch = Settings.JavaScriptEnabled && interfaces.Count > 0 && (url?.StartsWith("http://") == true || url?.StartsWith("https://") == true);
 			Looper.MainLooper.Post(() =>
 			{
 				if (Url != url)
 					return;
 				client?.OnPageStarted(this, url, null);
-				client?.OnPageFinished(this, url);
+				if (!fetch)
+					client?.OnPageFinished(this, url);
 			});
+			if (!fetch)
+				return;
+			Looper.MainLooper.BeginWork();
+			System.Threading.Tasks.Task.Run(async () =>
+			{
+				try
+				{
+					string page = await http.GetStringAsync(url);
+					foreach (Match script in Regex.Matches(page, @"<script[^>]*>(.*?)</script>", RegexOptions.Singleline | RegexOptions.IgnoreCase))
+						RunScript(script.Groups[1].Value);
+					Looper.MainLooper.Post(() => { if (Url == url) client?.OnPageFinished(this, url); });
+				}
+				catch (Exception e) when (e is System.Net.Http.HttpRequestException || e is System.Threading.Tasks.TaskCanceledException)
+				{
+					Looper.MainLooper.Post(() => client?.OnReceivedError(this, null, new WebResourceError(-2, e.Message)));
+				}
+				finally
+				{
+					Looper.MainLooper.EndWork();
+				}
+			});
+		}
+
+		static readonly System.Net.Http.HttpClient http = new System.Net.Http.HttpClient { Timeout = TimeSpan.FromSeconds(30) };
+
+		/// <summary>
+		/// The script's calls name.method(literals...) on the added interfaces run, in the order
+		/// written, on this (background) thread, as the page's JavaBridge thread does.
+		/// </summary>
+		void RunScript(string script)
+		{
+			foreach (var name in interfaces.Keys.ToList())
+			{
+				foreach (Match call in Regex.Matches(script, @"\b" + Regex.Escape(name) + @"\s*\.\s*(\w+)\s*\(((?:\s*(?:'(?:[^'\\]|\\.)*'|""(?:[^""\\]|\\.)*""|[-\w.]+)\s*,?)*)\)"))
+				{
+					var args = Regex.Matches(call.Groups[2].Value, @"'((?:[^'\\]|\\.)*)'|""((?:[^""\\]|\\.)*)""|([-\w.]+)")
+						.Select(a => a.Groups[3].Success ? (a.Value == "null" ? null : a.Value) : Regex.Unescape(a.Groups[1].Success ? a.Groups[1].Value : a.Groups[2].Value))
+						.ToArray();
+					CallJavascriptInterface(name, call.Groups[1].Value, args);
+				}
+			}
 		}
 
 		/// <summary>
