@@ -36,5 +36,50 @@ namespace Tests
 			Assert.Contains("Screens.OnlineTrainingActivity\n", screen);
 			Assert.Contains("TextView \"None of your classes is live now.\"", screen);
 		}
+		static Phone AtQuizzes(string user, string password)
+		{
+			var phone = SignIn(user, password);
+			phone.Do("menu nav_menu");
+			phone.Do("click li_main_test");
+			return phone;
+		}
+
+		[Fact]
+		public void S31_SessionQuizOpensInTheBrowserAndItsAttemptReadsBack()
+		{
+			using var phone = AtQuizzes("10002", "5555");
+			Assert.Contains("pastQuizLayout CardView\n  textTitle WelnenexTextView \"Term quizzes\"", phone.Screen);
+			Assert.Contains("[0] tvTitle TextView \"Unit 5 quiz\"", phone.Do("click quizesButton"));
+			Assert.Contains("Screens.OnlineTrainingActivity\n", phone.Do("item rv_main 0 btnDetails"));
+			Assert.Matches("opened Intent { act=android.intent.action.VIEW dat=https://portal.example/Quiz/1\\?join=\\d+ }", phone.Do("item recyclerView 0"));
+			phone.Do("back");
+			Assert.Contains("[0] tvTitle TextView \"Unit 5 quiz\", tvDescription TextView \"1 attempt(s)\", btnDetails Button \"Attempts\"", phone.Do("click quizResultButton"));
+		}
+
+		[Fact]
+		public void S31_QuizFilterThatMatchesNothingShowsTheEmptyText()
+		{
+			using var phone = AtQuizzes("10001", "1234");
+			phone.Do("click quizesButton");
+			phone.Do("click ivFilter");
+			Assert.Contains("[1] ivProfile CircleImageView, tvTitle WelnenexTextView \"English A2 - Group C\"", phone.Do("click btnSelectClass"));
+			var screen = phone.Do("item recycler 1");
+			Assert.Contains("form_noData WelnenexTextView \"No data to show.\"", screen);
+			Assert.DoesNotContain("Unit 4 quiz", screen);
+		}
+
+		[Fact]
+		public void S32_QuizResultsLeadToTheAttemptsResultPage()
+		{
+			using var phone = AtQuizzes("10001", "1234");
+			Assert.Contains("[0] tvTitle TextView \"A2 term exam\", tvDescription TextView \"1 attempt(s)\", llScore LinearLayout, btnScore Button \"88 / 100\"", phone.Do("click pastQuizLayout/quizResultButton"));
+			Assert.Contains("Screens.OnlineTrainingActivity\n", phone.Do("item rvMain 0 btnDetails"));
+			Assert.Contains("dat=https://portal.example/Quiz/Result/3 }", phone.Do("item recyclerView 0"));
+			phone.Do("back");
+			Assert.Contains("[0] tvTitle TextView \"Unit 4 quiz\", tvDescription TextView \"2 attempt(s)\", llScore LinearLayout, btnScore Button \"19 / 20\"", phone.Do("click quizResultButton"));
+			Assert.Contains("rvDetails RecyclerView", phone.Do("item rvMain 0 btnDetails"));
+			// The browser chosen before opens again by itself.
+			Assert.Contains("opened Intent { act=android.intent.action.VIEW dat=https://portal.example/Quiz/Result/2 }", phone.Do("item rvDetails 1 btnDetails") + phone.Do("wait"));
+		}
 	}
 }

@@ -347,7 +347,7 @@ namespace StandIn.Portal
 		public string Path { get; set; }
 	}
 
-	class Quiz
+	partial class Quiz
 	{
 		public long Id { get; set; }
 		public long Class { get; set; }

@@ -17,6 +17,29 @@ namespace StandIn.Portal
 		/// </summary>
 		public List<Browser> Browsers { get; set; } = new List<Browser>();
 		public List<Market> Markets { get; set; } = new List<Market>();
+		public List<QuizJoin> QuizJoins { get; set; } = new List<QuizJoin>();
+	}
+
+	/// <summary>
+	/// A quiz is a session's, or the term's when Final.
+	/// </summary>
+	partial class Quiz
+	{
+		public bool Final { get; set; }
+		public string Description { get; set; }
+	}
+
+	/// <summary>
+	/// A student's attempt at a quiz: Score is null until it is marked.
+	/// </summary>
+	class QuizJoin
+	{
+		public long Id { get; set; }
+		public long Quiz { get; set; }
+		public long Student { get; set; }
+		public string Start { get; set; }
+		public string End { get; set; }
+		public string Score { get; set; }
 	}
 
 	/// <summary>
@@ -51,6 +74,8 @@ namespace StandIn.Portal
 
 		public static void Map(WebApplication app, Store store)
 		{
+			MapQuizzes(app, store);
+
 			app.Get(prefix + "JoinLiveStream", call =>
 			{
 				var u = call.User;
@@ -66,6 +91,137 @@ namespace StandIn.Portal
 				return new { IsSuccess = true, Message = "", MobileBrowser = Browsers(store, call.PortalUrl("LiveClass/" + live.Id + "?user=" + u.Me)) };
 			});
 		}
+
+		static void MapQuizzes(WebApplication app, Store store)
+		{
+			const string quiz = prefix + "Quiz/";
+			Func<Call, object> menu = call =>
+			{
+				var quizzes = QuizzesOf(store, call).ToList();
+				var joined = store.Seed.QuizJoins.Where(j => j.Student == call.User.Id).Select(j => j.Quiz).ToHashSet();
+				return new
+				{
+					Result = true,
+					Message = "",
+					Data = new
+					{
+						SessionQuizTitle = "Session quizzes",
+						SessionQuizesTitle = "Quizzes (" + quizzes.Count(q => !q.Final) + ")",
+						SessionQuizResultTitle = "Results (" + quizzes.Count(q => !q.Final && joined.Contains(q.Id)) + ")",
+						TermicQuizTitle = "Term quizzes",
+						TermicQuizesTitle = "Quizzes (" + quizzes.Count(q => q.Final) + ")",
+						TermicQuizResultTitle = "Results (" + quizzes.Count(q => q.Final && joined.Contains(q.Id)) + ")",
+					},
+				};
+			};
+			app.Get(prefix + "GetQuizMenu", menu);
+			app.Get(prefix + "GetQuizMenu{v}", menu);
+
+			app.Get(prefix + "GetNewFilterItems", call =>
+			{
+				var classes = store.ClassesOf(call.User, call.Branch).ToList();
+				if (call["cat"] == "F0047A3B-8E82-4012-A7FA-1801D6B7B4C9")
+					return new { Success = true, Message = "", Data = classes.Select(c => c.Course).Distinct().Select(c => new { Id = CourseId(store, c), Title = c, Subtitle = "" }).ToList() };
+				string parent = call["parent"];
+				return new
+				{
+					Success = true,
+					Message = "",
+					Data = classes.Where(c => string.IsNullOrEmpty(parent) || parent == Guid.Empty.ToString() || CourseId(store, c.Course) == parent)
+						.Select(c => new { Id = c.Id.ToString(), c.Title, Subtitle = c.Course + " - " + c.Term }).ToList(),
+				};
+			});
+
+			app.Get(quiz + "GetSessionQuizList", call => new { Success = true, Message = "", Data = QuizzesOf(store, call).Where(q => !q.Final).Select(QuizItem).ToList() });
+
+			app.Get(quiz + "GetFinalQuizList", call => new { Success = true, Message = "", Data = QuizzesOf(store, call).Where(q => q.Final).Select(QuizItem).ToList() });
+
+			app.Get(quiz + "GetParticipateUrl", call =>
+			{
+				var q = QuizzesOf(store, call).FirstOrDefault(x => x.Id.ToString() == call["telvebexQuizId"]);
+				if (q == null)
+					return new { Success = false, Message = "This quiz is not one of yours.", Data = (object)null };
+				var join = new QuizJoin { Id = store.Seed.QuizJoins.Select(j => j.Id).DefaultIfEmpty().Max() + 1, Quiz = q.Id, Student = call.User.Id, Start = Store.Shamsi(DateTime.Now) + DateTime.Now.ToString(" HH:mm") };
+				store.Seed.QuizJoins.Add(join);
+				return new { Success = true, Message = "", Data = Browsers(store, call.PortalUrl(q.Url + "?join=" + join.Id)) };
+			});
+
+			app.Post(quiz + "GetQuizResults", call =>
+			{
+				bool corrected = call["Corrected"] == "true", notCorrected = call["NotCorrected"] == "true";
+				var list = QuizzesOf(store, call).Where(q => !q.Final).Select(q => (q, joins: JoinsOf(store, call, q))).Where(x => x.joins.Count > 0)
+					.Where(x => corrected == notCorrected || (corrected ? x.joins.Any(j => j.Score != null) : x.joins.Any(j => j.Score == null)));
+				int skip = (int)call.Long("Skip"), take = (int)call.Long("Take", 20);
+				return new { Success = true, Message = "", Data = list.Skip(skip).Take(take).Select(x => ResultItem(call, x.q, x.joins)).ToList() };
+			});
+
+			app.Get(quiz + "GetQuizResult", call => new
+			{
+				Success = true,
+				Message = "",
+				Data = QuizzesOf(store, call).Where(q => q.Final).Select(q => (q, joins: JoinsOf(store, call, q))).Where(x => x.joins.Count > 0).Select(x => ResultItem(call, x.q, x.joins)).ToList(),
+			});
+
+			app.Get(quiz + "GetQuizJoins", call =>
+			{
+				var q = QuizzesOf(store, call).FirstOrDefault(x => x.Id.ToString() == call["telvebexQuizId"]);
+				if (q == null || call["userToken"] != call.User.Me)
+					return new { Success = false, Message = "This quiz is not one of yours.", Data = (object)null };
+				return new
+				{
+					Success = true,
+					Message = "",
+					Data = (object)JoinsOf(store, call, q).Select(j => new { Id = q.Id.ToString(), JoinId = j.Id, StartTime = j.Start, EndTime = j.End, JoinBtnText = "See the answers", Score = j.Score ?? "Not marked yet" }).ToList(),
+				};
+			});
+
+			app.Get(quiz + "GetTestResultLink", call =>
+			{
+				var q = QuizzesOf(store, call).FirstOrDefault(x => x.Id.ToString() == call["telvebexQuizId"]);
+				var join = q == null ? null : JoinsOf(store, call, q).FirstOrDefault(j => j.Id == call.Long("quizJoinId"));
+				if (join == null)
+					return new { Success = false, Message = "This attempt is not one of yours.", Data = (object)null };
+				return new { Success = true, Message = "", Data = Browsers(store, call.PortalUrl("Quiz/Result/" + join.Id)) };
+			});
+		}
+
+		/// <summary>
+		/// The quizzes of the student's classes in the branch, narrowed to the class and course the
+		/// request names.
+		/// </summary>
+		static IEnumerable<Quiz> QuizzesOf(Store store, Call call)
+		{
+			var classes = store.ClassesOf(call.User, call.Branch).Where(c => (string.IsNullOrEmpty(call["classId"]) || c.Id.ToString() == call["classId"])
+				&& (string.IsNullOrEmpty(call["courseId"]) || CourseId(store, c.Course) == call["courseId"])).Select(c => c.Id).ToHashSet();
+			return store.Seed.Quizzes.Where(q => classes.Contains(q.Class));
+		}
+
+		static List<QuizJoin> JoinsOf(Store store, Call call, Quiz q) => store.Seed.QuizJoins.Where(j => j.Quiz == q.Id && j.Student == call.User.Id).ToList();
+
+		/// <summary>
+		/// A course's id: that of its first class.
+		/// </summary>
+		static string CourseId(Store store, string course) => store.Seed.Classes.Where(c => c.Course == course).Min(c => c.Id).ToString();
+
+		static object QuizItem(Quiz q) => new
+		{
+			Id = q.Id.ToString(),
+			EntryId = q.Class,
+			QuizType = q.Final ? 2 : 1,
+			q.Title,
+			Description = q.Description ?? "",
+			JoinBtnText = "Take the quiz",
+		};
+
+		static object ResultItem(Call call, Quiz q, List<QuizJoin> joins) => new
+		{
+			Id = q.Id.ToString(),
+			Token = call.User.Me,
+			q.Title,
+			Description = joins.Count + " attempt(s)",
+			JoinBtnText = "Attempts",
+			Score = joins.LastOrDefault(j => j.Score != null)?.Score ?? "",
+		};
 
 		/// <summary>
 		/// The open live class of one of the user's classes in the branch, if any.

@@ -130,7 +130,7 @@ namespace BRIMEVEL.AndroidApp.Student.Screens.Quiz
             try
             {
                 var result = await HttpClientHelper.RequestWebApiAsync(this,
-                    $"Api/Student/Quiz/GetSessionQuizList",
+                    $"Api/Student/Quiz/GetSessionQuizList?classId={filterWigets?.Class?.Id}&courseId={filterWigets?.Course?.Id}",
                       RequestTypes.GetData,
                     header: Header);
 
