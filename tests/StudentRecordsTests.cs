@@ -45,5 +45,40 @@ namespace Tests
 			Assert.DoesNotContain("_classTitle", phone.Screen);
 			Assert.Contains("Screens.OnlinePaymentActivity\n", phone.Do("dialog Payments"));
 		}
+
+		[Fact]
+		public void S27_WorkbookPromptsForTheHistoryAndOpensOnceARowIsSaved()
+		{
+			using var phone = Open("14001", "1401", "li_main_workbook");
+			Assert.Contains("Your educational history for this class is not complete.", phone.Screen);
+			Assert.Contains("Screens.EducationalHistoryActivity\n", phone.Do("dialog Yes"));
+			phone.Do("click btnSubmit");
+			phone.Do("type etCourse General English");
+			phone.Do("type etClassTitle Starter");
+			var screen = phone.Do("dialog Save");
+			Assert.Contains("Screens.WorkBookActivity\n", screen);
+			Assert.Contains("_classTitle WelnenexTextView \"English B1 - Group A\"", screen);
+			phone.Do("back");
+			phone.Do("menu nav_menu");
+			Assert.Contains("[0] titleTextView WelnenexTextView \"General English- Starter-", phone.Do("click li_main_educationalhistory"));
+		}
+
+		[Fact]
+		public void S27_HistoryRowsAreEditedAndDeletedOnThePortal()
+		{
+			using var phone = Open("14002", "1402", "li_main_educationalhistory");
+			Assert.Contains("[1] titleTextView WelnenexTextView \"General English- Pre-intermediate-2\"", phone.Screen);
+			phone.Do("item educationalHistoryRecycler 0");
+			Assert.Contains("etClassTitle EditText [Elementary]", phone.Do("click tvEdit"));
+			phone.Do("type etClassTitle Beginner");
+			phone.Do("dialog Save");
+			phone.Do("item educationalHistoryRecycler 1");
+			phone.Do("click tvDelete");
+			phone.Do("back");
+			phone.Do("menu nav_menu");
+			var screen = phone.Do("click li_main_educationalhistory");
+			Assert.Contains("[0] titleTextView WelnenexTextView \"General English- Beginner-1\"", screen);
+			Assert.DoesNotContain("Pre-intermediate", screen);
+		}
 	}
 }

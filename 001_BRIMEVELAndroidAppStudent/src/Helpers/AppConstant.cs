@@ -266,6 +266,8 @@ namespace BRIMEVEL.AndroidApp.Student.Helpers
         public static string CALENDARS_API_URL = "Api/Student/Calendars/?calendars1=";
         public static string GET_CURRENT_CLASS_SCORE = "Api/Student/SessionScoreCurrentClass/?SessionScoreCurrentClass1=";
         public static string GET_EDUCATIONAL_HISTORY = "Api/Student/EducationalHistory";
+        public static string SET_EDUCATIONAL_HISTORY = "Api/Student/SetEducationalHistory";
+        public static string DELETE_EDUCATIONAL_HISTORY = "Api/Student/DeleteEducationalHistory/?id=";
         public static string SetChatMessageReaded = "Api/Student/SetChatMessageReaded/?MessageId=";
         public static string ManageFiles = "Api/Student/ManageFilesNew/?SessionFileIds=";
         public static string DownloadTeacherFile = "Api/Student/DownloadTeacherFile/?EducationalCalendarFileId=";

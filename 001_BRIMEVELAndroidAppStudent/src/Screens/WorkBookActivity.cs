@@ -325,7 +325,7 @@ namespace BRIMEVEL.AndroidApp.Student.Screens
                     }
                     else
                     {
-                        Intent intent = new Intent(this, typeof(EducationalHistoryActivity));
+                        Intent intent = new Intent(this, typeof(EducationalHistoryActivity)).PutExtra(EducationalHistoryActivity.OPEN_WORKBOOK, true);
                         intent.AddFlags(ActivityFlags.ClearTop | ActivityFlags.SingleTop);
                         this.StartActivity(intent);
                         this.Finish();
