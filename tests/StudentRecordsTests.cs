@@ -40,8 +40,8 @@ namespace Tests
 		[Fact]
 		public void S26_DebtBlocksTheWorkbookAndSendsToPayment()
 		{
-			using var phone = Open("10001", "1234", "li_main_workbook");
-			Assert.Contains("dialog You owe 4,000,000 in this branch; pay it to see your workbook.", phone.Screen);
+			using var phone = Open("14003", "1403", "li_main_workbook");
+			Assert.Contains("dialog You owe 3,000,000 in this branch; pay it to see your workbook.", phone.Screen);
 			Assert.DoesNotContain("_classTitle", phone.Screen);
 			Assert.Contains("Screens.OnlinePaymentActivity\n", phone.Do("dialog Payments"));
 		}
