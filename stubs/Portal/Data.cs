@@ -27,6 +27,7 @@ namespace StandIn.Portal
 		public List<Message> Messages { get; set; } = new List<Message>();
 		public List<ChatGroup> ChatGroups { get; set; } = new List<ChatGroup>();
 		public List<ChatMessage> ChatMessages { get; set; } = new List<ChatMessage>();
+		public List<QueuedNotification> Notifications { get; set; } = new List<QueuedNotification>();
 		public List<SessionFile> SessionFiles { get; set; } = new List<SessionFile>();
 		public List<Quiz> Quizzes { get; set; } = new List<Quiz>();
 		public List<Survey> Surveys { get; set; } = new List<Survey>();
@@ -54,6 +55,13 @@ namespace StandIn.Portal
 		public int PracticeUploadLimitKB { get; set; } = 1024;
 		public string StoreLink { get; set; }
 		public string StorePackage { get; set; }
+		/// <summary>
+		/// The academy's online shop (none when empty), how chat pictures and videos are sent
+		/// (0 as they are, 1 compressed, 2 ask) and the largest chat upload in KB (0: no limit).
+		/// </summary>
+		public string ShopUrl { get; set; }
+		public int ChatUploadImgVideoType { get; set; }
+		public long ChatMaxUploadKb { get; set; }
 		public List<Branch> Branches { get; set; } = new List<Branch>();
 		public Rules Rules { get; set; }
 		/// <summary>
@@ -98,6 +106,7 @@ namespace StandIn.Portal
 		public string DenyText { get; set; }
 		public Popup Popup { get; set; }
 		public bool IsForcePopup { get; set; }
+		public bool HasChatBot { get; set; }
 	}
 
 	class Popup
@@ -336,6 +345,24 @@ namespace StandIn.Portal
 		public int Day { get; set; }
 		public string Time { get; set; }
 		public List<long> ReadBy { get; set; } = new List<long>();
+		/// <summary>
+		/// The attached file's path among the stored files (Files/Chat/...), its ChatType (1 image,
+		/// 2 video, 3 pdf, 5 file, 6 voice...), or none.
+		/// </summary>
+		public string File { get; set; }
+		public int ChatType { get; set; }
+	}
+
+	/// <summary>
+	/// A push the Portal queued for a user (QNId): Type 0 a system message, 1 a chat message, 2 an
+	/// online class; Item is the message's (or session's) id.
+	/// </summary>
+	class QueuedNotification
+	{
+		public long QNId { get; set; }
+		public long To { get; set; }
+		public int Type { get; set; }
+		public long Item { get; set; }
 	}
 
 	class SessionFile

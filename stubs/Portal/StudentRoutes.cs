@@ -56,7 +56,7 @@ namespace StandIn.Portal
 					{ "SessionForceTest", null },
 					{ "IsOldQuiz", false },
 					{ "WalletCharge", u.WalletCharge },
-					{ "HasChatBot", false },
+					{ "HasChatBot", settings.HasChatBot },
 				};
 			});
 
