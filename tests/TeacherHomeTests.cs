@@ -121,5 +121,33 @@ namespace Tests
 			again.Do("back");
 			Assert.Contains("(no activity)", again.Do("back"));
 		}
+
+		[Fact]
+		public void T24_WeeklyTabShowsEachDaysClassesAndTimesFromSaturday()
+		{
+			using var phone = SignIn();
+			var screen = phone.Do("swipe viewPager 2");
+			var days = new[] { (0, "English B1 - Group A", "10:00 to 11:30", "Room 3"), (1, "Conversation C1", "16:00 to 17:30", "Room 5"), (2, "English B1 - Group A", "10:00 to 11:30", "Room 3"), (3, "Conversation C1", "16:00 to 17:30", "Room 5") }
+				.Select(d => (day: DateTime.Today.AddDays(d.Item1).DayOfWeek, d.Item2, d.Item3, d.Item4)).OrderBy(d => ((int)d.day + 1) % 7);
+			int at = 0;
+			foreach (var (day, title, time, room) in days)
+			{
+				var block = $"txtDayOfWeek WelnenexTextView \"{day}\"\n  llWeekdays LinearLayout\n  txtClassTitle WelnenexTextView \"{title}\"\n  txtTime WelnenexTextView \"From {time}\"\n  txtLocation WelnenexTextView \"{room}\"";
+				at = screen.IndexOf(block, at, StringComparison.Ordinal);
+				Assert.True(at >= 0, block + " in order on\n" + screen);
+			}
+		}
+
+		[Fact]
+		public void T25_MessagesTabPagesThroughTheSystemMessages()
+		{
+			int from = portal.Output.Length;
+			using var phone = SignIn(userName: "17001", password: "1701");
+			var screen = phone.Do("swipe viewPager 3");
+			Assert.Contains("[0] tvTitle TextView \"Notice 12: Staff meeting\", tvText TextView \"Notice number 12 to the teachers.\", tvSender TextView \"Central branch office\"", screen);
+			Assert.Contains("[9] tvTitle TextView \"Notice 3: Fire drill\"", screen);
+			portal.Printed(@"(QueueSMSs/\?Page=2&PerPage=10)", from);
+			Assert.Contains("[11] tvTitle TextView \"Notice 1: Workshop\"", phone.Do("item rv 11"));
+		}
 	}
 }
