@@ -20,6 +20,11 @@ namespace StandIn.Portal
 		public List<SchoolClass> Classes { get; set; } = new List<SchoolClass>();
 		public List<Rollcall> Rollcalls { get; set; } = new List<Rollcall>();
 		public List<Score> Scores { get; set; } = new List<Score>();
+		/// <summary>A class's scores per skill for the term (not for one session): the skill-score and final-score screens.</summary>
+		public List<FinalScore> FinalScores { get; set; } = new List<FinalScore>();
+		public List<DisciplinaryType> DisciplinaryTypes { get; set; } = new List<DisciplinaryType>();
+		public List<DisciplinaryNote> DisciplinaryNotes { get; set; } = new List<DisciplinaryNote>();
+		public List<Warning> Warnings { get; set; } = new List<Warning>();
 		public List<Homework> Homework { get; set; } = new List<Homework>();
 		public List<HomeworkAnswer> HomeworkAnswers { get; set; } = new List<HomeworkAnswer>();
 		public List<Fee> Fees { get; set; } = new List<Fee>();
@@ -233,6 +238,44 @@ namespace StandIn.Portal
 		public long Student { get; set; }
 		public string Skill { get; set; }
 		public decimal Value { get; set; }
+	}
+
+	class FinalScore
+	{
+		public long Class { get; set; }
+		public long Student { get; set; }
+		public long Skill { get; set; }
+		public decimal Value { get; set; }
+	}
+
+	/// <summary>A category of disciplinary note under its kind (Kind: 49 good, 50 bad, 51 neither, as the app numbers them).</summary>
+	class DisciplinaryType
+	{
+		public long Id { get; set; }
+		public long Kind { get; set; }
+		public string Title { get; set; }
+	}
+
+	class DisciplinaryNote
+	{
+		public long Id { get; set; }
+		public long Class { get; set; }
+		public long Student { get; set; }
+		public long Teacher { get; set; }
+		public long Kind { get; set; }
+		public long Category { get; set; }
+		public string Desc { get; set; }
+		public int Day { get; set; }
+	}
+
+	/// <summary>A warning a teacher sent a student (Status 1 to 3, from mild to grave).</summary>
+	class Warning
+	{
+		public long Teacher { get; set; }
+		public long Student { get; set; }
+		public string Title { get; set; }
+		public string Text { get; set; }
+		public int Status { get; set; }
 	}
 
 	class Homework
