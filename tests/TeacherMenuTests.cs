@@ -42,7 +42,8 @@ namespace Tests
 			using var phone = SignIn();
 			var screen = phone.Do("menu act_notation_history");
 			Assert.Contains("tvTitle WelnenexTextView \"English A2 - Group C\", tvCourse WelnenexTextView \"General English A2\", tvCount WelnenexTextView \"1\", tvDate WelnenexTextView", screen);
-			screen = phone.Do("item educationalHistoryRecycler 2");
+			var row = System.Text.RegularExpressions.Regex.Match(screen, @"\[(\d+)\] tvTitle WelnenexTextView ""English A2 - Group C""").Groups[1].Value;
+			screen = phone.Do("item educationalHistoryRecycler " + row);
 			Assert.Contains("tvTitle WelnenexTextView \"Teaching history/English A2 - Group C\"", screen);
 			Assert.Contains("tvName WelnenexTextView \"Sara Rahimi\"", screen);
 			Assert.Contains("71", screen);
