@@ -32,7 +32,8 @@ namespace StandIn.Portal
 			}, false);
 
 			// The payment gateway: whatever is asked, the payment is not made. The page tells the
-			// app's bridge so, when the app shows it in its web view.
+			// app's bridge so, when the app shows it in its web view, and links back to the app screen
+			// the payment came from (StudentPayRoutes.BackLink).
 			foreach (var method in new[] { "GET", "POST" })
 			{
 				app.MapMethods("Gateway/Pay", new[] { method }, (HttpContext context) =>
@@ -40,7 +41,9 @@ namespace StandIn.Portal
 					var amount = WebUtility.HtmlEncode(context.Request.Query["price"].ToString());
 					var text = "The payment" + (amount.Length > 0 ? " of " + amount : "") + " was not made.";
 					Program.Say("payment gateway: " + text);
+					var back = StudentPayRoutes.BackLink(context.Request.Query["id"], text);
 					var html = "<!DOCTYPE html><html><head><meta charset=\"utf-8\"><title>Payment</title></head><body><h1>Payment failed</h1><p>" + text + "</p>"
+						+ (back == null ? "" : "<p><a id=\"back\" href=\"" + WebUtility.HtmlEncode(back) + "\">Back to the app</a></p>")
 						+ "<script>if (window.BRIMEVEL_Android) { BRIMEVEL_Android.PaymentResultRecive('failed', '" + text + "'); }</script></body></html>";
 					return Results.Content(html, "text/html; charset=utf-8");
 				});

@@ -53,10 +53,10 @@ namespace StandIn.Portal
 					{ "HasRules", rules != null && rules.Force && !u.AcceptedRules.Contains(rules.TermId) },
 					{ "StoreLink", call.Academy.StoreLink },
 					{ "StorePackage", call.Academy.StorePackage },
-					{ "SessionForceTest", StudentLearningRoutes.ForcedSessionTest(store, call) },
-					{ "IsOldQuiz", u.OldQuiz },
+					{ "SessionForceTest", null },
+					{ "IsOldQuiz", false },
 					{ "WalletCharge", u.WalletCharge },
-					{ "HasChatBot", settings.HasChatBot },
+					{ "HasChatBot", false },
 				};
 			});
 
