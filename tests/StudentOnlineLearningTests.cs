@@ -81,5 +81,39 @@ namespace Tests
 			// The browser chosen before opens again by itself.
 			Assert.Contains("opened Intent { act=android.intent.action.VIEW dat=https://portal.example/Quiz/Result/2 }", phone.Do("item rvDetails 1 btnDetails") + phone.Do("wait"));
 		}
+		[Fact]
+		public void S33_TermTestKeepsItsAnswersAndShowsThePortalsScore()
+		{
+			using var phone = SignIn("10004", "4444");
+			phone.Do("menu nav_menu");
+			var test = phone.Do("click li_main_test");
+			Assert.Contains("Screens.OnlineTestActivity\n", test);
+			Assert.Contains("tvQuestion WelnenexTextView \"She ___ to school every day.\"", test);
+			Assert.Contains("[1] cp_play ImageView", test);
+			phone.Do("item rvOptions 1 rbtnAnswer");
+			Assert.Contains("tvNumber WelnenexTextView \"2/3\"", phone.Do("click btnNext"));
+			phone.Do("back");
+			phone.Do("menu nav_menu");
+			Assert.Contains("[1] llMain LinearLayout, rbtnAnswer RadioButton [x] \"goes\"", phone.Do("click li_main_test"));
+			phone.Do("click btnNext");
+			phone.Do("item rvOptions 1 rbtnAnswer");
+			Assert.Contains("etAnswer EditText []", phone.Do("click btnNext"));
+			phone.Do("type etAnswer I have lived here for two years.");
+			Assert.Contains("TextView \"Your score: 10 / 20.\"", phone.Do("click btnFinish"));
+			Assert.Contains("Screens.MainActivity\n", phone.Do("dialog OK"));
+			phone.Do("menu nav_menu");
+			Assert.Contains("You have no test to take now.", phone.Do("click li_main_test"));
+		}
+
+		[Fact]
+		public void S33_ForcedSessionTestRefusesAnUnansweredQuestionAndCancellingClosesTheHome()
+		{
+			using var phone = SignIn("10005", "6666");
+			Assert.Contains("tvTitle WelnenexTextView \"Session 3 reading test\"", phone.Screen);
+			phone.Do("item rvOptions 0 rbtnAnswer");
+			Assert.Contains("TextView \"Question 2 is not answered.\"", phone.Do("click btnFinish"));
+			Assert.Contains("Screens.OnlineTestActivity\n", phone.Do("dialog OK"));
+			Assert.Contains("(no activity)", phone.Do("back"));
+		}
 	}
 }

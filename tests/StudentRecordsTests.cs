@@ -80,5 +80,13 @@ namespace Tests
 			Assert.Contains("[0] titleTextView WelnenexTextView \"General English- Beginner-1\"", screen);
 			Assert.DoesNotContain("Pre-intermediate", screen);
 		}
+
+		[Fact]
+		public void S28_CertificateOpensItsDownloadInTheBrowser()
+		{
+			using var phone = Open("10001", "1234", "li_main_certificate");
+			Assert.Contains("[1] tvTitle WelnenexTextView \"Certificate of completion\", tvSubTitle WelnenexTextView \"Sara Rahimi - General English A2\"", phone.Screen);
+			Assert.Contains("opened Intent { act=android.intent.action.VIEW dat=https://portal.example/Api/Anonymus/Certificate/?Id=2 }", phone.Do("item item_recycler 0"));
+		}
 	}
 }

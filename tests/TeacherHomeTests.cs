@@ -10,6 +10,7 @@ namespace Tests
 	public class TeacherHomeTests
 	{
 		const string Tor = "--set SpecialApp.AcademyName=CyroTor";
+		const string Lin = "--set SpecialApp.AcademyName=CyleLin";
 		readonly PortalFixture portal;
 
 		public TeacherHomeTests(PortalFixture portal) => this.portal = portal;
@@ -86,6 +87,67 @@ namespace Tests
 			using var again = new Phone("teacher", "", first.Data);
 			Assert.Contains("Screens.MainActivity\n", again.Screen);
 			Assert.True(File.Exists(Path.Combine(first.Data, "storage", "Ir.exampleacademy.teacher", "practice", "later.jpg")));
+		}
+
+		[Fact]
+		public void T11_PopupsOkOpensItsLink()
+		{
+			using var phone = SignIn(new Phone("teacher", Lin), "30002", "2468");
+			Assert.Contains("txtText TextView \"Registration for the winter term opens on Saturday.\"", phone.Screen);
+			var screen = phone.Do("dialog OK");
+			Assert.Contains("opened Intent { act=android.intent.action.VIEW dat=https://portal.example/Register/Winter }", screen);
+			Assert.DoesNotContain("dialog Fragment_Popup", screen);
+			Assert.Contains("Screens.MainActivity\n", screen);
+		}
+
+		[Fact]
+		public void T11_PopupsCancelClosesTheApp()
+		{
+			using var phone = SignIn(new Phone("teacher", Lin), "30002", "2468");
+			Assert.Contains("(no activity)", phone.Do("dialog Close the app"));
+		}
+
+		[Fact]
+		public void T12_BackTwiceAsksForARatingWhoseButtonOpensTheStoreOnce()
+		{
+			using var phone = SignIn();
+			Assert.Contains("Press back again to exit.", phone.Do("back"));
+			Assert.Contains("txtTitle TextView \"Rate the app\"", phone.Do("back"));
+			var screen = phone.Do("dialog Rate");
+			Assert.Contains("opened Intent { act=android.intent.action.VIEW dat=bazaar://details?id=Ir.exampleacademy.teacher }", screen);
+			Assert.Contains("(no activity)", screen);
+
+			using var again = new Phone("teacher", "", phone.Data);
+			again.Do("back");
+			Assert.Contains("(no activity)", again.Do("back"));
+		}
+
+		[Fact]
+		public void T24_WeeklyTabShowsEachDaysClassesAndTimesFromSaturday()
+		{
+			using var phone = SignIn();
+			var screen = phone.Do("swipe viewPager 2");
+			var days = new[] { (0, "English B1 - Group A", "10:00 to 11:30", "Room 3"), (1, "Conversation C1", "16:00 to 17:30", "Room 5"), (2, "English B1 - Group A", "10:00 to 11:30", "Room 3"), (3, "Conversation C1", "16:00 to 17:30", "Room 5") }
+				.Select(d => (day: DateTime.Today.AddDays(d.Item1).DayOfWeek, d.Item2, d.Item3, d.Item4)).OrderBy(d => ((int)d.day + 1) % 7);
+			int at = 0;
+			foreach (var (day, title, time, room) in days)
+			{
+				var block = $"txtDayOfWeek WelnenexTextView \"{day}\"\n  llWeekdays LinearLayout\n  txtClassTitle WelnenexTextView \"{title}\"\n  txtTime WelnenexTextView \"From {time}\"\n  txtLocation WelnenexTextView \"{room}\"";
+				at = screen.IndexOf(block, at, StringComparison.Ordinal);
+				Assert.True(at >= 0, block + " in order on\n" + screen);
+			}
+		}
+
+		[Fact]
+		public void T25_MessagesTabPagesThroughTheSystemMessages()
+		{
+			int from = portal.Output.Length;
+			using var phone = SignIn(userName: "17001", password: "1701");
+			var screen = phone.Do("swipe viewPager 3");
+			Assert.Contains("[0] tvTitle TextView \"Notice 12: Staff meeting\", tvText TextView \"Notice number 12 to the teachers.\", tvSender TextView \"Central branch office\"", screen);
+			Assert.Contains("[9] tvTitle TextView \"Notice 3: Fire drill\"", screen);
+			portal.Printed(@"(QueueSMSs/\?Page=2&PerPage=10)", from);
+			Assert.Contains("[11] tvTitle TextView \"Notice 1: Workshop\"", phone.Do("item rv 11"));
 		}
 	}
 }

@@ -97,7 +97,7 @@ namespace StandIn.Host
 					break;
 				case "item": Device.Item(words[0], int.Parse(words[1]), words.Length > 2 ? words[2] : null); break;
 				case "swipe": Device.Swipe(words[0], int.Parse(words[1])); break;
-				case "back": Device.Back(); break;
+				case "back": Device.Back(rest.Length > 0 ? int.Parse(rest) : 1); break;
 				case "menu": Device.Menu(rest); break;
 				case "dialog": Device.DialogButton(rest); break;
 				case "push": Device.Push(File.ReadAllText(rest)); break;

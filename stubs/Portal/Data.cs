@@ -20,6 +20,11 @@ namespace StandIn.Portal
 		public List<SchoolClass> Classes { get; set; } = new List<SchoolClass>();
 		public List<Rollcall> Rollcalls { get; set; } = new List<Rollcall>();
 		public List<Score> Scores { get; set; } = new List<Score>();
+		/// <summary>A class's scores per skill for the term (not for one session): the skill-score and final-score screens.</summary>
+		public List<FinalScore> FinalScores { get; set; } = new List<FinalScore>();
+		public List<DisciplinaryType> DisciplinaryTypes { get; set; } = new List<DisciplinaryType>();
+		public List<DisciplinaryNote> DisciplinaryNotes { get; set; } = new List<DisciplinaryNote>();
+		public List<Warning> Warnings { get; set; } = new List<Warning>();
 		public List<Homework> Homework { get; set; } = new List<Homework>();
 		public List<HomeworkAnswer> HomeworkAnswers { get; set; } = new List<HomeworkAnswer>();
 		public List<Fee> Fees { get; set; } = new List<Fee>();
@@ -27,6 +32,7 @@ namespace StandIn.Portal
 		public List<Message> Messages { get; set; } = new List<Message>();
 		public List<ChatGroup> ChatGroups { get; set; } = new List<ChatGroup>();
 		public List<ChatMessage> ChatMessages { get; set; } = new List<ChatMessage>();
+		public List<QueuedNotification> Notifications { get; set; } = new List<QueuedNotification>();
 		public List<SessionFile> SessionFiles { get; set; } = new List<SessionFile>();
 		public List<Quiz> Quizzes { get; set; } = new List<Quiz>();
 		public List<Survey> Surveys { get; set; } = new List<Survey>();
@@ -54,6 +60,13 @@ namespace StandIn.Portal
 		public int PracticeUploadLimitKB { get; set; } = 1024;
 		public string StoreLink { get; set; }
 		public string StorePackage { get; set; }
+		/// <summary>
+		/// The academy's online shop (none when empty), how chat pictures and videos are sent
+		/// (0 as they are, 1 compressed, 2 ask) and the largest chat upload in KB (0: no limit).
+		/// </summary>
+		public string ShopUrl { get; set; }
+		public int ChatUploadImgVideoType { get; set; }
+		public long ChatMaxUploadKb { get; set; }
 		public List<Branch> Branches { get; set; } = new List<Branch>();
 		public Rules Rules { get; set; }
 		/// <summary>
@@ -98,6 +111,7 @@ namespace StandIn.Portal
 		public string DenyText { get; set; }
 		public Popup Popup { get; set; }
 		public bool IsForcePopup { get; set; }
+		public bool HasChatBot { get; set; }
 	}
 
 	class Popup
@@ -226,6 +240,44 @@ namespace StandIn.Portal
 		public decimal Value { get; set; }
 	}
 
+	class FinalScore
+	{
+		public long Class { get; set; }
+		public long Student { get; set; }
+		public long Skill { get; set; }
+		public decimal Value { get; set; }
+	}
+
+	/// <summary>A category of disciplinary note under its kind (Kind: 49 good, 50 bad, 51 neither, as the app numbers them).</summary>
+	class DisciplinaryType
+	{
+		public long Id { get; set; }
+		public long Kind { get; set; }
+		public string Title { get; set; }
+	}
+
+	class DisciplinaryNote
+	{
+		public long Id { get; set; }
+		public long Class { get; set; }
+		public long Student { get; set; }
+		public long Teacher { get; set; }
+		public long Kind { get; set; }
+		public long Category { get; set; }
+		public string Desc { get; set; }
+		public int Day { get; set; }
+	}
+
+	/// <summary>A warning a teacher sent a student (Status 1 to 3, from mild to grave).</summary>
+	class Warning
+	{
+		public long Teacher { get; set; }
+		public long Student { get; set; }
+		public string Title { get; set; }
+		public string Text { get; set; }
+		public int Status { get; set; }
+	}
+
 	class Homework
 	{
 		public long Class { get; set; }
@@ -336,6 +388,24 @@ namespace StandIn.Portal
 		public int Day { get; set; }
 		public string Time { get; set; }
 		public List<long> ReadBy { get; set; } = new List<long>();
+		/// <summary>
+		/// The attached file's path among the stored files (Files/Chat/...), its ChatType (1 image,
+		/// 2 video, 3 pdf, 5 file, 6 voice...), or none.
+		/// </summary>
+		public string File { get; set; }
+		public int ChatType { get; set; }
+	}
+
+	/// <summary>
+	/// A push the Portal queued for a user (QNId): Type 0 a system message, 1 a chat message, 2 an
+	/// online class; Item is the message's (or session's) id.
+	/// </summary>
+	class QueuedNotification
+	{
+		public long QNId { get; set; }
+		public long To { get; set; }
+		public int Type { get; set; }
+		public long Item { get; set; }
 	}
 
 	class SessionFile

@@ -18,6 +18,72 @@ namespace StandIn.Portal
 		public List<Browser> Browsers { get; set; } = new List<Browser>();
 		public List<Market> Markets { get; set; } = new List<Market>();
 		public List<QuizJoin> QuizJoins { get; set; } = new List<QuizJoin>();
+		public List<Test> Tests { get; set; } = new List<Test>();
+		public List<TestJoin> TestJoins { get; set; } = new List<TestJoin>();
+	}
+
+	partial class User
+	{
+		/// <summary>
+		/// The home sends the student's Online test item to the in-app test (JoinTestOnline)
+		/// instead of the quizzes.
+		/// </summary>
+		public bool OldQuiz { get; set; }
+	}
+
+	/// <summary>
+	/// An in-app test of a class: the term's, or a session's (Session, taken before anything else
+	/// on the home when Force) with its questions, their options and the key.
+	/// </summary>
+	class Test
+	{
+		public long Id { get; set; }
+		public long Class { get; set; }
+		public string Title { get; set; }
+		public bool Session { get; set; }
+		public bool Force { get; set; }
+		public int Minutes { get; set; }
+		public List<TestFile> Files { get; set; } = new List<TestFile>();
+		public List<TestQuestion> Questions { get; set; } = new List<TestQuestion>();
+	}
+
+	class TestFile
+	{
+		public string Url { get; set; }
+		public int FileType { get; set; }
+	}
+
+	/// <summary>
+	/// A question answered by an option (Key is the right one) or by a text, which the teacher marks
+	/// later (no Key).
+	/// </summary>
+	class TestQuestion
+	{
+		public long Id { get; set; }
+		public string Text { get; set; }
+		public List<TestOption> Options { get; set; } = new List<TestOption>();
+		public long Key { get; set; }
+		public int Points { get; set; }
+	}
+
+	class TestOption
+	{
+		public long Id { get; set; }
+		public string Title { get; set; }
+	}
+
+	/// <summary>
+	/// A student's sitting of a test: the answers by question (an option's id or a text), and the
+	/// score once finished.
+	/// </summary>
+	class TestJoin
+	{
+		public long Id { get; set; }
+		public long Test { get; set; }
+		public long Student { get; set; }
+		public Dictionary<long, string> Answers { get; set; } = new Dictionary<long, string>();
+		public bool Finished { get; set; }
+		public int Score { get; set; }
 	}
 
 	/// <summary>
@@ -75,6 +141,7 @@ namespace StandIn.Portal
 		public static void Map(WebApplication app, Store store)
 		{
 			MapQuizzes(app, store);
+			MapTests(app, store);
 
 			app.Get(prefix + "JoinLiveStream", call =>
 			{
@@ -90,6 +157,130 @@ namespace StandIn.Portal
 					live.Joined.Add(u.Id);
 				return new { IsSuccess = true, Message = "", MobileBrowser = Browsers(store, call.PortalUrl("LiveClass/" + live.Id + "?user=" + u.Me)) };
 			});
+		}
+
+		static void MapTests(WebApplication app, Store store)
+		{
+			app.Get(prefix + "JoinTestOnline", call =>
+			{
+				var test = TestsOf(store, call).FirstOrDefault(t => !t.Session && !Finished(store, call.User, t));
+				if (test == null)
+					return new { Success = false, Warning = true, Message = "You have no test to take now." };
+				var join = JoinOf(store, call.User, test);
+				return new { Success = true, Warning = false, Message = "", TermTestID = test.Id.ToString(), LastEntryID = test.Class.ToString(), JoinTestID = join.Id.ToString(), ClassID = test.Class.ToString(), test.Title };
+			});
+
+			app.Get(prefix + "ParticipatingTest", call =>
+			{
+				var session = store.SessionById(call.Long("calendarId"));
+				var test = session == null ? null : TestsOf(store, call).FirstOrDefault(t => t.Session && t.Class == session.Class.Id && !Finished(store, call.User, t));
+				if (test == null)
+					return new { Success = false, Message = "This session has no test for you." };
+				return SessionTest(store, call.User, test);
+			});
+
+			Func<Call, object> get = call =>
+			{
+				var join = store.Seed.TestJoins.FirstOrDefault(j => j.Id.ToString() == call["CodedJoinTestID"] && j.Student == call.User.Id);
+				var test = store.Seed.Tests.FirstOrDefault(t => t.Id == join?.Test);
+				if (test == null)
+					return new { Error = true, Message = "This test is not yours." };
+				if (join.Finished)
+					return new { Error = true, Message = "You have finished this test; your score is " + join.Score + " / " + test.Questions.Sum(q => q.Points) + "." };
+				return new
+				{
+					Error = false,
+					Message = "",
+					CodedJoinTestID = join.Id.ToString(),
+					RemainSeconds = test.Minutes * 60,
+					test.Files,
+					Questions = test.Questions.Select(q => new
+					{
+						CodedId = q.Id.ToString(),
+						CodedTermTestAnswerSheetId = join.Id + "-" + q.Id,
+						q.Text,
+						IsOptionQuestion = q.Options.Count > 0,
+						AllowTextAnswer = q.Options.Count == 0,
+						Options = q.Options.Select(o => new { o.Id, o.Title, Checked = join.Answers.GetValueOrDefault(q.Id) == o.Id.ToString() }).ToList(),
+						Answer = !join.Answers.ContainsKey(q.Id) ? null : q.Options.Count == 0 ? new { Text = join.Answers[q.Id], OptionAnsweredItem = (object)null }
+							: new { Text = (string)null, OptionAnsweredItem = (object)q.Options.Where(o => o.Id.ToString() == join.Answers[q.Id]).Select(o => new { o.Id, o.Title, Checked = true }).FirstOrDefault() },
+					}).ToList(),
+				};
+			};
+			app.Get(prefix + "GetOnlineTest", get);
+			app.Get(prefix + "GetSessionTest", get);
+
+			Func<Call, object> answer = call =>
+			{
+				var join = store.Seed.TestJoins.FirstOrDefault(j => j.Id.ToString() == call["CodedJoinTestID"] && j.Student == call.User.Id);
+				var question = store.Seed.Tests.FirstOrDefault(t => t.Id == join?.Test)?.Questions.FirstOrDefault(q => q.Id.ToString() == call["CodedQuestionId"]);
+				if (question == null || join.Finished)
+					return new { Success = false, Message = "This test takes no more answers." };
+				string given = question.Options.Count > 0 ? call["OptionId"] : call["AnswerText"];
+				if (string.IsNullOrEmpty(given))
+					join.Answers.Remove(question.Id);
+				else
+					join.Answers[question.Id] = given;
+				return new { Success = true, Message = "" };
+			};
+			app.Post(prefix + "PostOnlineTestAnswer", answer);
+			app.Post(prefix + "PostSessionTestAnswer", answer);
+
+			Func<Call, object> finish = call =>
+			{
+				var join = store.Seed.TestJoins.FirstOrDefault(j => j.Id.ToString() == call["CodedJoinTestID"] && j.Student == call.User.Id);
+				var test = store.Seed.Tests.FirstOrDefault(t => t.Id == join?.Test);
+				if (test == null || join.Finished)
+					return new { Success = false, Message = "This test is not open." };
+				int unanswered = test.Questions.FindIndex(q => !join.Answers.ContainsKey(q.Id));
+				if (unanswered >= 0)
+					return new { Success = false, Message = "Question " + (unanswered + 1) + " is not answered." };
+				join.Finished = true;
+				join.Score = test.Questions.Where(q => q.Options.Count > 0 && join.Answers[q.Id] == q.Key.ToString()).Sum(q => q.Points);
+				return new { Success = true, Message = "Your score: " + join.Score + " / " + test.Questions.Sum(q => q.Points) + "." };
+			};
+			app.Post(prefix + "PostOnlineTestAnswerFinishNew", finish);
+			app.Post(prefix + "PostSessionTestAnswerFinishNew", finish);
+		}
+
+		/// <summary>
+		/// The session test the home makes the student take first, as the home's SessionForceTest.
+		/// </summary>
+		public static object ForcedSessionTest(Store store, Call call)
+		{
+			var test = TestsOf(store, call).FirstOrDefault(t => t.Session && t.Force && !Finished(store, call.User, t));
+			return test == null ? null : SessionTest(store, call.User, test);
+		}
+
+		static object SessionTest(Store store, User u, Test test) => new
+		{
+			CodedSessionTestID = test.Id.ToString(),
+			CodedLastEntryID = test.Class.ToString(),
+			CodedJoinTestID = JoinOf(store, u, test).Id.ToString(),
+			CodedClassID = test.Class.ToString(),
+			SessionNumber = 0,
+			TestTitle = test.Title,
+			Success = true,
+			Message = "",
+		};
+
+		static IEnumerable<Test> TestsOf(Store store, Call call)
+		{
+			var classes = store.ClassesOf(call.User, call.Branch).Select(c => c.Id).ToHashSet();
+			return store.Seed.Tests.Where(t => classes.Contains(t.Class));
+		}
+
+		static bool Finished(Store store, User u, Test t) => store.Seed.TestJoins.Any(j => j.Test == t.Id && j.Student == u.Id && j.Finished);
+
+		/// <summary>
+		/// The student's open sitting of the test, begun now if there is none.
+		/// </summary>
+		static TestJoin JoinOf(Store store, User u, Test t)
+		{
+			var join = store.Seed.TestJoins.FirstOrDefault(j => j.Test == t.Id && j.Student == u.Id && !j.Finished);
+			if (join == null)
+				store.Seed.TestJoins.Add(join = new TestJoin { Id = store.Seed.TestJoins.Select(j => j.Id).DefaultIfEmpty().Max() + 1, Test = t.Id, Student = u.Id });
+			return join;
 		}
 
 		static void MapQuizzes(WebApplication app, Store store)

@@ -15,6 +15,17 @@ namespace StandIn.Portal
 	{
 		public List<WorkBook> WorkBooks { get; set; } = new List<WorkBook>();
 		public List<HistoryRow> EducationalHistories { get; set; } = new List<HistoryRow>();
+		public List<Certificate> Certificates { get; set; } = new List<Certificate>();
+	}
+
+	class Certificate
+	{
+		public long Id { get; set; }
+		public long Student { get; set; }
+		public string Title { get; set; }
+		public string Course { get; set; }
+		public int Day { get; set; }
+		public string Grade { get; set; }
 	}
 
 	/// <summary>
@@ -101,6 +112,36 @@ namespace StandIn.Portal
 							return ((byte)(book.Status == 3 ? 40 : 180), 120, 60);
 						return (250, 250, 245);
 					}), "image/png");
+				}
+			});
+
+			// Certificates: an anonymous call whose body carries the session's Token.
+			foreach (var (route, parent) in new[] { ("Api/Anonymus/GetStudentCertificates", false), ("Api/Anonymus/GetParentCertificates", true) })
+			{
+				app.Post(route, call =>
+				{
+					var user = store.SignIns.GetValueOrDefault(call["Token"] ?? "")?.User;
+					if (user == null)
+						return Results.Unauthorized();
+					var students = parent ? user.Children : new List<long> { user.Id };
+					return store.Seed.Certificates.Where(c => students.Contains(c.Student)).OrderByDescending(c => c.Day).Select(c => new
+					{
+						c.Title,
+						SubTitle = store.UserById(c.Student)?.Name + " - " + c.Course,
+						Desc = "Issued " + Store.Shamsi(store.Date(c.Day)) + ", grade " + c.Grade,
+						DownloadUrl = call.PortalUrl("Api/Anonymus/Certificate/?Id=" + c.Id),
+					}).ToList();
+				}, false);
+			}
+
+			app.MapGet("Api/Anonymus/Certificate", (HttpContext context) =>
+			{
+				lock (store)
+				{
+					var c = store.Seed.Certificates.FirstOrDefault(x => x.Id.ToString() == context.Request.Query["Id"]);
+					if (c == null)
+						return Results.NotFound();
+					return Results.Text(c.Title + "\n" + store.UserById(c.Student)?.Name + " has completed " + c.Course + " with grade " + c.Grade + " on " + Store.Shamsi(store.Date(c.Day)) + ".\n", "text/plain");
 				}
 			});
 

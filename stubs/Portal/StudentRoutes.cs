@@ -53,10 +53,10 @@ namespace StandIn.Portal
 					{ "HasRules", rules != null && rules.Force && !u.AcceptedRules.Contains(rules.TermId) },
 					{ "StoreLink", call.Academy.StoreLink },
 					{ "StorePackage", call.Academy.StorePackage },
-					{ "SessionForceTest", null },
-					{ "IsOldQuiz", false },
+					{ "SessionForceTest", StudentLearningRoutes.ForcedSessionTest(store, call) },
+					{ "IsOldQuiz", u.OldQuiz },
 					{ "WalletCharge", u.WalletCharge },
-					{ "HasChatBot", false },
+					{ "HasChatBot", settings.HasChatBot },
 				};
 			});
 

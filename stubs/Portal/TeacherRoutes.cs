@@ -80,42 +80,8 @@ namespace StandIn.Portal
 				};
 			});
 
-			app.Get(prefix + "CurrentClass", call =>
-			{
-				var now = DateTime.Now;
-				return store.ClassesOf(call.User, call.Branch).Where(c => Home.IsCurrent(store, c)).Select(c =>
-				{
-					var (start, end) = Home.Span(store, c);
-					var past = store.Sessions.Where(s => s.Class == c && s.EndAt < now).ToList();
-					int order = 0;
-					return new
-					{
-						ClassId = c.Id,
-						ClassTitle = c.Title,
-						EndDate = Store.Shamsi(end),
-						StartDate = Store.Shamsi(start),
-						NotRollCallCount = past.Count(s => !Home.HasRollcall(store, s)),
-						NotClassScoreCount = past.Count(s => !Home.HasScores(store, s)),
-						SessionCount = store.Sessions.Count(s => s.Class == c),
-						CourseTitle = c.Course,
-						Skills = c.Skills.Select(k => new
-						{
-							ScoreType = 1,
-							SkillTitle = k.Title,
-							SkillId = k.Id,
-							MaxScore = k.Max,
-							MinScore = 0m,
-							TempMaxScore = k.Max,
-							SkillScore = 0m,
-							ClassSkillId = c.Id * 100 + k.Id,
-							Pariority = (long)++order,
-							IsSelected = false,
-							Order = order,
-							HasScore = store.Seed.Scores.Any(s => s.Class == c.Id && s.Skill == k.Title),
-						}).ToList(),
-					};
-				}).ToList();
-			});
+			app.Get(prefix + "CurrentClass", call => CurrentClasses(store, call));
+			TeacherMenuRoutes.Map(app, store, prefix);
 
 			// The picture of the class's student with the best average score.
 			app.Get(prefix + "GetBestStudentInfo", call =>
@@ -196,6 +162,44 @@ namespace StandIn.Portal
 					}).ToList(),
 				};
 			});
+		}
+
+		/// <summary>The teacher's current classes with their counts and skills (the home's list, and the classes to score).</summary>
+		public static object CurrentClasses(Store store, Call call)
+		{
+			var now = DateTime.Now;
+			return store.ClassesOf(call.User, call.Branch).Where(c => Home.IsCurrent(store, c)).Select(c =>
+			{
+				var (start, end) = Home.Span(store, c);
+				var past = store.Sessions.Where(s => s.Class == c && s.EndAt < now).ToList();
+				int order = 0;
+				return new
+				{
+					ClassId = c.Id,
+					ClassTitle = c.Title,
+					EndDate = Store.Shamsi(end),
+					StartDate = Store.Shamsi(start),
+					NotRollCallCount = past.Count(s => !Home.HasRollcall(store, s)),
+					NotClassScoreCount = past.Count(s => !Home.HasScores(store, s)),
+					SessionCount = store.Sessions.Count(s => s.Class == c),
+					CourseTitle = c.Course,
+					Skills = c.Skills.Select(k => new
+					{
+						ScoreType = 1,
+						SkillTitle = k.Title,
+						SkillId = k.Id,
+						MaxScore = k.Max,
+						MinScore = 0m,
+						TempMaxScore = k.Max,
+						SkillScore = 0m,
+						ClassSkillId = c.Id * 100 + k.Id,
+						Pariority = (long)++order,
+						IsSelected = false,
+						Order = order,
+						HasScore = store.Seed.Scores.Any(s => s.Class == c.Id && s.Skill == k.Title),
+					}).ToList(),
+				};
+			}).ToList();
 		}
 	}
 }

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
+using System.Threading.Tasks;
 using Android.App;
 using Android.Content;
 using Android.Content.PM;
@@ -51,6 +52,7 @@ namespace BRIMEVEL.AndroidApp.Teacher.Screens
         ProgressBar mainProgressBar;
         ViewPager viewPager;
         List<IMyFragment> tabs;
+        bool doubleBackPressed;
 
         /// <summary>
         /// The screens of the menu, by the menu item that opens them.
@@ -98,6 +100,10 @@ namespace BRIMEVEL.AndroidApp.Teacher.Screens
                 if (academyId != academy.AcademyId || branchId != academy.BranchId)
                     MultiBranchManage.ChangeAcademy(academyId, branchId, this);
             }
+
+            // A missing or non-numeric rating flag leaves rating on; "0" turns it off.
+            if (int.TryParse(Settings.GetValue(SettingsKeys.AnswerRate), out int answerRate))
+                Utils.AnswerRate = Convert.ToBoolean(answerRate);
 
             new MyNotifications(this).CreateChannels();
             InitFirebase();
@@ -343,6 +349,57 @@ namespace BRIMEVEL.AndroidApp.Teacher.Screens
         void ReloadTabs()
         {
             tabs?.Where(x => ((Fragment)x).View != null).ToList().ForEach(x => x.Reload());
+        }
+
+        /// <summary>
+        /// Back twice within two seconds leaves the app. While rating is still on, the home has
+        /// loaded and the device is online, the second press opens the rating prompt instead, as
+        /// the student's home does; rating or "don't show again" turns it off.
+        /// </summary>
+        public override void OnBackPressed()
+        {
+            if (!doubleBackPressed)
+            {
+                doubleBackPressed = true;
+                Utils.ToastShow(this, GetString(Resource.String.back_for_exit), false);
+                Task.Run(async () =>
+                {
+                    await Task.Delay(2002);
+                    doubleBackPressed = false;
+                });
+                return;
+            }
+
+            if (homePage != null && Utils.AnswerRate && Utils.IsOnline(this))
+            {
+                string rateTag = "RATETAG";
+                var transaction = SupportFragmentManager.BeginTransaction();
+                var prev = SupportFragmentManager.FindFragmentByTag(rateTag);
+                if (prev != null)
+                    transaction.Remove(prev);
+
+                var rateFragment = Fragment_Rate.Instance();
+                rateFragment.Show(transaction, rateTag);
+                rateFragment.OnOkClick += (dontShow) =>
+                {
+                    if (Utils.OpenInMarket(this, PackageName))
+                    {
+                        Settings.SetValue(SettingsKeys.AnswerRate, "0");
+                        Finish();
+                    }
+                    else
+                        Utils.ToastShow(this, GetString(Resource.String.CafeBazaarNotInstalled), true);
+                };
+                rateFragment.OnCancelClick += (dontShow) =>
+                {
+                    if (dontShow)
+                        Settings.SetValue(SettingsKeys.AnswerRate, "0");
+                    Finish();
+                };
+                return;
+            }
+
+            Finish();
         }
 
         /// <summary>

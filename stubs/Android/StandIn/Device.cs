@@ -106,7 +106,8 @@ namespace Android.StandIn
 					dialog.Dismiss();
 				if (activity.Caller != null && activity.RequestCodeFromCaller >= 0 && stack.Contains(activity.Caller.Host))
 					activity.Caller.OnActivityResult(activity.RequestCodeFromCaller, activity.ResultCode, activity.ResultData);
-				if (wasTop && stack.Count > 0)
+				// As on Android, an activity that finished itself meanwhile (in OnActivityResult) is not resumed.
+				if (wasTop && stack.Count > 0 && !stack.Last().IsFinishing)
 				{
 					var top = stack.Last();
 					top.OnRestart();
@@ -119,20 +120,23 @@ namespace Android.StandIn
 			});
 		}
 
-		/// <summary>The back key: an open menu closes, else the top dialog is cancelled if it lets itself be, otherwise the top activity goes back.</summary>
-		public static void Back()
+		/// <summary>The back key: an open menu closes, else the top dialog is cancelled if it lets itself be, otherwise the top activity goes back. Pressed times times in quick succession (before posted work runs).</summary>
+		public static void Back(int times = 1)
 		{
-			var top = Top;
-			var dialog = top?.Dialogs.LastOrDefault();
-			if (menus.Count > 0)
-				menus.RemoveAt(menus.Count - 1);
-			else if (dialog != null)
+			for (int i = 0; i < times; i++)
 			{
-				if (dialog.Cancelable)
-					dialog.Cancel();
+				var top = Top;
+				var dialog = top?.Dialogs.LastOrDefault();
+				if (menus.Count > 0)
+					menus.RemoveAt(menus.Count - 1);
+				else if (dialog != null)
+				{
+					if (dialog.Cancelable)
+						dialog.Cancel();
+				}
+				else
+					top?.OnBackPressed();
 			}
-			else
-				top?.OnBackPressed();
 			Run();
 		}
 

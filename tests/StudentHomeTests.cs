@@ -1,0 +1,88 @@
+using Xunit;
+
+namespace Tests
+{
+	/// <summary>The student home's gates and dialogs, the profile, parent accounts and housekeeping (S08–S13, S15, S43), against the Portal.</summary>
+	[Collection("Portal")]
+	public class StudentHomeTests
+	{
+		readonly PortalFixture portal;
+
+		public StudentHomeTests(PortalFixture portal) => this.portal = portal;
+
+		/// <summary>A student signed in from the app's start; options pick the build (its academy).</summary>
+		static Phone SignIn(string user = "10001", string password = "1234", string options = "")
+		{
+			var phone = new Phone("student", options);
+			phone.Do("type etUserName " + user);
+			phone.Do("type etPassword " + password);
+			phone.Do("click btnLogin");
+			return phone;
+		}
+
+		[Fact]
+		public void S08_NextSessionButtonShowsTheSessionsDetails()
+		{
+			using var phone = SignIn();
+			var screen = phone.Do("click ll_lastclass_btn");
+			Assert.Contains("dialog NextSessionFragment", screen);
+			Assert.Contains("Txt_class WelnenexTextView \"English B1 - Group A\"", screen);
+			Assert.Contains("Txt_level WelnenexTextView \"Ali Moradi\"", screen);
+			Assert.Contains("Txt_StartTime WelnenexTextView \"10:00\"", screen);
+		}
+
+		[Fact]
+		public void S09_ForcedPopupOpensItsLinkThenTheHomeLoads()
+		{
+			using var phone = SignIn("10101", "1010", "--set SpecialApp.AcademyName=CyleLin");
+			Assert.Contains("dialog Fragment_Popup", phone.Screen);
+			Assert.Contains("custom_content_header TextView \"Spring exhibition\"", phone.Screen);
+			Assert.DoesNotContain("ll_lastclass_btn", phone.Screen);
+			var screen = phone.Do("click dialog_supportBtnSettings");
+			Assert.Contains("opened Intent { act=android.intent.action.VIEW dat=https://portal.example/Files/Academy/exhibition.txt }", screen);
+			Assert.DoesNotContain("dialog Fragment_Popup", screen);
+			Assert.Contains("ll_lastclass_btn LinearLayout", screen);
+		}
+
+		[Fact]
+		public void S09_ForcedPopupAnsweredWithCloseClosesTheApp()
+		{
+			using var phone = SignIn("10101", "1010", "--set SpecialApp.AcademyName=CyleLin");
+			Assert.Contains("(no activity)", phone.Do("click dialog_support"));
+		}
+
+		[Fact]
+		public void S10_PendingRulesOpenFirstAndAcceptingLoadsTheHome()
+		{
+			using var phone = SignIn("10102", "1020", "--set SpecialApp.AcademyName=CyroTor");
+			Assert.Contains("Screens.RulesActivity\n", phone.Screen);
+			Assert.Contains("RulesTitle WelnenexTextView \"Laboratory rules\"", phone.Screen);
+			phone.Do("click llChk");
+			Assert.Contains("TextView \"You have accepted the rules.\"", phone.Do("click Btn_ok"));
+			var screen = phone.Do("dialog OK");
+			Assert.Contains("Screens.MainActivity\n", screen);
+			Assert.Contains("ll_lastclass_btn LinearLayout", screen);
+			phone.Do("menu nav_menu");
+			screen = phone.Do("click li_main_rules");
+			Assert.Contains("RulesTitle WelnenexTextView \"Laboratory rules\"", screen);
+			Assert.DoesNotContain("Btn_ok", screen);
+		}
+
+		[Fact]
+		public void S10_CancellingPendingRulesClosesTheApp()
+		{
+			using var phone = SignIn("10103", "1030", "--set SpecialApp.AcademyName=CyroTor");
+			Assert.Contains("Screens.RulesActivity\n", phone.Screen);
+			Assert.Contains("(no activity)", phone.Do("back"));
+		}
+
+		[Fact]
+		public void S12_BackTwiceOffersRatingWhichOpensTheStore()
+		{
+			using var phone = SignIn();
+			Assert.Contains("dialog Fragment_Rate", phone.Do("back 2"));
+			var screen = phone.Do("click dialog_rateBtnSettings");
+			Assert.Contains("opened Intent { act=android.intent.action.EDIT dat=bazaar://details?id=", screen);
+		}
+	}
+}

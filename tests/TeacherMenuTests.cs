@@ -1,0 +1,91 @@
+using Xunit;
+
+namespace Tests
+{
+	/// <summary>The teacher's options-menu screens (T22, T23, T26, T31–T34), from the app's start against the Portal.</summary>
+	[Collection("Portal")]
+	public class TeacherMenuTests
+	{
+		readonly PortalFixture portal;
+
+		public TeacherMenuTests(PortalFixture portal) => this.portal = portal;
+
+		static Phone SignIn(string options = "", string user = "30001", string password = "5678")
+		{
+			var phone = new Phone("teacher", options);
+			phone.Do("type et_UserName " + user);
+			phone.Do("type et_Password " + password);
+			phone.Do("click btnLogin");
+			return phone;
+		}
+
+		[Fact]
+		public void T22_SkillScoresAreSavedAndReadBack()
+		{
+			using var phone = SignIn();
+			phone.Do("menu act_notation_current_class");
+			Assert.Contains("[2] chkSkill CheckBox [ ], tvTitle TextView \"Writing\"", phone.Do("item recycler 0"));
+			phone.Do("back");
+			phone.Do("item recycler 1");
+			Assert.Contains("[0] ivUser CircleImageView, tvTitle WelnenexTextView \"Reza Karimi\", etScore EditText [0]", phone.Do("item rcvskills 1"));
+			phone.Do("type etScore 72");
+			Assert.Contains("dialog The operation was done.", phone.Do("click iv_submit"));
+			phone.Do("dialog OK");
+			phone.Do("back");
+			phone.Do("item recycler 1");
+			Assert.Contains("tvTitle WelnenexTextView \"Reza Karimi\", etScore EditText [72", phone.Do("item rcvskills 1"));
+		}
+
+		[Fact]
+		public void T23_TeachingHistoryListsTheClassesAndTheirStudents()
+		{
+			using var phone = SignIn();
+			var screen = phone.Do("menu act_notation_history");
+			Assert.Contains("tvTitle WelnenexTextView \"English A2 - Group C\", tvCourse WelnenexTextView \"General English A2\", tvCount WelnenexTextView \"1\", tvDate WelnenexTextView", screen);
+			var row = System.Text.RegularExpressions.Regex.Match(screen, @"\[(\d+)\] tvTitle WelnenexTextView ""English A2 - Group C""").Groups[1].Value;
+			screen = phone.Do("item educationalHistoryRecycler " + row);
+			Assert.Contains("tvTitle WelnenexTextView \"Teaching history/English A2 - Group C\"", screen);
+			Assert.Contains("tvName WelnenexTextView \"Sara Rahimi\"", screen);
+			Assert.Contains("71", screen);
+		}
+
+		[Fact]
+		public void T26_DisciplinaryNotesAreAddedAndDeleted()
+		{
+			using var phone = SignIn();
+			phone.Do("item recycleView_Contents 0");
+			Assert.Contains("txtName WelnenexTextView \"Reza Karimi\"", phone.Do("item recycler 1"));
+			Assert.Contains("viewNoData WelnenexTextView \"No data\"", phone.Do("swipe viewPager 0"));
+			phone.Do("click fabAdd");
+			phone.Do("item rvItems 1 btnDate");
+			phone.Do("type txtDesc Shared his notes");
+			Assert.Contains("tvType WelnenexTextView \"Good\", tvCategory WelnenexTextView \"Helped a classmate\"", phone.Do("click btnOk"));
+			phone.Do("dialog OK");
+			phone.Do("item rvItems 0 ivDelete");
+			Assert.Contains("viewNoData WelnenexTextView \"No data\"", phone.Do("dialog Yes"));
+		}
+
+		[Fact]
+		public void T26_NoteWithNoKindChosenIsNotSent()
+		{
+			using var phone = SignIn();
+			phone.Do("item recycleView_Contents 0");
+			phone.Do("item recycler 0");
+			phone.Do("swipe viewPager 0");
+			phone.Do("click fabAdd");
+			int from = portal.Output.Length;
+			var screen = phone.Do("click btnOk");
+			Assert.DoesNotContain("FragmentDialogDisciplinaryAdd", screen);
+			Assert.DoesNotContain("DisciplinaryCaseAdd", portal.Output.Substring(from));
+		}
+
+		[Fact]
+		public void T31_WarningsOutboxListsTheWarningsSent()
+		{
+			using var phone = SignIn();
+			var screen = phone.Do("menu menu_WarningOutbox");
+			Assert.Contains("tvTitle WelnenexTextView \"Homework - Sara Rahimi\"", screen);
+			Assert.Contains("tvTitle WelnenexTextView \"Absences - Reza Karimi\", tvWarning WelnenexTextView \"A third absence needs the office's leave.\"", screen);
+		}
+	}
+}
