@@ -88,5 +88,40 @@ namespace Tests
 			Assert.Contains("[1] tvTitle WelnenexTextView \"Certificate of completion\", tvSubTitle WelnenexTextView \"Sara Rahimi - General English A2\"", phone.Screen);
 			Assert.Contains("opened Intent { act=android.intent.action.VIEW dat=https://portal.example/Api/Anonymus/Certificate/?Id=2 }", phone.Do("item item_recycler 0"));
 		}
+
+		/// <summary>Signs in as 10001 and opens the files of English B1's session n (0 is the latest with files).</summary>
+		static Phone SessionFiles(int session)
+		{
+			var phone = Open("10001", "1234", "li_main_managefileclasses");
+			phone.Do("item rvMain 0");
+			phone.Do("item recyclerView " + session);
+			return phone;
+		}
+
+		[Fact]
+		public void S29_ClassFileDownloadsAndOpensInTheMediaViewer()
+		{
+			using var phone = SessionFiles(0);
+			Assert.Contains("tvTitle WelnenexTextView \"English B1 - Group A - 1101/Session 7\"", phone.Screen);
+			Assert.Contains("[3] ivFile ImageView, tvTitle WelnenexTextView \"Old tests\"", phone.Screen);
+			phone.Do("item rvMain 0 ivDownload");
+			phone.Do("wait");
+			var file = Directory.GetFiles(phone.Data, "teacher_1401", SearchOption.AllDirectories).Single();
+			Assert.Equal(new byte[] { 0x89, (byte)'P', (byte)'N', (byte)'G' }, File.ReadAllBytes(file).Take(4));
+			var screen = phone.Do("item rvMain 0");
+			Assert.Contains("Screens.ManageFiles.ShowMediaActivity\n", screen);
+			Assert.Contains("imageView PhotoView", screen);
+		}
+
+		[Fact]
+		public void S29_FailedDownloadLeavesTheFileToDownloadAgain()
+		{
+			using var phone = SessionFiles(1);
+			phone.Do("item rvMain 1 ivDownload");
+			var screen = phone.Do("wait");
+			Assert.Contains("[1] ivFile ImageView, ivDownload ImageView, tvTitle WelnenexTextView \"Unit 4 slides (removed)\"", screen);
+			Assert.Empty(Directory.GetFiles(phone.Data, "teacher_1407", SearchOption.AllDirectories));
+			Assert.DoesNotContain("ShowMediaActivity", phone.Do("item rvMain 1"));
+		}
 	}
 }

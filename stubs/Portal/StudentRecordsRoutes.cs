@@ -16,6 +16,25 @@ namespace StandIn.Portal
 		public List<WorkBook> WorkBooks { get; set; } = new List<WorkBook>();
 		public List<HistoryRow> EducationalHistories { get; set; } = new List<HistoryRow>();
 		public List<Certificate> Certificates { get; set; } = new List<Certificate>();
+		public List<ClassFile> ClassFiles { get; set; } = new List<ClassFile>();
+	}
+
+	/// <summary>
+	/// A file of a class's session (the Day of its session): the teacher's, kept under Path in
+	/// Files, in a folder when Folder is set; or a link (Url) the session's educational files
+	/// hold. Type is the apps' file type (1 image, 2 video, 3 pdf, 5 file, 6 audio).
+	/// </summary>
+	class ClassFile
+	{
+		public long Id { get; set; }
+		public long Class { get; set; }
+		public int Day { get; set; }
+		public string Title { get; set; }
+		public string Name { get; set; }
+		public int Type { get; set; }
+		public string Path { get; set; }
+		public string Folder { get; set; }
+		public string Url { get; set; }
 	}
 
 	class Certificate
@@ -145,6 +164,63 @@ namespace StandIn.Portal
 				}
 			});
 
+			app.Get("api/Student/ManageFile/GetClasses", call => new
+			{
+				Success = true,
+				Message = "",
+				Data = store.ClassesOf(call.User, call.Branch).Select(c => new
+				{
+					ClassId = c.Id,
+					TermId = 0,
+					ClassTitle = c.Title,
+					SessionsCount = store.Sessions.Count(x => x.Class == c && x.Day <= 0),
+					Icon = (object)null,
+				}).ToList(),
+			});
+
+			app.Get("api/student/ClassController/GetSessionFiles", call =>
+			{
+				var c = store.ClassesOf(call.User, call.Branch).FirstOrDefault(x => x.Id == call.Long("classId"));
+				if (c == null)
+					return new { Success = false, Message = "You are not in this class.", AllowOpenByDevice = false, TermFilesSessionFileIds = "", Sessions = (object)null };
+				var teacher = store.UserById(c.Teacher);
+				return new
+				{
+					Success = true,
+					Message = "",
+					AllowOpenByDevice = false,
+					TermFilesSessionFileIds = "",
+					Sessions = (object)store.Sessions.Where(x => x.Class == c && store.Seed.ClassFiles.Any(f => f.Class == c.Id && f.Day == x.Day)).OrderByDescending(x => x.Day).Select(x => new
+					{
+						ClassId = c.Id,
+						ClassTitle = c.Title,
+						EducationalCalendarId = x.Id,
+						SessionFileId = x.Id,
+						SessionId = x.Id,
+						FolderTag = "",
+						SessionNumber = x.Number,
+						Teacher = new { FullName = teacher?.Name, Id = teacher?.Me },
+						IsLocked = false,
+						FilesCount = store.Seed.ClassFiles.Count(f => f.Class == c.Id && f.Day == x.Day),
+						TeacherFileCount = store.Seed.ClassFiles.Count(f => f.Class == c.Id && f.Day == x.Day && f.Url == null),
+						ClassFileCount = store.Seed.ClassFiles.Count(f => f.Class == c.Id && f.Day == x.Day && f.Url != null),
+					}).ToList(),
+				};
+			});
+
+			app.Get(prefix + "FileManager/GetMobileFiles", call => FilesOf(store, call, f => f.Url == null && f.Folder == null, true));
+			app.Get(prefix + "FileManager/GetFilesFolder", call => FilesOf(store, call, f => f.Url == null && f.Folder != null && (string.IsNullOrEmpty(call["folderTag"]) || f.Folder == call["folderTag"]), false));
+			app.Get("api/Student/EducationalCalendar/GetEducationalFilesBySessionAsync", call => FilesOf(store, call, f => f.Url != null, false));
+			app.Get(prefix + "OnlineTraining/GetOnlineFiles", call => FilesOf(store, call, f => false, false));
+
+			// A teacher's file as the base64 of its content; a file whose content is gone answers 404.
+			app.Get(prefix + "DownloadTeacherFile", call =>
+			{
+				var f = store.Seed.ClassFiles.FirstOrDefault(x => x.Id == call.Long("EducationalCalendarFileId"));
+				var content = f == null || store.ClassById(f.Class)?.Students.Contains(call.User.Id) != true ? null : store.FileBase64(f.Path);
+				return content == null ? Results.NotFound() : content;
+			});
+
 			app.Get(prefix + "EducationalHistory", call =>
 			{
 				return store.Seed.EducationalHistories.Where(r => r.Student == call.User.Id).OrderBy(r => r.Id).Select(r => new
@@ -190,6 +266,46 @@ namespace StandIn.Portal
 				int removed = store.Seed.EducationalHistories.RemoveAll(r => r.Id == call.Long("id") && r.Student == call.User.Id);
 				return new { Result = removed > 0, Message = removed > 0 ? "Deleted." : "This row is not in your educational history.", CatchMessage = "", ResultID = 0m };
 			});
+		}
+
+		/// <summary>
+		/// The files of the session that sessionId names, which pass the filter; a session's folders
+		/// come as one folder item each.
+		/// </summary>
+		static object FilesOf(Store store, Call call, Func<ClassFile, bool> filter, bool withFolders)
+		{
+			var session = store.SessionById(call.Long("sessionId"));
+			if (session == null || !session.Class.Students.Contains(call.User.Id))
+				return new { Success = false, Message = "This session is not one of your classes'.", Data = (object)null };
+			var files = store.Seed.ClassFiles.Where(f => f.Class == session.Class.Id && f.Day == session.Day).ToList();
+			var list = files.Where(filter).Select(f => (object)new
+			{
+				Id = 0L,
+				EducationalCalendarFileId = f.Id,
+				SessionFileNameId = 0L,
+				IsTeacherFile = f.Url == null,
+				Url = f.Url ?? "",
+				FileSize = (long)((store.FileBase64(f.Path)?.Length ?? 0) * 3 / 4),
+				FileType = f.Type,
+				f.Name,
+				f.Title,
+			}).ToList();
+			if (withFolders)
+			{
+				list.AddRange(files.Where(f => f.Url == null && f.Folder != null).Select(f => f.Folder).Distinct().Select(folder => (object)new
+				{
+					Id = 0L,
+					EducationalCalendarFileId = 0L,
+					SessionFileNameId = 0L,
+					IsTeacherFile = true,
+					Url = "",
+					FileSize = 0L,
+					FileType = 7,
+					Name = folder,
+					Title = folder,
+				}));
+			}
+			return new { Success = true, Message = "", Data = list };
 		}
 
 		/// <summary>

@@ -81,7 +81,10 @@ namespace BRIMEVEL.AndroidApp.Student.Screens.ManageFiles
                     if (model.Sessions == null)
                         this.FillNoRecordFoundView();
                     else
+                    {
+                        model.Sessions.ForEach(Set_SessionNumberText_And_FilesCountText);
                         InitViews();
+                    }
                 }
 
                 if (!model.Success)
