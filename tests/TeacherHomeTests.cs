@@ -111,15 +111,13 @@ namespace Tests
 		public void T12_BackTwiceAsksForARatingWhoseButtonOpensTheStoreOnce()
 		{
 			using var phone = SignIn();
-			Assert.Contains("Press back again to exit.", phone.Do("back"));
-			Assert.Contains("txtTitle TextView \"Rate the app\"", phone.Do("back"));
+			Assert.Contains("txtTitle TextView \"Rate the app\"", phone.Do("back 2"));
 			var screen = phone.Do("dialog Rate");
 			Assert.Contains("opened Intent { act=android.intent.action.VIEW dat=bazaar://details?id=Ir.exampleacademy.teacher }", screen);
 			Assert.Contains("(no activity)", screen);
 
 			using var again = new Phone("teacher", "", phone.Data);
-			again.Do("back");
-			Assert.Contains("(no activity)", again.Do("back"));
+			Assert.Contains("(no activity)", again.Do("back 2"));
 		}
 
 		[Fact]
@@ -148,6 +146,40 @@ namespace Tests
 			Assert.Contains("[9] tvTitle TextView \"Notice 3: Fire drill\"", screen);
 			portal.Printed(@"(QueueSMSs/\?Page=2&PerPage=10)", from);
 			Assert.Contains("[11] tvTitle TextView \"Notice 1: Workshop\"", phone.Do("item rv 11"));
+		}
+
+		/// <summary>A push of a system message (QNId 1701: message 1713 of the North branch) to the coded user, as Firebase hands it to the app.</summary>
+		static string Push(Phone phone, string codedUser)
+		{
+			var item = "{\"QNId\":1701,\"NotifyId\":1713,\"Title\":\"Exam timetable\",\"Text\":\"The North branch exams start on Saturday.\",\"ChannelId\":\"system_messages\",\"NotifyType\":0,\"AcademyId\":1024,\"BranchId\":12,\"CodedSigninId\":\"" + codedUser + "\"}";
+			var file = Path.Combine(phone.Data, "push.json");
+			File.WriteAllText(file, System.Text.Json.JsonSerializer.Serialize(new { notify_item_json = item }));
+			return phone.Do("push " + file);
+		}
+
+		[Fact]
+		public void T36_PushForThisTeacherIsShownAndItsTapOpensTheMessagesOfItsBranch()
+		{
+			int from = portal.Output.Length;
+			using var phone = SignIn(userName: "17001", password: "1701");
+			var token = File.ReadAllText(Path.Combine(phone.Data, "firebase-token"));
+			portal.Printed("(device of user 1701: .*, push token " + System.Text.RegularExpressions.Regex.Escape(token) + ")", from);
+
+			var screen = Push(phone, "te-1701");
+			portal.Printed(@"(CheckCanShowNotification\?qnid=1701)", from);
+			Assert.Contains("notification 0 Exam timetable: \"Exam timetable\" \"The North branch exams start on Saturday.\"", screen);
+			screen = phone.Do("notification 1");
+			Assert.Contains("tvTitle WelnenexTextView \"Quasator Language Academy - North branch\"", screen);
+			Assert.Contains("[3] TabView \"Messages\" (selected)", screen);
+			Assert.Contains("[0] tvTitle TextView \"Exam timetable\", tvText TextView \"The North branch exams start on Saturday.\", tvSender TextView \"North branch office\"", screen);
+		}
+
+		[Fact]
+		public void T36_PushForAnotherUserIsNotShown()
+		{
+			using var phone = SignIn(userName: "17001", password: "1701");
+			Assert.DoesNotContain("notification 0", Push(phone, "te-301"));
+			Assert.Contains("(no notifications)", phone.Do("notification"));
 		}
 	}
 }

@@ -23,7 +23,7 @@ namespace StandIn.Portal
 				var device = new Dictionary<string, string>(call.Values) { { "User", call.User.Id.ToString() }, { "At", DateTime.Now.ToString("s") } };
 				store.Devices.RemoveAll(d => d.GetValueOrDefault("DeviceId") == call["DeviceId"] && d.GetValueOrDefault("User") == device["User"]);
 				store.Devices.Add(device);
-				Program.Say("device of user " + device["User"] + ": " + call["DeviceId"] + " (" + call["DeviceInfo"] + ")");
+				Program.Say("device of user " + device["User"] + ": " + call["DeviceId"] + " (" + call["DeviceInfo"] + "), push token " + call["FirebaseToken"]);
 				return new { Result = true, Message = "", CatchMessage = "", ResultID = (long)store.Devices.Count };
 			});
 

@@ -24,6 +24,22 @@ namespace StandIn.Portal
 {
 	static class Chat
 	{
+		/// <summary>
+		/// A queued push may be shown ("1") while it is the user's and its message is there and
+		/// unread (its session not over); else "0".
+		/// </summary>
+		public static string CanShow(Store store, User u, long qnid)
+		{
+			var qn = store.Seed.Notifications.FirstOrDefault(n => n.QNId == qnid);
+			bool show = qn != null && qn.To == u.Id && qn.Type switch
+			{
+				1 => store.Seed.ChatMessages.Any(m => m.Id == qn.Item && !m.ReadBy.Contains(u.Id)),
+				0 => store.Seed.Messages.Any(m => m.Id == qn.Item && m.To == u.Id && !m.Read),
+				_ => store.SessionById(qn.Item) is Session s && s.EndAt > DateTime.Now,
+			};
+			return show ? "1" : "0";
+		}
+
 		/// <summary>The coded id of a group, as the apps tell groups from users.</summary>
 		public static string GroupCode(ChatGroup g) => "gr-" + g.Id;
 
@@ -311,19 +327,7 @@ namespace StandIn.Portal
 				return new { Success = true, Message = "", Path = path, DownloadUrl = call.PortalUrl(path), DeleteLocalChat = false };
 			});
 
-			// A queued push may be shown while it is the user's and its message is there and unread.
-			app.Get(prefix + "CheckCanShowNotification", call =>
-			{
-				var u = Who(store, call);
-				var qn = store.Seed.Notifications.FirstOrDefault(n => n.QNId == call.Long("qnid"));
-				bool show = qn != null && qn.To == u.Id && qn.Type switch
-				{
-					1 => store.Seed.ChatMessages.Any(m => m.Id == qn.Item && !m.ReadBy.Contains(u.Id)),
-					0 => store.Seed.Messages.Any(m => m.Id == qn.Item && m.To == u.Id && !m.Read),
-					_ => store.SessionById(qn.Item) is Session s && s.EndAt > DateTime.Now,
-				};
-				return show ? "1" : "0";
-			});
+			app.Get(prefix + "CheckCanShowNotification", call => Chat.CanShow(store, Who(store, call), call.Long("qnid")));
 
 			// The shop: the academy's, or the student's own orders there.
 			foreach (var (route, mine) in new[] { ("GetShopUrl", false), ("GetMyShopUrl", true) })

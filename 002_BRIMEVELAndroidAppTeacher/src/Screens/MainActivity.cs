@@ -98,7 +98,13 @@ namespace BRIMEVEL.AndroidApp.Teacher.Screens
                 var academyId = Intent.GetIntExtra(NOTIFY_ACADEMYID, 0).ToString();
                 var branchId = Intent.GetLongExtra(NOTIFY_BRANCHID, 0);
                 if (academyId != academy.AcademyId || branchId != academy.BranchId)
+                {
                     MultiBranchManage.ChangeAcademy(academyId, branchId, this);
+                    // This screen hears of branch changes only once resumed, so it takes the new
+                    // branch's name itself.
+                    using (DB db = new DB())
+                        SetTitle(db.Table<Tbl_Academy>().FirstOrDefault(x => x.IsLogin)?.AcademyName ?? title);
+                }
             }
 
             // A missing or non-numeric rating flag leaves rating on; "0" turns it off.
