@@ -1,3 +1,4 @@
+using System.IO;
 using Xunit;
 
 namespace Tests
@@ -83,6 +84,27 @@ namespace Tests
 			Assert.Contains("dialog Fragment_Rate", phone.Do("back 2"));
 			var screen = phone.Do("click dialog_rateBtnSettings");
 			Assert.Contains("opened Intent { act=android.intent.action.EDIT dat=bazaar://details?id=", screen);
+		}
+
+		[Fact]
+		public void S11_ForcedUpdateDownloadsThePortalsFileAndHandsItToTheInstaller()
+		{
+			using var phone = SignIn("10104", "1040", "--set SpecialApp.AcademyName=WelroTec");
+			Assert.Contains("Screens.UpdateAppActivity\n", phone.Screen);
+			Assert.Contains("tvAvailableVersion Button \"Available version : 2.0\"", phone.Screen);
+			var screen = phone.Do("click btnUpdate");
+			var apk = Path.Combine(phone.Data, "external", "files", "Download", "student-2.0.apk");
+			Assert.Contains("opened Intent { act=android.intent.action.VIEW dat=file://" + apk + " typ=application/vnd.android.package-archive }", screen);
+			Assert.True(File.Exists(apk));
+			Assert.Contains("(no activity)", screen);
+		}
+
+		[Fact]
+		public void S11_DrawerVersionShowsTheInstalledOneWhenNothingIsNewer()
+		{
+			using var phone = SignIn();
+			phone.Do("menu nav_menu");
+			Assert.Contains("snackbar \"BRIMEVEL Student version 1.0\"", phone.Do("click li_main_version"));
 		}
 	}
 }

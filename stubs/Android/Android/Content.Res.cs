@@ -156,14 +156,55 @@ namespace Android.Content.PM
 				PackageName = packageName,
 				VersionName = (string)manifest?.Root.Attribute(android + "versionName") ?? "1.0",
 				VersionCode = int.TryParse((string)manifest?.Root.Attribute(android + "versionCode"), out var code) ? code : 1,
-				Signatures = new List<Signature>(),
+				Signatures = new List<Signature> { SignatureOf(System.Text.Encoding.UTF8.GetBytes(SignerOf(packageName))) },
 			};
 		}
 
+		/// <summary>The certificate this app is installed with here: the text "standin-signer:" and its package.</summary>
+		public static string SignerOf(string packageName) => "standin-signer:" + packageName;
+
+		static Signature SignatureOf(byte[] certificate) => new Signature(Convert.ToHexString(certificate).ToLowerInvariant());
+
 		public PackageInfo GetPackageInfo(string packageName, int flags) => GetPackageInfo(packageName, (PackageInfoFlags)flags);
 
-		/// <summary>No archive can be read here: as for a file that is no package, null.</summary>
-		public virtual PackageInfo GetPackageArchiveInfo(string archiveFilePath, PackageInfoFlags flags) => null;
+		/// <summary>
+		/// A package file here is a zip whose AndroidManifest.xml (plain XML) names its package and
+		/// version, signed by the certificates under META-INF (*.RSA, *.DSA, *.EC); null for a file
+		/// that is no package.
+		/// </summary>
+		public virtual PackageInfo GetPackageArchiveInfo(string archiveFilePath, PackageInfoFlags flags)
+		{
+			try
+			{
+				using var zip = System.IO.Compression.ZipFile.OpenRead(archiveFilePath);
+				var entry = zip.GetEntry("AndroidManifest.xml");
+				if (entry == null)
+					return null;
+				XElement root;
+				using (var stream = entry.Open())
+					root = XDocument.Load(stream).Root;
+				XNamespace android = AttributeSet.AndroidNamespace;
+				var signatures = new List<Signature>();
+				foreach (var cert in zip.Entries.Where(e => e.FullName.StartsWith("META-INF/") && new[] { ".RSA", ".DSA", ".EC" }.Contains(System.IO.Path.GetExtension(e.Name).ToUpperInvariant())))
+				{
+					using var stream = cert.Open();
+					var bytes = new System.IO.MemoryStream();
+					stream.CopyTo(bytes);
+					signatures.Add(SignatureOf(bytes.ToArray()));
+				}
+				return new PackageInfo
+				{
+					PackageName = (string)root.Attribute("package"),
+					VersionName = (string)root.Attribute(android + "versionName"),
+					VersionCode = int.TryParse((string)root.Attribute(android + "versionCode"), out var code) ? code : 1,
+					Signatures = signatures,
+				};
+			}
+			catch (Exception e) when (e is System.IO.InvalidDataException || e is System.IO.IOException || e is System.Xml.XmlException)
+			{
+				return null;
+			}
+		}
 
 		public virtual Intent GetLaunchIntentForPackage(string packageName) =>
 			packageName == Device.PackageName && Device.LauncherActivity != null ? new Intent(Android.App.Application.Context, Device.LauncherActivity) : null;
