@@ -60,5 +60,88 @@ namespace Tests
 			Assert.Contains("tvTitle WelnenexTextView \"Ali Moradi\", tvSubtitle WelnenexTextView \"" + text + "\"", home);
 			Assert.Contains("tvTitle WelnenexTextView \"" + text + "\"", phone.Do("item recycler_chat " + Row(home, "Ali Moradi")));
 		}
+
+		/// <summary>A push with this data (a JSON object) to the phone, as Firebase delivers it.</summary>
+		static string Push(Phone phone, string json)
+		{
+			var file = Path.Combine(phone.Data, "push-" + Guid.NewGuid().ToString("N") + ".json");
+			File.WriteAllText(file, json);
+			return phone.Do("push " + file);
+		}
+
+		/// <summary>A queued chat push of the seed (QNId), for the user coded.</summary>
+		static string ChatPush(int qnid, long messageId, long from, string fromMe, string title, string text, string to) =>
+			"{\"notify_item_json\": {\"QNId\": " + qnid + ", \"NotifyId\": " + messageId + ", \"Title\": \"" + title + "\", \"Text\": \"" + text
+			+ "\", \"ChannelId\": \"chat\", \"NotifyType\": 1, \"DesNewSigninId\": " + from + ", \"DesSigninId\": \"" + fromMe
+			+ "\", \"AcademyId\": 1024, \"BranchId\": 11, \"ChatGroupId\": 0, \"CodedSigninId\": \"" + to + "\"}}";
+
+		[Fact]
+		public void S40_ChatBotButtonOpensThePortalsBotPage()
+		{
+			using var phone = SignIn();
+			Assert.Contains("btnChatBot FloatingActionButton", phone.Screen);
+			var screen = phone.Do("click btnChatBot");
+			Assert.Contains("Screens.ChatBotActivity\n", screen);
+			var url = Regex.Match(screen, @"webView WebView (https://portal\.example/Student/ChatBot\.aspx\?token=\S+)").Groups[1].Value;
+			using var http = new System.Net.Http.HttpClient();
+			Assert.Contains("Hello Darya Sohrabi", http.GetStringAsync(url).Result);
+		}
+
+		[Fact]
+		public void S41_ChatPushIsShownAndItsTapOpensTheChat()
+		{
+			int from = portal.Output.Length;
+			using var phone = SignIn();
+			portal.Printed("(device of user 1601)", from);
+			Push(phone, ChatPush(5, 7, 102, "st-102", "Reza Karimi", "Are you coming to the club on Thursday?", "st-1601"));
+			Assert.Contains("[1] Reza Karimi: Are you coming to the club on Thursday?", phone.Do("notification"));
+			var chat = phone.Do("notification 1");
+			Assert.Contains("Screens.ChatRoom.ChatRoomActivity\n", chat);
+			Assert.Contains("tvTitle WelnenexTextView \"Reza Karimi\"", chat);
+			Assert.Contains("tvTitle WelnenexTextView \"Are you coming to the club on Thursday?\"", chat);
+		}
+
+		[Fact]
+		public void S41_PushForAnotherUserIsNotShown()
+		{
+			using var phone = SignIn();
+			Push(phone, ChatPush(6, 8, 1602, "st-1602", "Arman Tavakoli", "Can I borrow your notes?", "st-1602"));
+			Assert.Contains("(no notifications)", phone.Do("notification"));
+		}
+
+		[Fact]
+		public void S41_MutedChatPostsNoNotification()
+		{
+			using var phone = SignIn();
+			phone.Do("menu nav_menu");
+			phone.Do("item recycler_chat " + Row(phone.Do("click li_main_tab_chat_room"), "Conversation club"));
+			phone.Do("menu chat_room_mnu_MuteReport");
+			phone.Do("back");
+			Assert.Contains("Screens.MainActivity\n", phone.Do("back"));
+			using var other = new Phone("student");
+			other.Do("type etUserName 16002");
+			other.Do("type etPassword 1602");
+			other.Do("click btnLogin");
+			other.Do("menu nav_menu");
+			other.Do("item recycler_chat " + Row(other.Do("click li_main_tab_chat_room"), "Conversation club"));
+			int from = portal.Output.Length;
+			var text = Unique("Who brings the snacks?");
+			other.Do("type editTextMessage " + text);
+			other.Do("click imageViewSend");
+			var push = portal.Printed(@"push to st-1601: (\{""notify_item_json"".*" + Regex.Escape(text) + @".*\})\n", from);
+			Push(phone, push);
+			Assert.Contains("(no notifications)", phone.Do("notification"));
+		}
+
+		[Fact]
+		public void S42_ShopItemsOpenTheShopsInTheBrowser()
+		{
+			using var phone = SignIn();
+			phone.Do("menu nav_menu");
+			phone.Do("click li_shop_menus_formShop");
+			Assert.Contains("opened Intent { act=android.intent.action.VIEW dat=https://shop.portal.example/quasator/ }", phone.Do("click li_shop_menus_all"));
+			phone.Do("menu nav_menu");
+			Assert.Contains("opened Intent { act=android.intent.action.VIEW dat=https://shop.portal.example/quasator/orders?customer=st-1601 }", phone.Do("click li_shop_menus_my"));
+		}
 	}
 }
