@@ -87,5 +87,70 @@ namespace Tests
 			Assert.Contains("tvTitle WelnenexTextView \"Homework - Sara Rahimi\"", screen);
 			Assert.Contains("tvTitle WelnenexTextView \"Absences - Reza Karimi\", tvWarning WelnenexTextView \"A third absence needs the office's leave.\"", screen);
 		}
+		/// <summary>The Lin academy's teacher, past the academy's popup: its menu shows payslips and allows free time.</summary>
+		static Phone SignInAtLin()
+		{
+			var phone = SignIn("--set SpecialApp.AcademyName=CyleLin", "30002", "2468");
+			phone.Do("dialog OK");
+			return phone;
+		}
+
+		[Fact]
+		public void T32_PayslipsShowPayDeductionsAndBenefits()
+		{
+			using var phone = SignInAtLin();
+			var screen = phone.Do("menu menu_legalSnap");
+			Assert.Contains("tvSessionCount WelnenexTextView \"14\", tvTeachPrice WelnenexTextView \"6,300,000\", tvBenefits WelnenexTextView \"750,000\", tvDeductions WelnenexTextView \"441,000\", tvSumPrice WelnenexTextView \"6,609,000\"", screen);
+			Assert.Contains("tvDeductions WelnenexTextView \"864,000\"", screen);
+			screen = phone.Do("item lrRecycler 0");
+			Assert.Contains("dialog SnapDetailsFragment", screen);
+			Assert.Contains("tvTitle WelnenexTextView \"Workshop bonus\", tvDesc WelnenexTextView \"750,000\"", screen);
+			Assert.Contains("tvTitle WelnenexTextView \"Insurance\", tvDesc WelnenexTextView \"441,000\"", screen);
+		}
+
+		[Fact]
+		public void T33_TuitionsByClassAndTheirSessions()
+		{
+			using var phone = SignIn();
+			var screen = phone.Do("menu menuTuitionDetails");
+			Assert.Contains("tvClassTitle WelnenexTextView \"Conversation C1\", tvClassCode TextView \"1102\"", screen);
+			Assert.Contains("tvClassTitle WelnenexTextView \"English A2 - Group C\"", phone.Do("click btnCurrentYear"));
+			screen = phone.Do("item Rv_main 0");
+			Assert.Contains("dialog DialogFragTuitionDetail", screen);
+			Assert.Contains("txtPrice WelnenexTextView \"۳۵۰,۰۰۰ Toman\"", screen);
+			phone.Do("click btnClose");
+			Assert.Contains("tvTitle WelnenexTextView \"Summer term\"", phone.Do("click btnSelectTerm"));
+			Assert.Contains("tvSelectTerm TextView \"Summer term\"", phone.Do("item recycler 1"));
+		}
+
+		[Fact]
+		public void T33_NoTuitionsShowsTheEmptyText()
+		{
+			using var phone = SignInAtLin();
+			var screen = phone.Do("menu menuTuitionDetails");
+			Assert.Contains("noDataForm WelnenexTextView \"No data\"", screen);
+			Assert.Contains("toast \"No tuition payment was found.\"", screen);
+		}
+
+		[Fact]
+		public void T34_FreeTimeIsSavedAndReadBack()
+		{
+			using var phone = SignInAtLin();
+			Assert.Contains("tv_title WelnenexTextView \"Tuesday\", tv_date WelnenexTextView \"\", tv_time WelnenexTextView \"16:00 - 20:00\", switch_select SwitchCompat [ ]", phone.Do("menu menu_holydays"));
+			phone.Do("item rv_activities 2");
+			Assert.Contains("dialog Settings saved", phone.Do("click ivSubmit"));
+			phone.Do("dialog OK");
+			phone.Do("back");
+			Assert.Contains("tv_time WelnenexTextView \"16:00 - 20:00\", switch_select SwitchCompat [x]", phone.Do("menu menu_holydays"));
+		}
+
+		[Fact]
+		public void T34_FreeTimeIsDeniedByTheAcademy()
+		{
+			using var phone = SignIn();
+			var screen = phone.Do("menu menu_holydays");
+			Assert.Contains("Screens.MainActivity\n", screen);
+			Assert.Contains("dialog You have no access to this section.", screen);
+		}
 	}
 }

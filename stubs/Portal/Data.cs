@@ -25,6 +25,12 @@ namespace StandIn.Portal
 		public List<DisciplinaryType> DisciplinaryTypes { get; set; } = new List<DisciplinaryType>();
 		public List<DisciplinaryNote> DisciplinaryNotes { get; set; } = new List<DisciplinaryNote>();
 		public List<Warning> Warnings { get; set; } = new List<Warning>();
+		public List<Payslip> Payslips { get; set; } = new List<Payslip>();
+		/// <summary>What a teacher is paid for a session of a class.</summary>
+		public List<TeachingRate> TeachingRates { get; set; } = new List<TeachingRate>();
+		/// <summary>The hours a teacher may mark free, and what each teacher marked.</summary>
+		public List<FreeTimeSlot> FreeTimeSlots { get; set; } = new List<FreeTimeSlot>();
+		public List<FreeTime> FreeTimes { get; set; } = new List<FreeTime>();
 		public List<Homework> Homework { get; set; } = new List<Homework>();
 		public List<HomeworkAnswer> HomeworkAnswers { get; set; } = new List<HomeworkAnswer>();
 		public List<Fee> Fees { get; set; } = new List<Fee>();
@@ -276,6 +282,47 @@ namespace StandIn.Portal
 		public string Title { get; set; }
 		public string Text { get; set; }
 		public int Status { get; set; }
+	}
+
+	class Payslip
+	{
+		public long Id { get; set; }
+		public long Teacher { get; set; }
+		public string Term { get; set; }
+		public int FromDay { get; set; }
+		public int ToDay { get; set; }
+		public int SessionCount { get; set; }
+		public long TeachPrice { get; set; }
+		public string Desc { get; set; }
+		public List<PayslipItem> Items { get; set; } = new List<PayslipItem>();
+	}
+
+	class PayslipItem
+	{
+		public string Title { get; set; }
+		public long Price { get; set; }
+		public bool Deduction { get; set; }
+	}
+
+	class TeachingRate
+	{
+		public long Class { get; set; }
+		public long PerSession { get; set; }
+	}
+
+	class FreeTimeSlot
+	{
+		public int Id { get; set; }
+		public string Title { get; set; }
+		public string Time { get; set; }
+	}
+
+	class FreeTime
+	{
+		public long Id { get; set; }
+		public long Teacher { get; set; }
+		public int Slot { get; set; }
+		public bool Active { get; set; }
 	}
 
 	class Homework

@@ -195,7 +195,120 @@ namespace StandIn.Portal
 					Title = w.Title + " - " + store.UserById(w.Student)?.Name,
 					WarningText = w.Text,
 				}).ToList());
+			// The teacher's payslips, each with its deductions and benefits and what is paid in the end.
+			app.Get(prefix + "GetLS", call =>
+				store.Seed.Payslips.Where(p => p.Teacher == call.User.Id).OrderByDescending(p => p.ToDay).Select(p =>
+				{
+					long deducted = p.Items.Where(i => i.Deduction).Sum(i => i.Price), added = p.Items.Where(i => !i.Deduction).Sum(i => i.Price);
+					return new
+					{
+						FromDate = Store.Shamsi(store.Date(p.FromDay)),
+						FromDateDesc = Store.DayName(store.Date(p.FromDay)) + " " + Store.Shamsi(store.Date(p.FromDay)),
+						ToDate = Store.Shamsi(store.Date(p.ToDay)),
+						ToDateDesc = Store.DayName(store.Date(p.ToDay)) + " " + Store.Shamsi(store.Date(p.ToDay)),
+						CreationDate = Store.Shamsi(store.Date(p.ToDay)),
+						LS_ID = p.Id,
+						Price = (p.TeachPrice - deducted + added).ToString("N0"),
+						SumDaryafti = (p.TeachPrice - deducted + added).ToString("N0"),
+						SessionCount = p.SessionCount.ToString(),
+						TeachPrice = p.TeachPrice.ToString("N0"),
+						Deduction = deducted.ToString("N0"),
+						Benefit = added.ToString("N0"),
+						TermTitle = p.Term,
+						p.Desc,
+						Details = p.Items.Select(i => new { i.Title, Price = i.Price.ToString("N0"), i.Deduction }).ToList(),
+					};
+				}).ToList());
+
+			// The filter screen's choices; the only category asked for is the terms of the teacher's classes.
+			app.Get(prefix + "GetNewFilterItems", call =>
+			{
+				var terms = string.Equals(call["cat"], TermFilter, StringComparison.OrdinalIgnoreCase)
+					? store.ClassesOf(call.User, call.Branch).Select(c => c.Term).Distinct().ToList() : new List<string>();
+				return new
+				{
+					Success = true,
+					Message = "",
+					Data = terms.Select((t, i) => new { IdNotCode = i + 1, Id = new Guid(i + 1, 0, 0, new byte[8]), Title = t, Subtitle = "" }).ToList(),
+				};
+			});
+
+			// What the teacher earned for the sessions held from fromDate to toDate, by class.
+			app.Get(prefix + "GetTuitionDetailsNew", call =>
+			{
+				var from = Store.FromShamsi(call["fromDate"]) ?? DateTime.MinValue;
+				var to = Store.FromShamsi(call["toDate"]) ?? DateTime.MaxValue;
+				var held = store.SessionsOf(call.User, call.Branch).Where(s => s.Date >= from && s.Date <= to && s.EndAt < DateTime.Now).ToList();
+				return new
+				{
+					PriceUnit = "Toman",
+					TuitionDetails = held.GroupBy(s => s.Class).Select(g =>
+					{
+						long rate = Rate(store, g.Key);
+						return new
+						{
+							ClassID = g.Key.Id,
+							ClassTitle = g.Key.Title,
+							SessionCount = g.Count(),
+							SumPriceSession = (decimal)(rate * g.Count()),
+							IsSub = false,
+							IsSubText = "",
+							SessionIds = string.Join(",", g.Select(s => s.Id)),
+							Sessions_WithPrice = string.Join(",", g.Select(s => s.Id + "=" + rate)),
+						};
+					}).ToList(),
+				};
+			});
+
+			app.Get(prefix + "GetTuitionDetailsSessions", call => new
+			{
+				Success = true,
+				Message = "",
+				Data = (call["sessionIds"] ?? "").Split(',', StringSplitOptions.RemoveEmptyEntries).Select(id => store.SessionById(long.TryParse(id, out long v) ? v : 0))
+					.Where(s => s != null && s.Class.Teacher == call.User.Id).Select(s => new
+					{
+						SessionId = s.Id,
+						SessionNumber = s.Number,
+						PersianDate = Store.Shamsi(s.Date),
+						StartTime = s.Start + ":00",
+						EndTime = s.End + ":00",
+						DayOfWeek = Store.DayName(s.Date),
+					}).ToList(),
+			});
+
+			// The free-time hours, each marked as the teacher last saved it; the list goes as JSON text in Message.
+			app.Get(prefix + "GetFreeTime", call => new
+			{
+				Result = true,
+				Message = JsonSerializer.Serialize(store.Seed.FreeTimeSlots.Select(slot =>
+				{
+					var mine = store.Seed.FreeTimes.FirstOrDefault(f => f.Teacher == call.User.Id && f.Slot == slot.Id);
+					return new { FreeTimeID = mine?.Id ?? 0, FreeTimeDefaultID = slot.Id, slot.Title, Date = "", slot.Time, Exists = mine != null, Active = mine?.Active ?? false };
+				})),
+			});
+
+			app.Post(prefix + "SetFreeTime", call =>
+			{
+				if (Item(call) is not JsonArray times)
+					return new { Result = false, Message = "No hours were sent." };
+				foreach (var time in times)
+				{
+					int slot = time["FreeTimeDefaultID"]?.GetValue<int>() ?? 0;
+					if (!store.Seed.FreeTimeSlots.Any(s => s.Id == slot))
+						continue;
+					var mine = store.Seed.FreeTimes.FirstOrDefault(f => f.Teacher == call.User.Id && f.Slot == slot);
+					if (mine == null)
+						store.Seed.FreeTimes.Add(mine = new FreeTime { Id = store.Seed.FreeTimes.Select(f => f.Id).DefaultIfEmpty(0).Max() + 1, Teacher = call.User.Id, Slot = slot });
+					mine.Active = time["Active"]?.GetValue<bool>() ?? false;
+				}
+				return new { Result = true, Message = "" };
+			});
 		}
+
+		/// <summary>The filter category of terms, as the tuition screen asks for it.</summary>
+		const string TermFilter = "849A4532-3883-441C-B8AB-4F4EECF3B028";
+
+		static long Rate(Store store, SchoolClass c) => store.Seed.TeachingRates.FirstOrDefault(r => r.Class == c.Id)?.PerSession ?? 0;
 
 		/// <summary>A student in a class, as the class hub and the profile show them: figures, skills' averages, notes.</summary>
 		static object StudentOf(Store store, SchoolClass c, User u)
