@@ -106,5 +106,60 @@ namespace Tests
 			phone.Do("menu nav_menu");
 			Assert.Contains("snackbar \"BRIMEVEL Student version 1.0\"", phone.Do("click li_main_version"));
 		}
+
+		/// <summary>The signed-in student's profile, from the drawer's name.</summary>
+		static Phone AtProfile(string user = "10001", string password = "1234")
+		{
+			var phone = SignIn(user, password);
+			phone.Do("menu nav_menu");
+			Assert.Contains("Screens.ProfileActivity\n", phone.Do("click tv_nav_user"));
+			return phone;
+		}
+
+		[Fact]
+		public void S13_NewPasswordAndCameraPhotoReachThePortalAndSignInAfter()
+		{
+			using var phone = AtProfile("10105", "1050");
+			phone.Do("click userImageView");
+			phone.Do("dialog Camera");
+			phone.Do("type txtCurrentPassword 1050");
+			phone.Do("type txtNewPassword 7777");
+			phone.Do("type txtRepeatPassword 7777");
+			int from = portal.Output.Length;
+			var screen = phone.Do("click btnSubmit");
+			Assert.Contains("The password was changed.", screen);
+			Assert.Contains("The picture was changed.", screen);
+			var picture = portal.Printed(@"picture of 10105 changed: (\S+)", from);
+			phone.Do("dialog OK");
+			phone.Do("back");
+			phone.Do("menu nav_menu");
+			Assert.Contains("(no activity)", phone.Do("click li_main_exit"));
+			using var again = new Phone("student", "", phone.Data);
+			again.Do("type etPassword 7777");
+			from = portal.Output.Length;
+			Assert.Contains("snackbar \"Welcome Ava Karimi\"", again.Do("click btnLogin"));
+			Assert.Equal(picture, portal.Printed(@"picture of 10105 sent: (\S+)", from));
+		}
+
+		[Fact]
+		public void S13_WrongOldPasswordIsRefusedOnTheDevice()
+		{
+			using var phone = AtProfile();
+			phone.Do("type txtCurrentPassword 9999");
+			phone.Do("type txtNewPassword 4321");
+			phone.Do("type txtRepeatPassword 4321");
+			int from = portal.Output.Length;
+			Assert.Contains("txtCurrentPassword EditText [9999] error \"The current password is not correct.\"", phone.Do("click btnSubmit"));
+			Assert.DoesNotContain("ChangeProfileInfoNew", portal.Output.Substring(from));
+		}
+
+		[Fact]
+		public void S13_EmptyNewPasswordChangesNothing()
+		{
+			using var phone = AtProfile();
+			phone.Do("type txtCurrentPassword 1234");
+			var screen = phone.Do("click btnSubmit");
+			Assert.Contains("TextView \"The profile may not have been changed. \"", screen);
+		}
 	}
 }

@@ -16,7 +16,11 @@ namespace StandIn.Portal
 		{
 			app.Get(prefix + "GetPopup", call => Settings(call)?.Popup);
 
-			app.Get(prefix + "GetUserPicture", call => store.FileBase64(call.User.Picture));
+			app.Get(prefix + "GetUserPicture", call =>
+			{
+				Program.Say("picture of " + call.User.UserName + " sent: " + call.User.Picture);
+				return store.FileBase64(call.User.Picture);
+			});
 
 			app.Post(prefix + "PostDeviceInfo", call =>
 			{
