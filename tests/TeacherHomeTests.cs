@@ -123,14 +123,16 @@ namespace Tests
 		[Fact]
 		public void T24_WeeklyTabShowsEachDaysClassesAndTimesFromSaturday()
 		{
-			using var phone = SignIn();
+			using var phone = SignIn(userName: "17001", password: "1701");
 			var screen = phone.Do("swipe viewPager 2");
-			var days = new[] { (0, "English B1 - Group A", "10:00 to 11:30", "Room 3"), (1, "Conversation C1", "16:00 to 17:30", "Room 5"), (2, "English B1 - Group A", "10:00 to 11:30", "Room 3"), (3, "Conversation C1", "16:00 to 17:30", "Room 5") }
-				.Select(d => (day: DateTime.Today.AddDays(d.Item1).DayOfWeek, d.Item2, d.Item3, d.Item4)).OrderBy(d => ((int)d.day + 1) % 7);
+			string Class(string title, string time, string room) => $"txtClassTitle WelnenexTextView \"{title}\"\n  txtTime WelnenexTextView \"From {time}\"\n  txtLocation WelnenexTextView \"{room}\"";
+			string writing = Class("Academic writing", "08:00 to 09:30", "Room 7"), business = Class("Business English", "12:00 to 13:30", "Room 8");
+			var days = new[] { (0, writing + "\n  " + business), (2, writing), (4, business) }
+				.Select(d => (day: DateTime.Today.AddDays(d.Item1).DayOfWeek, classes: d.Item2)).OrderBy(d => ((int)d.day + 1) % 7);
 			int at = 0;
-			foreach (var (day, title, time, room) in days)
+			foreach (var (day, classes) in days)
 			{
-				var block = $"txtDayOfWeek WelnenexTextView \"{day}\"\n  llWeekdays LinearLayout\n  txtClassTitle WelnenexTextView \"{title}\"\n  txtTime WelnenexTextView \"From {time}\"\n  txtLocation WelnenexTextView \"{room}\"";
+				var block = $"txtDayOfWeek WelnenexTextView \"{day}\"\n  llWeekdays LinearLayout\n  {classes}";
 				at = screen.IndexOf(block, at, StringComparison.Ordinal);
 				Assert.True(at >= 0, block + " in order on\n" + screen);
 			}
