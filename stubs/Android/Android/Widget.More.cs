@@ -697,10 +697,19 @@ namespace Android.Widget
 		}
 	}
 
-	public partial class TabWidget : LinearLayout
+	/// <summary>The tab indicators, shown on one row as items (a tap on an item selects its tab).</summary>
+	public partial class TabWidget : LinearLayout, Android.StandIn.IScreenList
 	{
 		public TabWidget(Context context) : base(context) { }
 		public TabWidget(Context context, IAttributeSet attrs) : base(context, attrs) { }
 		public View GetChildTabViewAt(int index) => GetChildAt(index);
+
+		IEnumerable<IList<(int position, View view)>> Android.StandIn.IScreenList.VisibleRows()
+		{
+			if (ChildCount > 0)
+				yield return Enumerable.Range(0, ChildCount).Select(i => (i, GetChildAt(i))).ToList();
+		}
+
+		View Android.StandIn.IScreenList.ShowItem(int position) => GetChildAt(position);
 	}
 }
