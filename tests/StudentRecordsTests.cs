@@ -123,5 +123,44 @@ namespace Tests
 			Assert.Empty(Directory.GetFiles(phone.Data, "teacher_1407", SearchOption.AllDirectories));
 			Assert.DoesNotContain("ShowMediaActivity", phone.Do("item rvMain 1"));
 		}
+
+		[Fact]
+		public void S26_PendingSurveyComesFirstAndSkipOpensTheWorkbook()
+		{
+			using var phone = Open("14002", "1402", "li_main_workbook");
+			Assert.Contains("Screens.SurveyActivity\n", phone.Screen);
+			Assert.Contains("tvQuestionText WelnenexTextView \"How are the classrooms?\"", phone.Screen);
+			var screen = phone.Do("click btnSkip");
+			Assert.Contains("Screens.WorkBookActivity\n", screen);
+			Assert.Contains("_classTitle WelnenexTextView \"English B1 - Group A\"", screen);
+		}
+
+		[Fact]
+		public void S36_TeacherSurveyIsAnsweredAndThenShowsAsDone()
+		{
+			using var phone = Open("10002", "5555", "li_menu_10");
+			Assert.Contains("[1] FragmentSelectUser_IvPic CircleImageView, item_select_term_tvTitle WelnenexTextView \"Ali Moradi\", FragmentSelectUser_TvDesc WelnenexTextView \"Conversation C1\"", phone.Screen);
+			Assert.Contains("tvQuestionText WelnenexTextView \"Does the teacher explain clearly?\"", phone.Do("item rv 0"));
+			phone.Do("click linearLayoutAnswer/0");
+			phone.Do("wait");
+			phone.Do("click linearLayoutAnswer/2");
+			Assert.Contains("\"Your answers to the survey have been recorded.\"", phone.Do("click btnSubmit"));
+			var screen = phone.Do("dialog OK");
+			Assert.Contains("Screens.SelectUserForSurveyActivity\n", screen);
+			Assert.Contains("[0] FragmentSelectUser_IvPic CircleImageView, item_select_term_tvTitle WelnenexTextView \"Ali Moradi\", FragmentSelectUser_TvDesc WelnenexTextView \"Conversation C1\"", screen);
+			Assert.DoesNotContain("English B1 - Group A", screen);
+		}
+
+		[Fact]
+		public void S36_SurveyWithAnUnansweredQuestionIsRefused()
+		{
+			using var phone = Open("14003", "1403", "li_menu_educth");
+			phone.Do("click linearLayoutAnswer/0");
+			phone.Do("wait");
+			var screen = phone.Do("click btnSubmit");
+			Assert.Contains("snackbar \"Please answer all the questions.\"", screen);
+			Assert.Contains("Screens.SurveyActivity\n", screen);
+			Assert.DoesNotContain("recorded", screen);
+		}
 	}
 }

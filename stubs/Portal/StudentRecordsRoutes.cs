@@ -17,6 +17,50 @@ namespace StandIn.Portal
 		public List<HistoryRow> EducationalHistories { get; set; } = new List<HistoryRow>();
 		public List<Certificate> Certificates { get; set; } = new List<Certificate>();
 		public List<ClassFile> ClassFiles { get; set; } = new List<ClassFile>();
+		public List<SurveyQuestion> SurveyQuestions { get; set; } = new List<SurveyQuestion>();
+		public List<StaffMember> Staff { get; set; } = new List<StaffMember>();
+		public List<SurveyAnswer> SurveyAnswers { get; set; } = new List<SurveyAnswer>();
+	}
+
+	/// <summary>
+	/// A question of the surveys of a type (1 teachers, 2 staff, 3 the academy), with its answers.
+	/// </summary>
+	class SurveyQuestion
+	{
+		public long Id { get; set; }
+		public int Type { get; set; }
+		public string Text { get; set; }
+		public List<SurveyChoice> Answers { get; set; } = new List<SurveyChoice>();
+	}
+
+	class SurveyChoice
+	{
+		public long Id { get; set; }
+		public string Text { get; set; }
+	}
+
+	/// <summary>
+	/// A member of an academy's staff, whom the staff survey rates.
+	/// </summary>
+	class StaffMember
+	{
+		public long Id { get; set; }
+		public string AcademyId { get; set; }
+		public string Name { get; set; }
+		public string Role { get; set; }
+	}
+
+	/// <summary>
+	/// A student's answers to a survey: about the teacher of a class entry (Entry), a staff member
+	/// (Employee), or the academy.
+	/// </summary>
+	class SurveyAnswer
+	{
+		public long Student { get; set; }
+		public long Survey { get; set; }
+		public long Entry { get; set; }
+		public long Employee { get; set; }
+		public List<long> Answers { get; set; } = new List<long>();
 	}
 
 	/// <summary>
@@ -221,6 +265,69 @@ namespace StandIn.Portal
 				return content == null ? Results.NotFound() : content;
 			});
 
+			app.Get(prefix + "GetSurveyStatusInfo", call =>
+			{
+				int type = (int)call.Long("SurveyType");
+				var survey = SurveyOf(store, call, type);
+				string desc = survey == null ? "There is no survey of this kind now."
+					: (type == 3 ? survey.DoneBy.Contains(call.User.Id) : RatedUsers(store, call, survey).Count == 0) ? "You have answered this survey." : "";
+				return new { Success = true, CanOpenSurvey = desc == "", CanOpenSurveyDesc = desc, TermId = survey?.TermId ?? 0, TermTitle = survey?.TermTitle ?? "" };
+			});
+
+			foreach (var (route, type) in new[] { ("GetTeacherList", 1), ("GetEmployeeList", 2) })
+			{
+				app.Get(prefix + route, call =>
+				{
+					var survey = SurveyOf(store, call, type);
+					return survey == null ? new List<object>() : RatedUsers(store, call, survey);
+				});
+			}
+
+			app.Get(prefix + "GetQuestionsForSurvayWorkBook", call =>
+			{
+				int type = (int)call.Long("type");
+				var survey = SurveyOf(store, call, type);
+				if (survey == null)
+					return Results.NotFound();
+				long entry = call.Long("entryId"), employee = call.Long("employeeId");
+				var about = type == 1 ? store.UserById(store.ClassById(entry)?.Teacher ?? 0)?.Name : type == 2 ? store.Seed.Staff.FirstOrDefault(x => x.Id == employee)?.Name : call.Academy.Name;
+				return new
+				{
+					Description = "Answer every question about " + about + "; your answers are not shown to them.",
+					IsForce = survey.Force,
+					survey.TermId,
+					EntryId = entry,
+					EmployeeId = employee,
+					SurveyType = type,
+					UserName = about,
+					UserPic = (string)null,
+					Questions = store.Seed.SurveyQuestions.Where(q => q.Type == type).Select(q => new
+					{
+						QuestionText = q.Text,
+						QuestionId = q.Id,
+						SelectedAnswerId = (long?)null,
+						ListAnswers = q.Answers.Select(a => new { AnswerText = a.Text, AnswerId = a.Id }).ToList(),
+					}).ToList(),
+				};
+			});
+
+			// The answers, one a question in the questions' order; all must be answered.
+			app.Post(prefix + "SetWorkBookSurveyBranch", call =>
+			{
+				var model = JsonNode.Parse(call["JSONSerializedSurveyModel"] ?? "null");
+				int type = (int)(model?["SurveyType"]?.GetValue<int>() ?? 0);
+				var survey = SurveyOf(store, call, type);
+				var questions = store.Seed.SurveyQuestions.Where(q => q.Type == type).ToList();
+				var answers = (model?["Questions"] as JsonArray)?.Select(q => q?["SelectedAnswerId"]?.GetValue<long?>() ?? 0).ToList() ?? new List<long>();
+				if (survey == null || answers.Count != questions.Count || questions.Where((q, i) => !q.Answers.Any(a => a.Id == answers[i])).Any())
+					return false;
+				long entry = model["EntryId"]?.GetValue<long?>() ?? 0, employee = model["EmployeeId"]?.GetValue<long?>() ?? 0;
+				store.Seed.SurveyAnswers.Add(new SurveyAnswer { Student = call.User.Id, Survey = survey.Id, Entry = entry, Employee = employee, Answers = answers });
+				if (type == 3 && !survey.DoneBy.Contains(call.User.Id))
+					survey.DoneBy.Add(call.User.Id);
+				return true;
+			});
+
 			app.Get(prefix + "EducationalHistory", call =>
 			{
 				return store.Seed.EducationalHistories.Where(r => r.Student == call.User.Id).OrderBy(r => r.Id).Select(r => new
@@ -306,6 +413,37 @@ namespace StandIn.Portal
 				}));
 			}
 			return new { Success = true, Message = "", Data = list };
+		}
+
+		static Survey SurveyOf(Store store, Call call, int type) =>
+			store.Seed.Surveys.FirstOrDefault(s => s.AcademyId == call.Academy.AcademyId && s.Type == type);
+
+		/// <summary>
+		/// Whom a teacher or staff survey still asks the student about: the teachers of the
+		/// student's classes (one a class entry) or the academy's staff, less those answered.
+		/// </summary>
+		static List<object> RatedUsers(Store store, Call call, Survey survey)
+		{
+			var done = store.Seed.SurveyAnswers.Where(a => a.Student == call.User.Id && a.Survey == survey.Id).ToList();
+			if (survey.Type == 1)
+				return store.ClassesOf(call.User, call.Branch).Where(c => !done.Any(a => a.Entry == c.Id)).Select(c => (object)new
+				{
+					EmployeeId = (long?)null,
+					EntryId = (long?)c.Id,
+					survey.TermId,
+					Picture = (string)null,
+					FullName = store.UserById(c.Teacher)?.Name,
+					Desc = c.Title,
+				}).ToList();
+			return store.Seed.Staff.Where(x => x.AcademyId == survey.AcademyId && !done.Any(a => a.Employee == x.Id)).Select(x => (object)new
+			{
+				EmployeeId = (long?)x.Id,
+				EntryId = (long?)null,
+				survey.TermId,
+				Picture = (string)null,
+				FullName = x.Name,
+				Desc = x.Role,
+			}).ToList();
 		}
 
 		/// <summary>

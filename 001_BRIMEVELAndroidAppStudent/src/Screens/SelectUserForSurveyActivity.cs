@@ -104,7 +104,7 @@ namespace BRIMEVEL.AndroidApp.Student.Screens
 
 
 
-                result = await HttpClientHelper.RequestWebApiAsync(this, string.Format(AppConstant.GetTeacherOrEmployeeList, surveyType == AppConstant.SurveyTypes.Teacher ? "GetTeacherList" : "GetEmployeeList", termId), RequestTypes.GetData);
+                result = await HttpClientHelper.RequestWebApiAsync(this, string.Format(AppConstant.GetTeacherOrEmployeeList, surveyType == CourseEntryStatusConstants.FILLING_TEACHER_SURVEY ? "GetTeacherList" : "GetEmployeeList", termId), RequestTypes.GetData);
 
                 if (result.Success)
                 {

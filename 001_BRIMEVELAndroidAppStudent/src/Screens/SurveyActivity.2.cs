@@ -9,7 +9,8 @@ namespace BRIMEVEL.AndroidApp.Student.Screens
 {
     /// <summary>
     /// The survey's start: the extras name the survey (its type, term, and the teacher's entry or
-    /// the employee it is about), and its questions come from GetQuestionsForSurvayWorkBook.
+    /// the employee it is about), and its questions come from GetQuestionsForSurvayWorkBook; the
+    /// first is shown.
     /// </summary>
     public partial class SurveyActivity
     {
@@ -55,6 +56,9 @@ namespace BRIMEVEL.AndroidApp.Student.Screens
                 surveyModel.UserName = fullName;
             if (surveyModel.UserPic == null)
                 surveyModel.UserPic = pic;
+            // The screen opens on the first question; the arrows move between the others.
+            if (surveyModel.Questions?.Count > 0)
+                ShowQuestionDetails(surveyModel.Questions[index]);
             return new ResultModel { Success = true };
         }
     }

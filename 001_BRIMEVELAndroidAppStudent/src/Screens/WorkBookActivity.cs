@@ -170,7 +170,7 @@ namespace BRIMEVEL.AndroidApp.Student.Screens
 
                                 // A survey opens only when it is shown, still unanswered and
                                 // flagged as a term survey. Otherwise the views load normally.
-                                if (workBook.CanShowSurvey && !workBook.Survay_Answered)
+                                if (workBook.CanShowSurvey && !workBook.Survay_Answered && !surveySkipped)
                                 {
                                     string termTitle = res.TermTitle;
                                     if (workBook.Survey_ShowTermSurvey)
@@ -272,7 +272,7 @@ namespace BRIMEVEL.AndroidApp.Student.Screens
                                 }
                                 else
                                 {
-                                    if (workBook.CanShowSurvey && !workBook.Survay_Answered)
+                                    if (workBook.CanShowSurvey && !workBook.Survay_Answered && !surveySkipped)
                                     {
                                         string termTitle = res.TermTitle;
                                         if (workBook.Survey_ShowTermSurvey)

@@ -153,10 +153,12 @@ namespace Android.StandIn
 				yield return top.ContentView;
 		}
 
-		/// <summary>The visible view with this id name, searched in the topmost dialog first; "outer/inner" names the inner one inside the view outer (views that share an id).</summary>
+		/// <summary>The visible view with this id name, searched in the topmost dialog first; "outer/inner" names the inner one inside the view outer (views that share an id), "outer/n" its child n (views made in code, without an id).</summary>
 		public static View Find(string idName)
 		{
 			int slash = idName.LastIndexOf('/');
+			if (slash > 0 && int.TryParse(idName.Substring(slash + 1), out int child))
+				return (Find(idName.Substring(0, slash)) as ViewGroup)?.GetChildAt(child) ?? throw new ArgumentException("No view " + idName + " on the screen");
 			if (slash > 0)
 				return FindVisible(Find(idName.Substring(0, slash)), ResourceTable.IdOf("Id", idName.Substring(slash + 1))) ?? throw new ArgumentException("No view " + idName + " on the screen");
 			int id = ResourceTable.IdOf("Id", idName);
