@@ -183,5 +183,34 @@ namespace Tests
 			Assert.DoesNotContain("notification 0", Push(phone, "te-301"));
 			Assert.Contains("(no notifications)", phone.Do("notification"));
 		}
+
+		/// <summary>Teacher 17001 signed in, the device off line, then switching to the North branch: the home cannot load it.</summary>
+		static Phone OfflineAtTheNorthBranch()
+		{
+			var phone = SignIn(userName: "17001", password: "1701");
+			phone.Do("network off");
+			phone.Do("click imgSpinner");
+			Assert.Contains("retry WelnenexTextView \"No connection. Tap to try again.\"", phone.Do("item rv 1"));
+			return phone;
+		}
+
+		[Fact]
+		public void T37_BackOnLineTheRetryViewReloadsTheHome()
+		{
+			using var phone = OfflineAtTheNorthBranch();
+			phone.Do("network on");
+			var screen = phone.Do("click retry");
+			Assert.DoesNotContain("retry WelnenexTextView", screen);
+			Assert.Contains("[0] tvTitle TextView \"Exam timetable\"", phone.Do("swipe viewPager 3"));
+		}
+
+		[Fact]
+		public void T37_RetryWhileStillOffLineKeepsTheOfflineView()
+		{
+			using var phone = OfflineAtTheNorthBranch();
+			int from = portal.Output.Length;
+			Assert.Contains("retry WelnenexTextView \"No connection. Tap to try again.\"", phone.Do("click retry"));
+			Assert.DoesNotContain("HomePageResult", portal.Output.Substring(from));
+		}
 	}
 }
