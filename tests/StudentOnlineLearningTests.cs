@@ -115,5 +115,75 @@ namespace Tests
 			Assert.Contains("Screens.OnlineTestActivity\n", phone.Do("dialog OK"));
 			Assert.Contains("(no activity)", phone.Do("back"));
 		}
+		static Phone AtSelfPacedCourses(string user, string password)
+		{
+			var phone = SignIn(user, password);
+			phone.Do("menu nav_menu");
+			phone.Do("click li_main_registeredOfflineClasses");
+			return phone;
+		}
+
+		[Fact]
+		public void S34_SelfPacedCourseRecordsVisitsAndPracticeAndRemembersTheLastSession()
+		{
+			using var phone = AtSelfPacedCourses("10002", "5555");
+			Assert.Contains("tvTitle TextView \"Pronunciation basics\"", phone.Screen);
+			var session = phone.Do("item rvRegisteredOfflineClass 0");
+			Assert.Contains("tvTitleSession WelnenexTextView \"Vowels\"", session);
+			Assert.Contains("txtPracticeReadOnly WelnenexTextView \"Write five words with a long vowel.\"", session);
+			Assert.Contains("opened Intent { act=android.intent.action.VIEW dat=https://portal.example/Stream/Video/7001?user=st-102 }", phone.Do("item rvFile 1"));
+			phone.Do("type txtPractice sheep, team, moon, car, bird");
+			Assert.Contains("TextView \"Your answer was saved.\"", phone.Do("click btnSubmit"));
+			phone.Do("dialog OK");
+			Assert.Contains("Screens.OnlineTestActivity\n", phone.Do("click cvJoinTest"));
+			phone.Do("back");
+			Assert.Contains("tvTitleSession WelnenexTextView \"Consonants\"", phone.Do("click ivNextButton"));
+			phone.Do("back");
+			Assert.Contains("tvTitleSession WelnenexTextView \"Consonants\"", phone.Do("item rvRegisteredOfflineClass 0"));
+			var first = phone.Do("click ivBack");
+			Assert.Contains("tvFile WelnenexTextView \"vowels.mp4\", ivSeen ImageView", first);
+			Assert.Contains("txtPractice EditText [sheep, team, moon, car, bird]", first);
+		}
+
+		[Fact]
+		public void S34_UnpaidSessionGoesToTheGatewayAndStaysUnpaid()
+		{
+			using var phone = AtSelfPacedCourses("10001", "1234");
+			phone.Do("item rvRegisteredOfflineClass 0");
+			phone.Do("click ivNextButton");
+			var paid = phone.Do("click ivNextButton");
+			Assert.Contains("tvTitleSession WelnenexTextView \"Stress and rhythm\"", paid);
+			Assert.Contains("btnSubmitPrice Button \"Pay for this session\"", paid);
+			Assert.Contains("opened Intent { act=android.intent.action.VIEW dat=https://portal.example/Gateway/Pay?id=", phone.Do("click btnSubmitPrice"));
+			phone.Do("back");
+			phone.Do("item rvRegisteredOfflineClass 0");
+			Assert.Contains("btnSubmitPrice Button \"Pay for this session\"", phone.Do("click ivNextButton"));
+		}
+
+		[Fact]
+		public void S35_FreeCourseIsRegisteredAndShowsInTheStudentsCourses()
+		{
+			using var phone = AtSelfPacedCourses("10001", "1234");
+			Assert.Contains("[1] cvRegister CardView, tvTitle TextView \"Listening for fun\"", phone.Do("click fab"));
+			var details = phone.Do("item rvUnRegisteredOfflineClass 1 cvRegister");
+			Assert.Contains("TelvebexERP.AndroidApp.Screen.OfflineClass.UnRegisteredOfflineClassDetails\n", details);
+			Assert.Contains("[1] rlCourse RelativeLayout, tvTitle WelnenexTextView \"A rainy day\", tvClock WelnenexTextView \"00:12\", tvPrice WelnenexTextView \"Free\"", details);
+			Assert.Contains("TextView \"You are registered in Listening for fun.\"", phone.Do("click btnRegister"));
+			var courses = phone.Do("dialog OK");
+			Assert.Contains("Screens.RegisteredOfflineClassesActivity\n", courses);
+			Assert.Contains("tvTitle TextView \"Listening for fun\"", courses);
+		}
+
+		[Fact]
+		public void S35_PaidCourseGoesToTheGatewayAndIsNotRegistered()
+		{
+			using var phone = AtSelfPacedCourses("10001", "1234");
+			phone.Do("click fab");
+			phone.Do("item rvUnRegisteredOfflineClass 0 cvRegister");
+			Assert.Contains("dat=https://portal.example/Gateway/Pay?id=", phone.Do("click btnRegister"));
+			phone.Do("back");
+			Assert.Contains("tvTitle TextView \"Business emails\"", phone.Screen);
+			Assert.DoesNotContain("Business emails", phone.Do("back"));
+		}
 	}
 }

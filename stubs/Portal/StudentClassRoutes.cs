@@ -137,6 +137,8 @@ namespace StandIn.Portal
 
 			app.Post(prefix + "PostPracticeAnswerNew2", call =>
 			{
+				if (StudentLearningRoutes.PostOfflinePractice(store, call) is object offline)
+					return offline;
 				var s = SessionOfStudent(store, call, call["SessionId"]);
 				var u = call.User;
 				var homework = s == null ? null : store.HomeworkOf(s);

@@ -20,6 +20,65 @@ namespace StandIn.Portal
 		public List<QuizJoin> QuizJoins { get; set; } = new List<QuizJoin>();
 		public List<Test> Tests { get; set; } = new List<Test>();
 		public List<TestJoin> TestJoins { get; set; } = new List<TestJoin>();
+		public List<OfflineCourse> OfflineCourses { get; set; } = new List<OfflineCourse>();
+		public List<OfflineEntry> OfflineEntries { get; set; } = new List<OfflineEntry>();
+	}
+
+	/// <summary>
+	/// A self-paced course of a branch (its id is the apps' TermOfId): a free one (Price 0) is
+	/// registered at once, a paid one through the gateway; a session with a Price is paid apart.
+	/// </summary>
+	class OfflineCourse
+	{
+		public long Id { get; set; }
+		public int CourseId { get; set; }
+		public long Branch { get; set; }
+		public string Title { get; set; }
+		public string Desc { get; set; }
+		public long Teacher { get; set; }
+		public long Price { get; set; }
+		public List<OfflineSession> Sessions { get; set; } = new List<OfflineSession>();
+	}
+
+	/// <summary>
+	/// A session of a self-paced course: its files (a video streams by VideoId), its practice and
+	/// its test (an id of Tests).
+	/// </summary>
+	class OfflineSession
+	{
+		public long Id { get; set; }
+		public string Title { get; set; }
+		public string Description { get; set; }
+		public string Duration { get; set; }
+		public long Price { get; set; }
+		public string Homework { get; set; }
+		public long Test { get; set; }
+		public List<OfflineFile> Files { get; set; } = new List<OfflineFile>();
+	}
+
+	class OfflineFile
+	{
+		public long Id { get; set; }
+		public string FileName { get; set; }
+		public string FilePath { get; set; }
+		public long VideoId { get; set; }
+	}
+
+	/// <summary>
+	/// A student's registration in a self-paced course: the sessions opened and paid, the files
+	/// seen, the last session visited and the practice answers by session.
+	/// </summary>
+	class OfflineEntry
+	{
+		public long Id { get; set; }
+		public long Course { get; set; }
+		public long Student { get; set; }
+		public string RegisterDate { get; set; }
+		public List<long> Opened { get; set; } = new List<long>();
+		public List<long> Paid { get; set; } = new List<long>();
+		public List<long> Visits { get; set; } = new List<long>();
+		public long LastSession { get; set; }
+		public Dictionary<long, string> Answers { get; set; } = new Dictionary<long, string>();
 	}
 
 	partial class User
@@ -142,6 +201,7 @@ namespace StandIn.Portal
 		{
 			MapQuizzes(app, store);
 			MapTests(app, store);
+			MapOfflineCourses(app, store);
 
 			app.Get(prefix + "JoinLiveStream", call =>
 			{
@@ -158,6 +218,292 @@ namespace StandIn.Portal
 				return new { IsSuccess = true, Message = "", MobileBrowser = Browsers(store, call.PortalUrl("LiveClass/" + live.Id + "?user=" + u.Me)) };
 			});
 		}
+
+		static void MapOfflineCourses(WebApplication app, Store store)
+		{
+			app.Get(prefix + "Select_CourseOfflineUnfinished", call =>
+			{
+				var entries = store.Seed.OfflineEntries.Where(e => e.Student == call.User.Id).Select(e => (e, c: store.Seed.OfflineCourses.FirstOrDefault(c => c.Id == e.Course)))
+					.Where(x => x.c != null && x.c.Branch == call.Branch).Select(x => CourseItem(store, x.c, x.e));
+				return new { Success = true, Message = "", Items = Page(call, entries) };
+			});
+
+			app.Get(prefix + "Select_CourseOfflineCanRegister", call =>
+			{
+				var courses = store.Seed.OfflineCourses.Where(c => c.Branch == call.Branch && !store.Seed.OfflineEntries.Any(e => e.Course == c.Id && e.Student == call.User.Id)).Select(c => CourseItem(store, c, null));
+				return new { Success = true, Message = "", Items = Page(call, courses) };
+			});
+
+			app.Get(prefix + "Select_TermOfSessionInformation", call =>
+			{
+				var c = store.Seed.OfflineCourses.FirstOrDefault(x => x.Id == call.Long("TermOfId") && x.Branch == call.Branch);
+				if (c == null)
+					return new { Success = false, Message = "There is no such course.", Items = (object)null };
+				return new { Success = true, Message = "", Items = (object)c.Sessions.Select((s, i) => SessionItem(c, s, i, null)).ToList() };
+			});
+
+			app.Post(prefix + "RegisterToCourseOffline", call =>
+			{
+				var c = store.Seed.OfflineCourses.FirstOrDefault(x => x.Id == call.Long("TermOfID") && x.Branch == call.Branch);
+				if (c == null)
+					return new { Success = false, Message = "There is no such course.", ResultId = 0L };
+				if (store.Seed.OfflineEntries.Any(e => e.Course == c.Id && e.Student == call.User.Id))
+					return new { Success = false, Message = "You are already registered in " + c.Title + ".", ResultId = 0L };
+				if (c.Price > 0)
+					return new { Success = false, Message = c.Title + " must be paid first.", ResultId = 0L };
+				var entry = new OfflineEntry { Id = store.Seed.OfflineEntries.Select(e => e.Id).DefaultIfEmpty(800).Max() + 1, Course = c.Id, Student = call.User.Id, RegisterDate = Store.Shamsi(store.Today) };
+				store.Seed.OfflineEntries.Add(entry);
+				return new { Success = true, Message = "You are registered in " + c.Title + ".", ResultId = entry.Id };
+			});
+
+			app.Get(prefix + "RegisterClassOfflinePay2", call =>
+			{
+				var c = store.Seed.OfflineCourses.FirstOrDefault(x => x.CourseId == call.Long("CourseId") && x.Branch == call.Branch);
+				if (c == null)
+					return new { Result = false, Message = "There is no such course.", CatchMessage = "", ResultID = 0m };
+				var ids = (call["SessionIds"] ?? "").Split(',', StringSplitOptions.RemoveEmptyEntries);
+				var sessions = c.Sessions.Where(s => ids.Contains(s.Id.ToString())).ToList();
+				bool perSession = call["isSession"]?.ToLowerInvariant() == "true";
+				long amount = perSession ? sessions.Sum(s => s.Price) : c.Price;
+				if (amount <= 0)
+					return new { Result = false, Message = "There is nothing to pay.", CatchMessage = "", ResultID = 0m };
+				return StudentPayRoutes.ToGateway(call, call.User, amount, perSession ? c.Title + ", " + string.Join(", ", sessions.Select(s => s.Title)) : c.Title, call["activityName"]);
+			});
+
+			app.Get(prefix + "Select_EntryTermOfSessionByTermOf", call =>
+			{
+				var (c, e) = EntryOf(store, call);
+				if (e == null)
+					return new { Success = false, Message = "You are not registered in this course.", Item = (object)null };
+				return new
+				{
+					Success = true,
+					Message = "",
+					Item = (object)new { c.CourseId, CourseTitle = c.Title, StandardTitle = c.Desc, FullName = call.User.Name, MobileNumber = call.User.Mobile, e.RegisterDate, StudentID = call.User.Id, TeacherID = c.Teacher, Entryid = e.Id, TermOfId = c.Id, Status = "Studying" },
+				};
+			});
+
+			app.Get(prefix + "Select_TermOfSession", call =>
+			{
+				var (c, e) = EntryOf(store, call);
+				if (e == null)
+					return new { Success = false, Message = "You are not registered in this course." };
+				return new
+				{
+					Success = true,
+					Message = "",
+					Items = c.Sessions.Select((s, i) => SessionItem(c, s, i, e)).ToList(),
+					Groups = new[] { new { Id = c.Id, Title = c.Title } },
+				};
+			});
+
+			app.Post(prefix + "Last_TermOfSessionId_By_Visit", call =>
+			{
+				var e = store.Seed.OfflineEntries.FirstOrDefault(x => x.Id == call.Long("EntryId") && x.Student == call.User.Id);
+				return new { Success = e != null, Message = e == null ? "You are not registered in this course." : "", ResultId = e?.LastSession ?? 0 };
+			});
+
+			app.Post(prefix + "AddIfNeedCalendar", call =>
+			{
+				var e = store.Seed.OfflineEntries.FirstOrDefault(x => x.Id == call.Long("entryId") && x.Student == call.User.Id);
+				var c = store.Seed.OfflineCourses.FirstOrDefault(x => x.Id == e?.Course);
+				int i = c?.Sessions.FindIndex(s => s.Id == call.Long("termOfSessionId")) ?? -1;
+				if (i < 0)
+					return new { Success = false, Message = "There is no such session.", ResultId = 0L };
+				if (i > 0 && !IsOpen(c, e, i - 1))
+					return new { Success = false, Message = "Finish " + c.Sessions[i - 1].Title + " first.", ResultId = 0L };
+				if (!e.Opened.Contains(c.Sessions[i].Id))
+					e.Opened.Add(c.Sessions[i].Id);
+				e.LastSession = c.Sessions[i].Id;
+				return new { Success = true, Message = "", ResultId = c.Sessions[i].Id };
+			});
+
+			app.Get(prefix + "Select_TermOfSessionFile", call =>
+			{
+				var (c, e, s) = SessionOf(store, call, call.Long("TermOfSessionId"));
+				if (s == null)
+					return new { Success = false, Message = "There is no such session." };
+				return new
+				{
+					Success = true,
+					Message = "",
+					Items = s.Files.Select(f => new { id = f.Id, TermOfSessionId = s.Id, f.FileName, HasVisit = e.Visits.Contains(f.Id), FilePath = string.IsNullOrEmpty(f.FilePath) ? null : call.PortalUrl(f.FilePath), ThirdPartyId = f.VideoId }).ToList(),
+				};
+			});
+
+			app.Post(prefix + "AddTermOfSessionFileVisit", call =>
+			{
+				long id = call.Long("SessionFileId");
+				var e = store.Seed.OfflineEntries.Where(x => x.Student == call.User.Id).FirstOrDefault(x => store.Seed.OfflineCourses.Any(c => c.Id == x.Course && c.Sessions.Any(s => s.Files.Any(f => f.Id == id))));
+				if (e == null)
+					return new { Success = false, Message = "There is no such file.", ResultId = 0L };
+				var session = store.Seed.OfflineCourses.First(c => c.Id == e.Course).Sessions.First(s => s.Files.Any(f => f.Id == id));
+				if (!e.Visits.Contains(id))
+					e.Visits.Add(id);
+				e.LastSession = session.Id;
+				return new { Success = true, Message = "", ResultId = id };
+			});
+
+			app.Get(prefix + "GetVideoStreamUrl", call =>
+			{
+				long id = call.Long("videoId");
+				bool known = id != 0 && store.Seed.OfflineCourses.Any(c => c.Sessions.Any(s => s.Files.Any(f => f.VideoId == id)));
+				return new { Success = known, Message = known ? "" : "There is no such video.", Data = known ? call.PortalUrl("Stream/Video/" + id + "?user=" + call.User.Me) : null };
+			});
+
+			app.Get(prefix + "Select_PracticeAnswer", call =>
+			{
+				var (c, e, s) = SessionOf(store, call, call.Long("CalendarId"));
+				if (s == null)
+					return new { Success = false, Message = "There is no such session." };
+				var answer = e.Answers.GetValueOrDefault(s.Id);
+				return new
+				{
+					Success = true,
+					Message = "",
+					Items = answer == null ? new List<object>() : new List<object> { new { Id = s.Id, Answer = answer, IsAnswerText = true, FilePath = (string)null } },
+					HasFeedback = false,
+				};
+			});
+
+			app.Get(prefix + "Select_TermTest", call =>
+			{
+				var (c, e, s) = SessionOf(store, call, call.Long("TermOfSessionId"));
+				var test = store.Seed.Tests.FirstOrDefault(t => t.Id == s?.Test);
+				if (test == null)
+					return new { Success = false, Message = "This session has no test." };
+				var done = store.Seed.TestJoins.LastOrDefault(j => j.Test == test.Id && j.Student == call.User.Id && j.Finished);
+				int max = test.Questions.Sum(q => q.Points);
+				return new
+				{
+					Success = true,
+					Message = "",
+					Items = new
+					{
+						test.Title,
+						MaxScore = max,
+						PassScore = max / 2,
+						Status = done == null ? "Not taken" : "Taken",
+						StatusScore = done == null ? "" : done.Score + " / " + max,
+						Score = done?.Score ?? 0,
+						AwaitingCorrection = false,
+						TermTestJoinId = done?.Id ?? 0,
+						Id = test.Id,
+						CodedId = test.Id.ToString(),
+						CodedTermTestJoinId = done?.Id.ToString() ?? "",
+						CodedEntryId = e.Id.ToString(),
+						CodedTermTestId = test.Id.ToString(),
+					},
+				};
+			});
+		}
+
+		/// <summary>
+		/// The student's practice answer to a self-paced course's session (an entry's EntryId with
+		/// the session as SessionId), or null when the post is for a class session.
+		/// </summary>
+		public static object PostOfflinePractice(Store store, Call call)
+		{
+			var e = store.Seed.OfflineEntries.FirstOrDefault(x => x.Id == call.Long("EntryId") && x.Student == call.User?.Id);
+			if (e == null)
+				return null;
+			var s = store.Seed.OfflineCourses.FirstOrDefault(c => c.Id == e.Course)?.Sessions.FirstOrDefault(x => x.Id == call.Long("SessionId"));
+			string text = call["SessionHomeWorkAnswer"];
+			if (s == null || string.IsNullOrEmpty(s.Homework))
+				return new { Result = false, Message = "This session has no practice to answer.", CatchMessage = "", ResultID = 0m };
+			if (string.IsNullOrWhiteSpace(text))
+				return new { Result = false, Message = "The answer has no text.", CatchMessage = "", ResultID = 0m };
+			e.Answers[s.Id] = text;
+			return new { Result = true, Message = "Your answer was saved.", CatchMessage = "", ResultID = (decimal)s.Id };
+		}
+
+		static List<object> Page(Call call, IEnumerable<object> items)
+		{
+			int page = (int)Math.Max(1, call.Long("page", 1)), perPage = (int)Math.Max(1, call.Long("perPage", 10));
+			return items.Skip((page - 1) * perPage).Take(perPage).ToList();
+		}
+
+		static (OfflineCourse, OfflineEntry) EntryOf(Store store, Call call)
+		{
+			var e = store.Seed.OfflineEntries.FirstOrDefault(x => x.Id == call.Long("EntryId") && x.Course == call.Long("TermOfId") && x.Student == call.User.Id);
+			return (store.Seed.OfflineCourses.FirstOrDefault(c => c.Id == e?.Course), e);
+		}
+
+		static (OfflineCourse, OfflineEntry, OfflineSession) SessionOf(Store store, Call call, long sessionId)
+		{
+			var e = store.Seed.OfflineEntries.FirstOrDefault(x => x.Id == call.Long("EntryId") && x.Student == call.User.Id);
+			var c = store.Seed.OfflineCourses.FirstOrDefault(x => x.Id == e?.Course);
+			return (c, e, c?.Sessions.FirstOrDefault(s => s.Id == sessionId));
+		}
+
+		/// <summary>
+		/// The first session is always open; a later one once the student opened it.
+		/// </summary>
+		static bool IsOpen(OfflineCourse c, OfflineEntry e, int i) => i == 0 || e.Opened.Contains(c.Sessions[i].Id);
+
+		static string Price(long amount) => amount == 0 ? "Free" : amount.ToString("N0") + " Rials";
+
+		static object CourseItem(Store store, OfflineCourse c, OfflineEntry e)
+		{
+			var teacher = store.UserById(c.Teacher);
+			int tests = c.Sessions.Count(s => s.Test != 0);
+			bool finished(OfflineSession s) => e != null && store.Seed.TestJoins.Any(j => j.Test == s.Test && j.Student == e.Student && j.Finished);
+			return new
+			{
+				TeacherName = teacher?.Name,
+				ClassTitle = c.Desc,
+				ClassId = c.Id,
+				EntryId = e?.Id ?? 0,
+				EntryCodedNumber = e?.Id.ToString(),
+				TermOfID = c.Id,
+				CodedTermOfID = c.Id.ToString(),
+				CourseName = c.Title,
+				CourseDesc = c.Desc,
+				SumDuration = c.Sessions.Count + " sessions",
+				CountSessions = c.Sessions.Count,
+				PassedCountSession = e == null ? 0 : c.Sessions.Count(s => s.Files.Any(f => e.Visits.Contains(f.Id))),
+				PracticeStatus = e == null ? "" : e.Answers.Count + " / " + c.Sessions.Count(s => !string.IsNullOrEmpty(s.Homework)),
+				TestStatus = e == null ? "" : c.Sessions.Count(s => s.Test != 0 && finished(s)) + " / " + tests,
+				PracticeUndoneCount = e == null ? 0 : c.Sessions.Count(s => !string.IsNullOrEmpty(s.Homework) && !e.Answers.ContainsKey(s.Id)),
+				TestNotParticipateCount = e == null ? 0 : c.Sessions.Count(s => s.Test != 0 && !finished(s)),
+				PayPerSession = c.Sessions.Any(s => s.Price > 0),
+				PayPerSessionText = c.Sessions.Any(s => s.Price > 0) ? "Some sessions are paid apart" : "",
+				EntryPriceText = Price(c.Price),
+				c.CourseId,
+				SessionCount = c.Sessions.Count,
+				PracticeCount = c.Sessions.Count(s => !string.IsNullOrEmpty(s.Homework)),
+				TestCount = tests,
+				CanRegister = e == null,
+				EntryPrice = (decimal)c.Price,
+			};
+		}
+
+		static object SessionItem(OfflineCourse c, OfflineSession s, int i, OfflineEntry e) => new
+		{
+			s.Id,
+			s.Title,
+			Description = s.Description ?? "",
+			TermOfId = c.Id,
+			Sort = i + 1,
+			RowNumber = i + 1,
+			SessionNumber = i + 1,
+			c.CourseId,
+			CourseName = c.Title,
+			s.Price,
+			PriceText = Price(s.Price),
+			s.Duration,
+			HasHomework = !string.IsNullOrEmpty(s.Homework),
+			HomeworkText = s.Homework,
+			HomworkList = string.IsNullOrEmpty(s.Homework) ? null : new List<object>(),
+			HasTest = s.Test != 0,
+			IsOpen = e != null && IsOpen(c, e, i),
+			MaliOk = s.Price == 0 || (e != null && e.Paid.Contains(s.Id)),
+			ColendarId = s.Id,
+			CodedCalendarId = s.Id.ToString(),
+			CodedClassID = c.Id.ToString(),
+			PayPerSession = s.Price > 0,
+			GroupId = c.Id,
+		};
 
 		static void MapTests(WebApplication app, Store store)
 		{
@@ -182,6 +528,8 @@ namespace StandIn.Portal
 			Func<Call, object> get = call =>
 			{
 				var join = store.Seed.TestJoins.FirstOrDefault(j => j.Id.ToString() == call["CodedJoinTestID"] && j.Student == call.User.Id);
+				if (join == null && string.IsNullOrEmpty(call["CodedJoinTestID"]) && OfflineTest(store, call) is Test offline)
+					join = JoinOf(store, call.User, offline);
 				var test = store.Seed.Tests.FirstOrDefault(t => t.Id == join?.Test);
 				if (test == null)
 					return new { Error = true, Message = "This test is not yours." };
@@ -241,6 +589,17 @@ namespace StandIn.Portal
 			};
 			app.Post(prefix + "PostOnlineTestAnswerFinishNew", finish);
 			app.Post(prefix + "PostSessionTestAnswerFinishNew", finish);
+		}
+
+		/// <summary>
+		/// The test of a self-paced course's session (CodedTermTestID) that the student's entry
+		/// (CodedEntryID) holds.
+		/// </summary>
+		static Test OfflineTest(Store store, Call call)
+		{
+			var e = store.Seed.OfflineEntries.FirstOrDefault(x => x.Id.ToString() == call["CodedEntryID"] && x.Student == call.User.Id);
+			var c = store.Seed.OfflineCourses.FirstOrDefault(x => x.Id == e?.Course);
+			return c != null && c.Sessions.Any(s => s.Test.ToString() == call["CodedTermTestID"]) ? store.Seed.Tests.FirstOrDefault(t => t.Id.ToString() == call["CodedTermTestID"]) : null;
 		}
 
 		/// <summary>

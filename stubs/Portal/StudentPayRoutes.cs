@@ -128,6 +128,7 @@ namespace StandIn.Portal
 			{ "OnlinePaymentActivity", "Ir.ixdelixcomplex.student" },
 			{ "PayPartActivity", "ir.weltavex.student" },
 			{ "RegisterClassPaymentActivity", "Ir.quasator.student" },
+			{ "UnRegisteredOfflineClassDetails", "Ir.cysatorhcomplex.student" },
 		};
 
 		static string Price(long amount) => amount.ToString("N0") + " " + unit;
@@ -421,7 +422,7 @@ namespace StandIn.Portal
 			return "brimevel://" + host + "/" + payment.Back + "/" + Uri.EscapeDataString(result);
 		}
 
-		static object ToGateway(Call call, User u, long amount, string title, string back)
+		public static object ToGateway(Call call, User u, long amount, string title, string back)
 		{
 			var payment = new GatewayPayment { Id = 9000 + Gateway.Count + 1, Student = u.Id, Amount = amount, For = title, Back = back };
 			Gateway.Add(payment);

@@ -110,6 +110,8 @@ namespace BRIMEVEL.AndroidApp.Student.Screens
             base.OnCreate(savedInstanceState);
             RequestWindowFeature(Android.Views.WindowFeatures.NoTitle);
             SetContentView(Resource.Layout.RegisteredOfflineClassDetails);
+            entryId = Intent.GetLongExtra("EntryId", 0);
+            termOfId = Intent.GetLongExtra("TermOfId", 0);
 
             dbData = new Helpers.DB_Helper.Data();
 

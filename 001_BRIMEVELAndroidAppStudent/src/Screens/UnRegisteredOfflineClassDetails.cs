@@ -4,16 +4,20 @@ using Android.Content.PM;
 using Android.OS;
 using Android.SweetAlerts;
 using Android.Widget;
+using AndroidX.RecyclerView.Widget;
+using BRIMEVEL.AndroidApp.Student;
+using BRIMEVEL.AndroidApp.Student.Adapters;
 using BRIMEVEL.AndroidApp.Student.Helpers;
 using BRIMEVEL.AndroidApp.Student.Models;
+using BRIMEVEL.AndroidApp.Student.Screens;
 using BRIMEVEL.AndroidApp.Student.Widgets;
 using Newtonsoft.Json;
 
-namespace BRIMEVEL.AndroidApp.Student.Screens
+namespace TelvebexERP.AndroidApp.Screen.OfflineClass
 {
     /// <summary>
     /// A self-paced course the student can register for (the list's "Model" extra): its details,
-    /// and Register. A free course is registered at once (RegisterToCourseOffline) and the screen
+    /// its sessions (Select_TermOfSessionInformation) and Register. A free course is registered at once (RegisterToCourseOffline) and the screen
     /// answers Ok; a paid one opens the payment gateway (RegisterClassOfflinePay2), whose return
     /// comes back through the course's screen.
     /// </summary>
@@ -42,6 +46,20 @@ namespace BRIMEVEL.AndroidApp.Student.Screens
             var btnRegister = FindViewById<Button>(Resource.Id.btnRegister);
             btnRegister.Enabled = model.CanRegister;
             btnRegister.Click += BtnRegister_Click;
+
+            var rvSessions = FindViewById<RecyclerView>(Resource.Id.rvSessions);
+            rvSessions.SetLayoutManager(new LinearLayoutManager(this));
+            LoadSessionsAsync(rvSessions);
+        }
+
+        async void LoadSessionsAsync(RecyclerView rvSessions)
+        {
+            var result = await HttpClientHelper.RequestWebApiAsync(this, string.Format(AppConstant.SelectTermOfSessionInformation, model.TermOfID), RequestTypes.GetData);
+            var details = result.Success ? JsonConvert.DeserializeObject<CourseDetailsModel>(result.Content) : null;
+            if (details?.Success == true)
+                rvSessions.SetAdapter(new SessionAdapter(this, details.Items));
+            else
+                Utils.ToastShow(this, details?.Message ?? result.Message, true);
         }
 
         async void BtnRegister_Click(object sender, System.EventArgs e)

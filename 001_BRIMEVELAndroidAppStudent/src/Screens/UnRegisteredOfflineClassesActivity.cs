@@ -85,7 +85,7 @@ namespace BRIMEVEL.AndroidApp.Student.Screens
 
         private void Adapter_ItemClick(CourseOfflineModel model)
         {
-            Intent intent = new Intent(this, typeof(UnRegisteredOfflineClassDetails));
+            Intent intent = new Intent(this, typeof(TelvebexERP.AndroidApp.Screen.OfflineClass.UnRegisteredOfflineClassDetails));
             intent.PutExtra("Model", JsonConvert.SerializeObject(model));
             StartActivityForResult(intent, 0);
         }

@@ -1,5 +1,5 @@
 // Stand-in for AndroidX.Fragment: transactions run on the main looper and create the fragments'
-// views into their containers; a DialogFragment shows its dialog on top of the activity.
+// views into their containers; a DialogFragment added with no container shows its dialog on top of the activity.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -142,7 +142,7 @@ namespace AndroidX.Fragment.App
 			fragment.OnAttach(activity);
 			fragment.OnCreate(null);
 			var inflater = LayoutInflater.From(activity);
-			if (fragment is DialogFragment dialogFragment)
+			if (fragment is DialogFragment dialogFragment && containerId == 0 && containerView == null)
 			{
 				dialogFragment.CreateDialog();
 				var view = fragment.OnCreateView(inflater, null, null);
@@ -209,8 +209,8 @@ namespace AndroidX.Fragment.App
 				return;
 			fragment.OnPause();
 			fragment.OnStop();
-			if (fragment is DialogFragment dialogFragment)
-				dialogFragment.Dialog?.Dismiss();
+			if (fragment is DialogFragment dialogFragment && dialogFragment.Dialog != null)
+				dialogFragment.Dialog.Dismiss();
 			else
 				(fragment.View?.Parent as ViewGroup)?.RemoveView(fragment.View);
 			fragment.OnDestroyView();
