@@ -161,5 +161,29 @@ namespace Tests
 			var screen = phone.Do("click btnSubmit");
 			Assert.Contains("TextView \"The profile may not have been changed. \"", screen);
 		}
+
+		[Fact]
+		public void S15_ParentSignsInPicksAChildAndSwitchesToTheOther()
+		{
+			using var phone = new Phone("student", "--set SpecialApp.AcademyName=Parent_Not_Special");
+			phone.Do("swipe viewpager_default 2");
+			phone.Do("click btn_enter");
+			phone.Do("type txtNationalCode 0020002009");
+			phone.Do("click btn_enter");
+			phone.Do("type etPassword 2020");
+			var screen = phone.Do("click btnLogin");
+			Assert.Contains("dialog Fragment_SelectChild", screen);
+			Assert.Contains("[1] ivUser CircleImageView, tvChildTitle WelnenexTextView \"Reza Karimi\"", screen);
+			screen = phone.Do("item recycler_view 1");
+			Assert.Contains("snackbar \"Welcome Reza Karimi\"", screen);
+			Assert.Contains("(Conversation C1)", screen);
+			phone.Do("menu nav_menu");
+			phone.Do("click iv_gotoAccount");
+			int from = portal.Output.Length;
+			screen = phone.Do("item rv_accounts 0");
+			portal.Printed(@"(sign-in of 10001 \(AppType 16)", from);
+			Assert.Contains("(English B1 - Group A)", screen);
+			Assert.DoesNotContain("(Conversation C1)", screen);
+		}
 	}
 }

@@ -594,8 +594,9 @@ namespace BRIMEVEL.AndroidApp.Student.Helpers
 
         /// <summary>
         /// Posts the sign-in form to route; a 404 from the token route falls back to the cookie
-        /// route. Without addLog the form is rebuilt from the academy row that is logged in (the
-        /// silent re-login).
+        /// route. Without a form it is rebuilt from the academy row that is logged in (the silent
+        /// re-login), as the child the parent app is signed in as; a form given marks its academy
+        /// row as signed in.
         /// </summary>
         async static Task<Result> LoginAsync(Context context, string route, bool addLog, Dictionary<string, string> parameters, string academyId, int id)
         {
@@ -620,7 +621,8 @@ namespace BRIMEVEL.AndroidApp.Student.Helpers
                 reLogining = true;
                 DB db = new DB();
 
-                if (addLog == false)
+                bool formGiven = parameters != null;
+                if (!formGiven)
                 {
                     var academy = db.Table<Tbl_Academy>().FirstOrDefault(x => x.IsLogin);
                     if (academy == null)
@@ -637,6 +639,16 @@ namespace BRIMEVEL.AndroidApp.Student.Helpers
                         { "AppType",AppConstant.AppUserType },
                         { "IsDemoParent", AppConstant.IsDemoParent?"1":"0" },
                     };
+                    if (AppConstant.IsAppParent)
+                    {
+                        db.CreateTable<Tbl_Child>();
+                        var child = db.Table<Tbl_Child>().FirstOrDefault(x => x.IsLogin);
+                        if (child != null)
+                        {
+                            parameters["UserName"] = child.UserName;
+                            parameters["Password"] = child.Password;
+                        }
+                    }
 
                     PreferencesManager.PortalPath = academy.PortalUrl;
                 }
@@ -676,7 +688,7 @@ namespace BRIMEVEL.AndroidApp.Student.Helpers
                                 imageBytes = Utils.DecodeString64ToByte(loginResult.Image);
                             }
 
-                            if (addLog)
+                            if (formGiven)
                             {
                                 var academys = db.Table<Tbl_Academy>().Where(x => x.AcademyId == academyId).ToList();
                                 foreach (var academyRow in academys)
