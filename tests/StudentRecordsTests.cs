@@ -162,5 +162,25 @@ namespace Tests
 			Assert.Contains("Screens.SurveyActivity\n", screen);
 			Assert.DoesNotContain("recorded", screen);
 		}
+
+		[Fact]
+		public void S37_SurveyAnsweredInTheBrowserReturnsToTheRatedSurveys()
+		{
+			using var phone = Open("10001", "1234", "li_menu_tevaina");
+			Assert.Contains("[1] surveyItem_tvTitle TextView \"The academy's library\"", phone.Screen);
+			Assert.Contains("opened Intent { act=android.intent.action.VIEW dat=https://portal.example/Survey/Web/?id=2&who=st-101 }", phone.Do("item rvMain 1 surveyItem_btnEnter"));
+			// The browser sends the survey's page: a rating of 5.
+			using (var browser = new System.Net.Http.HttpClient())
+			{
+				var page = browser.PostAsync("https://portal.example/Survey/Web/?id=2&who=st-101",
+					new System.Net.Http.FormUrlEncodedContent(new System.Collections.Generic.Dictionary<string, string> { { "rating", "5" } })).Result.Content.ReadAsStringAsync().Result;
+				Assert.Contains("brimevel://Ir.ixdelixcomplex.student/SurveyListActivity/2", page);
+			}
+			Assert.Contains("Screens.SurveyListActivity\n", phone.Do("link brimevel://Ir.ixdelixcomplex.student/SurveyListActivity/2"));
+			var screen = phone.Do("dialog نظر سنجی های تکمیل شده");
+			Assert.Contains("Screens.HaveRateActivity\n", screen);
+			Assert.Contains("surveyItem_tvTitle TextView \"The academy's library\"", screen);
+			Assert.Contains("surveyItem_tvDesc TextView \"Your rating: 5 of 5\"", screen);
+		}
 	}
 }

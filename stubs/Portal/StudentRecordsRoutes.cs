@@ -20,6 +20,22 @@ namespace StandIn.Portal
 		public List<SurveyQuestion> SurveyQuestions { get; set; } = new List<SurveyQuestion>();
 		public List<StaffMember> Staff { get; set; } = new List<StaffMember>();
 		public List<SurveyAnswer> SurveyAnswers { get; set; } = new List<SurveyAnswer>();
+		public List<WebSurvey> WebSurveys { get; set; } = new List<WebSurvey>();
+	}
+
+	/// <summary>
+	/// A survey of the survey list, answered on the Portal's web page (a rating of 1 to 5), which
+	/// then hands the app its return link; Ratings holds each student's rating.
+	/// </summary>
+	class WebSurvey
+	{
+		public long Id { get; set; }
+		public string AcademyId { get; set; }
+		public long Class { get; set; }
+		public string Title { get; set; }
+		public string Desc { get; set; }
+		public bool IsForce { get; set; }
+		public Dictionary<string, int> Ratings { get; set; } = new Dictionary<string, int>();
 	}
 
 	/// <summary>
@@ -326,6 +342,51 @@ namespace StandIn.Portal
 				if (type == 3 && !survey.DoneBy.Contains(call.User.Id))
 					survey.DoneBy.Add(call.User.Id);
 				return true;
+			});
+
+			// The survey list: the academy's web surveys of the student's classes (or of none), each
+			// with its page's address for this student and the rating already given.
+			app.Get(prefix + "GetSurveyList", call =>
+			{
+				var classes = store.ClassesOf(call.User, call.Branch).Select(c => c.Id).ToHashSet();
+				return new
+				{
+					Success = true,
+					Message = "",
+					Data = store.Seed.WebSurveys.Where(w => w.AcademyId == call.Academy.AcademyId && (w.Class == 0 || classes.Contains(w.Class))).Select(w => new
+					{
+						w.Title,
+						ClassTitle = store.ClassById(w.Class)?.Title ?? call.Academy.Name,
+						Desc = w.Ratings.TryGetValue(call.User.Me, out int r) ? "Your rating: " + r + " of 5" : w.Desc,
+						w.IsForce,
+						QuestionCount = 1,
+						SessionTitle = "",
+						Url = call.PortalUrl("Survey/Web/?id=" + w.Id + "&who=" + call.User.Me),
+						HaveRate = w.Ratings.ContainsKey(call.User.Me),
+					}).ToList(),
+				};
+			});
+
+			// The survey's web page, as the browser opens it: a rating to choose; sending it keeps
+			// the rating and hands the app the return link.
+			app.MapMethods("Survey/Web", new[] { "GET", "POST" }, async (HttpContext context) =>
+			{
+				var values = context.Request.HasFormContentType ? (await context.Request.ReadFormAsync()).ToDictionary(f => f.Key, f => f.Value.ToString()) : new Dictionary<string, string>();
+				string id = context.Request.Query["id"], who = context.Request.Query["who"];
+				lock (store)
+				{
+					var w = store.Seed.WebSurveys.FirstOrDefault(x => x.Id.ToString() == id);
+					if (w == null || !store.Seed.Users.Any(u => u.Me == who))
+						return Results.NotFound();
+					if (values.TryGetValue("rating", out var text) && int.TryParse(text, out int rating) && rating >= 1 && rating <= 5)
+					{
+						w.Ratings[who] = rating;
+						var back = "brimevel://Ir.ixdelixcomplex.student/SurveyListActivity/" + w.Id;
+						return Results.Content("<!DOCTYPE html><html><body><p>Thank you.</p><a href=\"" + back + "\">Back to the app</a><script>location.href='" + back + "';</script></body></html>", "text/html; charset=utf-8");
+					}
+					var options = string.Concat(Enumerable.Range(1, 5).Select(n => "<option>" + n + "</option>"));
+					return Results.Content("<!DOCTYPE html><html><body><h1>" + System.Net.WebUtility.HtmlEncode(w.Title) + "</h1><form method=\"post\"><select name=\"rating\">" + options + "</select><button>Send</button></form></body></html>", "text/html; charset=utf-8");
+				}
 			});
 
 			app.Get(prefix + "EducationalHistory", call =>
