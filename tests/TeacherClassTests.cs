@@ -83,5 +83,69 @@ namespace Tests
 			Assert.Contains("dialog Error", screen);
 			Assert.Contains("TextView \"Could not connect to the server.\"", screen);
 		}
+		[Fact]
+		public void T15_FinalScoreTabIsRefusedBeforeTheClassEnds()
+		{
+			using var phone = OpenHub();
+			var screen = phone.Do("item Tabs 4");
+			Assert.Contains("snackbar \"The final score can be entered only after the class has ended.\"", screen);
+			Assert.Contains("tvFilterTitle TextView", screen);
+			Assert.DoesNotContain("tvCTitle", screen);
+		}
+
+		[Fact]
+		public void T19_ClassScoresAreSavedAndReadBack()
+		{
+			using var phone = OpenHub();
+			phone.Do("item Tabs 1");
+			var screen = phone.Do("click btnOrangeFilter");
+			phone.Do("item educationalCalendarRecycler " + Row(screen, 6) + " ll_Score");
+			screen = phone.Do("item recycler 0 ivScoreDetails");
+			Assert.Contains("[0] tvSkillTitle WelnenexTextView \"Speaking\", sbScore SeekBar 0/2000, etSkillValue EditText []", screen);
+			// The app's own check: a score above the skill's maximum (20) is taken as the maximum.
+			Assert.Contains("[0] tvSkillTitle WelnenexTextView \"Speaking\", sbScore SeekBar 2000/2000, etSkillValue EditText [20.00]", phone.Do("type etSkillValue 25"));
+			phone.Do("type etSkillValue 16");
+			Assert.Contains("tvTitle WelnenexTextView \"Yasmin Karimi\", ivHat ImageView, tvScore TextView \"40\"", phone.Do("click btnOk"));
+			Assert.Contains("dialog The operation completed successfully.", phone.Do("click iv_submit"));
+			screen = phone.Do("dialog OK");
+			Assert.Contains("tvFilterTitle TextView \"Score not entered\"", screen);
+			Assert.DoesNotContain("tv_id TextView \"6\"", screen);
+		}
+
+		[Fact]
+		public void T19_ClassScoresWithoutRollcallSendToTheRollcallTab()
+		{
+			using var phone = OpenHub();
+			phone.Do("item Tabs 1");
+			var screen = phone.Do("click btnOrangeFilter");
+			screen = phone.Do("item educationalCalendarRecycler " + Row(screen, 7) + " ll_Score");
+			Assert.Contains("snackbar \"The roll call has not been completed.\"", screen);
+			Assert.Contains("btnPreSession Button \"Previous session\"", screen);
+		}
+
+		[Fact]
+		public void T21_FinalScoresOfAnEndedClassAreSavedAndReadBack()
+		{
+			using var phone = new Phone("teacher");
+			phone.Do("type et_UserName 18001");
+			phone.Do("type et_Password 1801");
+			phone.Do("click btnLogin");
+			phone.Do("swipe viewPager 1");
+			var screen = phone.Do("click btnRedFilter");
+			Assert.Contains("[0] cv_color CardView, tv_title TextView \"English B1 - Group E\"", screen);
+			phone.Do("item educationalCalendarRecycler 0 ll_Rollcal");
+			screen = phone.Do("item Tabs 4");
+			Assert.Contains("tvBlink TextView \"The final scores of this class are not entered yet.\"", screen);
+			Assert.Contains("[1] tvSkillTitle WelnenexTextView \"Grammar\", sbScore SeekBar 0/2000, etSkillValue EditText [0.00]", phone.Do("item recycler 1"));
+			phone.Do("type etSkillValue 18");
+			phone.Do("click btnOk");
+			Assert.Contains("TextView \"Saved successfully.\"", phone.Do("click ivSubmit"));
+			phone.Do("dialog OK");
+			phone.Do("back");
+			phone.Do("item educationalCalendarRecycler 0 ll_Rollcal");
+			screen = phone.Do("item Tabs 4");
+			Assert.DoesNotContain("tvBlink", screen);
+			Assert.Contains("[0] tvSkillTitle WelnenexTextView \"Speaking\", sbScore SeekBar 1800/2000, etSkillValue EditText [18.00]", phone.Do("item recycler 1"));
+		}
 	}
 }
