@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
 
@@ -142,6 +143,92 @@ namespace Tests
 			Assert.Contains("opened Intent { act=android.intent.action.VIEW dat=https://shop.portal.example/quasator/ }", phone.Do("click li_shop_menus_all"));
 			phone.Do("menu nav_menu");
 			Assert.Contains("opened Intent { act=android.intent.action.VIEW dat=https://shop.portal.example/quasator/orders?customer=st-1601 }", phone.Do("click li_shop_menus_my"));
+		}
+
+		/// <summary>The number of the last row listed on the screen.</summary>
+		static int LastRow(string screen) => Regex.Matches(screen, @"\n    \[(\d+)\]").Select(m => int.Parse(m.Groups[1].Value)).Max();
+
+		/// <summary>A file put in one of the device's shared folders (Download, Pictures), as the user's picker will find it.</summary>
+		static void PutFile(Phone phone, string folder, string name, byte[] content)
+		{
+			var dir = Path.Combine(phone.Data, "storage", folder);
+			Directory.CreateDirectory(dir);
+			File.WriteAllBytes(Path.Combine(dir, name), content);
+		}
+
+		[Fact]
+		public void S39_SendsAPictureFromTheGallery()
+		{
+			using var phone = InChatWithTeacher();
+			var png = new MemoryStream();
+			new StbImageWriteSharp.ImageWriter().WritePng(new byte[16 * 16 * 4], 16, 16, StbImageWriteSharp.ColorComponents.RedGreenBlueAlpha, png);
+			PutFile(phone, "Pictures", "essay.png", png.ToArray());
+			int from = portal.Output.Length;
+			phone.Do("click imageViewAttachment");
+			Assert.Contains("[2] WelnenexTextView \"Gallery\"", phone.Screen);
+			phone.Do("item recyclerViewAttachmentOptions 2");
+			portal.Printed(@"upload (Files/Chat/\d+_\d+\.jpg) ", from);
+			portal.Printed(@"(push to te-301: .*Picture)", from);
+			var home = phone.Do("back");
+			Assert.Contains("tvTitle WelnenexTextView \"Ali Moradi\", tvSubtitle WelnenexTextView \"Picture\"", home);
+			var chat = phone.Do("item recycler_chat " + Row(home, "Ali Moradi"));
+			Assert.Matches(@"\[" + LastRow(chat) + @"\] [^\n]*ivMain ImageView", chat);
+		}
+
+		[Fact]
+		public void S39_SendsADocumentFile()
+		{
+			using var phone = InChatWithTeacher();
+			PutFile(phone, "Download", "essay.pdf", System.Text.Encoding.ASCII.GetBytes("%PDF-1.4\n% essay\n"));
+			int from = portal.Output.Length;
+			phone.Do("click imageViewAttachment");
+			Assert.Contains("[0] WelnenexTextView \"Document\"", phone.Screen);
+			var chat = phone.Do("item recyclerViewAttachmentOptions 0");
+			Assert.Matches(@"\[" + LastRow(chat) + @"\] [^\n]*tvAudioLength TextView ""17 bytes""", chat);
+			portal.Printed(@"upload (Files/Chat/\d+_17\.pdf) ", from);
+			Assert.Contains("tvTitle WelnenexTextView \"Ali Moradi\", tvSubtitle WelnenexTextView \"File\"", phone.Do("back"));
+		}
+
+		[Fact]
+		public void S39_RecordsAndSendsAVoiceNote()
+		{
+			using var phone = InChatWithTeacher();
+			Assert.Contains("textViewRecording WelnenexTextView \"Recording... tap cancel to stop\"", phone.Do("click imageViewAudio"));
+			int from = portal.Output.Length;
+			System.Threading.Thread.Sleep(2100);
+			var chat = phone.Do("click imageViewAudio");
+			Assert.Matches(@"\[" + LastRow(chat) + @"\] [^\n]*llVoice LinearLayout", chat);
+			portal.Printed(@"(ValidateUploadChat/\?fileName=\d+\.mp4&fileSize=\d+&isVoice=True)", from);
+			portal.Printed(@"upload (Files/Chat/\d+_\d+\.mp4) ", from);
+			Assert.Contains("tvTitle WelnenexTextView \"Ali Moradi\", tvSubtitle WelnenexTextView \"Voice message\"", phone.Do("back"));
+		}
+
+		[Fact]
+		public void S39_DeletesOwnMessageForBoth()
+		{
+			using var phone = InChatWithTeacher();
+			var text = Unique("Sorry, wrong chat");
+			phone.Do("type editTextMessage " + text);
+			var chat = phone.Do("click imageViewSend");
+			int from = portal.Output.Length;
+			Assert.Contains("\"Delete message\"", phone.Do("longclick border_header_recycler " + Row(chat, text) + " cardChat"));
+			Assert.Contains("TextView \"Do you want to delete this message?\"", phone.Do("menu Delete message"));
+			Assert.DoesNotContain(text, phone.Do("dialog Yes"));
+			portal.Printed(@"(push to te-301: \{""chat_deleted"":""\d+""\})", from);
+			var home = phone.Do("back");
+			Assert.DoesNotContain(text, phone.Do("item recycler_chat " + Row(home, "Ali Moradi")));
+		}
+
+		[Fact]
+		public void S39_UploadThePortalRefusesShowsItsMessage()
+		{
+			using var phone = InChatWithTeacher();
+			PutFile(phone, "Download", "lecture.pdf", new byte[3000000]);
+			phone.Do("click imageViewAttachment");
+			var chat = phone.Do("item recyclerViewAttachmentOptions 0");
+			Assert.Contains("TextView \"The file is larger than 2 MB and cannot be sent.\"", chat);
+			Assert.Matches(@"\[" + LastRow(chat) + @"\] [^\n]*ivStatus", chat);
+			Assert.DoesNotContain("tvSubtitle WelnenexTextView \"File\"", phone.Do("back"));
 		}
 	}
 }

@@ -1,6 +1,6 @@
 // The device: starts an app the way Android does (its [Application] class, then its MainLauncher
 // activity) and takes typed commands on standard input, one per line, printing the screen after
-// each (screen, click, type, item, swipe, menu, dialog, back, push, link, network, notification,
+// each (screen, click, type, item, longclick, swipe, menu, dialog, back, push, link, network, notification,
 // wait, quit). Usage:
 //   Host <student|teacher> [--data <folder>] [--set <Type.Field>=<value>]... [--extra <name>=<text>]...
 // --set gives a public static field of the app a value before it starts, as another build would;
@@ -96,6 +96,12 @@ namespace StandIn.Host
 					Device.Type(typed[0], typed.Length > 1 ? typed[1] : "");
 					break;
 				case "item": Device.Item(words[0], int.Parse(words[1]), words.Length > 2 ? words[2] : null); break;
+				case "longclick":
+					if (words.Length == 1)
+						Device.LongClick(words[0]);
+					else
+						Device.LongItem(words[0], int.Parse(words[1]), words.Length > 2 ? words[2] : null);
+					break;
 				case "swipe": Device.Swipe(words[0], int.Parse(words[1])); break;
 				case "back": Device.Back(rest.Length > 0 ? int.Parse(rest) : 1); break;
 				case "menu": Device.Menu(rest); break;

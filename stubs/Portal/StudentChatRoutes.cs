@@ -133,8 +133,8 @@ namespace StandIn.Portal
 			return true;
 		}
 
-		/// <summary>A new message from u; each recipient gets a queued push. Null when u may not write there.</summary>
-		public static ChatMessage Send(Store store, User u, long to, bool isGroup, string text, string file)
+		/// <summary>A new message from u (a voice note when voice); each recipient gets a queued push. Null when u may not write there.</summary>
+		public static ChatMessage Send(Store store, User u, long to, bool isGroup, string text, string file, bool voice = false)
 		{
 			List<long> recipients;
 			if (isGroup)
@@ -161,7 +161,7 @@ namespace StandIn.Portal
 				Day = (now.Date - store.Today).Days,
 				Time = now.ToString("HH:mm"),
 				File = file,
-				ChatType = file == null ? 0 : TypeOf(file),
+				ChatType = file == null ? 0 : voice ? 6 : TypeOf(file),
 			};
 			store.Seed.ChatMessages.Add(m);
 			var group = isGroup ? store.Seed.ChatGroups.First(x => x.Id == to) : null;
@@ -288,7 +288,7 @@ namespace StandIn.Portal
 					if (file == null)
 						return Results.Json(new { Success = false, Message = "The file " + call["Filename"] + " was not uploaded." }, Routes.Json, statusCode: 400);
 				}
-				var m = Chat.Send(store, u, call.Long("ToId"), string.Equals(call["IsGroup"], "true", StringComparison.OrdinalIgnoreCase), call["Message"], file);
+				var m = Chat.Send(store, u, call.Long("ToId"), string.Equals(call["IsGroup"], "true", StringComparison.OrdinalIgnoreCase), call["Message"], file, string.Equals(call["IsVoice"], "true", StringComparison.OrdinalIgnoreCase));
 				if (m == null)
 					return Results.Json(new { Success = false, Message = "You cannot write to this chat." }, Routes.Json, statusCode: 400);
 				return m.Id;

@@ -147,7 +147,8 @@ namespace Android.Widget
 	{
 		public SeekBar(Context context) : base(context) { Indeterminate = false; }
 		public SeekBar(Context context, IAttributeSet attrs) : base(context, attrs) { Indeterminate = false; }
-		public Drawable Thumb { get; set; }
+		/// <summary>The theme's thumb, a plain colour, until the app sets one.</summary>
+		public Drawable Thumb { get; set; } = new ColorDrawable(Color.Gray);
 
 		public event EventHandler<ProgressChangedEventArgs> ProgressChanged;
 		public event EventHandler<StartTrackingTouchEventArgs> StartTrackingTouch;

@@ -30,6 +30,7 @@ namespace Android.StandIn
 			// The app store (Bazaar): an app's page, bazaar://details?id=<package>.
 			{ Intent.ActionEdit, intent => (Result.Canceled, null) },
 			{ Android.Provider.MediaStore.ActionImageCapture, Camera.TakePicture },
+			{ Intent.ActionGetContent, DocumentPicker.Pick },
 		};
 
 		/// <summary>The apps installed besides this one, by package, with their version: a browser.</summary>
@@ -250,6 +251,16 @@ namespace Android.StandIn
 		public static void LongClick(string idName)
 		{
 			Find(idName).PerformLongClick();
+			Run();
+		}
+
+		/// <summary>Long-presses list item n of a list (or the view with the child id name inside it).</summary>
+		public static void LongItem(string listIdName, int position, string childIdName = null)
+		{
+			var list = Find(listIdName) as IScreenList ?? throw new ArgumentException(listIdName + " is no list");
+			var itemView = list.ShowItem(position) ?? throw new ArgumentException("No item " + position + " in " + listIdName);
+			var target = childIdName == null ? itemView : FindVisible(itemView, ResourceTable.IdOf("Id", childIdName)) ?? throw new ArgumentException("No " + childIdName + " in item " + position);
+			target.PerformLongClick();
 			Run();
 		}
 
