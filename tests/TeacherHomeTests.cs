@@ -37,6 +37,14 @@ namespace Tests
 		}
 
 		[Fact]
+		public void T09_ForcedUpdateFromTheStoreOpensItsPage()
+		{
+			using var phone = SignIn(new Phone("teacher", "--set SpecialApp.AcademyName=RenbeMex"), "17002", "1702");
+			Assert.Contains("\"New Version : 2.0\"", phone.Screen);
+			Assert.Contains("opened Intent { act=android.intent.action.VIEW dat=https://cafebazaar.ir/app/details?id=Ir.exampleacademy.teacher }", phone.Do("click btnUpdate"));
+		}
+
+		[Fact]
 		public void T09_LeavingTheForcedUpdateClosesTheAppAndTheNextStartAsksAgain()
 		{
 			using var phone = SignIn(new Phone("teacher", Tor), "30003", "1357");
