@@ -147,5 +147,21 @@ namespace Tests
 			Assert.DoesNotContain("tvBlink", screen);
 			Assert.Contains("[0] tvSkillTitle WelnenexTextView \"Speaking\", sbScore SeekBar 1800/2000, etSkillValue EditText [18.00]", phone.Do("item recycler 1"));
 		}
+		[Fact]
+		public void T20_TipOnAStudentsHomeworkIsSentAndReadBack()
+		{
+			using var phone = OpenHub();
+			phone.Do("item Tabs 1");
+			var screen = phone.Do("click btnOrangeFilter");
+			phone.Do("item educationalCalendarRecycler " + Row(screen, 2) + " ll_Score");
+			screen = phone.Do("item recycler 0 ivPractice");
+			Assert.Contains("tvStudentFullName WelnenexTextView \"Homework of Yasmin Karimi\"", screen);
+			Assert.Contains("lblPractice WelnenexTextView \"My room has a big window.\"", screen);
+			phone.Do("type txtPractice Nice room; check the plural forms.");
+			phone.Do("click rbAccept");
+			screen = phone.Do("click llSubmitTip");
+			Assert.Contains("dialog Your tip was sent.", screen);
+			Assert.Contains("txtPractice EditText [Nice room; check the plural forms.]", phone.Do("dialog OK"));
+		}
 	}
 }
