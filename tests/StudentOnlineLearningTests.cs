@@ -28,6 +28,20 @@ namespace Tests
 		}
 
 		[Fact]
+		public void S30_OnlineClassPushOpensTheLiveClass()
+		{
+			using var phone = SignIn("10003", "3333");
+			phone.Do("click btnCancel");
+			var push = System.IO.Path.Combine(phone.Data, "push-live.json");
+			System.IO.File.WriteAllText(push, "{\"notify_item_json\": {\"QNId\": 1501, \"NotifyId\": 1, \"Title\": \"Speaking club (online)\", \"Text\": \"Your class is live.\", \"ChannelId\": \"online\", \"NotifyType\": 2, \"AcademyId\": 1024, \"BranchId\": 11, \"CodedSigninId\": \"st-103\"}}");
+			phone.Do("push " + push);
+			Assert.Contains("[1] Speaking club (online): Your class is live.", phone.Do("notification"));
+			var live = phone.Do("notification 1");
+			Assert.Contains("Screens.OnlineTrainingActivity\n", live);
+			Assert.Contains("tvTitle WelnenexTextView \"Chrome\"", live);
+		}
+
+		[Fact]
 		public void S30_DrawerWithNoLiveClassShowsThePortalsMessage()
 		{
 			using var phone = SignIn("10001", "1234");
