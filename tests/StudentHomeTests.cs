@@ -185,5 +185,38 @@ namespace Tests
 			Assert.Contains("(English B1 - Group A)", screen);
 			Assert.DoesNotContain("(Conversation C1)", screen);
 		}
+
+		/// <summary>A file of the app's old folder on shared storage, as the version before the update kept it.</summary>
+		static string OldFile(Phone phone, string name)
+		{
+			var path = Path.Combine(phone.Data, "storage", "Ir.exampleacademy.student", name);
+			Directory.CreateDirectory(Path.GetDirectoryName(path));
+			File.WriteAllText(path, name);
+			return path;
+		}
+
+		[Fact]
+		public void S43_HomeMovesTheOldChatAndPracticeFilesAfterAnUpdate()
+		{
+			using var first = SignIn();
+			var chat = OldFile(first, "chat/voice.wav");
+			var practice = OldFile(first, "practice/answer.jpg");
+			using (var db = new SQLite.SQLiteConnection(Path.Combine(first.Data, "Documents", "BRIMEVEL_Student.db")))
+			{
+				db.Execute("UPDATE Tbl_Settings SET SettingsValue = '0' WHERE SettingsKey = 'SetUpdateConfigForFilesDirectory'");
+				db.Execute("CREATE TABLE IF NOT EXISTS Tbl_Chat (Id integer primary key autoincrement not null, ServerChatId integer, Text varchar, AttachedFile varchar, Date varchar, Time varchar, Sent integer, Duration integer, ChatType integer, FromId integer, IsGroup integer)");
+				db.Execute("INSERT INTO Tbl_Chat (AttachedFile, ChatType) VALUES (?, 3)", chat);
+				db.Execute("CREATE TABLE IF NOT EXISTS Tbl_Data (Id integer primary key autoincrement not null, Category integer, Key varchar, Value varchar)");
+				db.Execute("INSERT INTO Tbl_Data (Category, Key, Value) VALUES (1, 'answer', ?)", practice);
+			}
+			using var updated = new Phone("student", "", first.Data);
+			Assert.Contains("Screens.MainActivity\n", updated.Screen);
+			var files = Path.Combine(first.Data, "external", "files");
+			Assert.Equal("chat/voice.wav", File.ReadAllText(Path.Combine(files, "chat", "voice.wav")));
+			Assert.Equal("practice/answer.jpg", File.ReadAllText(Path.Combine(files, "practice", "answer.jpg")));
+			Assert.False(File.Exists(chat) || File.Exists(practice));
+			using (var db = new SQLite.SQLiteConnection(Path.Combine(first.Data, "Documents", "BRIMEVEL_Student.db")))
+				Assert.Equal(Path.Combine(files, "practice", "answer.jpg"), db.ExecuteScalar<string>("SELECT Value FROM Tbl_Data WHERE Category = 1"));
+		}
 	}
 }

@@ -109,12 +109,10 @@ public class RepairForNewUpdate
             _oldPath.Append(Android.OS.Environment.ExternalStorageDirectory.AbsolutePath);
             _oldPath.Append("/");
             _oldPath.Append(Android.App.Application.Context.ApplicationContext.PackageName);
-            // Trailing slash is kept in oldPath but not in newPath, so "/root/pkg/x" becomes
-            // "/newroot" + "x" joined without a separator.
             _oldPath.Append("/");
             string oldPath = _oldPath.ToString();
 
-            string newPath = new StringBuilder(Android.App.Application.Context.GetExternalFilesDir(string.Empty).Path).ToString();
+            string newPath = new StringBuilder(Android.App.Application.Context.GetExternalFilesDir(string.Empty).Path).Append("/").ToString();
 
             foreach (var item in db.Table<Tbl_Data>().Where(x => x.Category == Helpers.DB_Helper.DataCategories.PracticeFile))
             {
