@@ -176,6 +176,9 @@ namespace StandIn.Portal
 		public long Class { get; set; }
 		public bool Open { get; set; }
 		public List<long> Joined { get; set; } = new List<long>();
+		/// <summary>The session the teacher started it for (0 in the seed: the class's session of today), and the kind (1 BigBlueButton, 2 Adobe Connect).</summary>
+		public long Session { get; set; }
+		public int Type { get; set; }
 	}
 
 	class Browser

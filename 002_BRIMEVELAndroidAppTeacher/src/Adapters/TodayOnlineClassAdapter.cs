@@ -270,10 +270,9 @@ namespace BRIMEVEL.AndroidApp.Teacher.Adapters
                 var context = this.ItemView.Context as Activity;
 
                 // Recordings open only when there is more than one URL, so a single URL still
-                // shows the no-file alert. Films.Tag is never set in this adapter, so the -1
-                // fallback applies unless the layout provides a tag.
-                if (Adapter.Model.List[(Films.Tag).ToInt(-1)].Urls.Count() > 1)
-                    Adapter.OnUrlClick?.Invoke(Adapter.Model.List[(Films.Tag).ToInt(-1)].Urls);
+                // shows the no-file alert. The row's position is the item view's Tag, set on bind.
+                if (Adapter.Model.List[(ItemView.Tag).ToInt(-1)].Urls.Count() > 1)
+                    Adapter.OnUrlClick?.Invoke(Adapter.Model.List[(ItemView.Tag).ToInt(-1)].Urls);
                 else
                 {
                     Utils.ShowAlert(ItemView.Context, "", context.GetString(Resource.String.ThereIsNoFile_Message), InteractiveAlertStyle.Error, null);

@@ -1,0 +1,64 @@
+using Xunit;
+
+namespace Tests
+{
+	/// <summary>The teacher's online teaching, class files and chat (T27–T30), from the app's start against the Portal.</summary>
+	[Collection("Portal")]
+	public class TeacherOnlineTests
+	{
+		readonly PortalFixture portal;
+
+		public TeacherOnlineTests(PortalFixture portal) => this.portal = portal;
+
+		/// <summary>Teacher 30004, who teaches two online classes today, at today's online classes.</summary>
+		static Phone AtTodaysOnlineClasses()
+		{
+			var phone = new Phone("teacher");
+			phone.Do("type et_UserName 30004");
+			phone.Do("type et_Password 2580");
+			phone.Do("click btnLogin");
+			phone.Do("swipe viewPager 1");
+			phone.Do("click btnOpenMezrabActivity");
+			return phone;
+		}
+
+		[Fact]
+		public void T27_StartedClassShowsToItsStudentAndStoppingItTwiceIsRefused()
+		{
+			using var teacher = AtTodaysOnlineClasses();
+			Assert.Contains("tvTitle TextView \"Online speaking B2\", tvId TextView \"1107\"", teacher.Screen);
+			Assert.Contains("dialog DialogFrag_OnlineClass", teacher.Do("item Rv_main 0 iv_Start"));
+			Assert.Contains("tvTitle WelnenexTextView \"Chrome\"", teacher.Do("click layout_bbb"));
+			var screen = teacher.Do("item recycler 0");
+			Assert.Contains("opened Intent { act=android.intent.action.VIEW dat=https://portal.example/LiveClass/", screen);
+			Assert.Contains("kind=bbb }", screen);
+			Assert.Contains("tv_Start TextView \"Paused\", ll_Stop LinearLayout", screen);
+			using (var student = new Phone("student"))
+			{
+				student.Do("type etUserName 15001");
+				student.Do("type etPassword 1501");
+				var home = student.Do("click btnLogin");
+				Assert.Contains("Screens.FastEnterOnlineClassActivity\n", home);
+				Assert.Contains("tvClassTitle WelnenexTextView \"Online speaking B2\"", home);
+			}
+			// Stopped from another device meanwhile, the class is no longer running here.
+			using (var other = AtTodaysOnlineClasses())
+				Assert.Contains("dialog The online class was stopped.", other.Do("item Rv_main 0 iv_Stop"));
+			Assert.Contains("dialog This online class was not started.", teacher.Do("item Rv_main 0 iv_Stop"));
+		}
+
+		[Fact]
+		public void T27_StoppedClassShowsItsRecordings()
+		{
+			using var phone = AtTodaysOnlineClasses();
+			phone.Do("item Rv_main 1 iv_Start");
+			phone.Do("click layout_adobe");
+			Assert.Contains("kind=adobe }", phone.Do("item recycler 0"));
+			Assert.Contains("dialog The online class was stopped.", phone.Do("item Rv_main 1 iv_Stop"));
+			phone.Do("dialog OK");
+			var screen = phone.Do("item Rv_main 1 Films");
+			Assert.Contains("dialog DialogFrag_RecordedFilm", screen);
+			Assert.Contains("[1] tvText TextView \"Recording 2\"", screen);
+		}
+	}
+}
