@@ -120,6 +120,21 @@ namespace Tests
 		}
 
 		[Fact]
+		public void S33_CalendarRowsTestIconOpensTheSessionsTest()
+		{
+			using var phone = SignIn("10004", "4444");
+			phone.Do("click item_calendar");
+			Assert.Contains("[0] rightLine View, rightImageView ImageView, classDateTimeTextView WelnenexTextView \"Monday\", classTimeTextView WelnenexTextView \"14:00 - 15:00(Grammar workshop)\"", phone.Do("click frag_educational_calendar_sw_show_all"));
+			var test = phone.Do("item frag_educational_calendar_rv 0 llDetails");
+			Assert.Contains("Screens.OnlineTestActivity\n", test);
+			Assert.Contains("tvQuestion WelnenexTextView \"I ___ finished my homework.\"", test);
+			phone.Do("item rvOptions 0 rbtnAnswer");
+			phone.Do("click btnNext");
+			phone.Do("item rvOptions 1 rbtnAnswer");
+			Assert.Contains("TextView \"Your score: 10 / 10.\"", phone.Do("click btnFinish"));
+		}
+
+		[Fact]
 		public void S33_ForcedSessionTestRefusesAnUnansweredQuestionAndCancellingClosesTheHome()
 		{
 			using var phone = SignIn("10005", "6666");

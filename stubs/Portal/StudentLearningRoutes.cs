@@ -100,6 +100,10 @@ namespace StandIn.Portal
 		public long Class { get; set; }
 		public string Title { get; set; }
 		public bool Session { get; set; }
+		/// <summary>
+		/// A session test's session: the class's session on this day (an offset from today).
+		/// </summary>
+		public int Day { get; set; }
 		public bool Force { get; set; }
 		public int Minutes { get; set; }
 		public List<TestFile> Files { get; set; } = new List<TestFile>();
@@ -522,7 +526,7 @@ namespace StandIn.Portal
 			app.Get(prefix + "ParticipatingTest", call =>
 			{
 				var session = store.SessionById(call.Long("calendarId"));
-				var test = session == null ? null : TestsOf(store, call).FirstOrDefault(t => t.Session && t.Class == session.Class.Id && !Finished(store, call.User, t));
+				var test = session == null ? null : TestsOf(store, call).FirstOrDefault(t => IsTestOf(store, call.User, t, session));
 				if (test == null)
 					return new { Success = false, Message = "This session has no test for you." };
 				return SessionTest(store, call.User, test);
@@ -613,6 +617,13 @@ namespace StandIn.Portal
 			var test = TestsOf(store, call).FirstOrDefault(t => t.Session && t.Force && !Finished(store, call.User, t));
 			return test == null ? null : SessionTest(store, call.User, test);
 		}
+
+		/// <summary>
+		/// Whether the session has a test the student has not finished, as the calendar shows it.
+		/// </summary>
+		public static bool HasSessionTest(Store store, User u, Session s) => store.Seed.Tests.Any(t => IsTestOf(store, u, t, s));
+
+		static bool IsTestOf(Store store, User u, Test t, Session s) => t.Session && t.Class == s.Class.Id && t.Day == s.Day && !Finished(store, u, t);
 
 		static object SessionTest(Store store, User u, Test test) => new
 		{

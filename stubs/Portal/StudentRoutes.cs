@@ -226,7 +226,7 @@ namespace StandIn.Portal
 				Cancel = false,
 				CancelType = (string)null,
 				CancelDesc = (string)null,
-				HasSessionTest = false,
+				HasSessionTest = StudentLearningRoutes.HasSessionTest(store, u, s),
 				HasPractice = homework != null,
 			};
 		}
