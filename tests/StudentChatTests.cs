@@ -230,5 +230,25 @@ namespace Tests
 			Assert.Matches(@"\[" + LastRow(chat) + @"\] [^\n]*ivStatus", chat);
 			Assert.DoesNotContain("tvSubtitle WelnenexTextView \"File\"", phone.Do("back"));
 		}
+
+		[Fact]
+		public void S39_GroupTitleListsItsMembersAndContactInformationMutesAChat()
+		{
+			using var phone = SignIn();
+			phone.Do("menu nav_menu");
+			var home = phone.Do("click li_main_tab_chat_room");
+			Assert.Contains("tvSubTitle WelnenexTextView \"2  members\"", phone.Do("item recycler_chat " + Row(home, "Conversation club")));
+			var members = phone.Do("click tvTitle");
+			Assert.Contains("Screens.ChatRoom.ChatContactsActivity\n", members);
+			Row(members, "Ali Moradi");
+			Row(members, "Arman Tavakoli");
+			phone.Do("back");
+			home = phone.Do("back");
+			var chat = phone.Do("item recycler_chat " + Row(home, "Ali Moradi"));
+			Assert.DoesNotContain("ivMute ImageView", chat);
+			Assert.Contains("switch_rollcall SwitchCompat [x]", phone.Do("click tvTitle"));
+			Assert.Contains("txt_contact_informarion_subname WelnenexTextView \"Notifications off\"", phone.Do("click switch_rollcall"));
+			Assert.Contains("ivMute ImageView", phone.Do("back"));
+		}
 	}
 }

@@ -118,9 +118,8 @@ namespace BRIMEVEL.AndroidApp.Student.Screens.ChatRoom
                 contacts = JsonConvert.DeserializeObject<List<ContactModel>>(res.Response.ToString());
 
                 InitViews(contacts);
-                // Runs on both paths so the progress bar is always swapped out once the request
-                // ends.
-                Utils.ShowHideViewWithAnimation(recycler, progressBar, false);
+                // The list takes the progress bar's place once the contacts have come.
+                Utils.ShowHideViewWithAnimation(recycler, progressBar, true);
             }
             else
             {

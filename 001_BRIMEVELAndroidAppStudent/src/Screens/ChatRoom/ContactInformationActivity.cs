@@ -50,8 +50,8 @@ namespace BRIMEVEL.AndroidApp.Student.Screens.ChatRoom
 
         protected override void OnCreate(Bundle? savedInstanceState)
         {
-            ForceRTLIfSupported();
             SetContentView(Resource.Layout.activity_contact_information);
+            ForceRTLIfSupported();
 
             Bundle bundle = new Bundle();
             activityTitle = Intent.GetStringExtra(BaseActivity.ACTIVITY_TITLE);
