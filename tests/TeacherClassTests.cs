@@ -1,3 +1,4 @@
+using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
 
@@ -21,6 +22,8 @@ namespace Tests
 			Assert.Contains("txtToolbarTitle WelnenexTextView \"English B2 - Group D - 1801\"", phone.Do("item recycleView_Contents 0"));
 			return phone;
 		}
+
+		static string Persian(string text) => new string(text.Select(c => c >= '0' && c <= '9' ? (char)('۰' + c - '0') : c).ToArray());
 
 		/// <summary>The row of the calendar's list that shows session number n.</summary>
 		static string Row(string screen, int session) =>
@@ -118,7 +121,7 @@ namespace Tests
 			using var phone = OpenHub();
 			phone.Do("item Tabs 1");
 			var screen = phone.Do("click btnOrangeFilter");
-			screen = phone.Do("item educationalCalendarRecycler " + Row(screen, 7) + " ll_Score");
+			screen = phone.Do("item educationalCalendarRecycler " + Row(screen, 1) + " ll_Score");
 			Assert.Contains("snackbar \"The roll call has not been completed.\"", screen);
 			Assert.Contains("btnPreSession Button \"Previous session\"", screen);
 		}
@@ -162,6 +165,48 @@ namespace Tests
 			screen = phone.Do("click llSubmitTip");
 			Assert.Contains("dialog Your tip was sent.", screen);
 			Assert.Contains("txtPractice EditText [Nice room; check the plural forms.]", phone.Do("dialog OK"));
+		}
+		[Fact]
+		public void T18_HomeworkSetAtTheRollcallShowsInTheStudentsSession()
+		{
+			string deadline;
+			using (var phone = OpenHub())
+			{
+				phone.Do("item Tabs 1");
+				var screen = phone.Do("click btnRedFilter");
+				phone.Do("item educationalCalendarRecycler " + Row(screen, 7) + " ll_Rollcal");
+				Assert.Contains("txtHeader WelnenexTextView \"Homework \"", phone.Do("click ivHomework"));
+				phone.Do("type txtPractice Read the story on page 40 and list the new words.");
+				Assert.Contains("tvDeadLine WelnenexTextView \"Homework deadline\"", phone.Do("click btnReturn"));
+				phone.Do("item recycler 1 ivPractice");
+				phone.Do("type txtText Also finish last week's exercise.");
+				phone.Do("click layOk");
+				phone.Do("click btnDesc");
+				phone.Do("type txtText Unit 5 reading.");
+				phone.Do("click layOk");
+				screen = phone.Do("click layoutDeadLine");
+				var persian = new System.Globalization.PersianCalendar();
+				var now = System.DateTime.Today;
+				string day = Persian(persian.GetDayOfMonth(now).ToString());
+				deadline = Persian(persian.GetYear(now) + "/" + persian.GetMonth(now).ToString("00") + "/" + persian.GetDayOfMonth(now).ToString("00"));
+				phone.Do("item rv_calendar " + Regex.Match(screen, @"\[(\d+)\] tv_day TextView """ + day + @"""").Groups[1].Value + " tv_day");
+				Assert.Contains("tvDeadLine WelnenexTextView \"Homework deadline:" + deadline + "\"", phone.Screen);
+				Assert.Contains("dialog Roll call saved", phone.Do("click ivSubmit"));
+				phone.Do("dialog No");
+				phone.Do("item Tabs 1");
+				screen = phone.Do("item Tabs 2");
+				Assert.Contains("tvDeadLine WelnenexTextView \"Homework deadline:" + deadline + "\"", screen);
+				Assert.Contains("txtPractice EditText [Read the story on page 40 and list the new words.]", phone.Do("click ivHomework"));
+			}
+			using var student = new Phone("student");
+			student.Do("type etUserName 18012");
+			student.Do("type etPassword 1812");
+			student.Do("click btnLogin");
+			student.Do("menu nav_menu");
+			student.Do("click li_main_educationalcalendar");
+			Assert.Contains("[0] rightLine View, classDateTimeTextView WelnenexTextView \"" + System.DateTime.Today.AddDays(-1).DayOfWeek + "\", classTimeTextView WelnenexTextView \"09:00 - 10:30(English B2 - Group D)\"", student.Do("click switchx"));
+			Assert.Contains("tvPracticeDeadline TextView \"" + deadline + "\"", student.Screen);
+			Assert.Contains("txtPracticeReadOnly WelnenexTextView \"Read the story on page 40 and list the new words.\"", student.Do("item item_recycler 0"));
 		}
 	}
 }
