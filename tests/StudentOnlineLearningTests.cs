@@ -167,6 +167,8 @@ namespace Tests
 			Assert.Contains("Screens.OnlineTestActivity\n", phone.Do("click cvJoinTest"));
 			phone.Do("back");
 			Assert.Contains("tvTitleSession WelnenexTextView \"Consonants\"", phone.Do("click ivNextButton"));
+			Assert.Contains("Screens.OnlineTrainingActivity\n", phone.Do("click cvJoinTest"));
+			Assert.Matches("opened Intent { act=android.intent.action.VIEW dat=https://portal.example/Quiz/5\\?join=\\d+ }", phone.Do("item recyclerView 0"));
 			phone.Do("back");
 			Assert.Contains("tvTitleSession WelnenexTextView \"Consonants\"", phone.Do("item rvRegisteredOfflineClass 0"));
 			var first = phone.Do("click ivBack");

@@ -53,6 +53,10 @@ namespace StandIn.Portal
 		public long Price { get; set; }
 		public string Homework { get; set; }
 		public long Test { get; set; }
+		/// <summary>
+		/// Or a quiz of Quizzes, taken in the browser.
+		/// </summary>
+		public long Quiz { get; set; }
 		public List<OfflineFile> Files { get; set; } = new List<OfflineFile>();
 	}
 
@@ -373,6 +377,28 @@ namespace StandIn.Portal
 				};
 			});
 
+			app.Get(prefix + "SelectTelvebexQuizTermTest", call =>
+			{
+				var e = store.Seed.OfflineEntries.FirstOrDefault(x => x.Id == call.Long("entryId") && x.Student == call.User.Id);
+				var c = store.Seed.OfflineCourses.FirstOrDefault(x => x.Id == e?.Course);
+				var q = c == null || !c.Sessions.Any(s => s.Quiz.ToString() == call["codedId"]) ? null : store.Seed.Quizzes.FirstOrDefault(x => x.Id.ToString() == call["codedId"]);
+				if (q == null)
+					return new { Success = false, Message = "This session has no quiz." };
+				var joins = store.Seed.QuizJoins.Where(j => j.Quiz == q.Id && j.Student == call.User.Id).ToList();
+				return new { Success = true, Message = "", Items = new { q.Title, Status = joins.Count == 0 ? "Not taken" : joins.Count + " attempt(s)", Id = q.Id, CodedId = q.Id.ToString(), CodedEntryId = e.Id.ToString() } };
+			});
+
+			app.Get(prefix + "Quiz/NQParticipateLink", call =>
+			{
+				var q = store.Seed.Quizzes.FirstOrDefault(x => x.Id.ToString() == call["codedId"]);
+				bool mine = q != null && store.Seed.OfflineEntries.Any(e => e.Student == call.User.Id && store.Seed.OfflineCourses.Any(c => c.Id == e.Course && c.Sessions.Any(s => s.Quiz == q.Id)));
+				if (!mine)
+					return new { Success = false, Message = "This quiz is not one of yours.", Data = (object)null };
+				var join = new QuizJoin { Id = store.Seed.QuizJoins.Select(j => j.Id).DefaultIfEmpty().Max() + 1, Quiz = q.Id, Student = call.User.Id, Start = Store.Shamsi(DateTime.Now) + DateTime.Now.ToString(" HH:mm") };
+				store.Seed.QuizJoins.Add(join);
+				return new { Success = true, Message = "", Data = Browsers(store, call.PortalUrl(q.Url + "?join=" + join.Id)) };
+			});
+
 			app.Get(prefix + "Select_TermTest", call =>
 			{
 				var (c, e, s) = SessionOf(store, call, call.Long("TermOfSessionId"));
@@ -503,6 +529,8 @@ namespace StandIn.Portal
 			HomeworkText = s.Homework,
 			HomworkList = string.IsNullOrEmpty(s.Homework) ? null : new List<object>(),
 			HasTest = s.Test != 0,
+			HasTelvebexQuizTest = s.Quiz != 0,
+			QuizGuid = s.Quiz == 0 ? null : s.Quiz.ToString(),
 			IsOpen = e != null && IsOpen(c, e, i),
 			MaliOk = s.Price == 0 || (e != null && e.Paid.Contains(s.Id)),
 			ColendarId = s.Id,
