@@ -60,5 +60,55 @@ namespace Tests
 			Assert.Contains("dialog DialogFrag_RecordedFilm", screen);
 			Assert.Contains("[1] tvText TextView \"Recording 2\"", screen);
 		}
+		/// <summary>Teacher 30004 at the online-training files, with the upload menu open.</summary>
+		static Phone AtTrainingFiles()
+		{
+			var phone = AtTodaysOnlineClasses();
+			phone.Do("click btnUpload");
+			phone.Do("click btnUpload");
+			return phone;
+		}
+
+		[Fact]
+		public void T28_FolderAndPhotoAreAddedAndDeleted()
+		{
+			using var phone = AtTrainingFiles();
+			phone.Do("click btnNewFolder");
+			phone.Do("type Custom/0 Unit9");
+			Assert.Contains("tvName WelnenexTextView \"Unit9\"", phone.Do("dialog OK"));
+			phone.Do("click btnUpload");
+			var screen = phone.Do("click btnCamera");
+			var photo = System.Text.RegularExpressions.Regex.Match(screen, @"\[(\d+)\] ivIcon ImageView, tvName WelnenexTextView ""(media_\d+\.jpg)""");
+			Assert.True(photo.Success, screen);
+			Assert.Contains("upload Files/OnlineTraining/304/" + photo.Groups[2].Value, portal.Output);
+			phone.Do("item rv_main " + photo.Groups[1].Value + " ivDelete");
+			Assert.DoesNotContain(photo.Groups[2].Value, phone.Do("dialog Delete"));
+			var folder = System.Text.RegularExpressions.Regex.Match(phone.Screen, @"\[(\d+)\] ivIcon ImageView, tvName WelnenexTextView ""Unit9""").Groups[1].Value;
+			phone.Do("item rv_main " + folder + " ivDelete");
+			Assert.DoesNotContain("Unit9", phone.Do("dialog Delete"));
+		}
+
+		[Fact]
+		public void T28_FolderThatHoldsFilesIsNotDeleted()
+		{
+			using var phone = AtTrainingFiles();
+			phone.Do("item rv_main 0 ivDelete");
+			var screen = phone.Do("dialog Delete");
+			Assert.Contains("Message TextView \"The folder \"Lessons\" is not empty.", screen);
+			Assert.Contains("[0] ivIcon ImageView, tvName WelnenexTextView \"Lessons\"", screen);
+		}
+
+		[Fact]
+		public void T28_FileTooLargeIsRefusedByThePortal()
+		{
+			using var phone = AtTrainingFiles();
+			var download = System.IO.Path.Combine(phone.Data, "storage", "Download");
+			System.IO.Directory.CreateDirectory(download);
+			using (var file = System.IO.File.Create(System.IO.Path.Combine(download, "lecture.mp4")))
+				file.SetLength(21 * 1024 * 1024);
+			int from = portal.Output.Length;
+			Assert.Contains("snackbar \"The file is larger than 20 MB.\"", phone.Do("click btnFile"));
+			Assert.DoesNotContain("lecture.mp4 (", portal.Output.Substring(from));
+		}
 	}
 }

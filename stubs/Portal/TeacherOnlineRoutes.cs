@@ -1,6 +1,8 @@
 // The academy portal's teacher routes for teaching on line (Api/Teacher/): today's sessions that
 // may be taught on line, started and stopped as live classes (the LiveStreams the student app
-// joins), with the recordings of those that ended.
+// joins), with the recordings of those that ended; and the teacher's online-training files, in
+// folders (OnlineTrainingFolders) whose files are the stored files under
+// Files/OnlineTraining/<teacher id>/<folder>/, uploaded through Api/Teacher/Upload.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -8,8 +10,22 @@ using Microsoft.AspNetCore.Builder;
 
 namespace StandIn.Portal
 {
+	partial class Seed
+	{
+		public List<TrainingFolder> OnlineTrainingFolders { get; set; } = new List<TrainingFolder>();
+	}
+
+	class TrainingFolder
+	{
+		public long Teacher { get; set; }
+		public string Path { get; set; }
+	}
+
 	static class TeacherOnlineRoutes
 	{
+		/// <summary>The largest file the online-training folders take.</summary>
+		const long MaxTrainingFile = 20 * 1024 * 1024;
+
 		const string prefix = "Api/Teacher/";
 
 		public static void Map(WebApplication app, Store store)
@@ -80,7 +96,77 @@ namespace StandIn.Portal
 				live.Open = false;
 				return new { Result = true, Message = "The online class was stopped." };
 			});
+			// The folders and files directly inside a folder ("" is the top).
+			app.Get(prefix + "OnlineTrainingFiles/GetFiles", call =>
+			{
+				var folder = Folder(call["folderName"]);
+				if (folder.Length > 0 && !store.Seed.OnlineTrainingFolders.Any(f => f.Teacher == call.User.Id && f.Path == folder))
+					return new { Success = false, Message = "There is no such folder." };
+				var root = TrainingRoot(call) + (folder.Length > 0 ? folder + "/" : "");
+				var folders = store.Seed.OnlineTrainingFolders.Where(f => f.Teacher == call.User.Id && Parent(f.Path) == folder)
+					.Select(f => new { Name = f.Path.Substring(f.Path.LastIndexOf('/') + 1), IsFolder = true, Url = "" });
+				var files = store.Seed.Files.Where(f => f.Path.StartsWith(root, StringComparison.OrdinalIgnoreCase) && !f.Path.Substring(root.Length).Contains('/'))
+					.Select(f => new { Name = f.Path.Substring(root.Length), IsFolder = false, Url = call.PortalUrl(f.Path) });
+				return new { Success = true, Message = "", Data = folders.Concat(files).ToList() };
+			});
+
+			app.Get(prefix + "OnlineTrainingFiles/CreateFolder", call =>
+			{
+				var folder = Folder(call["folderName"]);
+				var mine = store.Seed.OnlineTrainingFolders.Where(f => f.Teacher == call.User.Id).ToList();
+				if (folder.Length == 0 || folder.Split('/').Any(part => part.Length == 0 || part == ".."))
+					return new { Success = false, Message = "The folder's name is not valid." };
+				if (mine.Any(f => f.Path == folder))
+					return new { Success = false, Message = "A folder of that name is already here." };
+				if (Parent(folder).Length > 0 && !mine.Any(f => f.Path == Parent(folder)))
+					return new { Success = false, Message = "There is no such folder." };
+				store.Seed.OnlineTrainingFolders.Add(new TrainingFolder { Teacher = call.User.Id, Path = folder });
+				return new { Success = true, Message = "" };
+			});
+
+			// A folder that still holds folders or files is not deleted.
+			app.Get(prefix + "OnlineTrainingFiles/DeleteFolder", call =>
+			{
+				var folder = Folder(call["folderName"]);
+				var entry = store.Seed.OnlineTrainingFolders.FirstOrDefault(f => f.Teacher == call.User.Id && f.Path == folder);
+				if (entry == null)
+					return new { Success = false, Message = "There is no such folder." };
+				if (store.Seed.OnlineTrainingFolders.Any(f => f.Teacher == call.User.Id && f.Path.StartsWith(folder + "/"))
+					|| store.Seed.Files.Any(f => f.Path.StartsWith(TrainingRoot(call) + folder + "/", StringComparison.OrdinalIgnoreCase)))
+					return new { Success = false, Message = "The folder \"" + folder + "\" is not empty.\nDelete its files first." };
+				store.Seed.OnlineTrainingFolders.Remove(entry);
+				return new { Success = true, Message = "" };
+			});
+
+			app.Get(prefix + "OnlineTrainingFiles/DeleteFile", call =>
+			{
+				var path = TrainingRoot(call) + Folder(call["fileName"]);
+				if (store.Seed.Files.RemoveAll(f => string.Equals(f.Path, path, StringComparison.OrdinalIgnoreCase)) == 0)
+					return new { Success = false, Message = "There is no such file." };
+				return new { Success = true, Message = "" };
+			});
+
+			// Where an upload goes, or why it may not: too large, or no such folder.
+			app.Get(prefix + "OnlineTrainingFiles/ValidateUpload", call =>
+			{
+				var folder = Folder(call["folderName"]);
+				var name = System.IO.Path.GetFileName(call["fileName"] ?? "");
+				if (folder.Length > 0 && !store.Seed.OnlineTrainingFolders.Any(f => f.Teacher == call.User.Id && f.Path == folder))
+					return new { Success = false, Message = "There is no such folder." };
+				if (name.Length == 0)
+					return new { Success = false, Message = "The file has no name." };
+				if (call.Long("fileSize") > MaxTrainingFile)
+					return new { Success = false, Message = "The file is larger than 20 MB." };
+				var path = TrainingRoot(call) + (folder.Length > 0 ? folder + "/" : "") + name;
+				return new { Success = true, Message = "", Path = path, DownloadUrl = call.PortalUrl(path) };
+			});
 		}
+
+		static string TrainingRoot(Call call) => "Files/OnlineTraining/" + call.User.Id + "/";
+
+		static string Folder(string name) => (name ?? "").Replace('\\', '/').Trim('/');
+
+		static string Parent(string folder) => folder.Contains('/') ? folder.Substring(0, folder.LastIndexOf('/')) : "";
 
 		/// <summary>The live class of a session: started for it, or (from the seed) the class's live class when the session is today's.</summary>
 		static LiveStream LiveOf(Store store, Session s) =>
