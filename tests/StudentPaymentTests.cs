@@ -57,6 +57,17 @@ namespace Tests
 		}
 
 		[Fact]
+		public void S22_ForcedExitGoesToPayTheDebts()
+		{
+			using var phone = SignIn("12002", "1202");
+			Assert.Contains("dialog Tuition overdue\n  TextView \"error\"\n  TextView \"Your account is closed until the overdue tuition is paid.\"", phone.Screen);
+			var screen = phone.Do("dialog OK");
+			Assert.Contains("Screens.OnlinePaymentActivity\n", screen);
+			Assert.Contains("[0] swSelect SwitchCompat [ ], tvDesc WelnenexTextView \"Tuition, Autumn term\"", screen);
+			Assert.Contains("[1] swSelect SwitchCompat [ ], tvDesc WelnenexTextView \"Registration fee\"", screen);
+		}
+
+		[Fact]
 		public void S22_DiscountCodeLowersTheAmountPaid()
 		{
 			using var phone = Open("li_main_payment");

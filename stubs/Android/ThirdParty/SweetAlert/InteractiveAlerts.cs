@@ -67,7 +67,8 @@ namespace Android.SweetAlerts
 				{
 					if (button == null)
 						continue;
-					var view = new Button(context) { Text = button.Title, Typeface = config.Font };
+					// A button given no title reads OK, as the library's default button does.
+					var view = new Button(context) { Text = string.IsNullOrEmpty(button.Title) ? "OK" : button.Title, Typeface = config.Font };
 					view.Click += (s, e) =>
 					{
 						if (button.Action == null || button.Action())
