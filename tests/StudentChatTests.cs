@@ -100,6 +100,29 @@ namespace Tests
 			Assert.Contains("Screens.ChatRoom.ChatRoomActivity\n", chat);
 			Assert.Contains("tvTitle WelnenexTextView \"Reza Karimi\"", chat);
 			Assert.Contains("tvTitle WelnenexTextView \"Are you coming to the club on Thursday?\"", chat);
+			Assert.DoesNotContain("Are you coming to the club on Thursday?", Push(phone, "{\"chat_deleted\": \"7\"}"));
+		}
+
+		[Fact]
+		public void S41_MessagePushOpensTheMessagesAndOnlineClassPushTheOnlineClass()
+		{
+			using (var phone = SignIn())
+			{
+				Push(phone, "{\"notify_item_json\": {\"QNId\": 4, \"NotifyId\": 1601, \"Title\": \"Club fee\", \"Text\": \"The conversation club is free this term.\", \"NotifyType\": 0, \"AcademyId\": 1024, \"BranchId\": 11, \"CodedSigninId\": \"st-1601\"}}");
+				Assert.Contains("[1] Club fee: The conversation club is free this term.", phone.Do("notification"));
+				var messages = phone.Do("notification 1");
+				Assert.Contains("Screens.MainActivity\n", messages);
+				Assert.Contains("tvTitle TextView \"Club fee\", tvText TextView \"The conversation club is free this term.\"", messages);
+			}
+			using var live = new Phone("student");
+			live.Do("type etUserName 10003");
+			live.Do("type etPassword 3333");
+			live.Do("click btnLogin");
+			int from = portal.Output.Length;
+			Push(live, "{\"notify_item_json\": {\"QNId\": 7, \"NotifyId\": 1, \"Title\": \"Speaking club (online)\", \"Text\": \"Your online class has started.\", \"NotifyType\": 2, \"AcademyId\": 1024, \"BranchId\": 11, \"CodedSigninId\": \"st-103\"}}");
+			portal.Printed("(live class 1: st-103 told by a notification)", from);
+			Assert.Contains("[1] Speaking club (online): Your online class has started.", live.Do("notification"));
+			Assert.Contains("Screens.OnlineTrainingActivity\n", live.Do("notification 1"));
 		}
 
 		[Fact]

@@ -26,7 +26,7 @@ namespace StandIn.Portal
 	{
 		/// <summary>
 		/// A queued push may be shown ("1") while it is the user's and its message is there and
-		/// unread (its session not over); else "0".
+		/// unread (its live class open); else "0".
 		/// </summary>
 		public static string CanShow(Store store, User u, long qnid)
 		{
@@ -35,10 +35,17 @@ namespace StandIn.Portal
 			{
 				1 => store.Seed.ChatMessages.Any(m => m.Id == qn.Item && !m.ReadBy.Contains(u.Id)),
 				0 => store.Seed.Messages.Any(m => m.Id == qn.Item && m.To == u.Id && !m.Read),
-				_ => store.SessionById(qn.Item) is Session s && s.EndAt > DateTime.Now,
+				_ => LiveStreamOf(store, u, qn.Item) is LiveStream l && l.Open,
 			};
 			return show ? "1" : "0";
 		}
+
+		/// <summary>The live class of the id, when it is one of u's classes' (an online class push's Item).</summary>
+		public static LiveStream LiveStreamOf(Store store, User u, long id) =>
+			store.Seed.LiveStreams.FirstOrDefault(l => l.Id == id && store.ClassById(l.Class)?.Students.Contains(u.Id) == true);
+
+		/// <summary>The live classes each user was told of by a notification (Set_LiveStreamOnlineState).</summary>
+		public static readonly HashSet<(long stream, long user)> ToldOfLive = new HashSet<(long, long)>();
 
 		/// <summary>The coded id of a group, as the apps tell groups from users.</summary>
 		public static string GroupCode(ChatGroup g) => "gr-" + g.Id;
@@ -325,6 +332,18 @@ namespace StandIn.Portal
 					return new { Success = false, Message = "The file is larger than " + (max / 1024.0).ToString("0.#") + " MB and cannot be sent.", Path = (string)null, DownloadUrl = (string)null, DeleteLocalChat = false };
 				var path = "Files/Chat/" + ++Chat.Uploads + "_" + size + ext;
 				return new { Success = true, Message = "", Path = path, DownloadUrl = call.PortalUrl(path), DeleteLocalChat = false };
+			});
+
+			// The student was told of an open live class (by its notification): kept, and printed.
+			app.Get(prefix + "Set_LiveStreamOnlineState", call =>
+			{
+				var u = Who(store, call);
+				var live = Chat.LiveStreamOf(store, u, call.Long("LiveStreamId"));
+				if (live == null || !live.Open)
+					return false;
+				Chat.ToldOfLive.Add((live.Id, u.Id));
+				Program.Say("live class " + live.Id + ": " + u.Me + " told" + (string.Equals(call["IsNotification"], "true", StringComparison.OrdinalIgnoreCase) ? " by a notification" : ""));
+				return true;
 			});
 
 			app.Get(prefix + "CheckCanShowNotification", call => Chat.CanShow(store, Who(store, call), call.Long("qnid")));
