@@ -36,14 +36,23 @@ namespace Tests
 			phone.Do("item Tabs 1");
 			var screen = phone.Do("click btnCurentWeek");
 			Assert.Contains("tvFilterTitle TextView \"This week\"", screen);
-			Assert.Matches("tv_title TextView \"English B2 - Group D\", tv_id TextView \"7\"", screen);
+			// The class meets the day before and the day after today's weekday (sessions 7 and 8); the week starts on Saturday.
+			int fromSaturday = ((int)System.DateTime.Today.DayOfWeek + 1) % 7;
+			Assert.Equal(fromSaturday >= 1, screen.Contains("tv_title TextView \"English B2 - Group D\", tv_id TextView \"7\""));
+			Assert.Equal(fromSaturday <= 5, screen.Contains("tv_title TextView \"English B2 - Group D\", tv_id TextView \"8\""));
 			screen = phone.Do("click btnRedFilter");
 			Assert.Contains("tvFilterTitle TextView \"Roll call not entered\"", screen);
 			Assert.DoesNotContain("tv_id TextView \"5\"", screen);
+			var film = phone.Do("item educationalCalendarRecycler " + Row(screen, 1) + " ll_Video");
+			Assert.Contains("dialog DialogFrag_RecordedFilm", film);
+			Assert.Contains("[1] tvText TextView \"Recording 2\"", film);
+			Assert.Contains("opened Intent { act=android.intent.action.VIEW dat=https://portal.example/Recordings/18/presentation }", phone.Do("item recyclerView 0"));
+			phone.Do("back");
 			screen = phone.Do("item educationalCalendarRecycler " + Row(screen, 1) + " ll_Rollcal");
 			Assert.Contains("btnPreSession Button \"Previous session\" (disabled)", screen);
 			Assert.Contains("tvUser WelnenexTextView \"Yasmin Karimi\"", screen);
 		}
+
 		[Fact]
 		public void T17_RollcallIsSavedReadBackAndLeavesTheNotEnteredList()
 		{
@@ -86,6 +95,7 @@ namespace Tests
 			Assert.Contains("dialog Error", screen);
 			Assert.Contains("TextView \"Could not connect to the server.\"", screen);
 		}
+
 		[Fact]
 		public void T15_FinalScoreTabIsRefusedBeforeTheClassEnds()
 		{
@@ -150,6 +160,7 @@ namespace Tests
 			Assert.DoesNotContain("tvBlink", screen);
 			Assert.Contains("[0] tvSkillTitle WelnenexTextView \"Speaking\", sbScore SeekBar 1800/2000, etSkillValue EditText [18.00]", phone.Do("item recycler 1"));
 		}
+
 		[Fact]
 		public void T20_TipOnAStudentsHomeworkIsSentAndReadBack()
 		{
@@ -166,6 +177,7 @@ namespace Tests
 			Assert.Contains("dialog Your tip was sent.", screen);
 			Assert.Contains("txtPractice EditText [Nice room; check the plural forms.]", phone.Do("dialog OK"));
 		}
+
 		[Fact]
 		public void T18_HomeworkSetAtTheRollcallShowsInTheStudentsSession()
 		{

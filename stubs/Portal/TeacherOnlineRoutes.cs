@@ -169,7 +169,7 @@ namespace StandIn.Portal
 		static string Parent(string folder) => folder.Contains('/') ? folder.Substring(0, folder.LastIndexOf('/')) : "";
 
 		/// <summary>The live class of a session: started for it, or (from the seed) the class's live class when the session is today's.</summary>
-		static LiveStream LiveOf(Store store, Session s) =>
+		internal static LiveStream LiveOf(Store store, Session s) =>
 			store.Seed.LiveStreams.LastOrDefault(l => l.Class == s.Class.Id && (l.Session == s.Id || l.Session == 0 && s.Date == store.Today));
 	}
 }

@@ -158,7 +158,8 @@ namespace StandIn.Portal
 						EC_Files = store.Seed.SessionFiles.Where(f => f.Class == s.Class.Id && f.Day == s.Day).Select(f => f.Id).ToList(),
 						IsBigBlueButton = s.Class.Online,
 						SessionType = s.Class.Online ? "Online" : "In person",
-						Urls = new List<string>(),
+						// An ended online class's recording, as a presentation playback and as a video.
+						Urls = TeacherOnlineRoutes.LiveOf(store, s) is { Open: false } live ? new List<string> { call.PortalUrl("Recordings/" + live.Id + "/presentation"), call.PortalUrl("Recordings/" + live.Id + ".mp4") } : new List<string>(),
 					}).ToList(),
 				};
 			});
