@@ -176,6 +176,18 @@ namespace Tests
 			screen = phone.Do("click llSubmitTip");
 			Assert.Contains("dialog Your tip was sent.", screen);
 			Assert.Contains("txtPractice EditText [Nice room; check the plural forms.]", phone.Do("dialog OK"));
+
+			// The student's session (S19) shows the tip: session 2 is row 5 of the past sessions, the latest first.
+			using var student = new Phone("student");
+			student.Do("type etUserName 18011");
+			student.Do("type etPassword 1811");
+			student.Do("click btnLogin");
+			student.Do("menu nav_menu");
+			student.Do("click li_main_educationalcalendar");
+			student.Do("click switchx");
+			screen = student.Do("item item_recycler 5");
+			Assert.Contains("txtPracticeReadOnly WelnenexTextView \"Unit 2: describe your room in five sentences.\"", screen);
+			Assert.Contains("Nice room; check the plural forms.", screen);
 		}
 
 		[Fact]
