@@ -110,5 +110,22 @@ namespace Tests
 			Assert.Contains("snackbar \"The file is larger than 20 MB.\"", phone.Do("click btnFile"));
 			Assert.DoesNotContain("lecture.mp4 (", portal.Output.Substring(from));
 		}
+		[Fact]
+		public void T29_ClassFileIsDownloadedAndOpenedInTheApp()
+		{
+			using var phone = new Phone("teacher");
+			phone.Do("type et_UserName 30001");
+			phone.Do("type et_Password 5678");
+			phone.Do("click btnLogin");
+			Assert.Contains("tvTitle WelnenexTextView \"Conversation C1 - 1102\"", phone.Do("menu nav_manage_files"));
+			Assert.Contains("tvTitle WelnenexTextView \"Session 7\", ci_count_teacher CircleImageView, tv_count_teacher WelnenexTextView \"4\"", phone.Do("item rv 0"));
+			Assert.Contains("tv_titleplan WelnenexTextView \"Unit 5 answer key\"", phone.Do("item rv 0"));
+			phone.Do("item rvFiles 0 ivDownload");
+			int from = portal.Output.Length;
+			Assert.Contains("[0] ivFile ImageView, tv_titleplan WelnenexTextView \"Unit 5 picture dictionary\"", phone.Do("dialog Download"));
+			Assert.Contains("DownloadTeacherFile/?EducationalCalendarFileId=1401", portal.Output.Substring(from));
+			phone.Do("item rvFiles 0");
+			Assert.Contains("Screens.ManageFiles.ShowMediaActivity\n", phone.Do("dialog Open in the app"));
+		}
 	}
 }

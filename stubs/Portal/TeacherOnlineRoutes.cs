@@ -2,11 +2,13 @@
 // may be taught on line, started and stopped as live classes (the LiveStreams the student app
 // joins), with the recordings of those that ended; and the teacher's online-training files, in
 // folders (OnlineTrainingFolders) whose files are the stored files under
-// Files/OnlineTraining/<teacher id>/<folder>/, uploaded through Api/Teacher/Upload.
+// Files/OnlineTraining/<teacher id>/<folder>/, uploaded through Api/Teacher/Upload; and the class
+// files of the teacher's sessions (the ClassFiles the student app lists too).
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using Microsoft.AspNetCore.Builder;
+using Microsoft.AspNetCore.Http;
 
 namespace StandIn.Portal
 {
@@ -160,6 +162,81 @@ namespace StandIn.Portal
 				var path = TrainingRoot(call) + (folder.Length > 0 ? folder + "/" : "") + name;
 				return new { Success = true, Message = "", Path = path, DownloadUrl = call.PortalUrl(path) };
 			});
+			app.Get(prefix + "ManageFilesClasses", call => new
+			{
+				Success = true,
+				Message = "",
+				Classes = store.ClassesOf(call.User, call.Branch).Select(c => new
+				{
+					ClassId = c.Id,
+					TermId = 0,
+					ClassTitle = c.Title,
+					SessionsCount = store.Sessions.Count(x => x.Class == c && x.Day <= 0),
+				}).ToList(),
+			});
+
+			// The class's sessions that have files, the latest first.
+			app.Get(prefix + "ManageFilesSessionsNew", call =>
+			{
+				var c = store.ClassesOf(call.User, call.Branch).FirstOrDefault(x => x.Id == call.Long("ClassId"));
+				if (c == null)
+					return new { Success = false, Message = "This class is not yours.", AllowOpenByDevice = false, TermFilesSessionFileIds = "", Sessions = (object)null };
+				return new
+				{
+					Success = true,
+					Message = "",
+					AllowOpenByDevice = true,
+					TermFilesSessionFileIds = "",
+					Sessions = (object)store.Sessions.Where(x => x.Class == c && store.Seed.ClassFiles.Any(f => f.Class == c.Id && f.Day == x.Day)).OrderByDescending(x => x.Day).Select(x => new
+					{
+						Id = x.Id.ToString(),
+						ClassId = c.Id,
+						ClassTitle = c.Title,
+						EducationalCalendarId = x.Id,
+						SessionFileId = x.Id,
+						SessionNumber = x.Number,
+						Teacher = new { FullName = call.User.Name, Id = call.User.Me },
+						FilesCount = store.Seed.ClassFiles.Count(f => f.Class == c.Id && f.Day == x.Day),
+						TeacherFileCount = store.Seed.ClassFiles.Count(f => f.Class == c.Id && f.Day == x.Day && f.Url == null),
+						ClassFileCount = store.Seed.ClassFiles.Count(f => f.Class == c.Id && f.Day == x.Day && f.Url != null),
+					}).ToList(),
+				};
+			});
+
+			app.Get(prefix + "ManageFilesNew", call => ClassFilesOf(store, call, store.SessionById(call.Long("SessionFileIds")), f => true));
+			app.Get(prefix + "ManageFilesOfFolder", call => ClassFilesOf(store, call, store.SessionById(call.Long("SessionFileIds")), f => f.Folder == call["FolderTitle"]));
+			app.Get(prefix + "GetBigBlueButtonRecordings", call => ClassFilesOf(store, call, store.SessionById(call.Long("EducationalCalendarId")), f => f.Url != null));
+
+			// A file of the teacher's class as the base64 of its content; one whose content is gone answers 404.
+			app.Get(prefix + "DownloadTeacherFile", call =>
+			{
+				var f = store.Seed.ClassFiles.FirstOrDefault(x => x.Id == call.Long("EducationalCalendarFileId"));
+				var content = f == null || store.ClassById(f.Class)?.Teacher != call.User.Id ? null : store.FileBase64(f.Path);
+				return content == null ? Results.NotFound() : content;
+			});
+		}
+
+		static object ClassFilesOf(Store store, Call call, Session session, Func<ClassFile, bool> filter)
+		{
+			if (session == null || session.Class.Teacher != call.User.Id)
+				return new { Success = false, Message = "This session is not one of your classes'." };
+			return new
+			{
+				Success = true,
+				Message = "",
+				Files = store.Seed.ClassFiles.Where(f => f.Class == session.Class.Id && f.Day == session.Day).Where(filter).Select(f => new
+				{
+					Id = f.Id,
+					EducationalCalendarFileId = f.Id,
+					SessionFileNameId = f.Id,
+					IsTeacherFile = f.Url == null,
+					Url = f.Url ?? "",
+					FileSize = (long)((store.FileBase64(f.Path)?.Length ?? 0) * 3 / 4),
+					FileType = f.Type,
+					f.Name,
+					f.Title,
+				}).ToList(),
+			};
 		}
 
 		static string TrainingRoot(Call call) => "Files/OnlineTraining/" + call.User.Id + "/";

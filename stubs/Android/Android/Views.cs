@@ -56,6 +56,7 @@ namespace Android.Views
 
 		public event EventHandler Click;
 		public event EventHandler<LongClickEventArgs> LongClick;
+		public bool HasOnClickListeners => Click != null;
 
 		/// <summary>Raises Click, as a tap does; a disabled view takes no tap.</summary>
 		public virtual bool PerformClick()

@@ -313,7 +313,16 @@ namespace Android.StandIn
 						Walk(g.GetChildAt(i));
 			}
 			Walk(dialog.Window.DecorView);
-			(found ?? throw new ArgumentException("No button \"" + text + "\" in the dialog")).PerformClick();
+			if (found == null)
+				throw new ArgumentException("No button \"" + text + "\" in the dialog");
+			// A tap on a label that takes no click reaches the row around it that does.
+			for (var v = found; !(found is Button) && v != null; v = v.Parent as View)
+				if (v.HasOnClickListeners)
+				{
+					found = v;
+					break;
+				}
+			found.PerformClick();
 			Run();
 		}
 
