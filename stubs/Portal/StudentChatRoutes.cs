@@ -26,7 +26,7 @@ namespace StandIn.Portal
 	{
 		/// <summary>
 		/// A queued push may be shown ("1") while it is the user's and its message is there and
-		/// unread (its live class open); else "0".
+		/// unread (its session not over); else "0".
 		/// </summary>
 		public static string CanShow(Store store, User u, long qnid)
 		{
@@ -35,7 +35,7 @@ namespace StandIn.Portal
 			{
 				1 => store.Seed.ChatMessages.Any(m => m.Id == qn.Item && !m.ReadBy.Contains(u.Id)),
 				0 => store.Seed.Messages.Any(m => m.Id == qn.Item && m.To == u.Id && !m.Read),
-				_ => LiveStreamOf(store, u, qn.Item) is LiveStream l && l.Open,
+				_ => store.SessionById(qn.Item) is Session s && s.EndAt > DateTime.Now,
 			};
 			return show ? "1" : "0";
 		}
