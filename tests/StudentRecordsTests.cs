@@ -182,5 +182,16 @@ namespace Tests
 			Assert.Contains("surveyItem_tvTitle TextView \"The academy's library\"", screen);
 			Assert.Contains("surveyItem_tvDesc TextView \"Your rating: 5 of 5\"", screen);
 		}
+
+		[Fact]
+		public void S36_ForcedSurveyOpensInTheBrowserAndTheAppCloses()
+		{
+			using var phone = new Phone("student", "--set SpecialApp.AcademyName=Garmeria");
+			phone.Do("type etUserName 14005");
+			phone.Do("type etPassword 1405");
+			var screen = phone.Do("click btnLogin");
+			Assert.Contains("opened Intent { act=android.intent.action.VIEW dat=https://portal.example/Survey/Web/?id=3&who=st-1405 }", screen);
+			Assert.Contains("(no activity)\n", screen);
+		}
 	}
 }

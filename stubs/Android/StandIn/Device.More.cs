@@ -138,7 +138,9 @@ namespace Android.StandIn
 				events.Add("opened " + intent);
 				caller?.Host.OnPause();
 				var (result, data) = app(intent);
-				caller?.Host.OnResume();
+				// An activity that finished as it handed over (a survey opened for good) is not resumed.
+				if (caller != null && !caller.IsFinishing)
+					caller.Host.OnResume();
 				if (caller != null && requestCode >= 0 && stack.Contains(caller.Host))
 					caller.OnActivityResult(requestCode.Value, result, data);
 			});
