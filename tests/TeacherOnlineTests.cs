@@ -127,5 +127,26 @@ namespace Tests
 			phone.Do("item rvFiles 0");
 			Assert.Contains("Screens.ManageFiles.ShowMediaActivity\n", phone.Do("dialog Open in the app"));
 		}
+		[Fact]
+		public void T30_MessageSentToAStudentShowsInTheStudentsChat()
+		{
+			using (var teacher = new Phone("teacher"))
+			{
+				teacher.Do("type et_UserName 30001");
+				teacher.Do("type et_Password 5678");
+				teacher.Do("click btnLogin");
+				var chats = teacher.Do("menu action_chat");
+				var row = System.Text.RegularExpressions.Regex.Match(chats, @"\[(\d+)\] ivUser CircleImageView, tvName WelnenexTextView ""Sara Rahimi""").Groups[1].Value;
+				Assert.Contains("tvTitle WelnenexTextView \"Sara Rahimi\"", teacher.Do("item recycler_chat " + row));
+				teacher.Do("type editTextMessage Bring your workbook on Sunday");
+				Assert.Contains("tv_title WelnenexTextView \"Bring your workbook on Sunday\"", teacher.Do("click imageViewSend"));
+			}
+			using var student = new Phone("student");
+			student.Do("type etUserName 10001");
+			student.Do("type etPassword 1234");
+			student.Do("click btnLogin");
+			student.Do("menu nav_menu");
+			Assert.Contains("tvTitle WelnenexTextView \"Ali Moradi\", tvSubtitle WelnenexTextView \"Bring your workbook on Sunday\"", student.Do("click li_main_tab_chat_room"));
+		}
 	}
 }

@@ -248,7 +248,8 @@ namespace StandIn.Portal
 		static User Who(Store store, Call call) =>
 			call.User.Role == "Parent" ? store.UserById(call.User.Children.FirstOrDefault()) ?? call.User : call.User;
 
-		public static void Map(WebApplication app, Store store)
+		/// <summary>The chat routes under a prefix: the student's, and the same for the teacher (one store, so a message crosses).</summary>
+		static void MapChat(WebApplication app, Store store, string prefix)
 		{
 			foreach (var route in new[] { "GetContactsHasMessage", "GetContactsHasMessageForParent" })
 				app.Get(prefix + route, call =>
@@ -333,6 +334,12 @@ namespace StandIn.Portal
 				var path = "Files/Chat/" + ++Chat.Uploads + "_" + size + ext;
 				return new { Success = true, Message = "", Path = path, DownloadUrl = call.PortalUrl(path), DeleteLocalChat = false };
 			});
+		}
+
+		public static void Map(WebApplication app, Store store)
+		{
+			MapChat(app, store, prefix);
+			MapChat(app, store, "Api/Teacher/");
 
 			// The student was told of an open live class (by its notification): kept, and printed.
 			app.Get(prefix + "Set_LiveStreamOnlineState", call =>
