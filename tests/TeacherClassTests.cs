@@ -232,5 +232,34 @@ namespace Tests
 			Assert.Contains("tvPracticeDeadline TextView \"" + deadline + "\"", student.Screen);
 			Assert.Contains("txtPracticeReadOnly WelnenexTextView \"Read the story on page 40 and list the new words.\"", student.Do("item item_recycler 0"));
 		}
+		[Fact]
+		public void T21_FinalScoresSavedOfflineAreKeptOnTheDevice()
+		{
+			using var phone = new Phone("teacher");
+			phone.Do("type et_UserName 18001");
+			phone.Do("type et_Password 1801");
+			phone.Do("click btnLogin");
+			phone.Do("swipe viewPager 1");
+			phone.Do("click btnRedFilter");
+			phone.Do("item educationalCalendarRecycler 1 ll_Rollcal");
+			phone.Do("item Tabs 4");
+			phone.Do("item recycler 0");
+			phone.Do("type etSkillValue 12");
+			phone.Do("click btnOk");
+			portal.Offline("portal.example", true);
+			string screen;
+			try
+			{
+				screen = phone.Do("click ivSubmit");
+			}
+			finally
+			{
+				portal.Offline("portal.example", false);
+			}
+			Assert.Contains("TextView \"The data was stored offline.\"", screen);
+			var kept = System.IO.Directory.GetFiles(phone.Data, "HL_FINAL_SCORE.json", System.IO.SearchOption.AllDirectories);
+			Assert.Single(kept);
+			Assert.Contains("\"SkillScore\":12", System.IO.File.ReadAllText(kept[0]));
+		}
 	}
 }

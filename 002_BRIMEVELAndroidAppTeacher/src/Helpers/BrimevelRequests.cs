@@ -52,7 +52,8 @@ namespace BRIMEVEL.AndroidApp.Teacher.Helpers
             }
             return new BrimevelResponse
             {
-                errorId = result.Online ? Constants.SERVER_ERROR : Constants.NETWORK_IO,
+                // Offline, or the request got no answer (the helper marks it for a retry): a network error.
+                errorId = result.Online && !result.NeedRetry ? Constants.SERVER_ERROR : Constants.NETWORK_IO,
                 exception = new Exception(result.Message),
             };
         }
