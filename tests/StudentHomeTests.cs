@@ -218,5 +218,27 @@ namespace Tests
 			using (var db = new SQLite.SQLiteConnection(Path.Combine(first.Data, "Documents", "BRIMEVEL_Student.db")))
 				Assert.Equal(Path.Combine(files, "practice", "answer.jpg"), db.ExecuteScalar<string>("SELECT Value FROM Tbl_Data WHERE Category = 1"));
 		}
+
+		[Fact]
+		public void S43_ErrorReportsReachTheDirectoryServer()
+		{
+			int from = portal.Output.Length;
+			using var phone = SignIn();
+			portal.Printed(@"(error log from academy 1024: )", from);
+		}
+
+		[Fact]
+		public void S43_HomeGoesOfflineWithTheNetworkAndLoadsAgainWhenItComesBack()
+		{
+			using var phone = SignIn();
+			Assert.DoesNotContain("offline_form", phone.Screen);
+			var screen = phone.Do("network off");
+			Assert.Contains("offline_form LinearLayout", screen);
+			Assert.Contains("retry WelnenexTextView \"Try again\"", screen);
+			int from = portal.Output.Length;
+			screen = phone.Do("network on");
+			Assert.DoesNotContain("retry WelnenexTextView", screen);
+			portal.Printed(@"(Api/Student/HomePageResult)", from);
+		}
 	}
 }

@@ -17,8 +17,8 @@ namespace BRIMEVEL.AndroidApp.Student
         private const string TAG = "BRIMEVEL_Student_Error";
 
         /// <summary>
-        /// Logs the innermost cause's first stack frame plus desc and message to logcat; never
-        /// throws.
+        /// Logs the innermost cause's first stack frame plus desc and message to logcat and reports
+        /// them to the directory server; never throws.
         /// </summary>
         public static void AddLog(this Java.Lang.Throwable ex, string desc = null)
         {
@@ -73,6 +73,7 @@ namespace BRIMEVEL.AndroidApp.Student
                 }
 
                 Log.Error(TAG, builder.ToString());
+                PostErrorAsync(classname, methodName, ex.Message);
             }
             catch { }
         }
@@ -182,6 +183,7 @@ namespace BRIMEVEL.AndroidApp.Student
             }
 
             Log.Error(TAG, builder.ToString());
+            PostErrorAsync(className, methodName, ex.Message);
         }
     }
 }

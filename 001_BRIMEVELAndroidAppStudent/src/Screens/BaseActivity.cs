@@ -391,6 +391,43 @@ namespace BRIMEVEL.AndroidApp.Student.Screens
             Title = title;
             tv.Text = title;
         }
+
+        BroadcastReciver.OnInternetConnectionReceiver connectionReceiver;
+
+        /// <summary>
+        /// While the screen is shown, the connectivity broadcast takes it to its offline mode when
+        /// the network goes, and loads it again when the network comes back.
+        /// </summary>
+        protected override void OnResume()
+        {
+            base.OnResume();
+            bool wasOnline = Utils.IsOnline(this);
+            connectionReceiver = new BroadcastReciver.OnInternetConnectionReceiver(new Java.Lang.Runnable(() =>
+            {
+                bool online = BroadcastReciver.OnInternetConnectionReceiver.mIsOnline;
+                if (online == wasOnline)
+                    return;
+                wasOnline = online;
+                if (!online)
+                    OnNoInternetConnected();
+                else
+                {
+                    if (retryTextView != null)
+                        retryTextView.Visibility = ViewStates.Gone;
+                    OnInternetConnected();
+                }
+            }));
+            RegisterReceiver(connectionReceiver, new IntentFilter(Android.Net.ConnectivityManager.ConnectivityAction));
+        }
+
+        protected override void OnPause()
+        {
+            if (connectionReceiver != null)
+                UnregisterReceiver(connectionReceiver);
+            connectionReceiver = null;
+            base.OnPause();
+        }
+
         protected override void OnDestroy()
         {
             try

@@ -91,6 +91,23 @@ namespace Android.Content
 		}
 
 		public virtual void SendBroadcast(Intent intent) => BroadcastReceiver.Send(this, intent);
+
+		/// <summary>The receiver hears the filter's broadcasts, with this context, until unregistered (nothing sticky is delivered).</summary>
+		public virtual Intent RegisterReceiver(BroadcastReceiver receiver, IntentFilter filter)
+		{
+			BroadcastReceiver.Register(this, receiver, filter);
+			return null;
+		}
+
+		public virtual void UnregisterReceiver(BroadcastReceiver receiver) => BroadcastReceiver.Unregister(receiver);
+	}
+
+	public partial class IntentFilter : Java.Lang.Object
+	{
+		internal readonly List<string> Actions = new List<string>();
+		public IntentFilter() { }
+		public IntentFilter(string action) => Actions.Add(action);
+		public void AddAction(string action) => Actions.Add(action);
 	}
 
 	public partial class ContextWrapper
@@ -292,6 +309,19 @@ namespace Android.Content
 				var receiver = (BroadcastReceiver)Activator.CreateInstance(type, true);
 				Looper.MainLooper.Post(() => receiver.OnReceive(context.ApplicationContext ?? context, intent));
 			}
+			foreach (var (owner, receiver, _) in registered.Where(r => r.filter.Actions.Contains(intent.Action)).ToList())
+				Looper.MainLooper.Post(() => receiver.OnReceive(owner, intent));
+		}
+
+		/// <summary>The receivers registered at run time, with the context that registered each.</summary>
+		static readonly List<(Context owner, BroadcastReceiver receiver, IntentFilter filter)> registered = new List<(Context, BroadcastReceiver, IntentFilter)>();
+
+		internal static void Register(Context owner, BroadcastReceiver receiver, IntentFilter filter) => registered.Add((owner, receiver, filter));
+
+		internal static void Unregister(BroadcastReceiver receiver)
+		{
+			if (registered.RemoveAll(r => r.receiver == receiver) == 0)
+				throw new Java.Lang.IllegalArgumentException("Receiver not registered: " + receiver);
 		}
 	}
 
