@@ -142,6 +142,20 @@ namespace Tests
 		}
 
 		[Fact]
+		public void S13_GalleryPhotoFromTheDevicesFilesReachesThePortal()
+		{
+			using var phone = AtProfile("10105", "1050");
+			var picture = Path.Combine(phone.Data, "storage", "Pictures", "me.png");
+			Directory.CreateDirectory(Path.GetDirectoryName(picture));
+			File.WriteAllBytes(picture, System.Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAACAAAAAgCAIAAAD8GO2jAAAAWUlEQVR42mN4RmPAMGrB0LPAZloUTSwAmouJqGYBVtOJtIOBEtOJsYOBQtMJ2jG8LSDSdPx2jMYBpRbQPB/QIyfToyyiR2k6WqORXUIQjPlRC0YtGLXg2TMAoZTFjcYEKBcAAAAASUVORK5CYII="));
+			phone.Do("click userImageView");
+			Assert.Contains("opened Intent { act=android.intent.action.GET_CONTENT typ=image/* }", phone.Do("dialog Gallery"));
+			int from = portal.Output.Length;
+			Assert.Contains("The picture was changed.", phone.Do("click btnSubmit"));
+			portal.Printed(@"picture of 10105 changed: \S+ \((image/png), ", from);
+		}
+
+		[Fact]
 		public void S13_WrongOldPasswordIsRefusedOnTheDevice()
 		{
 			using var phone = AtProfile();
