@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using Xunit;
 
 namespace Tests
@@ -11,9 +12,9 @@ namespace Tests
 
 		public StudentClassTests(PortalFixture portal) => this.portal = portal;
 
-		static Phone SignIn(string user = "10001", string password = "1234")
+		static Phone SignIn(string user = "10001", string password = "1234", string options = "", string data = null)
 		{
-			var phone = new Phone("student");
+			var phone = new Phone("student", options, data);
 			phone.Do("type etUserName " + user);
 			phone.Do("type etPassword " + password);
 			phone.Do("click btnLogin");
@@ -56,6 +57,86 @@ namespace Tests
 			Assert.Contains("frag_educational_calendar_rv RecyclerView", screen);
 			Assert.DoesNotContain("15 minutes late", screen);
 			Assert.Contains("latencyAbsentTextView TextView \"15 minutes late\"", phone.Do("click frag_educational_calendar_sw_show_all"));
+		}
+
+		/// <summary>A fresh device whose Download folder holds a file of the given size, the newest (the file manager picks it), and whose Pictures folder holds a picture.</summary>
+		static string DeviceWithFiles(string fileName, int size)
+		{
+			var data = Path.Combine(Path.GetTempPath(), "phone-" + Guid.NewGuid().ToString("N"));
+			Directory.CreateDirectory(Path.Combine(data, "storage", "Download"));
+			Directory.CreateDirectory(Path.Combine(data, "storage", "Pictures"));
+			File.WriteAllBytes(Path.Combine(data, "storage", "Pictures", "board.png"), Convert.FromBase64String(
+				"iVBORw0KGgoAAAANSUhEUgAAACAAAAAgCAIAAAD8GO2jAAAAWUlEQVR42mN4RmPAMGrB0LPAZloUTSwAmouJqGYBVtOJtIOBEtOJsYOBQtMJ2jG8LSDSdPx2jMYBpRbQPB/QIyfToyyiR2k6WqORXUIQjPlRC0YtGLXg2TMAoZTFjcYEKBcAAAAASUVORK5CYII="));
+			File.WriteAllBytes(Path.Combine(data, "storage", "Download", fileName), new byte[size]);
+			File.SetLastWriteTimeUtc(Path.Combine(data, "storage", "Download", fileName), DateTime.UtcNow.AddMinutes(1));
+			return data;
+		}
+
+		[Fact]
+		public void S19_HomeworkIsAnsweredWithTextPicturesFileAndVoice()
+		{
+			// An Android 9 phone, where the app's gallery is the 004 picker.
+			using var phone = SignIn("10011", "1111", "--sdk 28", DeviceWithFiles("answer.pdf", 2000));
+			var screen = phone.Do("item rv_chart 0");
+			Assert.Contains("Screens.SessionDetailsActivity\n", screen);
+			Assert.Contains("txtPracticeReadOnly WelnenexTextView \"Write 150 words about your favourite book.\"\n  llAttachFiles LinearLayout\n  llAttachFile LinearLayout\n  ivMain ImageView\n  ivDowload ImageView\n  ivMain ImageView", screen);
+			phone.Do("type txtPractice My review of The Hobbit.");
+			phone.Do("click btnAttach");
+			Assert.Contains("matisse_name TextView \"board.png\"", phone.Do("dialog Gallery"));
+			phone.Do("item matisse_media_list 0");
+			phone.Do("click matisse_apply");
+			phone.Do("click btnAttach");
+			Assert.Contains("opened Intent { act=android.media.action.IMAGE_CAPTURE }", phone.Do("dialog Camera"));
+			phone.Do("click btnAttach");
+			phone.Do("dialog File manager");
+			phone.Do("click ivRecord");
+			Assert.Contains("tv_duration TextView", phone.Do("click ivRecord"));
+			int from = portal.Output.Length;
+			Assert.Contains("TextView \"Your answer was saved.\"", phone.Do("click ll_submit"));
+			portal.Printed(@"(upload Files/Practice/1199003/111/board\.png)", from);
+			portal.Printed(@"(upload Files/Practice/1199003/111/answer\.pdf)", from);
+			portal.Printed(@"(practice answer of 10011 to session 1199003: My review of The Hobbit\. \(4 files\))", from);
+
+			// Opened again from the calendar's past sessions: the saved answer, its three files and the recording.
+			phone.Do("dialog OK");
+			phone.Do("click item_calendar");
+			phone.Do("click frag_educational_calendar_sw_show_all");
+			screen = phone.Do("item frag_educational_calendar_rv 0");
+			Assert.Contains("txtPractice EditText [My review of The Hobbit.]\n  llAttachFiles LinearLayout\n  llAttachFile LinearLayout\n  ivMain ImageView\n  ivMain ImageView\n  ivMain ImageView\n  frameVoice FrameLayout\n  llPlayer LinearLayout", screen);
+
+			// An older session: the teacher's remark from the seed.
+			phone.Do("back");
+			screen = phone.Do("item frag_educational_calendar_rv 2");
+			Assert.Contains("txtPracticeReadOnly WelnenexTextView \"My bedroom is small and bright.\"", screen);
+			Assert.Contains("tv_teacher_tip_title WelnenexTextView \"Teacher's remark\"", screen);
+			Assert.Contains("txtPracticeReadOnly WelnenexTextView \"Good description; use more adjectives.\"", screen);
+		}
+
+		[Fact]
+		public void S19_TooLargeFileIsRefusedAndNotUploaded()
+		{
+			using var phone = SignIn("10012", "2222", "", DeviceWithFiles("scan.pdf", 2 * 1024 * 1024));
+			phone.Do("item rv_chart 1");
+			phone.Do("type txtPractice See the scan.");
+			phone.Do("click btnAttach");
+			phone.Do("dialog File manager");
+			int from = portal.Output.Length;
+			var screen = phone.Do("click ll_submit");
+			Assert.Contains("TextView \"The file is larger than the 1024 KB the academy takes.\"", screen);
+			Assert.Contains("Screens.SessionDetailsActivity\n", screen);
+			portal.Printed(@"(ValidateUploadPractice/\?fileName=scan\.pdf&fileSize=2097152&calendarId=1199003.* -> 200)", from);
+			Assert.DoesNotContain("upload Files/Practice/1199003/112", portal.Output.Substring(from));
+			Assert.DoesNotContain("PostPracticeAnswerNew2", portal.Output.Substring(from));
+		}
+
+		[Fact]
+		public void S19_AnswerWithNoTextAndNoFileIsRefused()
+		{
+			using var phone = SignIn("10012", "2222");
+			phone.Do("item rv_chart 1");
+			var screen = phone.Do("click ll_submit");
+			Assert.Contains("TextView \"The answer has no text and no file.\"", screen);
+			Assert.Contains("txtPractice EditText [] (Write your answer)", phone.Do("dialog OK"));
 		}
 	}
 }

@@ -2,8 +2,8 @@
 // activity) and takes typed commands on standard input, one per line, printing the screen after
 // each (screen, click, type, item, longclick, swipe, menu, dialog, back, push, link, network, notification,
 // wait, quit). Usage:
-//   Host <student|teacher> [--data <folder>] [--set <Type.Field>=<value>]... [--extra <name>=<text>]...
-// --set gives a public static field of the app a value before it starts, as another build would;
+//   Host <student|teacher> [--data <folder>] [--sdk <level>] [--set <Type.Field>=<value>]... [--extra <name>=<text>]...
+// --sdk plays a phone of that Android API level (default 34); --set gives a public static field of the app a value before it starts, as another build would;
 // --extra puts a text extra on the launch intent, as a tapped notification does.
 using System;
 using System.IO;
@@ -54,6 +54,8 @@ namespace StandIn.Host
 			{
 				if (args[i] == "--set")
 					Set(assembly, args[i + 1]);
+				else if (args[i] == "--sdk")
+					Android.OS.Build.VERSION.SdkInt = (Android.OS.BuildVersionCodes)int.Parse(args[i + 1]);
 				else if (args[i] == "--extra")
 				{
 					var extra = args[i + 1].Split('=', 2);

@@ -21,7 +21,8 @@ namespace Android.OS
 
 		public static partial class VERSION
 		{
-			public static BuildVersionCodes SdkInt => BuildVersionCodes.UpsideDownCake;
+			/// <summary>The Android release; the Host's --sdk option plays an older phone.</summary>
+			public static BuildVersionCodes SdkInt { get; set; } = BuildVersionCodes.UpsideDownCake;
 			public const string BaseOs = "";
 		}
 	}

@@ -43,6 +43,7 @@ namespace Android.OS
 			var previous = SynchronizationContext.Current;
 			SynchronizationContext.SetSynchronizationContext(LooperSynchronizationContext.Instance);
 			int count = 0;
+			var running = System.Diagnostics.Stopwatch.StartNew();
 			try
 			{
 				while (count < maxItems)
@@ -67,7 +68,7 @@ namespace Android.OS
 					{
 						if (Volatile.Read(ref pendingWork) > 0 && posted.WaitOne(waitMillis))
 							continue;
-						if (WaitForBackground && WaitForBackgroundWork())
+						if (WaitForBackground && running.ElapsedMilliseconds < BusyMillis && WaitForBackgroundWork())
 							continue;
 						break;
 					}
@@ -112,6 +113,8 @@ namespace Android.OS
 		public static bool WaitForBackground;
 		/// <summary>Real milliseconds with no background work (thread pool, timers) after which the app counts as idle.</summary>
 		public static int QuietMillis = 700;
+		/// <summary>Real milliseconds a run waits at most for background work that keeps on (a loop of the app posting each second, as a recording's timer): after them the app counts as idle.</summary>
+		public static int BusyMillis = 5000;
 		/// <summary>Real milliseconds the looper waits at most for background work to post back.</summary>
 		public static int BackgroundWaitMillis = 10000;
 

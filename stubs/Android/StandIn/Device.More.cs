@@ -22,7 +22,7 @@ namespace Android.StandIn
 		/// <summary>An app outside this one: given the intent, it answers with a result (and data) for the caller.</summary>
 		public delegate (Result result, Intent data) OutsideApp(Intent intent);
 
-		/// <summary>The apps outside this one, by the action they answer. A browser opens http(s) links; a viewer opens files; a share sheet sends; the store opens an app's page.</summary>
+		/// <summary>The apps outside this one, by the action they answer. A browser opens http(s) links; a viewer opens files; a share sheet sends; the store opens an app's page; a file picker picks.</summary>
 		public static readonly Dictionary<string, OutsideApp> OutsideApps = new Dictionary<string, OutsideApp>
 		{
 			{ Intent.ActionView, intent => (Result.Canceled, null) },
