@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Text.RegularExpressions;
 using Xunit;
 
 namespace Tests
@@ -137,6 +138,90 @@ namespace Tests
 			var screen = phone.Do("click ll_submit");
 			Assert.Contains("TextView \"The answer has no text and no file.\"", screen);
 			Assert.Contains("txtPractice EditText [] (Write your answer)", phone.Do("dialog OK"));
+		}
+
+		[Fact]
+		public void S20_AttendanceListsAbsencesAndLatenessAsTheHomeCounts()
+		{
+			using var phone = SignIn();
+			int absences = int.Parse(Regex.Match(phone.Screen, "ll_latency_btn LinearLayout\n  TextView \"(\\d+)\"\n  TextView \"Absences\"").Groups[1].Value);
+			var screen = phone.Do("click ll_latency_btn");
+			Assert.Contains("rV_Rollcall RecyclerView", screen);
+			Assert.Contains("class_datetime WelnenexTextView \"" + Day(-12) + "، 10:00 to 11:30\", class_teacher_and_place TextView \"Teacher: Ali Moradi، Room 3\", class_latency_absent TextView \"15\"", screen);
+			Assert.Contains("class_datetime WelnenexTextView \"" + Day(-19) + "، 10:00 to 11:30\", class_teacher_and_place TextView \"Teacher: Ali Moradi، Room 3\", class_latency_absent TextView \"Absent\"", screen);
+			Assert.Equal(absences, Regex.Matches(screen, "class_latency_absent TextView \"Absent\"").Count);
+		}
+
+		[Fact]
+		public void S21_PaymentsListAddsUpToTheHomesDebt()
+		{
+			using var phone = SignIn();
+			// The fee of 12,000,000 less the payments below.
+			Assert.Contains("ll_finacial_btn LinearLayout\n  TextView \"Debt\n1,500,000\"", phone.Screen);
+			var screen = phone.Do("click ll_finacial_btn");
+			Assert.Contains("[0] tvSubject WelnenexTextView \"Course: Tuition\", tvDate WelnenexTextView \"" + Shamsi(-8) + "\", tvTime WelnenexTextView \"16:30\", tvPrice WelnenexTextView \"2,500,000\"", screen);
+			Assert.Contains("[1] tvSubject WelnenexTextView \"Course: Tuition\", tvDate WelnenexTextView \"" + Shamsi(-29) + "\", tvTime WelnenexTextView \"11:42\", tvPrice WelnenexTextView \"8,000,000\"", screen);
+			Assert.DoesNotContain("[2] tvSubject", screen);
+		}
+
+		static string Shamsi(int offset)
+		{
+			var date = DateTime.Today.AddDays(offset);
+			var persian = new System.Globalization.PersianCalendar();
+			return persian.GetYear(date).ToString("0000") + "/" + persian.GetMonth(date).ToString("00") + "/" + persian.GetDayOfMonth(date).ToString("00");
+		}
+
+		[Fact]
+		public void S38_MessagesComeByPageTillAnEmptyPageAndTheBadgeDrops()
+		{
+			using var phone = SignIn("10012", "2222");
+			Assert.Contains("tv_unread_sms TextView \"2\"", phone.Screen);
+			int from = portal.Output.Length;
+			var screen = phone.Do("click item_message");
+			Assert.Contains("[0] tvTitle TextView \"Notice 20: Timetable\"", screen);
+			portal.Printed(@"(QueueSMSs/\?Page=2&PerPage=10.* -> 200)", from);
+			// The end of the list: the third page is empty, and no fourth is asked for.
+			screen = phone.Do("item rv_peyams 19");
+			Assert.Contains("[19] tvTitle TextView \"Notice 1: Film night (2)\"", screen);
+			portal.Printed(@"(QueueSMSs/\?Page=3&PerPage=10.* -> 200)", from);
+			Assert.DoesNotContain("Page=4", portal.Output.Substring(from));
+			// Back on the home, the badge counts the messages still unread: none.
+			phone.Do("menu nav_menu");
+			phone.Do("click li_main_weekly");
+			Assert.DoesNotContain("tv_unread_sms", phone.Do("back"));
+		}
+
+		[Fact]
+		public void S38_SystemMessagePushOpensTheMessagesTab()
+		{
+			using var phone = SignIn("10011", "1111");
+			var file = Path.Combine(phone.Data, "push.json");
+			File.WriteAllText(file, "{\"notify_item_json\": {\"QNId\": 1111, \"NotifyId\": 12, \"Title\": \"Homework\", \"Text\": \"Hand in the track 12 answers through the app.\", \"ChannelId\": \"message\", "
+				+ "\"NotifyType\": 0, \"AcademyId\": 1024, \"BranchId\": 11, \"CodedSigninId\": \"st-111\"}}");
+			phone.Do("push " + file);
+			Assert.Contains("[1] Homework: Hand in the track 12 answers through the app.", phone.Do("notification"));
+			var screen = phone.Do("notification 1");
+			Assert.Contains("Screens.MainActivity\n", screen);
+			Assert.Contains("rv_peyams RecyclerView\n    [0] tvTitle TextView \"Holiday\"", screen);
+			Assert.Contains("tvTitle TextView \"Homework\", tvText TextView \"Hand in the track 12 answers through the app.\"", screen);
+		}
+
+		[Fact]
+		public void S38_ParentBuildReadsTheChosenChildsMessages()
+		{
+			using var phone = new Phone("student", "--set SpecialApp.AcademyName=Parent_Not_Special");
+			phone.Do("swipe viewpager_default 2");
+			phone.Do("click btn_enter");
+			phone.Do("type txtNationalCode 0020002009");
+			phone.Do("click btn_enter");
+			phone.Do("type etPassword 2020");
+			phone.Do("click btnLogin");
+			Assert.Contains("snackbar \"Welcome Reza Karimi\"", phone.Do("item recycler_view 1"));
+			int from = portal.Output.Length;
+			var screen = phone.Do("click item_message");
+			portal.Printed(@"(QueueSMSsForParent/\?CodedParentId=.*&Page=1&PerPage=10.* -> 200)", from);
+			Assert.Contains("[0] tvTitle TextView \"Parents' evening\"", screen);
+			Assert.Contains("[1] tvTitle TextView \"Speaking test\", tvText TextView \"Reza's speaking test is on Monday at 16:00.\"", screen);
 		}
 	}
 }
