@@ -185,10 +185,11 @@ namespace Tests
 			Assert.Contains("[19] tvTitle TextView \"Notice 1: Film night (2)\"", screen);
 			portal.Printed(@"(QueueSMSs/\?Page=3&PerPage=10.* -> 200)", from);
 			Assert.DoesNotContain("Page=4", portal.Output.Substring(from));
-			// Back on the home, the badge counts the messages still unread: none.
-			phone.Do("menu nav_menu");
-			phone.Do("click li_main_weekly");
-			Assert.DoesNotContain("tv_unread_sms", phone.Do("back"));
+			// The badge is counted when the home loads: the app started again shows none unread.
+			Assert.Contains("tv_unread_sms TextView \"2\"", screen);
+			using var again = new Phone("student", "", phone.Data);
+			Assert.Contains("Screens.MainActivity\n", again.Screen);
+			Assert.DoesNotContain("tv_unread_sms", again.Screen);
 		}
 
 		[Fact]
