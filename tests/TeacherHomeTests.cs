@@ -159,9 +159,9 @@ namespace Tests
 		}
 
 		/// <summary>A push of a system message (QNId 1701: message 1713 of the North branch) to the coded user, as Firebase hands it to the app.</summary>
-		static string Push(Phone phone, string codedUser)
+		static string Push(Phone phone, string codedUser, string item = "\"QNId\":1701,\"NotifyId\":1713,\"Title\":\"Exam timetable\",\"Text\":\"The North branch exams start on Saturday.\",\"ChannelId\":\"system_messages\",\"NotifyType\":0,\"AcademyId\":1024,\"BranchId\":12")
 		{
-			var item = "{\"QNId\":1701,\"NotifyId\":1713,\"Title\":\"Exam timetable\",\"Text\":\"The North branch exams start on Saturday.\",\"ChannelId\":\"system_messages\",\"NotifyType\":0,\"AcademyId\":1024,\"BranchId\":12,\"CodedSigninId\":\"" + codedUser + "\"}";
+			item = "{" + item + ",\"CodedSigninId\":\"" + codedUser + "\"}";
 			var file = Path.Combine(phone.Data, "push.json");
 			File.WriteAllText(file, System.Text.Json.JsonSerializer.Serialize(new { notify_item_json = item }));
 			return phone.Do("push " + file);
@@ -182,6 +182,19 @@ namespace Tests
 			Assert.Contains("tvTitle WelnenexTextView \"Quasator Language Academy - North branch\"", screen);
 			Assert.Contains("[3] TabView \"Messages\" (selected)", screen);
 			Assert.Contains("[0] tvTitle TextView \"Exam timetable\", tvText TextView \"The North branch exams start on Saturday.\", tvSender TextView \"North branch office\"", screen);
+		}
+
+		[Fact]
+		public void T36_ChatPushsTapOpensTheChatAndMarksTheMessageRead()
+		{
+			int from = portal.Output.Length;
+			using var phone = SignIn(userName: "17001", password: "1701");
+			var screen = Push(phone, "te-1701", "\"QNId\":1702,\"NotifyId\":1701,\"Title\":\"Reza Karimi\",\"Text\":\"Can I hand in the essay on Monday?\",\"ChannelId\":\"chat\",\"NotifyType\":1,\"DesNewSigninId\":102,\"DesSigninId\":\"st-102\"");
+			Assert.Contains("notification 1 102: \"Reza Karimi\" \"Can I hand in the essay on Monday?\"", screen);
+			screen = phone.Do("notification 1");
+			Assert.Contains("Screens.ChatRoom.ChatRoomActivity\n", screen);
+			Assert.Contains("tv_title WelnenexTextView \"Can I hand in the essay on Monday?\"", screen);
+			portal.Printed(@"(push to st-102: {""chat_readed"":""1701""})", from);
 		}
 
 		[Fact]
