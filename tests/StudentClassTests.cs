@@ -61,7 +61,7 @@ namespace Tests
 		}
 
 		/// <summary>A fresh device whose Download folder holds a file of the given size, the newest (the file manager picks it), and whose Pictures folder holds a picture.</summary>
-		static string DeviceWithFiles(string fileName, int size)
+		internal static string DeviceWithFiles(string fileName, int size)
 		{
 			var data = Path.Combine(Path.GetTempPath(), "phone-" + Guid.NewGuid().ToString("N"));
 			Directory.CreateDirectory(Path.Combine(data, "storage", "Download"));

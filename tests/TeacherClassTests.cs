@@ -261,5 +261,50 @@ namespace Tests
 			Assert.Single(kept);
 			Assert.Contains("\"SkillScore\":12", System.IO.File.ReadAllText(kept[0]));
 		}
+
+		[Fact]
+		public void T18_HomeworkFilesFromGalleryCameraFileAndVoiceReachTheStudent()
+		{
+			// An Android 9 phone, where the app's gallery is the 004 picker; session 5 already has its roll call.
+			using (var phone = new Phone("teacher", "--sdk 28", StudentClassTests.DeviceWithFiles("words.pdf", 2000)))
+			{
+				phone.Do("type et_UserName 18001");
+				phone.Do("type et_Password 1801");
+				phone.Do("click btnLogin");
+				phone.Do("item recycleView_Contents 0");
+				phone.Do("item Tabs 1");
+				var screen = phone.Do("click btnRedFilter");
+				phone.Do("item educationalCalendarRecycler " + Row(screen, 4) + " ll_Rollcal");
+				phone.Do("click btnNextSession");
+				phone.Do("click ivHomework");
+				phone.Do("type txtPractice Learn the words in the list.");
+				phone.Do("click btnAttach");
+				Assert.Contains("matisse_name TextView \"board.png\"", phone.Do("dialog Gallery"));
+				phone.Do("item matisse_media_list 0");
+				phone.Do("click matisse_apply");
+				phone.Do("click btnAttach");
+				Assert.Contains("opened Intent { act=android.media.action.IMAGE_CAPTURE }", phone.Do("dialog Camera"));
+				phone.Do("click btnAttach");
+				phone.Do("dialog File");
+				phone.Do("click iv_record");
+				phone.Do("click iv_record");
+				phone.Do("click btnReturn");
+				int from = portal.Output.Length;
+				Assert.Contains("dialog Roll call saved", phone.Do("click ivSubmit"));
+				portal.Printed(@"(ValidateUploadPractice/\?fileName=words\.pdf&fileSize=2000&calendarId=1801005.* -> 200)", from);
+				portal.Printed(@"(upload Files/Practice/1801/1801005/board\.png)", from);
+				portal.Printed(@"(upload Files/Practice/1801/1801005/words\.pdf)", from);
+				portal.Printed(@"(roll call of session 1801005: 1 absent, homework Learn the words in the list\. \(4 files\))", from);
+			}
+			// The student's session 5 (row 2 of the past sessions, the latest first): the text, three files and the voice note.
+			using var student = new Phone("student");
+			student.Do("type etUserName 18011");
+			student.Do("type etPassword 1811");
+			student.Do("click btnLogin");
+			student.Do("menu nav_menu");
+			student.Do("click li_main_educationalcalendar");
+			student.Do("click switchx");
+			Assert.Contains("txtPracticeReadOnly WelnenexTextView \"Learn the words in the list.\"\n  llAttachFiles LinearLayout\n  llAttachFile LinearLayout\n  ivMain ImageView\n  ivDowload ImageView\n  ivMain ImageView\n  ivDowload ImageView\n  ivMain ImageView\n  ivDowload ImageView\n  frameVoice FrameLayout\n  llPlayer LinearLayout", student.Do("item item_recycler 2"));
+		}
 	}
 }
