@@ -306,5 +306,48 @@ namespace Tests
 			student.Do("click switchx");
 			Assert.Contains("txtPracticeReadOnly WelnenexTextView \"Learn the words in the list.\"\n  llAttachFiles LinearLayout\n  llAttachFile LinearLayout\n  ivMain ImageView\n  ivDowload ImageView\n  ivMain ImageView\n  ivDowload ImageView\n  ivMain ImageView\n  ivDowload ImageView\n  frameVoice FrameLayout\n  llPlayer LinearLayout", student.Do("item item_recycler 2"));
 		}
+
+		[Fact]
+		public void T20_TipFileAndARemarkOnTheAnswersFileReachTheStudent()
+		{
+			using (var phone = new Phone("teacher", "", StudentClassTests.DeviceWithFiles("plan.pdf", 2000)))
+			{
+				phone.Do("type et_UserName 18001");
+				phone.Do("type et_Password 1801");
+				phone.Do("click btnLogin");
+				phone.Do("item recycleView_Contents 0");
+				phone.Do("item Tabs 1");
+				var screen = phone.Do("click btnOrangeFilter");
+				phone.Do("item educationalCalendarRecycler " + Row(screen, 2) + " ll_Score");
+				Assert.Contains("lblPractice WelnenexTextView \"My room is in the attic.\"", phone.Do("item recycler 1 ivPractice"));
+				// A remark on the answer's file (SubmitPracticeFilesTips).
+				phone.Do("click ivDesc");
+				phone.Do("type txtText Name the furniture too.");
+				phone.Do("click layOk");
+				Assert.Contains("dialog The remarks were saved.", phone.Do("click llSubmitFileTip"));
+				phone.Do("dialog OK");
+				// The tip with a file from the file manager (ValidateUploadPracticeTip, Upload, SubmitPracticeTips).
+				phone.Do("type txtPractice See the attached plan.");
+				phone.Do("click fragmentContainerTip/btnAttach");
+				phone.Do("dialog File");
+				int from = portal.Output.Length;
+				Assert.Contains("dialog Your tip was sent.", phone.Do("click llSubmitTip"));
+				portal.Printed(@"(ValidateUploadPracticeTip/\?fileName=plan\.pdf&fileSize=2000&entryId=18011812&calendarId=1801002.* -> 200)", from);
+				portal.Printed(@"(upload Files/Practice/1801002/1812/tip/plan\.pdf)", from);
+				// Loaded again: the tip's file now comes from the Portal.
+				Assert.Contains("txtPractice EditText [See the attached plan.]\n  frameVoice FrameLayout\n  iv_record ImageView\n  llAttachFiles HorizontalScrollView\n  llAttachFile LinearLayout\n  ivMain ImageView\n  ivDownload ImageView", phone.Do("dialog OK"));
+			}
+			// The student's session 2 (row 5 of the past sessions): the tip with its file, and the remark on the answer's file.
+			using var student = new Phone("student");
+			student.Do("type etUserName 18012");
+			student.Do("type etPassword 1812");
+			student.Do("click btnLogin");
+			student.Do("menu nav_menu");
+			student.Do("click li_main_educationalcalendar");
+			student.Do("click switchx");
+			Assert.Contains("tv_teacher_tip_title WelnenexTextView \"Teacher's remark\"\n  fl_teacher_tip FrameLayout\n  SCROLLVIEW1 ScrollView\n  txtPracticeReadOnly WelnenexTextView \"See the attached plan.\"\n  llAttachFiles LinearLayout\n  llAttachFile LinearLayout\n  ivMain ImageView", student.Do("item item_recycler 5"));
+			student.Do("click ivTeacherDesc");
+			Assert.Contains("TextView \"Name the furniture too.\"", student.Do("dialog Teacher's remark"));
+		}
 	}
 }
