@@ -1,3 +1,4 @@
+using System.Linq;
 using Xunit;
 
 namespace Tests
@@ -147,6 +148,102 @@ namespace Tests
 			student.Do("click btnLogin");
 			student.Do("menu nav_menu");
 			Assert.Contains("tvTitle WelnenexTextView \"Ali Moradi\", tvSubtitle WelnenexTextView \"Bring your workbook on Sunday\"", student.Do("click li_main_tab_chat_room"));
+		}
+
+		/// <summary>Teacher 30001 (Ali Moradi) in the chat with student 10001 (Sara Rahimi), from the menu's chat item.</summary>
+		static Phone InChatWithSara()
+		{
+			var phone = new Phone("teacher");
+			phone.Do("type et_UserName 30001");
+			phone.Do("type et_Password 5678");
+			phone.Do("click btnLogin");
+			var chats = phone.Do("menu action_chat");
+			phone.Do("item recycler_chat " + System.Text.RegularExpressions.Regex.Match(chats, @"\[(\d+)\] ivUser CircleImageView, tvName WelnenexTextView ""Sara Rahimi""").Groups[1].Value);
+			return phone;
+		}
+
+		/// <summary>Student 10001 (Sara Rahimi) in her chat with Ali Moradi.</summary>
+		static Phone SarasChatWithAli()
+		{
+			var student = new Phone("student");
+			student.Do("type etUserName 10001");
+			student.Do("type etPassword 1234");
+			student.Do("click btnLogin");
+			student.Do("menu nav_menu");
+			var chats = student.Do("click li_main_tab_chat_room");
+			student.Do("item recycler_chat " + System.Text.RegularExpressions.Regex.Match(chats, @"\[(\d+)\] [^\n]*tvTitle WelnenexTextView ""Ali Moradi""").Groups[1].Value);
+			return student;
+		}
+
+		/// <summary>The number of the last row listed on the screen.</summary>
+		static int LastRow(string screen) => System.Text.RegularExpressions.Regex.Matches(screen, @"\n    \[(\d+)\]").Select(m => int.Parse(m.Groups[1].Value)).Max();
+
+		[Fact]
+		public void T30_FilePictureAndVoiceNoteReachTheStudentAndADeletedMessageLeavesBothChats()
+		{
+			int from = portal.Output.Length;
+			using (var teacher = InChatWithSara())
+			{
+				var text = "Ignore this " + System.Guid.NewGuid().ToString("N").Substring(0, 6);
+				teacher.Do("type editTextMessage " + text);
+				var chat = teacher.Do("click imageViewSend");
+				var row = System.Text.RegularExpressions.Regex.Match(chat, @"\[(\d+)\] [^\n]*tv_title WelnenexTextView """ + text).Groups[1].Value;
+				Assert.Contains("\"Delete message\"", teacher.Do("longclick border_header_recycler " + row + " cardChat"));
+				Assert.Contains("TextView \"Do you want to delete this message?\"", teacher.Do("menu Delete message"));
+				Assert.DoesNotContain(text, teacher.Do("dialog Yes"));
+				portal.Printed(@"(push to st-101: \{""chat_deleted"":""\d+""\})", from);
+
+				var storage = System.IO.Path.Combine(teacher.Data, "storage");
+				System.IO.Directory.CreateDirectory(System.IO.Path.Combine(storage, "Download"));
+				System.IO.File.WriteAllText(System.IO.Path.Combine(storage, "Download", "plan.pdf"), "%PDF-1.4\n% plan\n");
+				teacher.Do("click imageViewAttachment");
+				chat = teacher.Do("click layoutAttachmentOptions/0");
+				Assert.Matches(@"\[" + LastRow(chat) + @"\] [^\n]*iv_main ImageView, tv_audio_length TextView ""16.0 bytes""", chat);
+				var png = new System.IO.MemoryStream();
+				new StbImageWriteSharp.ImageWriter().WritePng(new byte[16 * 16 * 4], 16, 16, StbImageWriteSharp.ColorComponents.RedGreenBlueAlpha, png);
+				System.IO.Directory.CreateDirectory(System.IO.Path.Combine(storage, "Pictures"));
+				System.IO.File.WriteAllBytes(System.IO.Path.Combine(storage, "Pictures", "board.png"), png.ToArray());
+				teacher.Do("click imageViewAttachment");
+				teacher.Do("click layoutAttachmentOptions/2");
+				portal.Printed(@"upload (Files/Chat/\d+_\d+\.jpg) ", from);
+				teacher.Do("touch imageViewAudio down");
+				System.Threading.Thread.Sleep(2100);
+				chat = teacher.Do("touch imageViewAudio up");
+				Assert.Matches(@"\[" + LastRow(chat) + @"\] [^\n]*ll_voice LinearLayout", chat);
+				portal.Printed(@"(ValidateUploadChat/\?fileName=\d+\.mp4&fileSize=\d+&isVoice=True)", from);
+			}
+			var voice = portal.Printed(@"push to st-101: .*NotifyId\\"":(\d+),[^\n]*Voice message", from);
+			using var student = SarasChatWithAli();
+			var screen = student.Screen;
+			int last = LastRow(screen);
+			Assert.Matches(@"\[" + (last - 2) + @"\] [^\n]*tvAudioLength TextView ""16 bytes""", screen);
+			Assert.Matches(@"\[" + (last - 1) + @"\] [^\n]*ivMain ImageView", screen);
+			Assert.Matches(@"\[" + last + @"\] [^\n]*llVoice LinearLayout", screen);
+			Assert.DoesNotContain("Ignore this", screen);
+			// Read here, the voice note is marked read for the teacher.
+			portal.Printed(@"(push to te-301: \{""chat_readed"":""" + voice + @"""\})", from);
+		}
+
+		[Fact]
+		public void T30_ChatMutedInContactInformationPostsNoNotification()
+		{
+			using var teacher = InChatWithSara();
+			Assert.DoesNotContain("ivMute ImageView", teacher.Screen);
+			Assert.Contains("switch_rollcall SwitchCompat [x]", teacher.Do("click tvTitle"));
+			Assert.Contains("txt_contact_informarion_subname WelnenexTextView \"Notifications off\"", teacher.Do("click switch_rollcall"));
+			Assert.Contains("ivMute ImageView", teacher.Do("back"));
+			int from = portal.Output.Length;
+			using (var student = SarasChatWithAli())
+			{
+				student.Do("type editTextMessage Is the test on Sunday?");
+				student.Do("click imageViewSend");
+			}
+			var push = portal.Printed(@"push to te-301: (\{""notify_item_json"".*Is the test on Sunday\?.*\})\n", from);
+			Assert.Contains("Screens.MainActivity\n", teacher.Do("back 2"));
+			var file = System.IO.Path.Combine(teacher.Data, "push.json");
+			System.IO.File.WriteAllText(file, push);
+			teacher.Do("push " + file);
+			Assert.Contains("(no notifications)", teacher.Do("notification"));
 		}
 	}
 }

@@ -1,6 +1,6 @@
 // The device: starts an app the way Android does (its [Application] class, then its MainLauncher
 // activity) and takes typed commands on standard input, one per line, printing the screen after
-// each (screen, click, type, item, longclick, swipe, menu, dialog, back, push, link, network, notification,
+// each (screen, click, type, item, longclick, touch <id> down|move|up [x y], swipe, menu, dialog, back, push, link, network, notification,
 // wait, quit). Usage:
 //   Host <student|teacher> [--data <folder>] [--sdk <level>] [--set <Type.Field>=<value>]... [--extra <name>=<text>]...
 // --sdk plays a phone of that Android API level (default 34); --set gives a public static field of the app a value before it starts, as another build would;
@@ -104,6 +104,7 @@ namespace StandIn.Host
 					else
 						Device.LongItem(words[0], int.Parse(words[1]), words.Length > 2 ? words[2] : null);
 					break;
+				case "touch": Device.Touch(words[0], Enum.Parse<Android.Views.MotionEventActions>(words[1], true), words.Length > 3 ? float.Parse(words[2]) : 0, words.Length > 3 ? float.Parse(words[3]) : 0); break;
 				case "swipe": Device.Swipe(words[0], int.Parse(words[1])); break;
 				case "back": Device.Back(rest.Length > 0 ? int.Parse(rest) : 1); break;
 				case "menu": Device.Menu(rest); break;
