@@ -90,6 +90,32 @@ namespace Tests
 		}
 
 		[Fact]
+		public void T28_GalleryPictureAndFileAreUploadedAndListAgain()
+		{
+			int from = portal.Output.Length;
+			// An Android 9 phone, where the gallery is the 004 picker.
+			using var phone = new Phone("teacher", "--sdk 28", StudentClassTests.DeviceWithFiles("notes.pdf", 3000));
+			phone.Do("type et_UserName 30004");
+			phone.Do("type et_Password 2580");
+			phone.Do("click btnLogin");
+			phone.Do("swipe viewPager 1");
+			phone.Do("click btnOpenMezrabActivity");
+			phone.Do("click btnUpload");
+			phone.Do("click btnUpload");
+			Assert.Contains("matisse_name TextView \"board.png\"", phone.Do("click btnGallery"));
+			phone.Do("item matisse_media_list 0");
+			Assert.Contains("tvName WelnenexTextView \"board.png\"", phone.Do("click matisse_apply"));
+			phone.Do("click btnUpload");
+			Assert.Contains("tvName WelnenexTextView \"notes.pdf\"", phone.Do("click btnFile"));
+			portal.Printed(@"(upload Files/OnlineTraining/304/board\.png)", from);
+			portal.Printed(@"(upload Files/OnlineTraining/304/notes\.pdf \(3000 bytes\))", from);
+			phone.Do("back");
+			var files = phone.Do("click btnUpload");
+			Assert.Contains("tvName WelnenexTextView \"board.png\"", files);
+			Assert.Contains("tvName WelnenexTextView \"notes.pdf\"", files);
+		}
+
+		[Fact]
 		public void T28_FolderThatHoldsFilesIsNotDeleted()
 		{
 			using var phone = AtTrainingFiles();
@@ -126,7 +152,9 @@ namespace Tests
 			Assert.Contains("[0] ivFile ImageView, tv_titleplan WelnenexTextView \"Unit 5 picture dictionary\"", phone.Do("dialog Download"));
 			Assert.Contains("DownloadTeacherFile/?EducationalCalendarFileId=1401", portal.Output.Substring(from));
 			phone.Do("item rvFiles 0");
-			Assert.Contains("Screens.ManageFiles.ShowMediaActivity\n", phone.Do("dialog Open in the app"));
+			var media = phone.Do("dialog Open in the app");
+			Assert.Contains("Screens.ManageFiles.ShowMediaActivity\n", media);
+			Assert.Contains("photoView PhotoView", media);
 		}
 		[Fact]
 		public void T30_MessageSentToAStudentShowsInTheStudentsChat()
