@@ -68,6 +68,25 @@ namespace Tests
 		}
 
 		[Fact]
+		public void S22_GatewayTermsAreAcceptedBeforeTheDebts()
+		{
+			// 12003 is only in the North branch: the first tap finds the branch, the second signs in.
+			using var phone = SignIn("12003", "1203");
+			phone.Do("click btnLogin");
+			phone.Do("menu nav_menu");
+			var screen = phone.Do("click li_main_payment");
+			Assert.Contains("Screens.FormGeneratorPaymentActivity\n", screen);
+			Assert.Contains("tvTitle WelnenexTextView \"Terms and regulations of the payment gateway\"", screen);
+			Assert.Contains("RulesTitle WelnenexTextView \"Rules of the academy\"", screen);
+			phone.Do("click llChk");
+			Assert.Contains("TextView \"You have accepted the rules.\"", phone.Do("click Btn_ok"));
+			screen = phone.Do("dialog OK");
+			Assert.Contains("Screens.OnlinePaymentActivity\n", screen);
+			Assert.Contains("[0] swSelect SwitchCompat [ ], tvDesc WelnenexTextView \"Tuition, Winter term\"", screen);
+			Assert.Contains("[1] swSelect SwitchCompat [ ], tvDesc WelnenexTextView \"Speaking club\"", screen);
+		}
+
+		[Fact]
 		public void S22_DiscountCodeLowersTheAmountPaid()
 		{
 			using var phone = Open("li_main_payment");

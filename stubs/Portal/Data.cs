@@ -81,7 +81,7 @@ namespace StandIn.Portal
 		public Dictionary<string, AppSettings> Apps { get; set; } = new Dictionary<string, AppSettings>();
 	}
 
-	class Branch
+	partial class Branch
 	{
 		public long BranchId { get; set; }
 		public string Name { get; set; }

@@ -28,6 +28,14 @@ namespace StandIn.Portal
 		public ClassOffer Offer { get; set; }
 	}
 
+	partial class Branch
+	{
+		/// <summary>
+		/// The branch's students accept the academy's rules before its payments are listed.
+		/// </summary>
+		public bool RulesBeforePayment { get; set; }
+	}
+
 	class ClassOffer
 	{
 		public long Price { get; set; }
@@ -139,6 +147,9 @@ namespace StandIn.Portal
 			app.Get(prefix + "GetOnlinePayment{v}/{id?}", call =>
 			{
 				var u = call.User;
+				var rules = call.Academy.Rules;
+				if (rules != null && !u.AcceptedRules.Contains(rules.TermId) && call.Academy.Branches.Any(b => b.BranchId == call.Branch && b.RulesBeforePayment))
+					return Microsoft.AspNetCore.Http.Results.Json(new { Success = false, Message = "ShowRules" }, Routes.Json, statusCode: 400);
 				var items = store.Seed.Debts.Where(d => d.Student == u.Id && d.Branch == call.Branch && !d.Paid).OrderBy(d => d.Day).Select(d => new
 				{
 					Desc = d.Title,
@@ -169,7 +180,7 @@ namespace StandIn.Portal
 						ShowDiscount = false,
 						u = part.Id.ToString(),
 					});
-				return new { Items = items, Vahed = unit, ShowRulesPage = false };
+				return (object)new { Items = items, Vahed = unit, ShowRulesPage = false };
 			});
 
 			app.Get(prefix + "CheckDiscountCode", call =>

@@ -42,7 +42,8 @@ namespace BRIMEVEL.AndroidApp.Student.Helpers
         /// as a toast and showAlert as an alert, and showUnexpectedError an alert for an error the
         /// request did not expect. useCache answers from the local cache and keeps the answer
         /// there. getBody reads the body into Content, onlyHeaders puts the response headers there
-        /// instead, and supportedToMessage takes the message of a failed reply from its body.
+        /// instead, and supportedToMessage (unless turned off) takes the message of a failed reply from
+        /// its body, which is then not asked again.
         /// </summary>
         public async static Task<Result> RequestWebApiAsync(Context context, string url,
             RequestTypes requestType = RequestTypes.GetData, object item = null, Dictionary<string, string> parameters = null,
@@ -51,7 +52,7 @@ namespace BRIMEVEL.AndroidApp.Student.Helpers
             Dictionary<string, string> header = null, bool addPublicKey = false, bool? useBaseAddress = null,
             bool showLoading = false, bool showWaiting = false, bool showProgressBar = false,
             bool flagShowMessage = false, bool showAlert = false, bool showUnexpectedError = false,
-            bool useCache = false, bool onlyHeaders = false, bool supportedToMessage = false, bool getBody = true)
+            bool useCache = false, bool onlyHeaders = false, bool supportedToMessage = true, bool getBody = true)
         {
             var options = new RequestOptions
             {
@@ -399,6 +400,7 @@ namespace BRIMEVEL.AndroidApp.Student.Helpers
                     if (!string.IsNullOrEmpty(message))
                     {
                         result.Message = message;
+                        result.NeedRetry = false;
                     }
                 }
                 catch { }

@@ -160,7 +160,7 @@ namespace BRIMEVEL.AndroidApp.Student.Screens
 
         private async void InitRequestsAsync(bool rulesAccepted = false)
         {
-            var response = await HttpClientHelper.RequestWebApiAsync(this, $"Api/Student/GetOnlinePayment{(string.IsNullOrEmpty(PreferencesManager.ApiVersion) ? "s" : PreferencesManager.ApiVersion)}", RequestTypes.GetDataById, StudentId, null, true);
+            var response = await HttpClientHelper.RequestWebApiAsync(this, $"Api/Student/GetOnlinePayment{(string.IsNullOrEmpty(PreferencesManager.ApiVersion) ? "s" : PreferencesManager.ApiVersion)}", RequestTypes.GetDataById, StudentId, null, rulesAccepted);
 
             if (response.Success)
             {
