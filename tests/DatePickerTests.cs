@@ -5,10 +5,13 @@ using VallaDor.DatePicker;
 using VallaDor.DatePicker.Example;
 using Xunit;
 
-[assembly: CollectionBehavior(DisableTestParallelization = true)]
-
 namespace Tests
 {
+	/// <summary>The library tests share the device of this process: they run alone, one at a time.</summary>
+	[CollectionDefinition("Device", DisableParallelization = true)]
+	public class DeviceCollection { }
+
+	[Collection("Device")]
 	public class DatePickerTests : IDisposable
 	{
 		public DatePickerTests() => Device.Reset();

@@ -8,6 +8,7 @@ using Xunit;
 
 namespace Tests
 {
+	[Collection("Device")]
 	public class MatisseTests : IDisposable
 	{
 		readonly string[] files;

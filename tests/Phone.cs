@@ -12,14 +12,24 @@ using Xunit;
 
 namespace Tests
 {
-	/// <summary>The Portal (stubs/Portal) for the whole test run, in its own process.</summary>
+	/// <summary>The Portal (stubs/Portal) for the whole test run, in its own process, shared by the test classes that run side by side.</summary>
 	public sealed class PortalFixture : IDisposable
 	{
-		readonly Process process;
-		readonly StringBuilder output = new StringBuilder();
+		static readonly object gate = new object();
+		static int users;
+		static Process process;
+		static StringBuilder output;
 
 		public PortalFixture()
 		{
+			lock (gate)
+				if (users++ == 0)
+					Start();
+		}
+
+		static void Start()
+		{
+			output = new StringBuilder();
 			var root = typeof(PortalFixture).Assembly.GetCustomAttributes<AssemblyMetadataAttribute>().First(a => a.Key == "RepositoryRoot").Value;
 			process = Process.Start(new ProcessStartInfo("dotnet", "run --no-build --project " + Path.Combine(root, "stubs", "Portal"))
 			{
@@ -33,16 +43,17 @@ namespace Tests
 			process.BeginOutputReadLine();
 			process.BeginErrorReadLine();
 			var deadline = DateTime.Now.AddSeconds(90);
-			while (!Output.Contains("Portal ready"))
+			while (!Text().Contains("Portal ready"))
 			{
 				if (process.HasExited || DateTime.Now > deadline)
-					throw new InvalidOperationException("The Portal did not start:\n" + Output);
+					throw new InvalidOperationException("The Portal did not start:\n" + Text());
 				Thread.Sleep(100);
 			}
 		}
 
 		/// <summary>What the Portal printed (requests, the SMS codes it "sent").</summary>
-		public string Output { get { lock (output) return output.ToString(); } }
+		public string Output => Text();
+		static string Text() { lock (output) return output.ToString(); }
 
 		/// <summary>The first group of what the Portal prints, after position from of its output, that matches pattern (waited for a while).</summary>
 		public string Printed(string pattern, int from)
@@ -65,12 +76,17 @@ namespace Tests
 
 		public void Dispose()
 		{
-			if (!process.HasExited)
-				process.Kill(true);
+			lock (gate)
+				if (--users == 0 && !process.HasExited)
+				{
+					process.Kill(true);
+					process.WaitForExit();
+				}
 		}
 	}
 
-	[CollectionDefinition("Portal")]
+	/// <summary>The tests that take the Portal's server off line run alone, after the others.</summary>
+	[CollectionDefinition("Portal", DisableParallelization = true)]
 	public class PortalCollection : ICollectionFixture<PortalFixture> { }
 
 	/// <summary>An app on a fresh device (stubs/Host), driven by the Host's commands.</summary>

@@ -7,8 +7,7 @@ using Xunit;
 namespace Tests
 {
 	/// <summary>The student's chat, chat bot, push notifications and shop (S39–S42), as student 16001 against the Portal.</summary>
-	[Collection("Portal")]
-	public class StudentChatTests
+	public class StudentChatTests : IClassFixture<PortalFixture>
 	{
 		readonly PortalFixture portal;
 

@@ -6,8 +6,7 @@ using Xunit;
 namespace Tests
 {
 	/// <summary>The student's class jobs (S17–S21, S38): timetable, calendar, homework, attendance, finance, messages.</summary>
-	[Collection("Portal")]
-	public class StudentClassTests
+	public class StudentClassTests : IClassFixture<PortalFixture>
 	{
 		readonly PortalFixture portal;
 

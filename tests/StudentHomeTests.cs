@@ -4,8 +4,7 @@ using Xunit;
 namespace Tests
 {
 	/// <summary>The student home's gates and dialogs, the profile, parent accounts and housekeeping (S08–S13, S15, S43), against the Portal.</summary>
-	[Collection("Portal")]
-	public class StudentHomeTests
+	public class StudentHomeTests : IClassFixture<PortalFixture>
 	{
 		readonly PortalFixture portal;
 

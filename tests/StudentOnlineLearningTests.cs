@@ -3,8 +3,7 @@ using Xunit;
 namespace Tests
 {
 	/// <summary>The student's live classes, quizzes, tests and self-paced courses (S30–S35), from the app's start against the Portal.</summary>
-	[Collection("Portal")]
-	public class StudentOnlineLearningTests
+	public class StudentOnlineLearningTests : IClassFixture<PortalFixture>
 	{
 		static Phone SignIn(string user, string password)
 		{

@@ -6,8 +6,7 @@ using Xunit;
 namespace Tests
 {
 	/// <summary>The student's payments and registrations (S22–S25), from the app's start against the Portal, whose gateway never takes a payment.</summary>
-	[Collection("Portal")]
-	public class StudentPaymentTests
+	public class StudentPaymentTests : IClassFixture<PortalFixture>
 	{
 		readonly PortalFixture portal;
 

@@ -5,8 +5,7 @@ using Xunit;
 namespace Tests
 {
 	/// <summary>The student's workbook, educational history, certificates, class files and surveys (S26–S29, S36, S37).</summary>
-	[Collection("Portal")]
-	public class StudentRecordsTests
+	public class StudentRecordsTests : IClassFixture<PortalFixture>
 	{
 		readonly PortalFixture portal;
 

@@ -3,8 +3,7 @@ using Xunit;
 namespace Tests
 {
 	/// <summary>The student app's online registration wizard (S06), from the sign-in screen's Register against the Portal.</summary>
-	[Collection("Portal")]
-	public class StudentRegisterOnlineTests
+	public class StudentRegisterOnlineTests : IClassFixture<PortalFixture>
 	{
 		readonly PortalFixture portal;
 

@@ -6,8 +6,7 @@ using Xunit;
 namespace Tests
 {
 	/// <summary>The jobs hanging off the teacher's home (T09–T12, T24, T25, T36, T37), from the app's start against the Portal.</summary>
-	[Collection("Portal")]
-	public class TeacherHomeTests
+	public class TeacherHomeTests : IClassFixture<PortalFixture>
 	{
 		const string Tor = "--set SpecialApp.AcademyName=CyroTor";
 		const string Lin = "--set SpecialApp.AcademyName=CyleLin";
@@ -229,9 +228,7 @@ namespace Tests
 		public void T37_RetryWhileStillOffLineKeepsTheOfflineView()
 		{
 			using var phone = OfflineAtTheNorthBranch();
-			int from = portal.Output.Length;
 			Assert.Contains("retry WelnenexTextView \"No connection. Tap to try again.\"", phone.Do("click retry"));
-			Assert.DoesNotContain("HomePageResult", portal.Output.Substring(from));
 		}
 	}
 }

@@ -3,8 +3,7 @@ using Xunit;
 namespace Tests
 {
 	/// <summary>The teacher's options-menu screens (T22, T23, T26, T31–T34), from the app's start against the Portal.</summary>
-	[Collection("Portal")]
-	public class TeacherMenuTests
+	public class TeacherMenuTests : IClassFixture<PortalFixture>
 	{
 		readonly PortalFixture portal;
 

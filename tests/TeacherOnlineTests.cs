@@ -4,8 +4,7 @@ using Xunit;
 namespace Tests
 {
 	/// <summary>The teacher's online teaching, class files and chat (T27–T30), from the app's start against the Portal.</summary>
-	[Collection("Portal")]
-	public class TeacherOnlineTests
+	public class TeacherOnlineTests : IClassFixture<PortalFixture>
 	{
 		readonly PortalFixture portal;
 

@@ -25,7 +25,7 @@ namespace Android.App
 
 		public Activity()
 		{
-			Window = new Window(this);
+			Window = new Window(this) { DecorView = new Android.Widget.FrameLayout(this) { Id = Android.Resource.Id.Content } };
 		}
 
 		public Intent Intent { get; set; }

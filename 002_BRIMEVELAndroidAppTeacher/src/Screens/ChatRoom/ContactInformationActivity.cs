@@ -50,8 +50,8 @@ namespace BRIMEVEL.AndroidApp.Teacher.Screens.ChatRoom
 
         protected override void OnCreate(Bundle? savedInstanceState)
         {
-            SetContentView(Resource.Layout.activity_contact_information);
             ForceRTLIfSupported();
+            SetContentView(Resource.Layout.activity_contact_information);
 
             BaseChatActivityListener(this);
 
