@@ -170,6 +170,7 @@ namespace Tests
 			phone.Do("item educationalCalendarRecycler " + Row(screen, 2) + " ll_Score");
 			screen = phone.Do("item recycler 0 ivPractice");
 			Assert.Contains("tvStudentFullName WelnenexTextView \"Homework of Yasmin Karimi\"", screen);
+			Assert.Contains("lblPractice WelnenexTextView \"Unit 2: describe your room in five sentences.\"", screen);
 			Assert.Contains("lblPractice WelnenexTextView \"My room has a big window.\"", screen);
 			phone.Do("type txtPractice Nice room; check the plural forms.");
 			phone.Do("click rbAccept");

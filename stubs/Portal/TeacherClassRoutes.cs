@@ -156,7 +156,6 @@ namespace StandIn.Portal
 				var homework = store.HomeworkOf(s);
 				var scores = store.Seed.Scores.Where(x => x.Class == s.Class.Id && x.Day == s.Day).ToList();
 				var before = store.Sessions.FirstOrDefault(x => x.Class == s.Class && x.Number == s.Number - 1);
-				var last = before == null ? null : store.HomeworkOf(before);
 				int order = 0;
 				return new
 				{
@@ -169,10 +168,12 @@ namespace StandIn.Portal
 					ConScore = 50m,
 					MaxScore = s.Class.Skills.Select(k => k.Max).DefaultIfEmpty(100m).Max(),
 					PreCalendarId = before?.Id ?? 0,
-					HasPreSessionPractice = last != null,
-					PreSessionHomeWork = last?.Text,
-					PreSessionHomeWorkPictures = Files(call, last?.Files, false),
-					PreSessionHomeWorkAudios = Files(call, last?.Files, true),
+					// The app shows this homework beside the answers at CalendarId (ClassScoreAdapter,
+					// PracticeActivity), and the answers are to the session's own homework.
+					HasPreSessionPractice = homework != null,
+					PreSessionHomeWork = homework?.Text,
+					PreSessionHomeWorkPictures = Files(call, homework?.Files, false),
+					PreSessionHomeWorkAudios = Files(call, homework?.Files, true),
 					ClassSkills = s.Class.Skills.Select(k => Skill(s.Class, k, 0m, scores.Count == 0 || scores.Any(x => x.Skill == k.Title), ++order)).ToList(),
 					ListStudentsScore = s.Class.Students.Select(store.UserById).Select(u =>
 					{
