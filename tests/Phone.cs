@@ -10,6 +10,9 @@ using System.Text.RegularExpressions;
 using System.Threading;
 using Xunit;
 
+// Four test classes at a time, whatever the machine's processor count: the apps mostly wait on their devices.
+[assembly: CollectionBehavior(MaxParallelThreads = 4)]
+
 namespace Tests
 {
 	/// <summary>The Portal (stubs/Portal) for the whole test run, in its own process, shared by the test classes that run side by side.</summary>
