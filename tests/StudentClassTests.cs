@@ -209,13 +209,7 @@ namespace Tests
 		[Fact]
 		public void S38_ParentBuildReadsTheChosenChildsMessages()
 		{
-			using var phone = new Phone("student", "--set SpecialApp.AcademyName=Parent_Not_Special");
-			phone.Do("swipe viewpager_default 2");
-			phone.Do("click btn_enter");
-			phone.Do("type txtNationalCode 0020002009");
-			phone.Do("click btn_enter");
-			phone.Do("type etPassword 2020");
-			phone.Do("click btnLogin");
+			using var phone = StudentHomeTests.ParentSignsIn();
 			Assert.Contains("snackbar \"Welcome Reza Karimi\"", phone.Do("item recycler_view 1"));
 			int from = portal.Output.Length;
 			var screen = phone.Do("click item_message");

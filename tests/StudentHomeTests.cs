@@ -175,16 +175,24 @@ namespace Tests
 			Assert.Contains("TextView \"The profile may not have been changed. \"", screen);
 		}
 
-		[Fact]
-		public void S15_ParentSignsInPicksAChildAndSwitchesToTheOther()
+		/// <summary>The parent build: the parent of two children signs in with the national code (the screen offers the children).</summary>
+		internal static Phone ParentSignsIn()
 		{
-			using var phone = new Phone("student", "--set SpecialApp.AcademyName=Parent_Not_Special");
+			var phone = new Phone("student", "--set SpecialApp.AcademyName=Parent_Not_Special");
 			phone.Do("swipe viewpager_default 2");
 			phone.Do("click btn_enter");
 			phone.Do("type txtNationalCode 0020002009");
 			phone.Do("click btn_enter");
 			phone.Do("type etPassword 2020");
-			var screen = phone.Do("click btnLogin");
+			phone.Do("click btnLogin");
+			return phone;
+		}
+
+		[Fact]
+		public void S15_ParentSignsInPicksAChildAndSwitchesToTheOther()
+		{
+			using var phone = ParentSignsIn();
+			var screen = phone.Screen;
 			Assert.Contains("dialog Fragment_SelectChild", screen);
 			Assert.Contains("[1] ivUser CircleImageView, tvChildTitle WelnenexTextView \"Reza Karimi\"", screen);
 			screen = phone.Do("item recycler_view 1");

@@ -13,9 +13,9 @@ namespace Tests
 		public TeacherClassTests(PortalFixture portal) => this.portal = portal;
 
 		/// <summary>Teacher 18001 signs in and opens the hub of English B2 - Group D (the seed's class 1801).</summary>
-		static Phone OpenHub(string options = "")
+		static Phone OpenHub(string options = "", string data = null)
 		{
-			var phone = new Phone("teacher", options);
+			var phone = new Phone("teacher", options, data);
 			phone.Do("type et_UserName 18001");
 			phone.Do("type et_Password 1801");
 			phone.Do("click btnLogin");
@@ -267,12 +267,8 @@ namespace Tests
 		public void T18_HomeworkFilesFromGalleryCameraFileAndVoiceReachTheStudent()
 		{
 			// An Android 9 phone, where the app's gallery is the 004 picker; session 5 already has its roll call.
-			using (var phone = new Phone("teacher", "--sdk 28", StudentClassTests.DeviceWithFiles("words.pdf", 2000)))
+			using (var phone = OpenHub("--sdk 28", StudentClassTests.DeviceWithFiles("words.pdf", 2000)))
 			{
-				phone.Do("type et_UserName 18001");
-				phone.Do("type et_Password 1801");
-				phone.Do("click btnLogin");
-				phone.Do("item recycleView_Contents 0");
 				phone.Do("item Tabs 1");
 				var screen = phone.Do("click btnRedFilter");
 				phone.Do("item educationalCalendarRecycler " + Row(screen, 4) + " ll_Rollcal");
@@ -311,12 +307,8 @@ namespace Tests
 		[Fact]
 		public void T20_TipFileAndARemarkOnTheAnswersFileReachTheStudent()
 		{
-			using (var phone = new Phone("teacher", "", StudentClassTests.DeviceWithFiles("plan.pdf", 2000)))
+			using (var phone = OpenHub("", StudentClassTests.DeviceWithFiles("plan.pdf", 2000)))
 			{
-				phone.Do("type et_UserName 18001");
-				phone.Do("type et_Password 1801");
-				phone.Do("click btnLogin");
-				phone.Do("item recycleView_Contents 0");
 				phone.Do("item Tabs 1");
 				var screen = phone.Do("click btnOrangeFilter");
 				phone.Do("item educationalCalendarRecycler " + Row(screen, 2) + " ll_Score");
