@@ -2,7 +2,7 @@ using Xunit;
 
 namespace Tests
 {
-	/// <summary>The teacher's options-menu screens (T22, T23, T26, T31–T34), from the app's start against the Portal.</summary>
+	/// <summary>The teacher's options-menu screens (T22, T23, T31–T34), and the class dashboard's student popup and profile (T15, T26), from the app's start against the Portal.</summary>
 	public class TeacherMenuTests : IClassFixture<PortalFixture>
 	{
 		readonly PortalFixture portal;
@@ -49,11 +49,24 @@ namespace Tests
 		}
 
 		[Fact]
+		public void T15_StudentPopupShowsInformationThenSkills()
+		{
+			using var phone = SignIn();
+			phone.Do("item recycleView_Contents 0");
+			var screen = phone.Do("item recycler 1");
+			Assert.Contains("dialog FragmentClassHomeStudent", screen);
+			Assert.Contains("tvTitle WelnenexTextView \"Lateness\", tvValue WelnenexTextView \"1\"", screen);
+			Assert.Contains("[1] tvSkillTitle TextView \"Listening\", tvSkillScore TextView \"75 % \"", phone.Do("click BtnOk"));
+			Assert.Contains("tvTitle WelnenexTextView \"Lateness\"", phone.Do("click BtnOk"));
+		}
+
+		[Fact]
 		public void T26_DisciplinaryNotesAreAddedAndDeleted()
 		{
 			using var phone = SignIn();
 			phone.Do("item recycleView_Contents 0");
-			Assert.Contains("txtName WelnenexTextView \"Reza Karimi\"", phone.Do("item recycler 1"));
+			phone.Do("item recycler 1");
+			Assert.Contains("txtName WelnenexTextView \"Reza Karimi\"", phone.Do("click imgStudentImage"));
 			Assert.Contains("viewNoData WelnenexTextView \"No data\"", phone.Do("swipe viewPager 0"));
 			phone.Do("click fabAdd");
 			phone.Do("item rvItems 1 btnDate");
@@ -70,6 +83,7 @@ namespace Tests
 			using var phone = SignIn();
 			phone.Do("item recycleView_Contents 0");
 			phone.Do("item recycler 0");
+			phone.Do("click imgStudentImage");
 			phone.Do("swipe viewPager 0");
 			phone.Do("click fabAdd");
 			int from = portal.Output.Length;

@@ -104,6 +104,8 @@ namespace BRIMEVEL.AndroidApp.Teacher.Fragments
 
 
                 BtnOk.Click += BtnOk_Click;
+                // The student's picture opens their profile (StudentDetailsActivity) from the class dashboard.
+                imgStudentImage.Click += (s, e) => { Dismiss(); (Activity as Screens.ClassHomeActivity)?.ShowStudentDetails(student); };
 
                 // With no scores the toggle is hidden, so the skills chart is never shown empty.
                 if (this.student.Scores == null || this.student.Scores.Count == 0)

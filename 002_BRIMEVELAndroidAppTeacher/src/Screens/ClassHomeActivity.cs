@@ -6,6 +6,7 @@ using Android.Views;
 using Android.Widget;
 using AndroidX.RecyclerView.Widget;
 using BRIMEVEL.AndroidApp.Teacher.Adapters;
+using BRIMEVEL.AndroidApp.Teacher.Fragments;
 using BRIMEVEL.AndroidApp.Teacher.Helpers;
 using BRIMEVEL.AndroidApp.Teacher.Models;
 using BRIMEVEL.AndroidApp.Teacher.Widgets;
@@ -15,7 +16,8 @@ namespace BRIMEVEL.AndroidApp.Teacher.Screens
 {
     /// <summary>
     /// The class's dashboard, tab 0 of ClassHomeTabActivity: the course, book, level, end date
-    /// and picture of the class, and its students; a student opens their details.
+    /// and picture of the class, and its students; a student opens their popup
+    /// (FragmentClassHomeStudent), whose picture opens their details.
     /// </summary>
     [Activity(Theme = "@style/AppTheme.NoActionBar", ScreenOrientation = ScreenOrientation.Portrait)]
     public class ClassHomeActivity : BaseActivity
@@ -71,6 +73,11 @@ namespace BRIMEVEL.AndroidApp.Teacher.Screens
         }
 
         void Adapter_OnStudentClicked(StudentModel student)
+        {
+            FragmentClassHomeStudent.Instance(student).Show(SupportFragmentManager.BeginTransaction(), nameof(FragmentClassHomeStudent));
+        }
+
+        public void ShowStudentDetails(StudentModel student)
         {
             var intent = new Intent(this, typeof(StudentDetailsActivity));
             intent.PutExtra(StudentDetailsActivity.SERIALIZED_STUDENT_MODEL, JsonConvert.SerializeObject(student));
