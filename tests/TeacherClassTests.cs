@@ -34,7 +34,14 @@ namespace Tests
 		{
 			using var phone = OpenHub();
 			phone.Do("item Tabs 1");
-			var screen = phone.Do("click btnCurentWeek");
+			// A range picked with the 003 date picker: from the first day of this month to today.
+			var screen = phone.Do("click btnFromDate");
+			screen = phone.Do("item rv_calendar " + Regex.Match(screen, @"\[(\d+)\] tv_day TextView ""۱""").Groups[1].Value + " tv_day");
+			Assert.Matches("tvFilterTitle TextView \"\\d{4}/\\d\\d/01  to  ", screen);
+			// Session 7 was yesterday and session 8 is tomorrow.
+			Assert.Equal(new System.Globalization.PersianCalendar().GetDayOfMonth(System.DateTime.Today) > 1, screen.Contains("tv_id TextView \"7\""));
+			Assert.DoesNotContain("tv_id TextView \"8\"", screen);
+			screen = phone.Do("click btnCurentWeek");
 			Assert.Contains("tvFilterTitle TextView \"This week\"", screen);
 			// The class meets the day before and the day after today's weekday (sessions 7 and 8); the week starts on Saturday.
 			int fromSaturday = ((int)System.DateTime.Today.DayOfWeek + 1) % 7;
