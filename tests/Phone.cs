@@ -98,12 +98,14 @@ namespace Tests
 		readonly Process process;
 		readonly List<string> lines = new List<string>();
 		readonly SemaphoreSlim screens = new SemaphoreSlim(0);
+		readonly string app;
 		/// <summary>The device's data folder: a fresh one, or that of an earlier phone (the same device started again).</summary>
 		public readonly string Data;
 
 		/// <summary>options: the Host's own, such as --set Type.Field=Value.</summary>
 		public Phone(string app, string options = "", string data = null)
 		{
+			this.app = app;
 			Data = data ?? Path.Combine(Path.GetTempPath(), "phone-" + Guid.NewGuid().ToString("N"));
 			process = Process.Start(new ProcessStartInfo("dotnet", Path.Combine(AppContext.BaseDirectory, "Host.dll") + " " + app + " --data " + Data + " " + options)
 			{
@@ -146,6 +148,16 @@ namespace Tests
 		{
 			process.StandardInput.WriteLine(command);
 			return Screen = Next();
+		}
+
+		/// <summary>Signs in on the app's sign-in screen; the screen after it is in Screen.</summary>
+		public Phone SignIn(string user, string password)
+		{
+			string field = app == "teacher" ? "et_" : "et";
+			Do("type " + field + "UserName " + user);
+			Do("type " + field + "Password " + password);
+			Do("click btnLogin");
+			return this;
 		}
 
 		public void Dispose()

@@ -13,14 +13,8 @@ namespace Tests
 
 		public StudentChatTests(PortalFixture portal) => this.portal = portal;
 
-		static Phone SignIn(Phone phone = null)
-		{
-			phone ??= new Phone("student");
-			phone.Do("type etUserName 16001");
-			phone.Do("type etPassword 1601");
-			phone.Do("click btnLogin");
-			return phone;
-		}
+		static Phone SignIn(Phone phone = null) =>
+			(phone ?? new Phone("student")).SignIn("16001", "1601");
 
 		/// <summary>The row of a list on the screen whose tvTitle is the text.</summary>
 		static int Row(string screen, string title)
@@ -114,9 +108,7 @@ namespace Tests
 				Assert.Contains("tvTitle TextView \"Club fee\", tvText TextView \"The conversation club is free this term.\"", messages);
 			}
 			using var live = new Phone("student");
-			live.Do("type etUserName 10003");
-			live.Do("type etPassword 3333");
-			live.Do("click btnLogin");
+			live.SignIn("10003", "3333");
 			int from = portal.Output.Length;
 			Push(live, "{\"notify_item_json\": {\"QNId\": 7, \"NotifyId\": 1, \"Title\": \"Speaking club (online)\", \"Text\": \"Your online class has started.\", \"NotifyType\": 2, \"AcademyId\": 1024, \"BranchId\": 11, \"CodedSigninId\": \"st-103\"}}");
 			portal.Printed("(live class 1: st-103 told by a notification)", from);
@@ -142,9 +134,7 @@ namespace Tests
 			phone.Do("back");
 			Assert.Contains("Screens.MainActivity\n", phone.Do("back"));
 			using var other = new Phone("student");
-			other.Do("type etUserName 16002");
-			other.Do("type etPassword 1602");
-			other.Do("click btnLogin");
+			other.SignIn("16002", "1602");
 			other.Do("menu nav_menu");
 			other.Do("item recycler_chat " + Row(other.Do("click li_main_tab_chat_room"), "Conversation club"));
 			int from = portal.Output.Length;

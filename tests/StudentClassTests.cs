@@ -15,9 +15,7 @@ namespace Tests
 		static Phone SignIn(string user = "10001", string password = "1234", string options = "", string data = null)
 		{
 			var phone = new Phone("student", options, data);
-			phone.Do("type etUserName " + user);
-			phone.Do("type etPassword " + password);
-			phone.Do("click btnLogin");
+			phone.SignIn(user, password);
 			Assert.Contains("Screens.MainActivity\n", phone.Screen);
 			return phone;
 		}

@@ -11,14 +11,8 @@ namespace Tests
 		public StudentHomeTests(PortalFixture portal) => this.portal = portal;
 
 		/// <summary>A student signed in from the app's start; options pick the build (its academy).</summary>
-		static Phone SignIn(string user = "10001", string password = "1234", string options = "")
-		{
-			var phone = new Phone("student", options);
-			phone.Do("type etUserName " + user);
-			phone.Do("type etPassword " + password);
-			phone.Do("click btnLogin");
-			return phone;
-		}
+		static Phone SignIn(string user = "10001", string password = "1234", string options = "") =>
+			new Phone("student", options).SignIn(user, password);
 
 		[Fact]
 		public void S08_NextSessionButtonShowsTheSessionsDetails()

@@ -5,14 +5,8 @@ namespace Tests
 	/// <summary>The student's live classes, quizzes, tests and self-paced courses (S30–S35), from the app's start against the Portal.</summary>
 	public class StudentOnlineLearningTests : IClassFixture<PortalFixture>
 	{
-		static Phone SignIn(string user, string password)
-		{
-			var phone = new Phone("student");
-			phone.Do("type etUserName " + user);
-			phone.Do("type etPassword " + password);
-			phone.Do("click btnLogin");
-			return phone;
-		}
+		static Phone SignIn(string user, string password) =>
+			new Phone("student").SignIn(user, password);
 
 		[Fact]
 		public void S30_LiveClassOnTheHomeOpensInAnInstalledBrowser()

@@ -12,14 +12,8 @@ namespace Tests
 
 		public StudentPaymentTests(PortalFixture portal) => this.portal = portal;
 
-		static Phone SignIn(string user = "10001", string password = "1234")
-		{
-			var phone = new Phone("student");
-			phone.Do("type etUserName " + user);
-			phone.Do("type etPassword " + password);
-			phone.Do("click btnLogin");
-			return phone;
-		}
+		static Phone SignIn(string user = "10001", string password = "1234") =>
+			new Phone("student").SignIn(user, password);
 
 		static Phone Open(string drawerItem, string user = "10001", string password = "1234")
 		{

@@ -15,9 +15,7 @@ namespace Tests
 		static Phone Open(string user, string password, string drawerItem)
 		{
 			var phone = new Phone("student");
-			phone.Do("type etUserName " + user);
-			phone.Do("type etPassword " + password);
-			phone.Do("click btnLogin");
+			phone.SignIn(user, password);
 			phone.Do("menu nav_menu");
 			phone.Do("click " + drawerItem);
 			return phone;

@@ -12,14 +12,8 @@ namespace Tests
 
 		public StudentStartTests(PortalFixture portal) => this.portal = portal;
 
-		static Phone SignIn(string password = "1234", Phone phone = null)
-		{
-			phone ??= new Phone("student");
-			phone.Do("type etUserName 10001");
-			phone.Do("type etPassword " + password);
-			phone.Do("click btnLogin");
-			return phone;
-		}
+		static Phone SignIn(string password = "1234", Phone phone = null) =>
+			(phone ?? new Phone("student")).SignIn("10001", password);
 
 		/// <summary>A build that is not the academy's own, past its intro slides, at finding the school.</summary>
 		static Phone AtFirstEnter()

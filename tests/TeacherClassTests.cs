@@ -16,9 +16,7 @@ namespace Tests
 		static Phone OpenHub(string options = "", string data = null)
 		{
 			var phone = new Phone("teacher", options, data);
-			phone.Do("type et_UserName 18001");
-			phone.Do("type et_Password 1801");
-			phone.Do("click btnLogin");
+			phone.SignIn("18001", "1801");
 			Assert.Contains("txtToolbarTitle WelnenexTextView \"English B2 - Group D - 1801\"", phone.Do("item recycleView_Contents 0"));
 			return phone;
 		}
@@ -147,9 +145,7 @@ namespace Tests
 		public void T21_FinalScoresOfAnEndedClassAreSavedAndReadBack()
 		{
 			using var phone = new Phone("teacher");
-			phone.Do("type et_UserName 18001");
-			phone.Do("type et_Password 1801");
-			phone.Do("click btnLogin");
+			phone.SignIn("18001", "1801");
 			phone.Do("swipe viewPager 1");
 			var screen = phone.Do("click btnRedFilter");
 			Assert.Contains("[0] cv_color CardView, tv_title TextView \"English B1 - Group E\"", screen);
@@ -187,9 +183,7 @@ namespace Tests
 
 			// The student's session (S19) shows the tip: session 2 is row 5 of the past sessions, the latest first.
 			using var student = new Phone("student");
-			student.Do("type etUserName 18011");
-			student.Do("type etPassword 1811");
-			student.Do("click btnLogin");
+			student.SignIn("18011", "1811");
 			student.Do("menu nav_menu");
 			student.Do("click li_main_educationalcalendar");
 			student.Do("click switchx");
@@ -231,9 +225,7 @@ namespace Tests
 				Assert.Contains("txtPractice EditText [Read the story on page 40 and list the new words.]", phone.Do("click ivHomework"));
 			}
 			using var student = new Phone("student");
-			student.Do("type etUserName 18012");
-			student.Do("type etPassword 1812");
-			student.Do("click btnLogin");
+			student.SignIn("18012", "1812");
 			student.Do("menu nav_menu");
 			student.Do("click li_main_educationalcalendar");
 			Assert.Contains("[0] rightLine View, classDateTimeTextView WelnenexTextView \"" + System.DateTime.Today.AddDays(-1).DayOfWeek + "\", classTimeTextView WelnenexTextView \"09:00 - 10:30(English B2 - Group D)\"", student.Do("click switchx"));
@@ -244,9 +236,7 @@ namespace Tests
 		public void T21_FinalScoresSavedOfflineAreKeptOnTheDevice()
 		{
 			using var phone = new Phone("teacher");
-			phone.Do("type et_UserName 18001");
-			phone.Do("type et_Password 1801");
-			phone.Do("click btnLogin");
+			phone.SignIn("18001", "1801");
 			phone.Do("swipe viewPager 1");
 			phone.Do("click btnRedFilter");
 			phone.Do("item educationalCalendarRecycler 1 ll_Rollcal");
@@ -302,9 +292,7 @@ namespace Tests
 			}
 			// The student's session 5 (row 2 of the past sessions, the latest first): the text, three files and the voice note.
 			using var student = new Phone("student");
-			student.Do("type etUserName 18011");
-			student.Do("type etPassword 1811");
-			student.Do("click btnLogin");
+			student.SignIn("18011", "1811");
 			student.Do("menu nav_menu");
 			student.Do("click li_main_educationalcalendar");
 			student.Do("click switchx");
@@ -339,9 +327,7 @@ namespace Tests
 			}
 			// The student's session 2 (row 5 of the past sessions): the tip with its file, and the remark on the answer's file.
 			using var student = new Phone("student");
-			student.Do("type etUserName 18012");
-			student.Do("type etPassword 1812");
-			student.Do("click btnLogin");
+			student.SignIn("18012", "1812");
 			student.Do("menu nav_menu");
 			student.Do("click li_main_educationalcalendar");
 			student.Do("click switchx");

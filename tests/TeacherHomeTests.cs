@@ -14,14 +14,8 @@ namespace Tests
 
 		public TeacherHomeTests(PortalFixture portal) => this.portal = portal;
 
-		static Phone SignIn(Phone phone = null, string userName = "30001", string password = "5678")
-		{
-			phone ??= new Phone("teacher");
-			phone.Do("type et_UserName " + userName);
-			phone.Do("type et_Password " + password);
-			phone.Do("click btnLogin");
-			return phone;
-		}
+		static Phone SignIn(Phone phone = null, string userName = "30001", string password = "5678") =>
+			(phone ?? new Phone("teacher")).SignIn(userName, password);
 
 		[Fact]
 		public void T09_ForcedUpdateDownloadsTheFileAndHandsItToTheInstaller()

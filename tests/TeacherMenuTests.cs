@@ -9,14 +9,8 @@ namespace Tests
 
 		public TeacherMenuTests(PortalFixture portal) => this.portal = portal;
 
-		static Phone SignIn(string options = "", string user = "30001", string password = "5678")
-		{
-			var phone = new Phone("teacher", options);
-			phone.Do("type et_UserName " + user);
-			phone.Do("type et_Password " + password);
-			phone.Do("click btnLogin");
-			return phone;
-		}
+		static Phone SignIn(string options = "", string user = "30001", string password = "5678") =>
+			new Phone("teacher", options).SignIn(user, password);
 
 		[Fact]
 		public void T22_SkillScoresAreSavedAndReadBack()

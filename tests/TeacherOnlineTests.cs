@@ -14,9 +14,7 @@ namespace Tests
 		static Phone AtTodaysOnlineClasses()
 		{
 			var phone = new Phone("teacher");
-			phone.Do("type et_UserName 30004");
-			phone.Do("type et_Password 2580");
-			phone.Do("click btnLogin");
+			phone.SignIn("30004", "2580");
 			phone.Do("swipe viewPager 1");
 			phone.Do("click btnOpenMezrabActivity");
 			return phone;
@@ -94,9 +92,7 @@ namespace Tests
 			int from = portal.Output.Length;
 			// An Android 9 phone, where the gallery is the 004 picker.
 			using var phone = new Phone("teacher", "--sdk 28", StudentClassTests.DeviceWithFiles("notes.pdf", 3000));
-			phone.Do("type et_UserName 30004");
-			phone.Do("type et_Password 2580");
-			phone.Do("click btnLogin");
+			phone.SignIn("30004", "2580");
 			phone.Do("swipe viewPager 1");
 			phone.Do("click btnOpenMezrabActivity");
 			phone.Do("click btnUpload");
@@ -140,9 +136,7 @@ namespace Tests
 		public void T29_ClassFileIsDownloadedAndOpenedInTheApp()
 		{
 			using var phone = new Phone("teacher");
-			phone.Do("type et_UserName 30001");
-			phone.Do("type et_Password 5678");
-			phone.Do("click btnLogin");
+			phone.SignIn("30001", "5678");
 			Assert.Contains("tvTitle WelnenexTextView \"Conversation C1 - 1102\"", phone.Do("menu nav_manage_files"));
 			Assert.Contains("tvTitle WelnenexTextView \"Session 7\", ci_count_teacher CircleImageView, tv_count_teacher WelnenexTextView \"4\"", phone.Do("item rv 0"));
 			Assert.Contains("tv_titleplan WelnenexTextView \"Unit 5 answer key\"", phone.Do("item rv 0"));
@@ -160,9 +154,7 @@ namespace Tests
 		{
 			using (var teacher = new Phone("teacher"))
 			{
-				teacher.Do("type et_UserName 30001");
-				teacher.Do("type et_Password 5678");
-				teacher.Do("click btnLogin");
+				teacher.SignIn("30001", "5678");
 				var chats = teacher.Do("menu action_chat");
 				var row = System.Text.RegularExpressions.Regex.Match(chats, @"\[(\d+)\] ivUser CircleImageView, tvName WelnenexTextView ""Sara Rahimi""").Groups[1].Value;
 				Assert.Contains("tvTitle WelnenexTextView \"Sara Rahimi\"", teacher.Do("item recycler_chat " + row));
@@ -170,9 +162,7 @@ namespace Tests
 				Assert.Contains("tv_title WelnenexTextView \"Bring your workbook on Sunday\"", teacher.Do("click imageViewSend"));
 			}
 			using var student = new Phone("student");
-			student.Do("type etUserName 10001");
-			student.Do("type etPassword 1234");
-			student.Do("click btnLogin");
+			student.SignIn("10001", "1234");
 			student.Do("menu nav_menu");
 			Assert.Contains("tvTitle WelnenexTextView \"Ali Moradi\", tvSubtitle WelnenexTextView \"Bring your workbook on Sunday\"", student.Do("click li_main_tab_chat_room"));
 		}
@@ -181,9 +171,7 @@ namespace Tests
 		static Phone InChatWithSara()
 		{
 			var phone = new Phone("teacher");
-			phone.Do("type et_UserName 30001");
-			phone.Do("type et_Password 5678");
-			phone.Do("click btnLogin");
+			phone.SignIn("30001", "5678");
 			var chats = phone.Do("menu action_chat");
 			phone.Do("item recycler_chat " + System.Text.RegularExpressions.Regex.Match(chats, @"\[(\d+)\] ivUser CircleImageView, tvName WelnenexTextView ""Sara Rahimi""").Groups[1].Value);
 			return phone;
@@ -193,9 +181,7 @@ namespace Tests
 		static Phone SarasChatWithAli()
 		{
 			var student = new Phone("student");
-			student.Do("type etUserName 10001");
-			student.Do("type etPassword 1234");
-			student.Do("click btnLogin");
+			student.SignIn("10001", "1234");
 			student.Do("menu nav_menu");
 			var chats = student.Do("click li_main_tab_chat_room");
 			student.Do("item recycler_chat " + System.Text.RegularExpressions.Regex.Match(chats, @"\[(\d+)\] [^\n]*tvTitle WelnenexTextView ""Ali Moradi""").Groups[1].Value);

@@ -12,14 +12,8 @@ namespace Tests
 
 		public TeacherStartTests(PortalFixture portal) => this.portal = portal;
 
-		static Phone SignIn(string password = "5678", Phone phone = null, string userName = "30001")
-		{
-			phone ??= new Phone("teacher");
-			phone.Do("type et_UserName " + userName);
-			phone.Do("type et_Password " + password);
-			phone.Do("click btnLogin");
-			return phone;
-		}
+		static Phone SignIn(string password = "5678", Phone phone = null, string userName = "30001") =>
+			(phone ?? new Phone("teacher")).SignIn(userName, password);
 
 		/// <summary>A build that is not the academy's own, past its intro slides, at finding the academy.</summary>
 		static Phone AtFirstEnter()

@@ -827,14 +827,14 @@ namespace StandIn.Portal
 		/// <summary>
 		/// An address to open outside the app, with the browsers and stores of the seed.
 		/// </summary>
-		public static object Browsers(Store store, string url) => new
+		public static Dictionary<string, object> Browsers(Store store, string url) => new Dictionary<string, object>
 		{
-			Url = url,
-			Browsers = store.Seed.Browsers.OrderBy(b => b.Priority).Select(b => new { b.Title, b.Package, b.MinimumVersion, b.Priority, b.LogoUrl }).ToList(),
-			Markets = store.Seed.Markets,
-			NeedUpdateText = "Update this browser first",
-			NeedInstallText = "Not installed: tap to install",
-			DefaultBrowserText = "Your browser",
+			["Url"] = url,
+			["Browsers"] = store.Seed.Browsers.OrderBy(b => b.Priority).Select(b => new { b.Title, b.Package, b.MinimumVersion, b.Priority, b.LogoUrl }).ToList(),
+			["Markets"] = store.Seed.Markets,
+			["NeedUpdateText"] = "Update this browser first",
+			["NeedInstallText"] = "Not installed: tap to install",
+			["DefaultBrowserText"] = "Your browser",
 		};
 	}
 }

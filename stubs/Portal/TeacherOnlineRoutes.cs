@@ -76,17 +76,10 @@ namespace StandIn.Portal
 				if (live == null)
 					store.Seed.LiveStreams.Add(live = new LiveStream { Id = store.Seed.LiveStreams.Select(l => l.Id).DefaultIfEmpty(0).Max() + 1, Class = s.Class.Id, Session = s.Id, Type = type, Open = true });
 				var url = call.PortalUrl("LiveClass/" + live.Id + "?user=" + call.User.Me + "&kind=" + (type == 1 ? "bbb" : "adobe"));
-				return new
-				{
-					Success = true,
-					Message = "",
-					Url = url,
-					Browsers = store.Seed.Browsers.OrderBy(b => b.Priority).Select(b => new { b.Title, b.Package, b.MinimumVersion, b.Priority, b.LogoUrl }).ToList(),
-					Markets = store.Seed.Markets,
-					NeedUpdateText = "Update this browser first",
-					NeedInstallText = "Not installed: tap to install",
-					DefaultBrowserText = "Your browser",
-				};
+				var reply = StudentLearningRoutes.Browsers(store, url);
+				reply["Success"] = true;
+				reply["Message"] = "";
+				return reply;
 			});
 
 			app.Get(prefix + "StopOnlineTraining", call =>
