@@ -107,8 +107,7 @@ namespace Tests
 				Assert.Contains("Screens.MainActivity\n", messages);
 				Assert.Contains("tvTitle TextView \"Club fee\", tvText TextView \"The conversation club is free this term.\"", messages);
 			}
-			using var live = new Phone("student");
-			live.SignIn("10003", "3333");
+			using var live = new Phone("student").SignIn("10003", "3333");
 			int from = portal.Output.Length;
 			Push(live, "{\"notify_item_json\": {\"QNId\": 7, \"NotifyId\": 1, \"Title\": \"Speaking club (online)\", \"Text\": \"Your online class has started.\", \"NotifyType\": 2, \"AcademyId\": 1024, \"BranchId\": 11, \"CodedSigninId\": \"st-103\"}}");
 			portal.Printed("(live class 1: st-103 told by a notification)", from);
@@ -133,8 +132,7 @@ namespace Tests
 			phone.Do("menu chat_room_mnu_MuteReport");
 			phone.Do("back");
 			Assert.Contains("Screens.MainActivity\n", phone.Do("back"));
-			using var other = new Phone("student");
-			other.SignIn("16002", "1602");
+			using var other = new Phone("student").SignIn("16002", "1602");
 			other.Do("menu nav_menu");
 			other.Do("item recycler_chat " + Row(other.Do("click li_main_tab_chat_room"), "Conversation club"));
 			int from = portal.Output.Length;

@@ -14,8 +14,7 @@ namespace Tests
 
 		static Phone SignIn(string user = "10001", string password = "1234", string options = "", string data = null)
 		{
-			var phone = new Phone("student", options, data);
-			phone.SignIn(user, password);
+			var phone = new Phone("student", options, data).SignIn(user, password);
 			Assert.Contains("Screens.MainActivity\n", phone.Screen);
 			return phone;
 		}

@@ -14,8 +14,7 @@ namespace Tests
 		/// <summary>Signs in and taps a drawer item.</summary>
 		static Phone Open(string user, string password, string drawerItem)
 		{
-			var phone = new Phone("student");
-			phone.SignIn(user, password);
+			var phone = new Phone("student").SignIn(user, password);
 			phone.Do("menu nav_menu");
 			phone.Do("click " + drawerItem);
 			return phone;

@@ -15,10 +15,19 @@ namespace Tests
 		/// <summary>Teacher 18001 signs in and opens the hub of English B2 - Group D (the seed's class 1801).</summary>
 		static Phone OpenHub(string options = "", string data = null)
 		{
-			var phone = new Phone("teacher", options, data);
-			phone.SignIn("18001", "1801");
+			var phone = new Phone("teacher", options, data).SignIn("18001", "1801");
 			Assert.Contains("txtToolbarTitle WelnenexTextView \"English B2 - Group D - 1801\"", phone.Do("item recycleView_Contents 0"));
 			return phone;
+		}
+
+		/// <summary>A student of the class at their past sessions (S19), the latest first.</summary>
+		static Phone StudentsPastSessions(string user, string password)
+		{
+			var student = new Phone("student").SignIn(user, password);
+			student.Do("menu nav_menu");
+			student.Do("click li_main_educationalcalendar");
+			student.Do("click switchx");
+			return student;
 		}
 
 		static string Persian(string text) => new string(text.Select(c => c >= '0' && c <= '9' ? (char)('۰' + c - '0') : c).ToArray());
@@ -144,8 +153,7 @@ namespace Tests
 		[Fact]
 		public void T21_FinalScoresOfAnEndedClassAreSavedAndReadBack()
 		{
-			using var phone = new Phone("teacher");
-			phone.SignIn("18001", "1801");
+			using var phone = new Phone("teacher").SignIn("18001", "1801");
 			phone.Do("swipe viewPager 1");
 			var screen = phone.Do("click btnRedFilter");
 			Assert.Contains("[0] cv_color CardView, tv_title TextView \"English B1 - Group E\"", screen);
@@ -182,11 +190,7 @@ namespace Tests
 			Assert.Contains("txtPractice EditText [Nice room; check the plural forms.]", phone.Do("dialog OK"));
 
 			// The student's session (S19) shows the tip: session 2 is row 5 of the past sessions, the latest first.
-			using var student = new Phone("student");
-			student.SignIn("18011", "1811");
-			student.Do("menu nav_menu");
-			student.Do("click li_main_educationalcalendar");
-			student.Do("click switchx");
+			using var student = StudentsPastSessions("18011", "1811");
 			screen = student.Do("item item_recycler 5");
 			Assert.Contains("txtPracticeReadOnly WelnenexTextView \"Unit 2: describe your room in five sentences.\"", screen);
 			Assert.Contains("Nice room; check the plural forms.", screen);
@@ -224,19 +228,15 @@ namespace Tests
 				Assert.Contains("tvDeadLine WelnenexTextView \"Homework deadline:" + deadline + "\"", screen);
 				Assert.Contains("txtPractice EditText [Read the story on page 40 and list the new words.]", phone.Do("click ivHomework"));
 			}
-			using var student = new Phone("student");
-			student.SignIn("18012", "1812");
-			student.Do("menu nav_menu");
-			student.Do("click li_main_educationalcalendar");
-			Assert.Contains("[0] rightLine View, classDateTimeTextView WelnenexTextView \"" + System.DateTime.Today.AddDays(-1).DayOfWeek + "\", classTimeTextView WelnenexTextView \"09:00 - 10:30(English B2 - Group D)\"", student.Do("click switchx"));
+			using var student = StudentsPastSessions("18012", "1812");
+			Assert.Contains("[0] rightLine View, classDateTimeTextView WelnenexTextView \"" + System.DateTime.Today.AddDays(-1).DayOfWeek + "\", classTimeTextView WelnenexTextView \"09:00 - 10:30(English B2 - Group D)\"", student.Screen);
 			Assert.Contains("tvPracticeDeadline TextView \"" + deadline + "\"", student.Screen);
 			Assert.Contains("txtPracticeReadOnly WelnenexTextView \"Read the story on page 40 and list the new words.\"", student.Do("item item_recycler 0"));
 		}
 		[Fact]
 		public void T21_FinalScoresSavedOfflineAreKeptOnTheDevice()
 		{
-			using var phone = new Phone("teacher");
-			phone.SignIn("18001", "1801");
+			using var phone = new Phone("teacher").SignIn("18001", "1801");
 			phone.Do("swipe viewPager 1");
 			phone.Do("click btnRedFilter");
 			phone.Do("item educationalCalendarRecycler 1 ll_Rollcal");
@@ -291,11 +291,7 @@ namespace Tests
 				portal.Printed(@"(roll call of session 1801005: 1 absent, homework Learn the words in the list\. \(4 files\))", from);
 			}
 			// The student's session 5 (row 2 of the past sessions, the latest first): the text, three files and the voice note.
-			using var student = new Phone("student");
-			student.SignIn("18011", "1811");
-			student.Do("menu nav_menu");
-			student.Do("click li_main_educationalcalendar");
-			student.Do("click switchx");
+			using var student = StudentsPastSessions("18011", "1811");
 			Assert.Contains("txtPracticeReadOnly WelnenexTextView \"Learn the words in the list.\"\n  llAttachFiles LinearLayout\n  llAttachFile LinearLayout\n  ivMain ImageView\n  ivDowload ImageView\n  ivMain ImageView\n  ivDowload ImageView\n  ivMain ImageView\n  ivDowload ImageView\n  frameVoice FrameLayout\n  llPlayer LinearLayout", student.Do("item item_recycler 2"));
 		}
 
@@ -326,11 +322,7 @@ namespace Tests
 				Assert.Contains("txtPractice EditText [See the attached plan.]\n  frameVoice FrameLayout\n  iv_record ImageView\n  llAttachFiles HorizontalScrollView\n  llAttachFile LinearLayout\n  ivMain ImageView\n  ivDownload ImageView", phone.Do("dialog OK"));
 			}
 			// The student's session 2 (row 5 of the past sessions): the tip with its file, and the remark on the answer's file.
-			using var student = new Phone("student");
-			student.SignIn("18012", "1812");
-			student.Do("menu nav_menu");
-			student.Do("click li_main_educationalcalendar");
-			student.Do("click switchx");
+			using var student = StudentsPastSessions("18012", "1812");
 			Assert.Contains("tv_teacher_tip_title WelnenexTextView \"Teacher's remark\"\n  fl_teacher_tip FrameLayout\n  SCROLLVIEW1 ScrollView\n  txtPracticeReadOnly WelnenexTextView \"See the attached plan.\"\n  llAttachFiles LinearLayout\n  llAttachFile LinearLayout\n  ivMain ImageView", student.Do("item item_recycler 5"));
 			student.Do("click ivTeacherDesc");
 			Assert.Contains("TextView \"Name the furniture too.\"", student.Do("dialog Teacher's remark"));

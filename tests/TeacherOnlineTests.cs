@@ -11,10 +11,9 @@ namespace Tests
 		public TeacherOnlineTests(PortalFixture portal) => this.portal = portal;
 
 		/// <summary>Teacher 30004, who teaches two online classes today, at today's online classes.</summary>
-		static Phone AtTodaysOnlineClasses()
+		static Phone AtTodaysOnlineClasses(string options = "", string data = null)
 		{
-			var phone = new Phone("teacher");
-			phone.SignIn("30004", "2580");
+			var phone = new Phone("teacher", options, data).SignIn("30004", "2580");
 			phone.Do("swipe viewPager 1");
 			phone.Do("click btnOpenMezrabActivity");
 			return phone;
@@ -91,10 +90,7 @@ namespace Tests
 		{
 			int from = portal.Output.Length;
 			// An Android 9 phone, where the gallery is the 004 picker.
-			using var phone = new Phone("teacher", "--sdk 28", StudentClassTests.DeviceWithFiles("notes.pdf", 3000));
-			phone.SignIn("30004", "2580");
-			phone.Do("swipe viewPager 1");
-			phone.Do("click btnOpenMezrabActivity");
+			using var phone = AtTodaysOnlineClasses("--sdk 28", StudentClassTests.DeviceWithFiles("notes.pdf", 3000));
 			phone.Do("click btnUpload");
 			phone.Do("click btnUpload");
 			Assert.Contains("matisse_name TextView \"board.png\"", phone.Do("click btnGallery"));
@@ -135,8 +131,7 @@ namespace Tests
 		[Fact]
 		public void T29_ClassFileIsDownloadedAndOpenedInTheApp()
 		{
-			using var phone = new Phone("teacher");
-			phone.SignIn("30001", "5678");
+			using var phone = new Phone("teacher").SignIn("30001", "5678");
 			Assert.Contains("tvTitle WelnenexTextView \"Conversation C1 - 1102\"", phone.Do("menu nav_manage_files"));
 			Assert.Contains("tvTitle WelnenexTextView \"Session 7\", ci_count_teacher CircleImageView, tv_count_teacher WelnenexTextView \"4\"", phone.Do("item rv 0"));
 			Assert.Contains("tv_titleplan WelnenexTextView \"Unit 5 answer key\"", phone.Do("item rv 0"));
@@ -161,8 +156,7 @@ namespace Tests
 				teacher.Do("type editTextMessage Bring your workbook on Sunday");
 				Assert.Contains("tv_title WelnenexTextView \"Bring your workbook on Sunday\"", teacher.Do("click imageViewSend"));
 			}
-			using var student = new Phone("student");
-			student.SignIn("10001", "1234");
+			using var student = new Phone("student").SignIn("10001", "1234");
 			student.Do("menu nav_menu");
 			Assert.Contains("tvTitle WelnenexTextView \"Ali Moradi\", tvSubtitle WelnenexTextView \"Bring your workbook on Sunday\"", student.Do("click li_main_tab_chat_room"));
 		}
@@ -170,8 +164,7 @@ namespace Tests
 		/// <summary>Teacher 30001 (Ali Moradi) in the chat with student 10001 (Sara Rahimi), from the menu's chat item.</summary>
 		static Phone InChatWithSara()
 		{
-			var phone = new Phone("teacher");
-			phone.SignIn("30001", "5678");
+			var phone = new Phone("teacher").SignIn("30001", "5678");
 			var chats = phone.Do("menu action_chat");
 			phone.Do("item recycler_chat " + System.Text.RegularExpressions.Regex.Match(chats, @"\[(\d+)\] ivUser CircleImageView, tvName WelnenexTextView ""Sara Rahimi""").Groups[1].Value);
 			return phone;
@@ -180,8 +173,7 @@ namespace Tests
 		/// <summary>Student 10001 (Sara Rahimi) in her chat with Ali Moradi.</summary>
 		static Phone SarasChatWithAli()
 		{
-			var student = new Phone("student");
-			student.SignIn("10001", "1234");
+			var student = new Phone("student").SignIn("10001", "1234");
 			student.Do("menu nav_menu");
 			var chats = student.Do("click li_main_tab_chat_room");
 			student.Do("item recycler_chat " + System.Text.RegularExpressions.Regex.Match(chats, @"\[(\d+)\] [^\n]*tvTitle WelnenexTextView ""Ali Moradi""").Groups[1].Value);
