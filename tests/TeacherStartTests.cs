@@ -209,6 +209,23 @@ namespace Tests
 			portal.Printed("(HomePageResult/.*InistituteBranch=12)", from);
 		}
 
+		/// <summary>A restart resumes in the branch in use, not in the first one the sign-in screen's spinner lists.</summary>
+		[Fact]
+		public void T06_ARestartKeepsTheBranchInUse()
+		{
+			using var phone = SignIn();
+			phone.Do("click imgSpinner");
+			phone.Do("item rv 1");
+			using var north = new Phone("teacher", "", phone.Data);
+			Assert.Contains("tvTitle WelnenexTextView \"Quasator Language Academy - North branch\"", north.Screen);
+			Assert.Contains("tvClassTitle WelnenexTextView \"IELTS preparation - 1201\"", north.Screen);
+			north.Do("click imgSpinner");
+			north.Do("item rv 0");
+			using var central = new Phone("teacher", "", phone.Data);
+			Assert.Contains("tvTitle WelnenexTextView \"Quasator Language Academy - Central branch\"", central.Screen);
+			Assert.Contains("tvClassTitle WelnenexTextView \"English B1 - Group A - 1101\"", central.Screen);
+		}
+
 		[Fact]
 		public void T07_SignsOutAndStartsAgainAtSignIn()
 		{

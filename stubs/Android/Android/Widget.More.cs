@@ -567,10 +567,10 @@ namespace Android.Widget
 			Post(Report);
 		}
 
-		/// <summary>Tells the listeners of a new selection once, as the layout pass after it does.</summary>
+		/// <summary>Tells the listeners of a new selection once, as the layout pass after it does; an activity that finished before (as in its OnCreate) has no such pass.</summary>
 		void Report()
 		{
-			if (selected == reported)
+			if (selected == reported || Context is Android.App.Activity { IsFinishing: true })
 				return;
 			reported = selected;
 			if (selected == InvalidPosition)
