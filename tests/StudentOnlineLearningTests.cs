@@ -117,7 +117,8 @@ namespace Tests
 		{
 			using var phone = SignIn("10004", "4444");
 			phone.Do("click item_calendar");
-			Assert.Contains("[0] rightLine View, rightImageView ImageView, classDateTimeTextView WelnenexTextView \"Monday\", classTimeTextView WelnenexTextView \"14:00 - 15:00(Grammar workshop)\"", phone.Do("click frag_educational_calendar_sw_show_all"));
+			// The class meets the day after today's weekday; the first row is last week's session.
+			Assert.Contains("[0] rightLine View, rightImageView ImageView, classDateTimeTextView WelnenexTextView \"" + System.DateTime.Today.AddDays(-6).DayOfWeek + "\", classTimeTextView WelnenexTextView \"14:00 - 15:00(Grammar workshop)\"", phone.Do("click frag_educational_calendar_sw_show_all"));
 			var test = phone.Do("item frag_educational_calendar_rv 0 llDetails");
 			Assert.Contains("Screens.OnlineTestActivity\n", test);
 			Assert.Contains("tvQuestion WelnenexTextView \"I ___ finished my homework.\"", test);
