@@ -151,6 +151,19 @@ namespace Tests
 			Assert.Contains("[11] tvTitle TextView \"Notice 1: Workshop\"", phone.Do("item rv 11"));
 		}
 
+		/// <summary>The home keeps every tab's page (OffscreenPageLimit), so the Messages tab shows its pages again as they were.</summary>
+		[Fact]
+		public void T25_MessagesTabKeepsItsMessagesWhenTheUserComesBack()
+		{
+			using var phone = SignIn(userName: "17001", password: "1701");
+			phone.Do("swipe viewPager 3");
+			phone.Do("item rv 11");
+			Assert.DoesNotContain("Notice 12", phone.Do("swipe viewPager 0"));
+			var screen = phone.Do("swipe viewPager 3");
+			Assert.Contains("[0] tvTitle TextView \"Notice 12: Staff meeting\"", screen);
+			Assert.Contains("[11] tvTitle TextView \"Notice 1: Workshop\"", screen);
+		}
+
 		/// <summary>A push of a system message (QNId 1701: message 1713 of the North branch) to the coded user, as Firebase hands it to the app.</summary>
 		static string Push(Phone phone, string codedUser, string item = "\"QNId\":1701,\"NotifyId\":1713,\"Title\":\"Exam timetable\",\"Text\":\"The North branch exams start on Saturday.\",\"ChannelId\":\"system_messages\",\"NotifyType\":0,\"AcademyId\":1024,\"BranchId\":12")
 		{

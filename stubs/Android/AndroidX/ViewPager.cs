@@ -1,10 +1,13 @@
 // Stand-in for AndroidX.ViewPager: the pager puts the adapter's current page into itself (the
-// adapter adds the page's view, as on Android) once it lays out; moving to another page takes the
-// old one down and raises PageSelected. FragmentPagerAdapter pages are fragments: a page taken down
-// is detached and stays with the fragment manager under its tag, and a page of that tag (from this
-// adapter or a later one on the same pager) attaches it again, its view built anew.
+// adapter adds the page's view, as on Android) once it lays out, with the pages within
+// OffscreenPageLimit either side of it, which it keeps (views and all) while the user moves between
+// pages; only the current page is on the screen. A page that falls outside the limit is taken down;
+// moving to another page raises PageSelected. FragmentPagerAdapter pages are fragments: a page taken
+// down is detached and stays with the fragment manager under its tag, and a page of that tag (from
+// this adapter or a later one on the same pager) attaches it again, its view built anew.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Android.Content;
 using Android.Views;
 
@@ -14,8 +17,9 @@ namespace AndroidX.ViewPager.Widget
 	{
 		PagerAdapter adapter;
 		int current;
-		Java.Lang.Object page;
-		int pagePosition = -1;
+		int offscreenPageLimit = 1;
+		/// <summary>The pages made and kept: the current one and its neighbours within the limit.</summary>
+		readonly List<(int position, Java.Lang.Object page)> pages = new List<(int, Java.Lang.Object)>();
 		bool populatePending;
 
 		public ViewPager(Context context) : base(context) { }
@@ -31,7 +35,8 @@ namespace AndroidX.ViewPager.Widget
 				if (adapter != null)
 				{
 					adapter.Pagers.Remove(this);
-					TakeDownPage();
+					foreach (var kept in pages.ToList())
+						TakeDownPage(kept);
 				}
 				adapter = value;
 				current = 0;
@@ -54,15 +59,30 @@ namespace AndroidX.ViewPager.Widget
 			if (adapter == null || adapter.Count <= 0)
 				return;
 			item = Math.Max(0, Math.Min(item, adapter.Count - 1));
-			if (item == current && page != null)
+			if (item == current && pages.Any(p => p.position == current))
 				return;
 			current = item;
 			Populate();
 			PageSelected?.Invoke(this, new PageSelectedEventArgs(item));
 		}
 
-		/// <summary>How many pages either side of the current one the app asks to keep; only the current page is made here.</summary>
-		public int OffscreenPageLimit { get; set; } = 1;
+		/// <summary>How many pages either side of the current one are kept (at least 1, as on Android).</summary>
+		public int OffscreenPageLimit
+		{
+			get => offscreenPageLimit;
+			set
+			{
+				value = Math.Max(1, value);
+				if (value == offscreenPageLimit)
+					return;
+				offscreenPageLimit = value;
+				if (adapter != null)
+					RequestPopulate();
+			}
+		}
+
+		/// <summary>Whether the child is the view of a page kept off the screen.</summary>
+		internal bool IsOffscreen(View child) => pages.Any(p => p.position != current && adapter.IsViewFromObject(child, p.page));
 
 		void RequestPopulate()
 		{
@@ -72,45 +92,47 @@ namespace AndroidX.ViewPager.Widget
 			Post(() => { populatePending = false; Populate(); });
 		}
 
-		void TakeDownPage()
+		void TakeDownPage((int position, Java.Lang.Object page) kept)
 		{
-			if (page == null)
-				return;
-			adapter.DestroyItem(this, pagePosition, page);
-			page = null;
-			pagePosition = -1;
+			pages.Remove(kept);
+			adapter.DestroyItem(this, kept.position, kept.page);
 		}
 
-		/// <summary>The current page on the screen: made by the adapter when it is not there yet.</summary>
+		/// <summary>The current page and those within the limit, made by the adapter when they are not there yet (the current one first, then those before it, then those after, as Android does); the pages beyond the limit are taken down.</summary>
 		void Populate()
 		{
 			if (adapter == null)
 				return;
 			int count = adapter.Count;
+			current = count == 0 ? 0 : Math.Max(0, Math.Min(current, count - 1));
+			foreach (var kept in pages.Where(p => Math.Abs(p.position - current) > offscreenPageLimit || p.position >= count).ToList())
+				TakeDownPage(kept);
 			if (count == 0)
-			{
-				TakeDownPage();
-				current = 0;
 				return;
-			}
-			current = Math.Max(0, Math.Min(current, count - 1));
-			if (page != null && pagePosition == current)
-				return;
-			TakeDownPage();
-			page = adapter.InstantiateItem(this, current);
-			pagePosition = current;
+			var wanted = new List<int> { current };
+			for (int i = current - 1; i >= Math.Max(0, current - offscreenPageLimit); i--)
+				wanted.Add(i);
+			for (int i = current + 1; i <= Math.Min(count - 1, current + offscreenPageLimit); i++)
+				wanted.Add(i);
+			foreach (int position in wanted)
+				if (!pages.Any(p => p.position == position))
+					pages.Add((position, adapter.InstantiateItem(this, position)));
 		}
 
-		/// <summary>The adapter's data changed: a page it no longer knows (POSITION_NONE) is made again.</summary>
+		/// <summary>The adapter's data changed: a page it no longer knows (POSITION_NONE) is made again; a page that moved keeps its view at its new position.</summary>
 		internal void DataSetChanged()
 		{
-			if (page != null)
+			foreach (var kept in pages.ToList())
 			{
-				int position = adapter.GetItemPosition(page);
-				if (position == PagerAdapter.PositionNone || pagePosition >= adapter.Count)
-					TakeDownPage();
-				else if (position >= 0 && position != pagePosition)
-					current = pagePosition = position;
+				int position = adapter.GetItemPosition(kept.page);
+				if (position == PagerAdapter.PositionNone || kept.position >= adapter.Count)
+					TakeDownPage(kept);
+				else if (position >= 0 && position != kept.position)
+				{
+					pages[pages.IndexOf(kept)] = (position, kept.page);
+					if (kept.position == current)
+						current = position;
+				}
 			}
 			Populate();
 		}

@@ -303,7 +303,7 @@ namespace Android.StandIn
 			View found = null;
 			void Walk(View v)
 			{
-				if (found != null || v.Visibility != ViewStates.Visible)
+				if (found != null || v.Visibility != ViewStates.Visible || OffPage(v))
 					return;
 				if (v is TextView t && !(v is EditText) && t.Text == text)
 				{

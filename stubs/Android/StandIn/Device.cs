@@ -175,7 +175,7 @@ namespace Android.StandIn
 
 		static View FindVisible(View view, int id)
 		{
-			if (view.Visibility != ViewStates.Visible)
+			if (view.Visibility != ViewStates.Visible || OffPage(view))
 				return null;
 			if (view.Id == id)
 				return view;
@@ -292,7 +292,10 @@ namespace Android.StandIn
 		}
 
 		/// <summary>Whether the user sees the view: it is visible and not wholly transparent (a view faded out, or not yet faded in).</summary>
-		static bool Seen(View view) => view.Visibility == ViewStates.Visible && view.Alpha > 0;
+		static bool Seen(View view) => view.Visibility == ViewStates.Visible && view.Alpha > 0 && !OffPage(view);
+
+		/// <summary>Whether the view is a pager's page kept off the screen.</summary>
+		internal static bool OffPage(View view) => view.Parent is AndroidX.ViewPager.Widget.ViewPager pager && pager.IsOffscreen(view);
 
 		/// <summary>An item's visible views on one line.</summary>
 		static string Flatten(View view)
