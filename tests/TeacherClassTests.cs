@@ -131,12 +131,19 @@ namespace Tests
 			Assert.Contains("[0] tvSkillTitle WelnenexTextView \"Speaking\", sbScore SeekBar 0/2000, etSkillValue EditText []", screen);
 			// The app's own check: a score above the skill's maximum (20) is taken as the maximum.
 			Assert.Contains("[0] tvSkillTitle WelnenexTextView \"Speaking\", sbScore SeekBar 2000/2000, etSkillValue EditText [20.00]", phone.Do("type etSkillValue 25"));
-			phone.Do("type etSkillValue 16");
-			Assert.Contains("tvTitle WelnenexTextView \"Yasmin Karimi\", ivHat ImageView, tvScore TextView \"40\"", phone.Do("click btnOk"));
+			phone.Do("type etSkillValue 17");
+			phone.Do("type recyclerView/1/etSkillValue 15.5");
+			// The row's score is the mean of the skills' percents: (85 + 77.5) / 2.
+			Assert.Contains("tvTitle WelnenexTextView \"Yasmin Karimi\", ivHat ImageView, tvScore TextView \"81\"", phone.Do("click btnOk"));
 			Assert.Contains("dialog The operation completed successfully.", phone.Do("click iv_submit"));
 			screen = phone.Do("dialog OK");
 			Assert.Contains("tvFilterTitle TextView \"Score not entered\"", screen);
 			Assert.DoesNotContain("tv_id TextView \"6\"", screen);
+			// The class score tab loads the session again: what was saved reads back as it was entered.
+			Assert.Contains("tvTitle WelnenexTextView \"Yasmin Karimi\", ivHat ImageView, tvScore TextView \"81\"", phone.Do("item Tabs 3"));
+			screen = phone.Do("item recycler 0 ivScoreDetails");
+			Assert.Contains("[0] tvSkillTitle WelnenexTextView \"Speaking\", sbScore SeekBar 1700/2000, etSkillValue EditText [17.00]", screen);
+			Assert.Contains("[1] tvSkillTitle WelnenexTextView \"Grammar\", sbScore SeekBar 1550/2000, etSkillValue EditText [15.50]", screen);
 		}
 
 		[Fact]

@@ -183,9 +183,15 @@ namespace StandIn.Portal
 						{
 							ExistsClassScore = mine.Count > 0,
 							Student = Student(s.Class, u),
-							ListSkillScore = s.Class.Skills.Select(k => Skill(s.Class, k, mine.FirstOrDefault(x => x.Skill == k.Title)?.Value ?? 0m, true, 0)).ToList(),
+							// A skill saved for the student has its score (HasScore); the row's score is the
+							// app's own: the mean of the saved skills' scores as percents of their maxima.
+							ListSkillScore = s.Class.Skills.Select(k =>
+							{
+								var saved = mine.FirstOrDefault(x => x.Skill == k.Title);
+								return Skill(s.Class, k, saved?.Value ?? 0m, true, 0, saved != null);
+							}).ToList(),
 							MaxScore = s.Class.Skills.Sum(k => k.Max),
-							Score = mine.Sum(x => x.Value),
+							Score = mine.Count == 0 ? 0m : Math.Round(mine.Average(x => x.Value * 100 / (s.Class.Skills.FirstOrDefault(k => k.Title == x.Skill)?.Max ?? 100)), 2),
 							Enabled = r?.Presence ?? true,
 							DisableCause = r?.Presence == false ? "Absent" : null,
 							Presence = r?.Presence ?? true,
