@@ -191,7 +191,7 @@ namespace StandIn.Portal
 								return Skill(s.Class, k, saved?.Value ?? 0m, true, 0, saved != null);
 							}).ToList(),
 							MaxScore = s.Class.Skills.Sum(k => k.Max),
-							Score = mine.Count == 0 ? 0m : Math.Round(mine.Average(x => x.Value * 100 / (s.Class.Skills.FirstOrDefault(k => k.Title == x.Skill)?.Max ?? 100)), 2),
+							Score = MeanPercent(mine.Select(x => x.Value * 100 / (s.Class.Skills.FirstOrDefault(k => k.Title == x.Skill)?.Max ?? 100))),
 							Enabled = r?.Presence ?? true,
 							DisableCause = r?.Presence == false ? "Absent" : null,
 							Presence = r?.Presence ?? true,
@@ -422,7 +422,11 @@ namespace StandIn.Portal
 
 		/// <summary>A student's final score: the average of the skills' scores as percents of their maxima.</summary>
 		static decimal FinalOf(SchoolClass c, List<FinalScore> scores) =>
-			scores.Count == 0 ? 0m : Math.Round(scores.Average(f => f.Value * 100 / (c.Skills.FirstOrDefault(k => k.Id == f.Skill)?.Max ?? 100)), 2);
+			MeanPercent(scores.Select(f => f.Value * 100 / (c.Skills.FirstOrDefault(k => k.Id == f.Skill)?.Max ?? 100)));
+
+		/// <summary>The mean of scores given as percents, to two places (0 with none), as the app works out a score from its skills.</summary>
+		static decimal MeanPercent(IEnumerable<decimal> percents) =>
+			Math.Round(percents.DefaultIfEmpty().Average(), 2);
 
 		static HomeworkAnswer AnswerOf(Store store, Session s, long student) =>
 			store.Seed.HomeworkAnswers.FirstOrDefault(a => a.Class == s.Class.Id && a.Day == s.Day && a.Student == student);
