@@ -127,7 +127,15 @@ namespace Tests
 			Assert.Contains("txtPrice WelnenexTextView \"۳۵۰,۰۰۰ Toman\"", screen);
 			phone.Do("click btnClose");
 			Assert.Contains("tvTitle WelnenexTextView \"Summer term\"", phone.Do("click btnSelectTerm"));
-			Assert.Contains("tvSelectTerm TextView \"Summer term\"", phone.Do("item recycler 1"));
+			// The term filters the classes; a month it held no session in shows the empty text; cleared, every term shows again.
+			screen = phone.Do("item recycler 1");
+			Assert.Contains("tvSelectTerm TextView \"Summer term\"", screen);
+			Assert.Contains("tvClassTitle WelnenexTextView \"English A2 - Group C\"", screen);
+			Assert.DoesNotContain("Conversation C1", screen);
+			Assert.Contains("noDataForm WelnenexTextView \"No data\"", phone.Do("click btnCurrentMonth"));
+			screen = phone.Do("click ivClearFilterTerm");
+			Assert.Contains("tvClassTitle WelnenexTextView \"Conversation C1\"", screen);
+			Assert.DoesNotContain("noDataForm", screen);
 		}
 
 		[Fact]

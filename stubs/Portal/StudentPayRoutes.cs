@@ -492,7 +492,7 @@ namespace StandIn.Portal
 		/// <summary>
 		/// A term's id: its place among the terms of the seed's classes.
 		/// </summary>
-		static int TermId(Store store, string term) => store.Seed.Classes.Select(c => c.Term).Distinct().ToList().IndexOf(term) + 1;
+		internal static int TermId(Store store, string term) => store.Seed.Classes.Select(c => c.Term).Distinct().ToList().IndexOf(term) + 1;
 
 		/// <summary>
 		/// An extra class of one of the student's classes.

@@ -220,7 +220,7 @@ namespace StandIn.Portal
 					};
 				}).ToList());
 
-			// The filter screen's choices; the only category asked for is the terms of the teacher's classes.
+			// The filter screen's choices; the only category asked for is the terms of the teacher's classes, by their term id.
 			app.Get(prefix + "GetNewFilterItems", call =>
 			{
 				var terms = string.Equals(call["cat"], TermFilter, StringComparison.OrdinalIgnoreCase)
@@ -229,16 +229,17 @@ namespace StandIn.Portal
 				{
 					Success = true,
 					Message = "",
-					Data = terms.Select((t, i) => new { IdNotCode = i + 1, Id = new Guid(i + 1, 0, 0, new byte[8]), Title = t, Subtitle = "" }).ToList(),
+					Data = terms.Select(t => new { IdNotCode = StudentPayRoutes.TermId(store, t), Id = new Guid(StudentPayRoutes.TermId(store, t), 0, 0, new byte[8]), Title = t, Subtitle = "" }).ToList(),
 				};
 			});
 
-			// What the teacher earned for the sessions held from fromDate to toDate, by class.
+			// What the teacher earned for the sessions held from fromDate to toDate, by class; of one term when termId names it.
 			app.Get(prefix + "GetTuitionDetailsNew", call =>
 			{
 				var from = Store.FromShamsi(call["fromDate"]) ?? DateTime.MinValue;
 				var to = Store.FromShamsi(call["toDate"]) ?? DateTime.MaxValue;
-				var held = store.SessionsOf(call.User, call.Branch).Where(s => s.Date >= from && s.Date <= to && s.EndAt < DateTime.Now).ToList();
+				var held = store.SessionsOf(call.User, call.Branch).Where(s => s.Date >= from && s.Date <= to && s.EndAt < DateTime.Now
+					&& (string.IsNullOrEmpty(call["termId"]) || StudentPayRoutes.TermId(store, s.Class.Term).ToString() == call["termId"])).ToList();
 				return new
 				{
 					PriceUnit = "Toman",

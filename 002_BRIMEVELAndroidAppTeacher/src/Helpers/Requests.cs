@@ -18,11 +18,12 @@ namespace BRIMEVEL.AndroidApp.Teacher.Helpers
             }
 
             /// <summary>
-            /// The tuition of the classes taught between the two Shamsi dates, of every term.
+            /// The tuition of the classes taught between the two Shamsi dates, of the term termId
+            /// (of every term when it is empty).
             /// </summary>
-            public static Task<RequestResponse> GetTuitions(string personId, string fromDate, string toDate)
+            public static Task<RequestResponse> GetTuitions(string personId, string fromDate, string toDate, string termId)
             {
-                return RequestResponse.GetAsync(string.Format(AppConstant.GetTuitionDetailsNew, fromDate, toDate, ""));
+                return RequestResponse.GetAsync(string.Format(AppConstant.GetTuitionDetailsNew, fromDate, toDate, termId));
             }
         }
     }

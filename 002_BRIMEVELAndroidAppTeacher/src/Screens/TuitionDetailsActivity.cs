@@ -77,7 +77,8 @@ namespace BRIMEVEL.AndroidApp.Teacher.Screens
 
         private async Task InitRequestsAsync()
         {
-            var result = await Requests.Education.GetTuitions(PreferencesManager.CurrentUser.PersonID, fromDate, toDate);
+            var termId = btnSelectTerm.Tag.ToString();
+            var result = await Requests.Education.GetTuitions(PreferencesManager.CurrentUser.PersonID, fromDate, toDate, termId == Guid.Empty.ToString() ? "" : termId);
             if (result.GetIsSuccess)
             {
                 var tuitionDetails = await result.Get<TuitionDetailsModelContainer>();
@@ -378,7 +379,7 @@ namespace BRIMEVEL.AndroidApp.Teacher.Screens
 
         private async Task ReloadAsync()
         {
-            noDataForm.Alpha = 0;
+            noDataForm.Visibility = ViewStates.Gone;
             Utils.ShowHideViewWithAnimation(rv, progressBar, false, false);
             items = new List<TuitionDetailsNewModel>();
             await InitRequestsAsync();
