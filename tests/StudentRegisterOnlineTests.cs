@@ -77,12 +77,11 @@ namespace Tests
 		/// <summary>
 		/// The techniques question (Yes back to the path, No on to the times), a paid time at the
 		/// gateway, which leaves it unpaid, then a free time, which ends the wizard with the new
-		/// student's sign-in details; they sign in.
+		/// student's sign-in details; they are saved to the gallery and sign in from the button.
 		/// </summary>
 		[Fact]
 		public void S06_LevelTestTimesPaidOneStaysUnpaidFreeOneEndsWithTheNewStudentsSignIn()
 		{
-			string user, password;
 			using (var phone = AtPathStep("9123330003"))
 			{
 				Assert.Contains("Btn_Yes Button", phone.Do("click btn_techniques"));
@@ -106,16 +105,14 @@ namespace Tests
 				Assert.Contains("Txt_level_number", screen);
 				screen = phone.Do("item RV_leveltest_times 0");
 				Assert.Contains("tv_toolbar_title TextView \"گام نهایی\"", screen);
-				user = System.Text.RegularExpressions.Regex.Match(screen, "tv_username TextView \"(\\d+)\"").Groups[1].Value;
-				password = System.Text.RegularExpressions.Regex.Match(screen, "tv_password TextView \"(\\d+)\"").Groups[1].Value;
+				var user = System.Text.RegularExpressions.Regex.Match(screen, "tv_username TextView \"(\\d+)\"").Groups[1].Value;
 				Assert.NotEqual("", user);
-				Assert.NotEqual("", password);
+				Assert.Matches("tv_password TextView \"\\d+\"", screen);
+				Assert.Contains("snackbar \"Saved in the gallery\"", phone.Do("click btn_screenShot"));
+				Assert.True(System.IO.File.Exists(System.IO.Path.Combine(phone.Data, "storage", "Pictures", user + ".jpg")));
+				// The account the Portal made for the registration signs in.
+				Assert.Contains("Screens.MainActivity\n", phone.Do("click btn_login"));
 			}
-			// The account the Portal made for the registration signs in.
-			using var again = new Phone("student");
-			again.Do("type etUserName " + user);
-			again.Do("type etPassword " + password);
-			Assert.Contains("Screens.MainActivity\n", again.Do("click btnLogin"));
 		}
 
 		[Fact]

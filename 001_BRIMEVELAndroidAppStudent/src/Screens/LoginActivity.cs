@@ -43,6 +43,7 @@ namespace BRIMEVEL.AndroidApp.Student.Screens
     public class LoginActivity : AppCompatActivity
     {
         public static int ACCEPT_REQUEST_CODE = 110;
+        const int REGISTER_REQUEST_CODE = 111;
 
         public static string RESULT_VALUE = "ResultValue";
 
@@ -223,7 +224,7 @@ namespace BRIMEVEL.AndroidApp.Student.Screens
             btnRegister.Click += (s, e) =>
             {
                 Intent intent = new Intent(this, typeof(RegisterOnlineActivity));
-                StartActivity(intent);
+                StartActivityForResult(intent, REGISTER_REQUEST_CODE);
             };
 
             // Set up the login form.
@@ -693,7 +694,14 @@ namespace BRIMEVEL.AndroidApp.Student.Screens
 
         protected override void OnActivityResult(int requestCode, Android.App.Result resultCode, Intent data)
         {
-            if (resultCode == Android.App.Result.Ok)
+            if (resultCode == Android.App.Result.Ok && requestCode == REGISTER_REQUEST_CODE)
+            {
+                // The wizard's new account signs in, as stored credentials do.
+                etUserName.Text = data.GetStringExtra(Fragments.RegisterOnline.Frag_User_Info.USERNAME);
+                etPassword.Text = data.GetStringExtra(Fragments.RegisterOnline.Frag_User_Info.PASSWORD);
+                AttemptLoginAsync();
+            }
+            else if (resultCode == Android.App.Result.Ok)
             {
                 Utils.ToastShow(this, GetString(Resource.String.update_successfully), true, false);
             }

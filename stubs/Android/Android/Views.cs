@@ -51,8 +51,27 @@ namespace Android.Views
 		public int PaddingBottom { get; private set; }
 		public virtual int MeasuredHeight => LayoutParameters != null && LayoutParameters.Height > 0 ? LayoutParameters.Height : 0;
 		public virtual int MeasuredWidth => LayoutParameters != null && LayoutParameters.Width > 0 ? LayoutParameters.Width : 0;
-		public int Height => MeasuredHeight;
-		public int Width => MeasuredWidth;
+		/// <summary>
+		/// The size the view is laid out at, in pixels (the stand-in lays out no text): the size its
+		/// layout gives; match_parent is the parent's (the screen's at the root); wrap_content holds
+		/// the visible children, side by side along a LinearLayout's orientation and overlapping
+		/// otherwise, a view without children being a 48-pixel square. A gone view has no size.
+		/// </summary>
+		public int Height => Laid(false, false);
+		public int Width => Laid(true, false);
+
+		int Laid(bool width, bool wrapped)
+		{
+			int size = Visibility == ViewStates.Gone ? 0 : (width ? LayoutParameters?.Width : LayoutParameters?.Height) ?? ViewGroup.LayoutParams.MatchParent;
+			if (size == ViewGroup.LayoutParams.MatchParent && !wrapped)
+				return Parent is View parent ? parent.Laid(width, false) : width ? Display.WidthPixels : Display.HeightPixels;
+			if (size >= 0)
+				return size;
+			if (!(this is ViewGroup group) || group.ChildCount == 0)
+				return 48;
+			var sizes = group.Children.Select(child => child.Laid(width, true));
+			return this is Android.Widget.LinearLayout linear && (linear.Orientation == Android.Widget.Orientation.Horizontal) == width ? sizes.Sum() : sizes.Max();
+		}
 
 		public event EventHandler Click;
 		public event EventHandler<LongClickEventArgs> LongClick;
@@ -99,6 +118,8 @@ namespace Android.Views
 		public void SetPadding(int left, int top, int right, int bottom) { PaddingLeft = left; PaddingTop = top; PaddingRight = right; PaddingBottom = bottom; }
 		public void SetBackgroundResource(int resid) => Background = resid == 0 ? null : new Drawable { ResourceId = resid };
 		public void SetBackgroundColor(Color color) => Background = new ColorDrawable(color);
+		/// <summary>The stand-in is no renderer: the canvas's bitmap stays blank.</summary>
+		public void Draw(Canvas canvas) { }
 		public bool Post(Action action) { Android.OS.Looper.MainLooper.Post(action); return true; }
 		public bool PostDelayed(Action action, long delayMillis) { Android.OS.Looper.MainLooper.Post(action, delayMillis); return true; }
 		public virtual void RequestLayout() { }

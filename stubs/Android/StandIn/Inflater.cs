@@ -115,6 +115,8 @@ namespace Android.StandIn
 				case "gone": view.Visibility = ViewStates.Gone; break;
 				case "invisible": view.Visibility = ViewStates.Invisible; break;
 			}
+			if (view is Android.Widget.LinearLayout linear && attrs.Android("orientation") == "vertical")
+				linear.Orientation = Android.Widget.Orientation.Vertical;
 			if (attrs.Android("enabled") == "false")
 				view.Enabled = false;
 			var background = attrs.Android("background");

@@ -20,6 +20,7 @@ namespace BRIMEVEL.AndroidApp.Student.Fragments.RegisterOnline
     public class Frag_User_Info : BRIMEVELFragment
     {
         public delegate void OnLogin();
+        public const string USERNAME = "USERNAME", PASSWORD = "PASSWORD";
 
         TextView Username;
         TextView Password;
@@ -77,8 +78,17 @@ namespace BRIMEVEL.AndroidApp.Student.Fragments.RegisterOnline
             await GetUserInfoFromServerAsync();
         }
 
+        /// <summary>
+        /// Hands the new account back to the sign-in screen that opened the wizard, which signs in
+        /// with it as with stored credentials.
+        /// </summary>
         private void Btn_Login_Click(object sender, EventArgs e)
         {
+            var data = new Android.Content.Intent();
+            data.PutExtra(USERNAME, StudentInfo.UserName);
+            data.PutExtra(PASSWORD, StudentInfo.Password);
+            Activity.SetResult(Android.App.Result.Ok, data);
+            Activity.Finish();
         }
 
         private async Task GetUserInfoFromServerAsync()
@@ -116,9 +126,27 @@ namespace BRIMEVEL.AndroidApp.Student.Fragments.RegisterOnline
             }
         }
 
+        /// <summary>
+        /// Saves a picture of the form, with the user name and password, to the gallery.
+        /// </summary>
         private void Btn_ScreenShot_Click(object sender, EventArgs e)
         {
-
+            try
+            {
+                var form = View.FindViewById(Resource.Id.main_form);
+                var bitmap = Android.Graphics.Bitmap.CreateBitmap(form.Width, form.Height, Android.Graphics.Bitmap.Config.Argb8888);
+                form.Draw(new Android.Graphics.Canvas(bitmap));
+                var file = System.IO.Path.Combine(Activity.FilesDir.AbsolutePath, StudentInfo.UserName + ".jpg");
+                using (var stream = System.IO.File.Create(file))
+                    bitmap.Compress(Android.Graphics.Bitmap.CompressFormat.Jpeg, 100, stream);
+                var gallerySaver = new GallerySaver(Activity);
+                gallerySaver.SetFilePath(file);
+                gallerySaver.SaveToGallery(FileManager.FileTypes.Image, SaveTypes.Gallery);
+            }
+            catch (Exception ex)
+            {
+                ErrorManager.AddLog(ex);
+            }
         }
 
         public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
