@@ -39,7 +39,9 @@ namespace Tests
 			using var phone = Open("14003", "1403", "li_main_workbook");
 			Assert.Contains("dialog You owe 3,000,000 in this branch; pay it to see your workbook.", phone.Screen);
 			Assert.DoesNotContain("_classTitle", phone.Screen);
-			Assert.Contains("Screens.OnlinePaymentActivity\n", phone.Do("dialog Payments"));
+			var screen = phone.Do("dialog Payments");
+			Assert.Contains("Screens.OnlinePaymentActivity\n", screen);
+			Assert.Contains("tvDesc WelnenexTextView \"Tuition, English B1\", tvBadge WelnenexTextView \"Overdue\"", screen);
 		}
 
 		[Fact]
@@ -83,6 +85,17 @@ namespace Tests
 			using var phone = Open("10001", "1234", "li_main_certificate");
 			Assert.Contains("[1] tvTitle WelnenexTextView \"Certificate of completion\", tvSubTitle WelnenexTextView \"Sara Rahimi - General English A2\"", phone.Screen);
 			Assert.Contains("opened Intent { act=android.intent.action.VIEW dat=https://portal.example/Api/Anonymus/Certificate/?Id=2 }", phone.Do("item item_recycler 0"));
+		}
+
+		[Fact]
+		public void S28_ParentBuildListsTheCertificatesOfBothChildren()
+		{
+			using var phone = StudentHomeTests.ParentSignsIn();
+			phone.Do("item recycler_view 1");
+			phone.Do("menu nav_menu");
+			var screen = phone.Do("click li_main_certificate");
+			Assert.Contains("tvSubTitle WelnenexTextView \"Sara Rahimi - General English A2\"", screen);
+			Assert.Contains("[2] tvTitle WelnenexTextView \"Certificate of completion\", tvSubTitle WelnenexTextView \"Reza Karimi - General English A2\"", screen);
 		}
 
 		/// <summary>Signs in as 10001 and opens the files of English B1's session n (0 is the latest with files).</summary>

@@ -145,6 +145,21 @@ namespace Tests
 			Assert.Contains("photoView PhotoView", media);
 		}
 		[Fact]
+		public void T29_LinkedVideoIsDownloadedAndOpensAndTheSessionCountIsTheList()
+		{
+			using var phone = new Phone("teacher").SignIn("30001", "5678");
+			Assert.Contains("tvTitle WelnenexTextView \"English B1 - Group A - 1101\", rl_subtitle RelativeLayout, tvSubTitle WelnenexTextView \"Sessions: 2\"", phone.Do("menu nav_manage_files"));
+			Assert.Contains("[1] ivIcon CircleImageView, ivMessage ImageView, tvTitle WelnenexTextView \"Session 5\"", phone.Do("item rv 0"));
+			phone.Do("item rv 0");
+			phone.Do("item rvFiles 4 ivDownload");
+			int from = portal.Output.Length;
+			Assert.Contains("[4] ivFile ImageView, tv_titleplan WelnenexTextView \"Unit 5 video lesson\"", phone.Do("dialog Download"));
+			portal.Printed(@"(GET https://portal.example/Files/ClassFiles/unit5-video\.mp4 -> 200)", from);
+			phone.Do("item rvFiles 4");
+			Assert.Contains("videoView VideoView stopped file://", phone.Do("dialog Open in the app"));
+		}
+
+		[Fact]
 		public void T30_MessageSentToAStudentShowsInTheStudentsChat()
 		{
 			using (var teacher = new Phone("teacher"))
@@ -187,6 +202,7 @@ namespace Tests
 		public void T30_FilePictureAndVoiceNoteReachTheStudentAndADeletedMessageLeavesBothChats()
 		{
 			int from = portal.Output.Length;
+			string picture;
 			using (var teacher = InChatWithSara())
 			{
 				var text = "Ignore this " + System.Guid.NewGuid().ToString("N").Substring(0, 6);
@@ -210,7 +226,7 @@ namespace Tests
 				System.IO.File.WriteAllBytes(System.IO.Path.Combine(storage, "Pictures", "board.png"), png.ToArray());
 				teacher.Do("click imageViewAttachment");
 				teacher.Do("click layoutAttachmentOptions/2");
-				portal.Printed(@"upload (Files/Chat/\d+_\d+\.jpg) ", from);
+				picture = portal.Printed(@"upload Files/Chat/(\d+_\d+\.jpg) ", from);
 				teacher.Do("touch imageViewAudio down");
 				System.Threading.Thread.Sleep(2100);
 				chat = teacher.Do("touch imageViewAudio up");
@@ -227,6 +243,9 @@ namespace Tests
 			Assert.DoesNotContain("Ignore this", screen);
 			// Read here, the voice note is marked read for the teacher.
 			portal.Printed(@"(push to te-301: \{""chat_readed"":""" + voice + @"""\})", from);
+			// Opened again, the teacher's chat shows the picture by its thumbnail, which answers HEAD.
+			using (InChatWithSara())
+				portal.Printed(@"(HEAD https://portal.example/Files/Chat/\.thumbnail/" + picture + " -> 200)", from);
 		}
 
 		[Fact]

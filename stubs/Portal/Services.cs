@@ -49,7 +49,7 @@ namespace StandIn.Portal
 				});
 			}
 
-			app.MapGet("Files/{**path}", (string path) =>
+			app.MapMethods("Files/{**path}", new[] { "GET", "HEAD" }, (string path) =>
 			{
 				StoredFile file;
 				lock (store)

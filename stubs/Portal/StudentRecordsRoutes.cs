@@ -202,7 +202,8 @@ namespace StandIn.Portal
 					var user = store.SignIns.GetValueOrDefault(call["Token"] ?? "")?.User;
 					if (user == null)
 						return Results.Unauthorized();
-					var students = parent ? user.Children : new List<long> { user.Id };
+					// In a parent build the session is the chosen child's: the parent's are her parents' children.
+					var students = parent ? store.Seed.Users.Where(p => p.Id == user.Id || p.Children.Contains(user.Id)).SelectMany(p => p.Children).ToList() : new List<long> { user.Id };
 					return store.Seed.Certificates.Where(c => students.Contains(c.Student)).OrderByDescending(c => c.Day).Select(c => new
 					{
 						c.Title,

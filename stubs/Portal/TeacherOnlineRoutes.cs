@@ -164,7 +164,7 @@ namespace StandIn.Portal
 					ClassId = c.Id,
 					TermId = 0,
 					ClassTitle = c.Title,
-					SessionsCount = store.Sessions.Count(x => x.Class == c && x.Day <= 0),
+					SessionsCount = SessionsWithFiles(store, c).Count(),
 				}).ToList(),
 			});
 
@@ -180,7 +180,7 @@ namespace StandIn.Portal
 					Message = "",
 					AllowOpenByDevice = true,
 					TermFilesSessionFileIds = "",
-					Sessions = (object)store.Sessions.Where(x => x.Class == c && store.Seed.ClassFiles.Any(f => f.Class == c.Id && f.Day == x.Day)).OrderByDescending(x => x.Day).Select(x => new
+					Sessions = (object)SessionsWithFiles(store, c).OrderByDescending(x => x.Day).Select(x => new
 					{
 						Id = x.Id.ToString(),
 						ClassId = c.Id,
@@ -231,6 +231,9 @@ namespace StandIn.Portal
 				}).ToList(),
 			};
 		}
+
+		/// <summary>The class's sessions that have files: the ones the class's files list, and counts.</summary>
+		static IEnumerable<Session> SessionsWithFiles(Store store, SchoolClass c) => store.Sessions.Where(x => x.Class == c && store.Seed.ClassFiles.Any(f => f.Class == c.Id && f.Day == x.Day));
 
 		static string TrainingRoot(Call call) => "Files/OnlineTraining/" + call.User.Id + "/";
 
