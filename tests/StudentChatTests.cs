@@ -205,9 +205,10 @@ namespace Tests
 			using var phone = InChatWithTeacher();
 			Assert.Contains("textViewRecording WelnenexTextView \"Recording... tap cancel to stop\"", phone.Do("click imageViewAudio"));
 			int from = portal.Output.Length;
-			System.Threading.Thread.Sleep(2100);
+			System.Threading.Thread.Sleep(3000);
 			var chat = phone.Do("click imageViewAudio");
-			Assert.Matches(@"\[" + LastRow(chat) + @"\] [^\n]*llVoice LinearLayout", chat);
+			// Recorded for three seconds, the note is three seconds long.
+			Assert.Matches(@"\[" + LastRow(chat) + @"\] [^\n]*llVoice LinearLayout[^\n]*tvAudioLength TextView ""0:0[345]""", chat);
 			portal.Printed(@"(ValidateUploadChat/\?fileName=\d+\.mp4&fileSize=\d+&isVoice=True)", from);
 			portal.Printed(@"upload (Files/Chat/\d+_\d+\.mp4) ", from);
 			Assert.Contains("tvTitle WelnenexTextView \"Ali Moradi\", tvSubtitle WelnenexTextView \"Voice message\"", phone.Do("back"));

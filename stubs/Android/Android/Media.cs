@@ -261,6 +261,7 @@ namespace Android.Media
 		bool prepared;
 		bool recording;
 		long startedAt;
+		readonly System.Diagnostics.Stopwatch held = new System.Diagnostics.Stopwatch();
 
 		public MediaRecorder() { }
 		public MediaRecorder(Context context) { }
@@ -296,6 +297,7 @@ namespace Android.Media
 				throw new Java.Lang.RuntimeException("start called in an invalid state");
 			recording = true;
 			startedAt = Looper.MainLooper.Now;
+			held.Restart();
 			MediaFile.WriteSilence(OutputFile, 0);
 		}
 
@@ -305,7 +307,9 @@ namespace Android.Media
 				return;
 			recording = false;
 			prepared = false;
-			MediaFile.WriteSilence(OutputFile, Looper.MainLooper.Now - startedAt);
+			// As long as it was held: the real time from start to stop (a user's hold between
+			// commands), or the looper's clock when the app's own timers ran it further.
+			MediaFile.WriteSilence(OutputFile, Math.Max(Looper.MainLooper.Now - startedAt, held.ElapsedMilliseconds));
 			lock (recordings)
 				recordings.Add(OutputFile);
 		}
