@@ -80,6 +80,28 @@ namespace Tests
 		}
 
 		[Fact]
+		public void S27_TheLastRowIsDeletedOneAfterAnother()
+		{
+			using var phone = Open("14003", "1403", "li_main_educationalhistory");
+			const int rows = 6;
+			for (int row = 0; row < rows; row++)
+			{
+				phone.Do("click btnSubmit");
+				phone.Do("type etCourse Course " + row);
+				phone.Do("dialog Save");
+			}
+			// The history is read again after each delete; its list is laid out anew each time.
+			for (int last = rows - 1; last >= 0; last--)
+			{
+				phone.Do("item educationalHistoryRecycler " + last);
+				var screen = phone.Do("click tvDelete");
+				Assert.DoesNotContain("crash", screen);
+				Assert.DoesNotContain("[" + last + "] titleTextView", screen);
+				Assert.Equal(last > 0, screen.Contains("[" + (last - 1) + "] titleTextView"));
+			}
+		}
+
+		[Fact]
 		public void S28_CertificateOpensItsDownloadInTheBrowser()
 		{
 			using var phone = Open("10001", "1234", "li_main_certificate");

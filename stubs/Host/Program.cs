@@ -47,6 +47,8 @@ namespace StandIn.Host
 			Environment.GetFolderPath(Environment.SpecialFolder.Personal, Environment.SpecialFolderOption.Create);
 			Device.DataDir = data;
 			Android.OS.Looper.WaitForBackground = true;
+			// The device's main thread is its looper's, as on Android: what a tap's handler awaits comes back to it.
+			System.Threading.SynchronizationContext.SetSynchronizationContext(Android.OS.LooperSynchronizationContext.Instance);
 
 			var assembly = Assembly.Load(app.assembly);
 			Android.OS.Bundle extras = null;
