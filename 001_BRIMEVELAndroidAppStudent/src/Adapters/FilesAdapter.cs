@@ -232,11 +232,12 @@ namespace BRIMEVEL.AndroidApp.Student.Adapters
                     else if (model.FileType == FileManager.FileTypes.Audio ||
                     model.FileType == FileManager.FileTypes.Image || model.FileType == FileManager.FileTypes.Video)
                     {
-                        // Only downloaded audio, image and video items are passed on. With the
+                        // Only downloaded audio, image and video items are passed on (links, which
+                        // count as downloaded but have no stored file, open in the browser). With the
                         // full list of ids, the media viewer can page between them starting at the
                         // tapped one. For example, with files [img(3), pdf(5), video(8)] all
                         // downloaded, IDS is [3, 8].
-                        var downloadedModels = Adapter.files.Where(x => x.Downloaded).ToList();
+                        var downloadedModels = Adapter.files.Where(x => x.Downloaded && !x.IsBigBlueButtonUrl).ToList();
                         downloadedModels = downloadedModels.Where(x => x.FileType == FileManager.FileTypes.Image ||
                         x.FileType == FileManager.FileTypes.Video || x.FileType == FileManager.FileTypes.Audio).ToList();
 
