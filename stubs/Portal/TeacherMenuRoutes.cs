@@ -224,12 +224,12 @@ namespace StandIn.Portal
 			app.Get(prefix + "GetNewFilterItems", call =>
 			{
 				var terms = string.Equals(call["cat"], TermFilter, StringComparison.OrdinalIgnoreCase)
-					? store.ClassesOf(call.User, call.Branch).Select(c => c.Term).Distinct().ToList() : new List<string>();
+					? store.ClassesOf(call.User, call.Branch).Select(c => c.Term).Distinct().Select(t => (Id: StudentPayRoutes.TermId(store, t), Title: t)).ToList() : new List<(int Id, string Title)>();
 				return new
 				{
 					Success = true,
 					Message = "",
-					Data = terms.Select(t => new { IdNotCode = StudentPayRoutes.TermId(store, t), Id = new Guid(StudentPayRoutes.TermId(store, t), 0, 0, new byte[8]), Title = t, Subtitle = "" }).ToList(),
+					Data = terms.Select(t => new { IdNotCode = t.Id, Id = new Guid(t.Id, 0, 0, new byte[8]), t.Title, Subtitle = "" }).ToList(),
 				};
 			});
 
@@ -238,8 +238,9 @@ namespace StandIn.Portal
 			{
 				var from = Store.FromShamsi(call["fromDate"]) ?? DateTime.MinValue;
 				var to = Store.FromShamsi(call["toDate"]) ?? DateTime.MaxValue;
+				var term = call["termId"];
 				var held = store.SessionsOf(call.User, call.Branch).Where(s => s.Date >= from && s.Date <= to && s.EndAt < DateTime.Now
-					&& (string.IsNullOrEmpty(call["termId"]) || StudentPayRoutes.TermId(store, s.Class.Term).ToString() == call["termId"])).ToList();
+					&& (string.IsNullOrEmpty(term) || StudentPayRoutes.TermId(store, s.Class.Term).ToString() == term)).ToList();
 				return new
 				{
 					PriceUnit = "Toman",
