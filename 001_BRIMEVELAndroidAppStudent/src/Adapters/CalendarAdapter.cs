@@ -31,7 +31,7 @@ namespace BRIMEVEL.AndroidApp.Student.Adapters
         private static Typeface IranSans;
 
         /// <summary>
-        /// Each holder reads its row index from the item view's Tag, which OnBindViewHolder sets,
+        /// Each holder reads its row index from its adapter position, which tracks inserted rows,
         /// so a click always resolves against the current contents of dates.
         /// </summary>
         public class CalendarViewHolder : RecyclerView.ViewHolder
@@ -47,9 +47,10 @@ namespace BRIMEVEL.AndroidApp.Student.Adapters
                     tvDay.Typeface = IranSans;
                     tvDay.Click += (s, e) =>
                     {
-                        // The Tag is boxed as an int by OnBindViewHolder; a click before the first
-                        // bind would fail this cast.
-                        var postion = (int)itemView.Tag;
+                        // The adapter position follows posted insertions; it has no value while
+                        // the holder is not bound.
+                        var postion = AdapterPosition;
+                        if (postion == RecyclerView.NoPosition) return;
                         var value = adapter.dates[postion].Date;
                         // Rows with a null Date are padding or label cells, so clicking them
                         // raises no event.
@@ -127,32 +128,28 @@ namespace BRIMEVEL.AndroidApp.Student.Adapters
                     // are skipped. The Date values are compared as strings, so this relies on them
                     // sorting in calendar order.
                     var dateIn = dates.Where(x => x.Date != null).OrderBy(x => x.Date).First().Date;
-                    dates.InsertRange(0, context.GetCalendar(dateIn.ToMiladi().AddMonths(-1).ToShamsi(), false));
-                    // The count is captured before the insert, so dates.Count - count is exactly
-                    // the number of rows added. The notification is posted because RecyclerView
+                    var prependItems = context.GetCalendar(new System.Globalization.PersianCalendar().AddMonths(dateIn.ToMiladi(), -1).ToShamsi(), false);
+                    // The insert and its notification are posted together because RecyclerView
                     // forbids structural changes during a bind pass.
                     rv.Post(() =>
                     {
-                        NotifyItemRangeInserted(0, dates.Count - count);
+                        dates.InsertRange(0, prependItems);
+                        NotifyItemRangeInserted(0, prependItems.Count);
                     });
                 }
                 else if (position == count - 30)
                 {
                     var dateIn = dates.Where(x => x.Date != null).OrderBy(x => x.Date).Last().Date;
-                    // sp is taken before AddRange, so the range begins at the old last index
-                    // rather than the first new row.
-                    int sp = dates.Count - 1;
-                    var list = context.GetCalendar(dateIn.ToMiladi().AddMonths(1).ToShamsi(), false);
-                    dates.AddRange(list);
+                    var list = context.GetCalendar(new System.Globalization.PersianCalendar().AddMonths(dateIn.ToMiladi(), 1).ToShamsi(), false);
                     rv.Post(() =>
                     {
+                        // sp is taken before AddRange, so the range begins at the first new row.
+                        int sp = dates.Count;
+                        dates.AddRange(list);
                         NotifyItemRangeInserted(sp, list.Count);
                     });
                 }
 
-                // The position is stored so the click handler can find this row; it is set again
-                // on every bind because holders are recycled.
-                myHolder.ItemView.Tag = position;
                 myHolder.tvDay.Text = item.Day;
                 // The padding is reset on every bind because the description branch below widens
                 // it, and a recycled view would otherwise keep that padding.
