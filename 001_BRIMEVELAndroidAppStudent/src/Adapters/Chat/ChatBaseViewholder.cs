@@ -206,6 +206,8 @@ namespace BRIMEVEL.AndroidApp.Student.Adapters.Chat
 									{
 										ErrorManager.AddLog(ex, "DownloadFileCompleted VoiceChat");
 									}
+
+									client.Dispose();
 								};
 
 								Task.Run(async () =>
@@ -221,9 +223,10 @@ namespace BRIMEVEL.AndroidApp.Student.Adapters.Chat
 									client.DownloadFileAsync(new Uri(chat.AttachedFile), path);
 								}).GetAwaiter();
 							}
-							finally
+							catch
 							{
 								client?.Dispose();
+								throw;
 							}
 						}
 						catch (Exception ex)
@@ -306,8 +309,8 @@ namespace BRIMEVEL.AndroidApp.Student.Adapters.Chat
 										{
 											chat.Downloading = false;
 											NotifyItemChanged(position, "cancel_upload");
+											return;
 										}
-										return;
 									}
 
 									// A null body becomes a default model instead of throwing.
