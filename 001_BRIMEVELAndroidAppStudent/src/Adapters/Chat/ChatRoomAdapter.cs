@@ -334,8 +334,8 @@ namespace BRIMEVEL.AndroidApp.Student.Adapters.Chat
                     {
                         holder.ivUser.Visibility = ViewStates.Visible;
                         holder.tvUser.Visibility = ViewStates.Visible;
-                        // Contacts are matched by NewId. If there is no match, the name and
-                        // picture keep whatever a recycled view showed before.
+                        // Contacts are matched by NewId. If there is no match, the name is
+                        // cleared and the picture is hidden.
                         var contact = Contacts.FirstOrDefault(x => x.NewId == chat.FromId);
                         if (contact != null)
                         {
@@ -344,6 +344,11 @@ namespace BRIMEVEL.AndroidApp.Student.Adapters.Chat
                             // itself.
                             holder.ivUser.Tag = Contacts.IndexOf(contact);
                             Utils.SetUserPicture(holder.ivUser, contact);
+                        }
+                        else
+                        {
+                            holder.tvUser.Text = "";
+                            holder.ivUser.Visibility = ViewStates.Invisible;
                         }
                     }
                     else
@@ -458,6 +463,11 @@ namespace BRIMEVEL.AndroidApp.Student.Adapters.Chat
                             holder.ivUser.Tag = Contacts.IndexOf(contact);
                             Utils.SetUserPicture(holder.ivUser, contact);
                         }
+                        else
+                        {
+                            holder.tvUser.Text = "";
+                            holder.ivUser.Visibility = ViewStates.Invisible;
+                        }
                     }
                     else
                     {
@@ -549,6 +559,11 @@ namespace BRIMEVEL.AndroidApp.Student.Adapters.Chat
                             holder.ivUser.Tag = Contacts.IndexOf(contact);
                             Utils.SetUserPicture(holder.ivUser, contact);
                         }
+                        else
+                        {
+                            holder.tvUser.Text = "";
+                            holder.ivUser.Visibility = ViewStates.Invisible;
+                        }
                     }
                     else
                     {
@@ -618,12 +633,13 @@ namespace BRIMEVEL.AndroidApp.Student.Adapters.Chat
                 holder.llChat.SetPadding(0, 0, 110, 0);
             else
                 holder.llChat.SetPadding(110, 0, 0, 0);
-            // The title is only ever hidden here, never shown again. Bind for type 0 re-shows it,
-            // but a recycled voice row keeps it hidden.
+            // The title is hidden when there is no text and shown otherwise.
             if (String.IsNullOrEmpty(chat.Text))
             {
                 holder.tvTitle.Visibility = ViewStates.Gone;
             }
+            else
+                holder.tvTitle.Visibility = ViewStates.Visible;
             if (chat.Downloading || chat.Sending)
             {
                 holder.tvAudioLength.Text = GetFileSizeString(chat);
@@ -704,6 +720,8 @@ namespace BRIMEVEL.AndroidApp.Student.Adapters.Chat
             {
                 holder.tvTitle.Visibility = ViewStates.Gone;
             }
+            else
+                holder.tvTitle.Visibility = ViewStates.Visible;
             if (chat.Downloading || chat.Sending)
             {
                 holder.ivDownload.SetImageResource(Resource.Drawable.ic_close_white);
@@ -754,9 +772,8 @@ namespace BRIMEVEL.AndroidApp.Student.Adapters.Chat
                 }
                 else
                 {
-                    // The button is made visible here only for images. A video row keeps whatever
-                    // visibility a recycled view had.
-                    if(chat.ChatType == 1)
+                    // The button is made visible here for images and videos.
+                    if(chat.ChatType == 1 || chat.ChatType == 2)
                     holder.ivDownload.Visibility = ViewStates.Visible;
                     ShowImage(holder.ivMain, chat.AttachedFile,true);
                     holder.tvAudioLength.Text = GetFileSizeString(chat);
@@ -788,6 +805,8 @@ namespace BRIMEVEL.AndroidApp.Student.Adapters.Chat
             {
                 holder.tvTitle.Visibility = ViewStates.Gone;
             }
+            else
+                holder.tvTitle.Visibility = ViewStates.Visible;
             if (chat.Downloading || chat.Sending)
             {
                 holder.ivDownload.SetImageResource(Resource.Drawable.ic_close_white);
@@ -818,6 +837,7 @@ namespace BRIMEVEL.AndroidApp.Student.Adapters.Chat
                 }
                 else
                 {
+                    holder.ivDownload.Visibility = ViewStates.Visible;
                     holder.tvAudioLength.Text = GetFileSizeString(chat);
                     if (chat.Incomming)
                     {
