@@ -514,6 +514,8 @@ namespace BRIMEVEL.AndroidApp.Student.Adapters
                 if (model.IsTeacherFile && string.IsNullOrEmpty(model.Url))
                 {
                     var isSuccess = await DownloadTeacherFileAsync(model);
+                    if (!isSuccess && model.Downloading)
+                        Adapter.failedDownloads.Add(model);
                     model.Downloading = false;
                     model.Downloaded = isSuccess;
                     // The position is looked up again by model, because the tile may have been
@@ -617,6 +619,8 @@ namespace BRIMEVEL.AndroidApp.Student.Adapters
                             {
                                 success = SaveFile(model);
                             }
+                            if (!success && !e.Cancelled)
+                                Adapter.failedDownloads.Add(model);
 
                             model.Downloading = false;
                             model.Downloaded = success;
@@ -759,9 +763,10 @@ namespace BRIMEVEL.AndroidApp.Student.Adapters
             if (!model.Downloaded)
             {
                 // Restores the downloaded state from the local table, so downloads recorded
-                // earlier show as downloaded. As written, the filter can match only teacher files.
+                // earlier show as downloaded.
                 var tblFile = db.Table<Tbl_File>().FirstOrDefault(x => x.IsEducationalCalendarFile == model.IsTeacherFile &&
-                (model.IsTeacherFile && x.EducationalCalendarFileId == model.EducationalCalendarFileId));
+                ((model.IsTeacherFile && x.EducationalCalendarFileId == model.EducationalCalendarFileId) ||
+                (!model.IsTeacherFile && x.SessionFileNameId == model.SessionFileNameId)));
                 if (tblFile != null)
                 {
                     model.Downloaded = true;
@@ -802,9 +807,9 @@ namespace BRIMEVEL.AndroidApp.Student.Adapters
                 viewHolder.ivDownload.SetImageResource(Resource.Drawable.ic_download);
             }
 
-            // In auto-download mode, binding any idle tile starts its download by simulating the
-            // button click.
-            if (!model.Downloaded && !model.Downloading && autoDownload)
+            // In auto-download mode, binding any idle tile whose download has not failed starts
+            // its download by simulating the button click.
+            if (!model.Downloaded && !model.Downloading && autoDownload && !failedDownloads.Contains(model))
                 viewHolder.ivDownload.CallOnClick();
 
         }
@@ -900,6 +905,7 @@ namespace BRIMEVEL.AndroidApp.Student.Adapters
         public override int ItemCount => files.Count;
         static readonly DB db = new DB();
         private List<WebClientItem> Downloads = new List<WebClientItem>();
+        private HashSet<EducationalFileModel> failedDownloads = new HashSet<EducationalFileModel>();
         private bool autoDownload;
         private bool allowOpenInDevice;
 
@@ -913,6 +919,8 @@ namespace BRIMEVEL.AndroidApp.Student.Adapters
             internal set
             {
                 autoDownload = value;
+                if (value)
+                    failedDownloads.Clear();
                 if (files != null)
                 {
                     if (files.Any(x => !x.Downloaded && !x.Downloading))
