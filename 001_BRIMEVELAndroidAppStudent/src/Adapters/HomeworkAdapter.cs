@@ -64,14 +64,14 @@ namespace BRIMEVEL.AndroidApp.Student.Adapters
         }
 
         /// <summary>
-        /// Only the exact lowercase suffixes listed change the icon. Any other suffix keeps the
-        /// icon already on the view.
+        /// Only the suffixes listed, in any letter case, set an icon. Any other suffix clears the
+        /// icon on the view.
         /// </summary>
         private void SetIconImageFile(RecyclerView.ViewHolder holder, string suffix)
         {
             var vh = holder as HomeworkViewHolder;
 
-            switch (suffix)
+            switch (suffix.ToLowerInvariant())
             {
                 case "mp3":
                     vh.ivFile.SetImageResource(Resource.Drawable.img_sound);
@@ -93,6 +93,9 @@ namespace BRIMEVEL.AndroidApp.Student.Adapters
                     break;
                 case "mp4":
                     vh.ivFile.SetImageResource(Resource.Drawable.img_video);
+                    break;
+                default:
+                    vh.ivFile.SetImageDrawable(null);
                     break;
             }
         }
