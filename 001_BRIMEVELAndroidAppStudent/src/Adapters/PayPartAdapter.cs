@@ -1,5 +1,6 @@
 using Android.Content;
 using Android.Graphics;
+using Android.Graphics.Drawables;
 using Android.Views;
 using Android.Widget;
 using AndroidX.RecyclerView.Widget;
@@ -54,7 +55,10 @@ namespace BRIMEVEL.AndroidApp.Student.Adapters
             vh.txt_status.Text = item.Status;
 
             // Only modes 1 and 0 set the status icon, line colour and, for 0, the pay button
-            // background. Other values change none of them here.
+            // background. Other values keep the layout's defaults.
+            vh.btn_pay.Background = vh.defaultPayBg?.NewDrawable();
+            vh.iv_status_icon.SetImageDrawable(vh.defaultStatusIcon?.NewDrawable());
+            vh.status_line.Background = vh.defaultLineBg?.NewDrawable();
             if (item.Status_Mode == 1)
             {
                 vh.iv_status_icon.SetImageResource(Resource.Drawable.ic_error);
@@ -83,6 +87,7 @@ namespace BRIMEVEL.AndroidApp.Student.Adapters
             public ImageView iv_status_icon, iv_pay;
             public LinearLayout btn_pay;
             public View status_line;
+            public Drawable.ConstantState defaultPayBg, defaultStatusIcon, defaultLineBg;
             public Typeface IranSans;
             private PayPartAdapter Adapter;
             public PayPartViewHolder(PayPartAdapter adapter, View itemView)
@@ -111,6 +116,10 @@ namespace BRIMEVEL.AndroidApp.Student.Adapters
                 status_line = itemView.FindViewById<View>(Resource.Id.status_line);
 
                 iv_status_icon = itemView.FindViewById<ImageView>(Resource.Id.iv_status_icon);
+
+                defaultPayBg = btn_pay.Background?.GetConstantState();
+                defaultStatusIcon = iv_status_icon.Drawable?.GetConstantState();
+                defaultLineBg = status_line.Background?.GetConstantState();
 
                 // The position is read at tap time, not when the holder is created, because a
                 // holder is reused for different positions.

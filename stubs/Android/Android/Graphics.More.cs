@@ -297,6 +297,15 @@ namespace Android.Graphics.Drawables
 		public void SetColorFilter(ColorFilter colorFilter) => ColorFilter = colorFilter;
 		public void SetColorFilter(Color color, PorterDuff.Mode mode) => ColorFilter = new PorterDuffColorFilter(color, mode);
 		public void ClearColorFilter() => ColorFilter = null;
+		public ConstantState GetConstantState() => new ConstantState(this);
+
+		/// <summary>What a drawable was made from, so that a copy of it can be made again.</summary>
+		public partial class ConstantState : Java.Lang.Object
+		{
+			readonly Drawable source;
+			internal ConstantState(Drawable source) { this.source = source; }
+			public Drawable NewDrawable() => source;
+		}
 	}
 
 	public partial class BitmapDrawable : Drawable
