@@ -48,13 +48,13 @@ namespace BRIMEVEL.AndroidApp.Student.Adapters.Quiz
                     Typeface font = FontSystem.Get_iran_sans(itemView.Context);
                     btnDetails.Typeface = font;
                     // One handler serves both the details button and the whole row. The position
-                    // is read from the sender's Tag, which OnBindViewHolder sets on btnDetails.
+                    // is read from the Tag that OnBindViewHolder sets on btnDetails.
                     // Any exception from the subscriber is logged and not rethrown.
                     EventHandler click = (s, e) =>
                     {
                         try
                         {
-                            var param = s as View;
+                            var param = btnDetails;
                             int position = (int)param.Tag;
                             adapter.ItemClicked(adapter.Items[position]);
                         }
