@@ -38,6 +38,7 @@ namespace BRIMEVEL.AndroidApp.Student.Adapters
         {
             public TextView ScoreTitleTextView;
             public ProgressBar ScoreValueProgressBar;
+            public float BaseTextSize;
 
             public SkillsScoresHolder(SkillsScoresAdapter skillsScoresAdapter, View itemView) : base(itemView)
             {
@@ -46,6 +47,7 @@ namespace BRIMEVEL.AndroidApp.Student.Adapters
 
                 ScoreTitleTextView = itemView.FindViewById<TextView>(Resource.Id.class_score_adapter_title);
                 ScoreValueProgressBar = itemView.FindViewById<ProgressBar>(Resource.Id.class_score_adapter_progressBar);
+                BaseTextSize = ScoreTitleTextView.TextSize;
                 var textpaint = ScoreTitleTextView.Paint;
                 var widths = new float[0];
                 var text = ScoreTitleTextView.Text;
@@ -75,6 +77,17 @@ namespace BRIMEVEL.AndroidApp.Student.Adapters
             var skill = holder as SkillsScoresHolder;
             var summery = summeryList[position];
             skill.ScoreTitleTextView.Text = summery.SkillTitle;
+            // Fit the bound title, starting again from the layout's text size.
+            var textpaint = skill.ScoreTitleTextView.Paint;
+            textpaint.TextSize = skill.BaseTextSize;
+            var text = skill.ScoreTitleTextView.Text;
+            int breakedText;
+            do
+            {
+                breakedText = textpaint.BreakText(text, true, itemWidth - 10, new float[0]);
+                textpaint.TextSize -= 3;
+            } while (breakedText != text.Length);
+            skill.ScoreTitleTextView.SetTextSize(Android.Util.ComplexUnitType.Px, textpaint.TextSize);
             // SkillScore is scaled by 10 onto the 0..100 bar. For example, 7.5 gives 75, and 10
             // fills the bar.
             skill.ScoreValueProgressBar.Progress = (int)(summery.SkillScore * 10);
