@@ -98,11 +98,11 @@ namespace BRIMEVEL.AndroidApp.Student.Fragments
                     {
                         for (int i = 1; i <= 24; i++)
                         {
-                            calendars.AddRange(GetCalendar((currentDate.ToMiladi().AddMonths(i)).ToShamsi(), false));
+                            calendars.AddRange(GetCalendar(pc.AddMonths(currentDate.ToMiladi(), i).ToShamsi(), false));
                             // Each earlier month goes in at index 0, so month i-1 ends up after
                             // month i and the list stays in date order. The loop runs 24 times,
                             // adding 24 months on each side of the start month.
-                            calendars.InsertRange(0, GetCalendar((currentDate.ToMiladi().AddMonths(i * -1)).ToShamsi(), false));
+                            calendars.InsertRange(0, GetCalendar(pc.AddMonths(currentDate.ToMiladi(), i * -1).ToShamsi(), false));
                         }
                         adapter.NotifyDataSetChanged();
                         // Single throws unless exactly one item has ScrollHere; only the first
@@ -139,6 +139,7 @@ namespace BRIMEVEL.AndroidApp.Student.Fragments
         private void Tv_year_Click(object sender, EventArgs e)
         {
             var manager = new AndroidX.RecyclerView.Widget.LinearLayoutManager(Activity);
+            recycler.ClearOnScrollListeners();
             recycler.SetLayoutManager(manager);
             var list = new List<TitleModel>();
             // The list runs from the dialog's year down to 1361, newest first.
@@ -209,9 +210,9 @@ namespace BRIMEVEL.AndroidApp.Student.Fragments
                 }
 
                 int val = 0;
-                // The grid always has exactly 35 cells, or five weeks. Blank strings fill cells
-                // before day 1 and after the last day.
-                for (int i = 1; i <= 35; i++)
+                // The grid has 35 cells, or five weeks, and 42 cells when the month needs a sixth
+                // week. Blank strings fill cells before day 1 and after the last day.
+                for (int i = 1; i <= (dayOfWeek + noOfDaysInMonth > 35 ? 42 : 35); i++)
                 {
                     val = i;
                     val = val - dayOfWeek;
