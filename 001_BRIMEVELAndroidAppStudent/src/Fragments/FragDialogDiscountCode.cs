@@ -157,13 +157,16 @@ namespace BRIMEVEL.AndroidApp.Student.Fragments
 
         /// <summary>
         /// async void because it is an event handler; every path through CheckDiscountCodeAsync
-        /// returns a result, so ShowPleaseWait(false) is always reached.
+        /// returns a result, so ShowPleaseWait(false) is reached unless the dialog was dismissed
+        /// meanwhile.
         /// </summary>
         private async void BtnDiscount_ClickAsync(object sender, EventArgs e)
         {
             ShowPleaseWait(true);
             string code = txtDiscount.Text;
             var result = await CheckDiscountCodeAsync(code, _model.u);
+            if (Context == null || Dialog == null)
+                return;
 
             // On failure the discount row and payable price are reset, so a previously shown
             // discount does not stay on screen.
