@@ -27,7 +27,7 @@ namespace BRIMEVEL.AndroidApp.Student.Fragments
         public event OnPayClickEvent OnPayClick;
         /// <summary>
         /// Static, and set only by Instance. It is not put in the bundle, so after the process is
-        /// recreated this can be null and OnCreateView would throw.
+        /// recreated this can be null and the dialog is then dismissed in OnCreateView.
         /// </summary>
         private static OnlineRegisterCurentClassModel Model;
 
@@ -67,6 +67,11 @@ namespace BRIMEVEL.AndroidApp.Student.Fragments
 
         public override Android.Views.View OnCreateView(Android.Views.LayoutInflater inflater, Android.Views.ViewGroup container, Android.OS.Bundle savedInstanceState)
         {
+            if (Model == null)
+            {
+                DismissAllowingStateLoss();
+                return null;
+            }
             var view = inflater.Inflate(Resource.Layout.dialog_siesion_detail_close_class, container, false);
             Typeface face = FontSystem.Get_iran_sans(Activity);
 
