@@ -298,10 +298,10 @@ namespace BRIMEVEL.AndroidApp.Student.Fragments
                                     {
                                         ErrorManager.AddLog(ex);
                                     }
-                                    // Set before the next file is processed, so SuccessUploaded
-                                    // reflects the most recent file. An earlier file's success can
-                                    // be followed by a later failure.
-                                    SuccessUploaded = true;
+                                    // Set before the next file is processed; an earlier file's
+                                    // failure is kept rather than replaced by a later success.
+                                    if (SuccessUploaded != false)
+                                        SuccessUploaded = true;
                                     // Only files the server accepted are listed, keyed by the
                                     // caller's Key.
                                     ListDownloads.Add(new DownloadModel() { Key = file.Key, Url = ftp.DownloadUrl, LocalFile = file.Src });
@@ -321,6 +321,8 @@ namespace BRIMEVEL.AndroidApp.Student.Fragments
                             catch (Exception ex)
                             {
                                 ErrorManager.AddLog(ex, "Upload File");
+                                SuccessUploaded = false;
+                                uploading = false;
                             }
                         });
 
@@ -334,14 +336,27 @@ namespace BRIMEVEL.AndroidApp.Student.Fragments
 
 
                         // Blocks this worker thread until the ContinueWith callback clears the
-                        // flag, so files upload one at a time. If the callback throws before
-                        // clearing it (for example task.Result rethrowing), the loop never exits.
+                        // flag, so files upload one at a time. If the callback throws (for example
+                        // task.Result rethrowing), its catch clears the flag and marks a failure.
                         while (uploading)
                             Thread.Sleep(512);
+                        if (SuccessUploaded == null || uploadFinished)
+                        {
+                            uploadFinished = true;
+                            break;
+                        }
                         // Only the last file marks the whole upload finished; the early breaks on
                         // validation failure set the flag themselves.
                         if (i == UploadModel.Files.Count - 1)
                             uploadFinished = true;
+                    }
+                }).ContinueWith(t =>
+                {
+                    if (t.IsFaulted)
+                    {
+                        ErrorManager.AddLog(t.Exception);
+                        SuccessUploaded = false;
+                        uploadFinished = true;
                     }
                 }).GetAwaiter();
             }
