@@ -88,8 +88,8 @@ namespace BRIMEVEL.AndroidApp.Student.Fragments
 
         private void Adapter_OnChildClick(ChildModel child)
         {
-            // Invoke without a null check throws if nobody subscribed to OnChildClick.
-            OnChildClick.Invoke(child);
+            // Does nothing if nobody subscribed to OnChildClick.
+            OnChildClick?.Invoke(child);
         }
     }
 }
