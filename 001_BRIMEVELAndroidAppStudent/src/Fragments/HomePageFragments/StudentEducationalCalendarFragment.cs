@@ -109,6 +109,11 @@ namespace BRIMEVEL.AndroidApp.Student.Fragments.HomePageFragments
             string api = AppConstant.CALENDARS_API_URL + 0.ToString();
 
             var result = await HttpClientHelper.RequestWebApiAsync(Context, api, RequestTypes.GetData, null, null, true);
+            if (Context == null || View == null)
+            {
+                return;
+            }
+
             if (result.Success)
             {
                 educationalCalendar = JsonConvert.DeserializeObject<EducationalCalendarModel>(result.Content).EducationalCalendarResult;
