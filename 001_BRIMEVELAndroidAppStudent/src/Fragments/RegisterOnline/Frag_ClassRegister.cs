@@ -61,6 +61,8 @@ namespace BRIMEVEL.AndroidApp.Student.Fragments.RegisterOnline
         /// </summary>
         async void GetDataAsync()
         {
+            try
+            {
             var api = string.Format(AppConstant.GetOnlineRegisterClassList);
 
             // The final false argument here differs from the true passed in Frag_LevelTestTimes.
@@ -88,9 +90,18 @@ namespace BRIMEVEL.AndroidApp.Student.Fragments.RegisterOnline
                 {
                 });
             }
+            }
+            catch (Exception ex)
+            {
+                Utils.ShowAlert(Activity, ex.Message, Style.Error, () =>
+                {
+                });
+            }
         }
         async void GetReserveDataAsync()
         {
+            try
+            {
             var api = string.Format(AppConstant.GetOnlineRegisterReserveClassList);
 
             var result = await HttpClientHelper.RequestWebApiAsync(Activity, api, RequestTypes.GetData, null, null, false);
@@ -114,6 +125,13 @@ namespace BRIMEVEL.AndroidApp.Student.Fragments.RegisterOnline
             else
             {
                 Utils.ShowAlert(Activity, result.Message, Style.Error, () =>
+                {
+                });
+            }
+            }
+            catch (Exception ex)
+            {
+                Utils.ShowAlert(Activity, ex.Message, Style.Error, () =>
                 {
                 });
             }
