@@ -22,14 +22,18 @@ namespace BRIMEVEL.AndroidApp.Student.Fragments.RegisterOnline
             base.OnCreate(savedInstanceState);
         }
         /// <summary>
-        /// The model is static, so Instance overwrites it for every fragment, and after process
-        /// death it falls back to an empty model rather than being restored from arguments.
+        /// The model is static, so Instance overwrites it for every fragment. Its id and price are
+        /// also kept in the arguments, which are restored after process death.
         /// </summary>
         static PaymentListModel PayModel = new PaymentListModel();
         public static Frag_Payment Instance(PaymentListModel payModel)
         {
             PayModel = payModel;
             var frag_Follow = new Frag_Payment();
+            var args = new Bundle();
+            args.PutString("CodedId", payModel.CodedId?.ToString());
+            args.PutString("Price", payModel.Price);
+            frag_Follow.Arguments = args;
             return frag_Follow;
         }
         public override View OnCreateView(LayoutInflater inflater, ViewGroup container,
@@ -54,7 +58,9 @@ namespace BRIMEVEL.AndroidApp.Student.Fragments.RegisterOnline
             };
             // long.Parse throws on a null or non-numeric price, and a fractional price such as
             // "1500.5" also fails, so Price must hold a whole number.
-            string url = string.Format(AppConstant.OnlineRegisterPayment, PayModel.CodedId, long.Parse(PayModel.Price));
+            string codedId = Arguments?.GetString("CodedId") ?? PayModel.CodedId?.ToString();
+            string price = Arguments?.GetString("Price") ?? PayModel.Price;
+            string url = string.Format(AppConstant.OnlineRegisterPayment, codedId, long.Parse(price));
             helper.Request = new PaymentHelper.RequestModel()
             {
                 RequestUri = url,
