@@ -36,7 +36,7 @@ namespace BRIMEVEL.AndroidApp.Student.Fragments.RegisterOnline
             Btn_Yes.Typeface = typeface;
 
             Btn_No.Click += (s, e) => { OnOkClick?.Invoke(); };
-            Btn_Yes.Click += (s, e) => { OnCancelClick(); };
+            Btn_Yes.Click += (s, e) => { OnCancelClick?.Invoke(); };
 
         }
 
