@@ -92,6 +92,8 @@ namespace BRIMEVEL.AndroidApp.Student.Fragments.RegisterOnline
                         });
                     }
 
+                    if (View == null || Activity == null)
+                        return;
                     ArrayAdapter<string> adapter = new ArrayAdapter<string>(Activity, Android.Resource.Layout.SimpleSpinnerItem, Branches);
                     adapter.SetDropDownViewResource(Android.Resource.Layout.SimpleSpinnerDropDownItem);
                     spin.Adapter = adapter;
@@ -141,6 +143,8 @@ namespace BRIMEVEL.AndroidApp.Student.Fragments.RegisterOnline
                     View.FindViewById(Resource.Id.rl_advertice), false);
 
                     var result = await HttpClientHelper.RequestWebApiAsync(Activity, url, RequestTypes.GetData, null);
+                    if (View == null || Activity == null)
+                        return;
                     if (result.Success)
                     {
                         var data = result.Content;
