@@ -89,9 +89,8 @@ namespace BRIMEVEL.AndroidApp.Student.Fragments
             var progressBar = view.FindViewById<ProgressBar>(Resource.Id.progress);
 
 
-            // The request runs on a thread-pool thread. Only the success branch goes back to the
-            // UI thread, while the toasts and Dismiss in the other branches are called from the
-            // background thread.
+            // The request runs on a thread-pool thread. Every branch goes back to the UI thread
+            // for its view updates, toasts and Dismiss.
             Task.Run(async () =>
             {
                 // The class id is appended directly to the endpoint path.
@@ -117,19 +116,28 @@ namespace BRIMEVEL.AndroidApp.Student.Fragments
                     }
                     else
                     {
-                        Utils.ToastShow(Context, GetString(Resource.String.exam_not_insert), true, false);
-                        Dismiss();
+                        Activity.RunOnUiThread(() =>
+                        {
+                            Utils.ToastShow(Context, GetString(Resource.String.exam_not_insert), true, false);
+                            Dismiss();
+                        });
                     }
                 }
                 else if (!result.Online)
                 {
-                    Utils.ToastShow(Context, Resource.String.noOnline, true);
-                    Dismiss();
+                    Activity.RunOnUiThread(() =>
+                    {
+                        Utils.ToastShow(Context, Resource.String.noOnline, true);
+                        Dismiss();
+                    });
                 }
                 else
                 {
-                    Utils.ToastShow(Context, result.Message, true, false);
-                    Dismiss();
+                    Activity.RunOnUiThread(() =>
+                    {
+                        Utils.ToastShow(Context, result.Message, true, false);
+                        Dismiss();
+                    });
                 }
 
             });
