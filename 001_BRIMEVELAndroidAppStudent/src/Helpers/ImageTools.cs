@@ -204,8 +204,11 @@ namespace BRIMEVEL.AndroidApp.Student.Helpers
             }
             else
             {
-                cursor.MoveToFirst();
                 int index = cursor.GetColumnIndex(MediaStore.Images.ImageColumns.Data);
+                if (index < 0 || !cursor.MoveToFirst())
+                {
+                    return contentUri.Path;
+                }
                 return cursor.GetString(index);
             }
         }
