@@ -131,7 +131,7 @@ namespace BRIMEVEL.AndroidApp.Student.Helpers
                     intent.SetFlags(ActivityFlags.ClearTop);
 
                     PendingIntent pendingIntent;
-                    pendingIntent = PendingIntent.GetActivity(Android.App.Application.Context, CHAT_ID, intent, PendingIntentFlags.Immutable);
+                    pendingIntent = PendingIntent.GetActivity(Android.App.Application.Context, CHAT_ID, intent, PendingIntentFlags.Immutable | PendingIntentFlags.UpdateCurrent);
                     builder.SetContentIntent(pendingIntent);
 
                     string subText = item.NotifyType == (long)NotifyTypes.ChatPrivate ? Context.GetString(Resource.String.Message_s) : Context.GetString(Resource.String.TeachOnline);
