@@ -58,6 +58,7 @@ namespace BRIMEVEL.AndroidApp.Student.Helpers {
         /// </summary>
         public void StartPayment() {
             IsInPayment = true;
+            finishPayment = false;
             wvMain = Context.FindViewById<WebView>(Resource.Id.webviewDegpay);
             if (wvMain.Visibility == ViewStates.Visible) {
                 wvMain.Visibility = ViewStates.Gone;
