@@ -14,21 +14,23 @@ namespace BRIMEVEL.AndroidApp.Student.Helpers
         /// </summary>
         public static void SetValue(string key, string val)
         {
-            DB database = new DB();
-            Tbl_Settings settings = database.Table<Tbl_Settings>().Where(x => x.SettingsKey == key).SingleOrDefault();
-            if (settings == null)
+            using (DB database = new DB())
             {
-                settings = new Tbl_Settings
+                Tbl_Settings settings = database.Table<Tbl_Settings>().Where(x => x.SettingsKey == key).SingleOrDefault();
+                if (settings == null)
                 {
-                    SettingsValue = val,
-                    SettingsKey = key
-                };
-                database.Insert(settings);
-            }
-            else
-            {
-                settings.SettingsValue = val;
-                database.Update(settings);
+                    settings = new Tbl_Settings
+                    {
+                        SettingsValue = val,
+                        SettingsKey = key
+                    };
+                    database.Insert(settings);
+                }
+                else
+                {
+                    settings.SettingsValue = val;
+                    database.Update(settings);
+                }
             }
         }
 
@@ -46,15 +48,17 @@ namespace BRIMEVEL.AndroidApp.Student.Helpers
 
         public static string GetValue(string key, string defaultVal = null)
         {
-            DB database = new DB();
-            Tbl_Settings settings = database.Table<Tbl_Settings>().Where(x => x.SettingsKey == key).SingleOrDefault();
-            if (settings == null)
+            using (DB database = new DB())
             {
-                return defaultVal;
-            }
-            else
-            {
-                return settings.SettingsValue;
+                Tbl_Settings settings = database.Table<Tbl_Settings>().Where(x => x.SettingsKey == key).SingleOrDefault();
+                if (settings == null)
+                {
+                    return defaultVal;
+                }
+                else
+                {
+                    return settings.SettingsValue;
+                }
             }
         }
     }
