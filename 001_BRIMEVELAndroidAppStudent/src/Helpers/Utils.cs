@@ -130,14 +130,14 @@ namespace BRIMEVEL.AndroidApp.Student.Helpers
         }
 
         /// <summary>
-        /// Builds one styled data set per score. The loop starts at 1, so the first score in the
-        /// list never gets a data set; an empty or single-item list gives an empty result.
+        /// Builds one styled data set per score, including the first; an empty list gives an
+        /// empty result.
         /// </summary>
         public static List<ILineDataSet> SetChartData(List<ChartScore> chartScoreList)
         {
             var data = new List<ILineDataSet>(chartScoreList.Count + 1);
 
-            for(int index = 1; index < chartScoreList.Count; index++)
+            for(int index = 0; index < chartScoreList.Count; index++)
             {
                 var score = chartScoreList[index];
                 data.Add(CreateChartSpot(score, index));
@@ -640,8 +640,7 @@ namespace BRIMEVEL.AndroidApp.Student.Helpers
                         {
                             try
                             {
-                                if (result.Content == null) { return; }
-                                var availableAcademies =
+                                var availableAcademies = result.Content == null ? null :
                                     Newtonsoft.Json.JsonConvert.DeserializeObject<List<AcademyModel>>(result.Content);
                                 // An empty or null list leaves the existing rows alone; the table
                                 // is replaced only when the server returns at least one academy.
