@@ -38,24 +38,31 @@ namespace BRIMEVEL.AndroidApp.Student.Screens
         {
             if (request == 413)
             {
-                // Blocks on the asynchronous request until the user answers, so the caller gets a
-                // plain bool.
-                return GetCameraAccess().Result;
+                // Off the UI thread, blocks on the asynchronous request until the user answers, so
+                // the caller gets a plain bool. On the UI thread, a request still open gives false.
+                return WaitResult(GetCameraAccess());
             }
             else if (request == 410)
             {
-                return GetReadExternalStorageAccess().Result;
+                return WaitResult(GetReadExternalStorageAccess());
             }
             else if (request == 411)
             {
-                return GetWriteExternalStorageAccess().Result;
+                return WaitResult(GetWriteExternalStorageAccess());
             }
             else if (request == 412)
             {
-                return GetRecordAudioAccess().Result;
+                return WaitResult(GetRecordAudioAccess());
             }
             
             return false;
+        }
+
+        private static bool WaitResult(Task<bool> task)
+        {
+            if (!task.IsCompleted && Looper.MyLooper() == Looper.MainLooper)
+                return false;
+            return task.Result;
         }
         /// <summary>
         /// Camera access here means the scanner permissions plus both storage codes together, not
