@@ -365,8 +365,8 @@ namespace BRIMEVEL.AndroidApp.Student.Screens
             }
             catch (Exception ex)
             {
-                // The progress view stays visible after an exception, so the buttons stay hidden
-                // until the screen is reopened.
+                // The progress view is hidden after an exception, so the buttons come back.
+                if (!isStartingActivity) ShowProgress(false);
                 Utils.ShowAlert(this, Resources.GetString(Resource.String.internal__error), Android.SweetAlerts.InteractiveAlertStyle.Error, null);
                 ErrorManager.AddLog(ex);
             }
