@@ -169,6 +169,7 @@ namespace BRIMEVEL.AndroidApp.Student.Screens
                 var serverTime = await GetServerTimeAsync();
                 if (string.IsNullOrEmpty(serverTime))
                 {
+                    Utils.ShowHideViewWithAnimation(viewMain, progressBar);
                     return;
                 }
 
