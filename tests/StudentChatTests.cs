@@ -101,6 +101,8 @@ namespace Tests
 		{
 			using (var phone = SignIn())
 			{
+				phone.Do("menu nav_menu");
+				phone.Do("click li_main_weekly");
 				Push(phone, "{\"notify_item_json\": {\"QNId\": 4, \"NotifyId\": 1601, \"Title\": \"Club fee\", \"Text\": \"The conversation club is free this term.\", \"NotifyType\": 0, \"AcademyId\": 1024, \"BranchId\": 11, \"CodedSigninId\": \"st-1601\"}}");
 				Assert.Contains("[1] Club fee: The conversation club is free this term.", phone.Do("notification"));
 				var messages = phone.Do("notification 1");

@@ -195,6 +195,13 @@ namespace Tests
 			var file = Path.Combine(phone.Data, "push.json");
 			File.WriteAllText(file, "{\"notify_item_json\": {\"QNId\": 1111, \"NotifyId\": 12, \"Title\": \"Homework\", \"Text\": \"Hand in the track 12 answers through the app.\", \"ChannelId\": \"message\", "
 				+ "\"NotifyType\": 0, \"AcademyId\": 1024, \"BranchId\": 11, \"CodedSigninId\": \"st-111\"}}");
+			// On the home screen the push only refreshes the messages badge.
+			int from = portal.Output.Length;
+			phone.Do("push " + file);
+			Assert.Contains("(no notifications)", phone.Do("notification"));
+			portal.Printed("(GetUnreadMessagesCount)", from);
+			phone.Do("menu nav_menu");
+			phone.Do("click li_main_weekly");
 			phone.Do("push " + file);
 			Assert.Contains("[1] Homework: Hand in the track 12 answers through the app.", phone.Do("notification"));
 			var screen = phone.Do("notification 1");

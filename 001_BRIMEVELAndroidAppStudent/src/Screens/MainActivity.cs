@@ -277,6 +277,7 @@ namespace BRIMEVEL.AndroidApp.Student.Screens
             brimevelApp?.StopActivityTransitionTimer();
 
             MultiBranchManage.OnBranchChanged += MultiBranchManage_OnBranchChanged;
+            iMainActivityMessages = this;
 
             // With a loaded homePage, only one follow-up runs per resume, in this priority: a
             // forced exit, then a practice refresh flagged by the session screen, then pending
@@ -2265,7 +2266,7 @@ namespace BRIMEVEL.AndroidApp.Student.Screens
                     {
                         // Opens the store page when a newer version exists. Otherwise the
                         // installed version is shown.
-                        if (homePage.UpdateInfo.IsNewVersion)
+                        if (homePage.UpdateInfo?.IsNewVersion == true)
                         {
                             string url = "https://cafebazaar.ir/app/details?id=" + PackageName;
                             Intent intent2 = new Intent(Intent.ActionView, Android.Net.Uri.Parse(url));
