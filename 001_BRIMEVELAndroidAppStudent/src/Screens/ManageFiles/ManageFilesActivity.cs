@@ -181,7 +181,7 @@ namespace BRIMEVEL.AndroidApp.Student.Screens.ManageFiles
                     return;
                 }
 
-                files = getFilesFolderModel.Data;
+                files = getFilesFolderModel.Data ?? new List<EducationalFileModel>();
 
                 InitViews();
             }
@@ -217,7 +217,7 @@ namespace BRIMEVEL.AndroidApp.Student.Screens.ManageFiles
 
                     Utils.ShowAlert(this, _files.Message, InteractiveAlertStyle.Error, null);
                 }
-                else if(_files.Data.Any())
+                else if(_files.Data != null && _files.Data.Any())
                 {
                     //قبول کردن همه آیتم های مورد دسترس
                     _files.Data.ForEach(x =>
@@ -290,7 +290,7 @@ namespace BRIMEVEL.AndroidApp.Student.Screens.ManageFiles
 
                         Utils.ShowAlert(this, _EducationalFiles.Message, InteractiveAlertStyle.Error, null);
                     }
-                    else if (_EducationalFiles.Data.Any())
+                    else if (_EducationalFiles.Data != null && _EducationalFiles.Data.Any())
                     {
                         if (files == null)
                             files = new List<EducationalFileModel>();
