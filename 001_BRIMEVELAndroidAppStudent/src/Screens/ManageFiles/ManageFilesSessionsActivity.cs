@@ -17,7 +17,7 @@ using System.Threading.Tasks;
 
 namespace BRIMEVEL.AndroidApp.Student.Screens.ManageFiles
 {
-    [Activity(Theme = "@style/AppTheme.NoActionBar", Exported = true)]
+    [Activity(Theme = "@style/AppTheme.NoActionBar", Exported = false)]
     public class ManageFilesSessionsActivity : BaseActivity
     {
         public static string SELECTED_CLASS = "BRIMEVEL.AndroidApp.Student.Screens.ManageFiles.SELECTED_CLASS";
