@@ -87,7 +87,7 @@ namespace BRIMEVEL.AndroidApp.Student.Screens.ManageFiles
                 {
                     mediaController.Hide();
                 }
-                else
+                else if (mediaPlayer != null)
                 {
                     OnPrepared(mediaPlayer);
                 }
@@ -205,9 +205,10 @@ namespace BRIMEVEL.AndroidApp.Student.Screens.ManageFiles
                 {
                     mediaController.Hide();
                     mediaPlayer.Stop();
-                    // The released player is kept in the field, so the IMediaPlayerControl members
-                    // below may still touch it after release.
+                    // The released player is cleared from the field, so the controller is not
+                    // shown for it after release.
                     mediaPlayer.Release();
+                    mediaPlayer = null;
                 }
             }
             catch { }
