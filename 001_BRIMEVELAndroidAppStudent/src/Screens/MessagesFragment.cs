@@ -53,6 +53,9 @@ namespace BRIMEVEL.AndroidApp.Student.Screens
         // دیگر کاربر اجازه ریکوئست ندارد
         private bool IsAllDataLoaded;
 
+        // درخواست صفحه بعدی در حال انجام است
+        private bool IsLoadingMore;
+
         // لیبل نمایش عدم وجود اطلاعات
         private WelnenexTextView noDataForm;
 
@@ -252,13 +255,14 @@ namespace BRIMEVEL.AndroidApp.Student.Screens
         }
 
         /// <summary>
-        /// Guarded only by IsAllDataLoaded, so repeated scroll-end events while a request is in
-        /// flight can request the same page again.
+        /// Guarded by IsAllDataLoaded and IsLoadingMore, so scroll-end events while a request is
+        /// in flight are ignored.
         /// </summary>
         private async void Adapter_OnScrollEnded()
         {
-            if (!IsAllDataLoaded)
+            if (!IsAllDataLoaded && !IsLoadingMore)
             {
+                IsLoadingMore = true;
                 // The next page is derived from the item count; for example, 20 items with PerPage
                 // 10 gives page 3. This assumes every earlier page was full.
                 Page = (listMessages?.Count ?? 0) / PerPage;
@@ -268,7 +272,14 @@ namespace BRIMEVEL.AndroidApp.Student.Screens
                 progressLoadMore.Visibility = ViewStates.Visible;
 
                 // درخواست دریافت پیام های سینک نشده
-                await InitRequestsAsync();
+                try
+                {
+                    await InitRequestsAsync();
+                }
+                finally
+                {
+                    IsLoadingMore = false;
+                }
 
                 // مخفی کردن چرخ در پایین لیست
                 progressLoadMore.Visibility = ViewStates.Gone;
