@@ -4,12 +4,12 @@ using Android.Runtime;
 namespace BRIMEVEL.AndroidApp.Student.Screens.OfflineClass
 {
 	// Metadata.xml XPath class reference: path="/api/package[@name='com.github.mikephil.charting.data']/class[@name='Entry']"
-	[global::Android.Runtime.Register("com/github/mikephil/charting/data/Mychart", DoNotGenerateAcw=true)]
+	[global::Android.Runtime.Register("com/github/mikephil/charting/data/Mychart", DoNotGenerateAcw=false)]
 	public class Mychart : global::MikePhil.Charting.Data.Entry
 	{
 
 		public override global::Java.Interop.JniPeerMembers JniPeerMembers {
-			get;
+			get { return base.JniPeerMembers; }
 		}
 
 		public virtual string Label
@@ -27,11 +27,11 @@ namespace BRIMEVEL.AndroidApp.Student.Screens.OfflineClass
 		}
 
 		protected override IntPtr ThresholdClass {
-			get;
+			get { return base.ThresholdClass; }
 		}
 
 		protected override global::System.Type ThresholdType {
-			get;
+			get { return base.ThresholdType; }
 		}
 	}
 }
