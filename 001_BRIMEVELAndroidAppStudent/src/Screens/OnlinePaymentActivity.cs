@@ -70,7 +70,18 @@ namespace BRIMEVEL.AndroidApp.Student.Screens
 
             if ((uri?.Host ?? "") == "Ir.ixdelixcomplex.student" && uri.PathSegments != null && uri.PathSegments.Count == 2 && uri.PathSegments[0] == "OnlinePaymentActivity")
             {
-                var operationResult = JsonConvert.DeserializeObject<OperationResult>(uri.PathSegments[1]);
+                OperationResult operationResult;
+                try
+                {
+                    operationResult = JsonConvert.DeserializeObject<OperationResult>(uri.PathSegments[1]);
+                }
+                catch (JsonException)
+                {
+                    return;
+                }
+
+                if (operationResult == null)
+                    return;
 
                 var title = operationResult.Success ? GetString(Resource.String.payment_success) : GetString(Resource.String.payment_failed);
                 var style = operationResult.Success ? InteractiveAlertStyle.Success : InteractiveAlertStyle.Error;
