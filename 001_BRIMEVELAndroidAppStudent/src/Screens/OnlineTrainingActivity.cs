@@ -155,7 +155,7 @@ namespace BRIMEVEL.AndroidApp.Student.Screens
             recycler.Alpha = 0.5f;
             new Android.OS.Handler(Android.OS.Looper.MainLooper).PostDelayed(() =>
             {
-                if (isCanceled)
+                if (isCanceled || IsFinishing || IsDestroyed)
                     return;
                 btnCancel.Visibility = ViewStates.Gone;
                 Adapter_OnClick(lastBrowser);
