@@ -22,7 +22,7 @@ using File = System.IO.File;
 
 namespace BRIMEVEL.AndroidApp.Student.Screens
 {
-    [Activity(ScreenOrientation = ScreenOrientation.Portrait, Theme = "@style/AppTheme.NoActionBar", Exported = true)]
+    [Activity(ScreenOrientation = ScreenOrientation.Portrait, Theme = "@style/AppTheme.NoActionBar", Exported = false)]
     public class PhotoViewerActivity : BaseActivity, MediaScannerConnection.IOnScanCompletedListener
     {
         public static string IMAGE_URL = "BRIMEVEL.AndroidApp.Student.Screens.PhotoViewerActivity.IMAGE_URL";
