@@ -293,7 +293,8 @@ namespace BRIMEVEL.AndroidApp.Student.Screens
         {
             PermissionsHandler.OnRequestPermissionsResult(requestCode, permissions, grantResults);
             ReadExternalStoragePermission.OnRequestPermissionsResult(requestCode, permissions, grantResults);
-            CheckPermissions();
+            if (grantResults.Length > 0 && grantResults.All(r => r == Permission.Granted))
+                CheckPermissions();
         }
 
         private InteractiveActionButton GetCameraButton()
