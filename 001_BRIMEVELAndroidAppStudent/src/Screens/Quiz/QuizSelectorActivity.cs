@@ -43,8 +43,8 @@ namespace BRIMEVEL.AndroidApp.Student.Screens.Quiz
         }
 
         /// <summary>
-        /// Reconnecting reloads the menu. InitViews adds click handlers again, so repeated loads
-        /// stack them.
+        /// Reconnecting reloads the menu. InitViews removes each click handler before adding it,
+        /// so repeated loads do not stack them.
         /// </summary>
         public override void OnInternetConnected()
         {
@@ -87,9 +87,9 @@ namespace BRIMEVEL.AndroidApp.Student.Screens.Quiz
 
                     InitViews();
                 }
-                else
+                else if (res != null)
                 {
-                    // Reached with res null as well, and res.Message then throws.
+                    // Reached only when a result was returned.
                     Utils.ToastShow(this, res.Message, true, false);
                 }
             }
@@ -121,6 +121,7 @@ namespace BRIMEVEL.AndroidApp.Student.Screens.Quiz
                 {
                     quizesButton.Typeface = fontLight;
                     quizesButton.Text = model.SessionQuizesTitle;
+                    quizesButton.Click -= BtnSessionQuizQuizes_Click;
                     quizesButton.Click += BtnSessionQuizQuizes_Click;
                 }
 
@@ -133,6 +134,7 @@ namespace BRIMEVEL.AndroidApp.Student.Screens.Quiz
                 {
                     quizResultButton.Typeface = fontLight;
                     quizResultButton.Text = model.SessionQuizResultTitle;
+                    quizResultButton.Click -= BtnSessionQuizResult_Click;
                     quizResultButton.Click += BtnSessionQuizResult_Click;
                 }
 
@@ -158,6 +160,7 @@ namespace BRIMEVEL.AndroidApp.Student.Screens.Quiz
                 {
                     quizesButton.Typeface = fontLight;
                     quizesButton.Text = model.TermicQuizesTitle;
+                    quizesButton.Click -= BtnTermicQuizQuizes_Click;
                     quizesButton.Click += BtnTermicQuizQuizes_Click;
                 }
 
@@ -170,6 +173,7 @@ namespace BRIMEVEL.AndroidApp.Student.Screens.Quiz
                 {
                     quizResultButton.Typeface = fontLight;
                     quizResultButton.Text = model.TermicQuizResultTitle;
+                    quizResultButton.Click -= BtnTermicQuizResult_Click;
                     quizResultButton.Click += BtnTermicQuizResult_Click;
                 }
             }
