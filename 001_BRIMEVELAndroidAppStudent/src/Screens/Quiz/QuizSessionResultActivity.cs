@@ -139,7 +139,7 @@ namespace BRIMEVEL.AndroidApp.Student.Screens.Quiz
         }
         /// <summary>
         /// This is async void, so callers cannot await it. Every exception is caught and dropped
-        /// here, so a failed reload shows nothing to the user.
+        /// here, so a reload that throws shows nothing to the user.
         /// </summary>
         private async void InitRequestsAsync()
         {
@@ -170,6 +170,7 @@ namespace BRIMEVEL.AndroidApp.Student.Screens.Quiz
                         if (string.IsNullOrEmpty(model.Message))
                             model.Message = GetString(Resource.String.error_on_get_data);
 
+                        ((View)progressBar).Visibility = ViewStates.Gone;
                         Utils.ShowAlert(this, model.Message);
                         return;
                     }
@@ -181,6 +182,14 @@ namespace BRIMEVEL.AndroidApp.Student.Screens.Quiz
                     }
                     // InitViews is reached only when Data has at least one item.
                     InitViews();
+                }
+                else
+                {
+                    ((View)progressBar).Visibility = ViewStates.Gone;
+                    if (!response.Online)
+                        Utils.ShowAlert(this, Resource.String.must_be_online_error);
+                    else
+                        Utils.ShowAlert(this, response.Message);
                 }
             }
             catch { }
