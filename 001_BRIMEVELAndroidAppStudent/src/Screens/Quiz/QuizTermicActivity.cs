@@ -112,9 +112,9 @@ namespace BRIMEVEL.AndroidApp.Student.Screens.Quiz
             var mAdapter = new SessionQuizAdapter(this, model.Data);
             mAdapter.ItemClicked += Adapter_ItemClicked;
 
-            // Unlike the session screen, rvMain is not made visible here. A retry after
-            // BeginReciveData depends on a later item click to show it again.
+            // rvMain is made visible here, so a retry after BeginReciveData shows it again.
             rvMain.SetAdapter(mAdapter);
+            rvMain.Visibility = ViewStates.Visible;
             Utils.ShowHideViewWithAnimation(mainForm, progressBar, true);
         }
 
