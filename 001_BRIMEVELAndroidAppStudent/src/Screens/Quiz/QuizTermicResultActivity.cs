@@ -95,8 +95,8 @@ namespace BRIMEVEL.AndroidApp.Student.Screens.Quiz
             // FindViewById returns null and subscribing to CheckedChange throws.
             filterWigets.FilterChanged += FilterWigets_FilterChanged;
 
-            // Fire-and-forget: the method is async void, so exceptions from the request or
-            // deserialization are not caught here.
+            // Fire-and-forget: the method is async void; a body that cannot be read is handled
+            // inside it, but other exceptions from the request are not caught here.
             InitRequestsAsync();
         }
 
@@ -140,7 +140,21 @@ namespace BRIMEVEL.AndroidApp.Student.Screens.Quiz
 
             if (result.Success)
             {
-                model = JsonConvert.DeserializeObject<OperationResult<List<QuizResultModel>>>(result.Content);
+                try
+                {
+                    model = JsonConvert.DeserializeObject<OperationResult<List<QuizResultModel>>>(result.Content);
+                }
+                catch (JsonException)
+                {
+                    model = null;
+                }
+
+                if (model == null)
+                {
+                    Utils.ShowAlert(this, Resource.String.msg_error_in_process_data, InteractiveAlertStyle.Error, Init);
+
+                    return;
+                }
 
                 // A failed server result ends the load before InitViews, so the progress bar stays
                 // visible and model.Data is never bound.
