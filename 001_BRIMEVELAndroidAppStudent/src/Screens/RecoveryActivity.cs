@@ -82,7 +82,7 @@ namespace BRIMEVEL.AndroidApp.Student.Screens
 			// Elapsed runs on a pool thread, not the UI thread.
 			timer.Elapsed += (s, e) =>
 			{
-				progressView.Rotation = progressView.Rotation + 7;
+				RunOnUiThread(() => progressView.Rotation = progressView.Rotation + 7);
 			};
 		}
 
