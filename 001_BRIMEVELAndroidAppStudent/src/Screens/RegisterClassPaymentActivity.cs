@@ -165,7 +165,7 @@ namespace BRIMEVEL.AndroidApp.Student.Screens
         void InitViews()
         {
             var walletModel = ShowList.SingleOrDefault(x => x.Key == WALLET);
-            var packModel = Items.SingleOrDefault(x => x.Key == "PackPriceText" && x.CheckedBoxValue);
+            var packModel = ShowList.SingleOrDefault(x => x.Key == "PackPriceText" && x.CheckedBoxValue);
 
             // The wallet row always shows, with a checkbox; only the discount row gets an apply
             // button.
@@ -208,9 +208,9 @@ namespace BRIMEVEL.AndroidApp.Student.Screens
         }
 
         // Adds or removes the pack price on the payable amount. When checking, it starts from the
-        // current BED_PRICE, which may already be reduced by the wallet; when unchecking,
-        // PayablePrice goes back to the server's FirstValue, which ignores any wallet deduction
-        // made in the meantime.
+        // current BED_PRICE, which may already be reduced by the wallet; when unchecking, a checked
+        // wallet is applied again without the pack (BED_PRICE may include it), else PayablePrice
+        // is the current BED_PRICE.
         void Adapter_OnPackCheckedChanged(bool @checked)
         {
             // Single throws if the server omits PackPrice or BedPrice, and long.Parse throws on a
@@ -230,10 +230,17 @@ namespace BRIMEVEL.AndroidApp.Student.Screens
                 Items.Single(x => x.Key == "PayablePrice").Value = temp;
                 ShowList.Single(x => x.Key == "PayablePrice").Value = temp;
             }
+            else if (ShowList.SingleOrDefault(x => x.Key == WALLET)?.CheckedBoxValue == true)
+            {
+                Adapter_OnWalletCheckedChanged(false);
+                Adapter_OnWalletCheckedChanged(true);
+            }
             else
             {
-                Items.Single(x => x.Key == "PayablePrice").Value = Items.Single(x => x.Key == "PayablePrice").FirstValue;
-                ShowList.Single(x => x.Key == "PayablePrice").Value = Items.Single(x => x.Key == "PayablePrice").FirstValue;
+                var unitPrice = Items.Single(x => x.Key == "UnitPrice").Value;
+                var temp = bedPrice.ToPersianPrice(unitPrice, GetString(Resource.String.rial));
+                Items.Single(x => x.Key == "PayablePrice").Value = temp;
+                ShowList.Single(x => x.Key == "PayablePrice").Value = temp;
             }
 
             // The adapter refresh is deferred, likely because these handlers run from adapter
