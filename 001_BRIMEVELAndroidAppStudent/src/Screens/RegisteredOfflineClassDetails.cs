@@ -135,7 +135,16 @@ namespace BRIMEVEL.AndroidApp.Student.Screens
                 var paths = uri.PathSegments;
                 if (paths?.Count == 2 && paths[0] == "UnRegisteredOfflineClassDetails")
                 {
-                    res = JsonConvert.DeserializeObject<OperationResult>(paths[1]);
+                    try
+                    {
+                        res = JsonConvert.DeserializeObject<OperationResult>(paths[1]);
+                    }
+                    catch (JsonException)
+                    {
+                        return;
+                    }
+                    if (res == null)
+                        return;
                     var title = res.Success ? GetString(Resource.String.attention) : GetString(Resource.String.error);
                     var style = res.Success ? InteractiveAlertStyle.Success : InteractiveAlertStyle.Error;
                     Utils.ShowAlert(this, title, res.Message, style, async () =>
@@ -460,11 +469,12 @@ namespace BRIMEVEL.AndroidApp.Student.Screens
             Utils.ShowHideViewWithAnimation(progressBar, llSession, true);
             new Handler(Looper.MainLooper).PostDelayed(async () =>
             {
-                currentSession = sessionOfCourse.FirstOrDefault(x => x.Id == id);
+                currentSession = sessionOfCourse?.FirstOrDefault(x => x.Id == id);
                 if (currentSession == null || id == 0)
                 {
-                    currentSession = sessionOfCourse.FirstOrDefault(x => x.Id != 0);
+                    currentSession = sessionOfCourse?.FirstOrDefault(x => x.Id != 0);
                 }
+                if (currentSession == null) return;
                 if (currentSession.IsOpen && (currentSession.MaliOk || (int)currentSession.Price == 0))
                 {
                     ShowMessageImportantData();
@@ -689,6 +699,12 @@ namespace BRIMEVEL.AndroidApp.Student.Screens
             else
             {
                 var res = currentSession.TermTest;
+                if (res == null)
+                {
+                    cvTest.Visibility = ViewStates.Gone;
+                    tvTest.Visibility = ViewStates.Gone;
+                    return;
+                }
 
                 cvTest.Visibility = ViewStates.Visible;
                 tvTest.Visibility = ViewStates.Visible;
