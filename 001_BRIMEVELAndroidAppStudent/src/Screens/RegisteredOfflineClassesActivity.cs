@@ -75,6 +75,7 @@ namespace BRIMEVEL.AndroidApp.Student.Screens
             {
                 page = 1;
                 perpage = 10;
+                isLoading = true;
                 // A new list is created here, but the adapter made earlier still holds the old
                 // one. So the items that come back reach the screen through InitView, not through
                 // the old adapter.
@@ -129,6 +130,7 @@ namespace BRIMEVEL.AndroidApp.Student.Screens
                 page = items?.Count() / perpage ?? 0;
                 page++;
                 progressbarmore.Visibility = ViewStates.Visible;
+                isLoading = true;
                 GetDataAsync();
             }
         }
@@ -152,6 +154,7 @@ namespace BRIMEVEL.AndroidApp.Student.Screens
                 var param = string.Format(AppConstant.SelectCourseOfflineUnfinished, page, perpage);
 
                 var result = await HttpClientHelper.RequestWebApiAsync(this, param, RequestTypes.GetData, null, null, flagShowMessage: false);
+                isLoading = false;
 
                 if (!result.Success)
                 {
@@ -167,16 +170,19 @@ namespace BRIMEVEL.AndroidApp.Student.Screens
                     return;
                 }
 
-                // An empty reply shows the no-data text even when earlier pages are already on
-                // screen.
+                // An empty reply ends paging, and shows the no-data text only when nothing is
+                // loaded yet.
                 if ((dataResult.Items?.Count ?? 0) == 0)
                 {
-                    Utils.ShowHideViewWithAnimation(tvNoData, progress);
+                    isLoading = true;
+                    progressbarmore.Visibility = ViewStates.Gone;
+                    if (items.Count == 0)
+                        Utils.ShowHideViewWithAnimation(tvNoData, progress);
                     return;
                 }
 
                 // A page shorter than perpage means it was the last one. The flag stops further
-                // scroll-end loads for the rest of this activity.
+                // scroll-end loads until the list is rebuilt.
                 if ((dataResult.Items.Count == 0) || dataResult.Items.Count < perpage)
                 {
                     isLoading = true;
