@@ -522,7 +522,7 @@ namespace BRIMEVEL.AndroidApp.Student.Screens
                 PracticeText = Model.SessionHomeWork
             }, true);
 
-            transaction.Add(Resource.Id.fl_practice_logs, fragmentPractice);
+            transaction.Replace(Resource.Id.fl_practice_logs, fragmentPractice);
             transaction.Commit();
 
             #endregion
@@ -557,7 +557,7 @@ namespace BRIMEVEL.AndroidApp.Student.Screens
                     PracticeText = Model.SessionHomeWorkAnswer
                 }, studentCanNotAnswerAgain);
 
-                transactionAnswer.Add(Resource.Id.fl_practice_logs_answer, fragmentPracticeAnswer);
+                transactionAnswer.Replace(Resource.Id.fl_practice_logs_answer, fragmentPracticeAnswer);
                 transactionAnswer.Commit();
 
             }
@@ -589,7 +589,7 @@ namespace BRIMEVEL.AndroidApp.Student.Screens
                     Accepted = Model.Feedback?.Accept
                 }, true);
 
-                transactionTeacherTip.Add(Resource.Id.fl_teacher_tip, fragmentTeacherTip);
+                transactionTeacherTip.Replace(Resource.Id.fl_teacher_tip, fragmentTeacherTip);
                 transactionTeacherTip.Commit();
             }
             else
