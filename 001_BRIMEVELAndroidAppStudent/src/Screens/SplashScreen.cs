@@ -206,7 +206,20 @@ namespace BRIMEVEL.AndroidApp.Student.Screens
             }
 
 
-            var firstConfig = JsonConvert.DeserializeObject<FirstConfigModel>(result.Content);
+            FirstConfigModel firstConfig = null;
+            try
+            {
+                firstConfig = JsonConvert.DeserializeObject<FirstConfigModel>(result.Content);
+            }
+            catch (JsonException)
+            {
+            }
+
+            if (firstConfig == null)
+            {
+                showSliderPage = true;
+                return;
+            }
 
             if (firstConfig.LoginByMobileNumber)
             {
@@ -256,7 +269,19 @@ namespace BRIMEVEL.AndroidApp.Student.Screens
                 return false;
             }
 
-            var academies = result.Content.DeserializeToType<ResultModel<List<AcademyModel>>>();
+            ResultModel<List<AcademyModel>> academies = null;
+            try
+            {
+                academies = result.Content.DeserializeToType<ResultModel<List<AcademyModel>>>();
+            }
+            catch (Exception)
+            {
+            }
+
+            if (academies?.Body == null)
+            {
+                return false;
+            }
 
             // Academies are replaced as a whole and not merged; this is reached only after a
             // successful request.
