@@ -78,6 +78,7 @@ namespace BRIMEVEL.AndroidApp.Student.Screens
         string fullName;
         bool openWorkBook = false;
         private bool canSkip;
+        private bool widgetsInitialized;
         #endregion
 
         /// <summary>
@@ -107,6 +108,7 @@ namespace BRIMEVEL.AndroidApp.Student.Screens
             {
                 InitView();
                 InitWidgets();
+                widgetsInitialized = true;
             }
             else
             {
@@ -578,10 +580,16 @@ namespace BRIMEVEL.AndroidApp.Student.Screens
         }
 
         /// <summary>
-        /// Reconnecting loads the survey again and rebuilds the view.
+        /// Reconnecting loads the survey and builds the view if it has not loaded yet; otherwise
+        /// the form already built is shown again.
         /// </summary>
         public override void OnInternetConnected()
         {
+            if (widgetsInitialized)
+            {
+                Utils.ShowHideViewWithAnimation(mainForm, progressBar, true);
+                return;
+            }
             InitRequestsAsync();
         }
 
