@@ -115,6 +115,7 @@ namespace BRIMEVEL.AndroidApp.Student.Screens
                 page = items?.Count() / perpage ?? 0;
                 page++;
                 progressbarmore.Visibility = ViewStates.Visible;
+                isLoading = true;
                 InitRequestsAsync();
             }
         }
@@ -130,6 +131,7 @@ namespace BRIMEVEL.AndroidApp.Student.Screens
                 var param = string.Format(AppConstant.SelectCourseOfflineCanRegister, page, perpage);
 
                 var result = await HttpClientHelper.RequestWebApiAsync(this, param, Models.RequestTypes.GetData, null, null, flagShowMessage: false);
+                isLoading = false;
 
                 if (!result.Success)
                 {
@@ -146,10 +148,14 @@ namespace BRIMEVEL.AndroidApp.Student.Screens
                     return;
                 }
 
-                // When there are no items, the no-data text is shown and nothing is added.
+                // When the page has no items, nothing is added and further loads stop. The no-data
+                // text is shown only if the list is still empty.
                 if ((dataResult.Items?.Count ?? 0) == 0)
                 {
-                    Utils.ShowHideViewWithAnimation(tvNoData, progress);
+                    isLoading = true;
+                    progressbarmore.Visibility = ViewStates.Gone;
+                    if (items.Count == 0)
+                        Utils.ShowHideViewWithAnimation(tvNoData, progress);
                     return;
                 }
 
