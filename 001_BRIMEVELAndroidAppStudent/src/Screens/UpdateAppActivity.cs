@@ -186,6 +186,7 @@ namespace BRIMEVEL.AndroidApp.Student.Screens
                 if (File.Exists(newPath))
                     File.Delete(newPath);
 
+                Directory.CreateDirectory(Path.GetDirectoryName(newPath));
                 File.Move(fullpath, newPath);
 
                 // The installer is only offered when the package name and the full signature set
