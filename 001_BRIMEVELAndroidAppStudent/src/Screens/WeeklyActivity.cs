@@ -58,8 +58,8 @@ namespace BRIMEVEL.AndroidApp.Student.Screens
         }
         public override void OnInternetConnected()
         {
-            // Each reconnect runs another fetch. InitViews only appends, so day cards already
-            // shown stay and get duplicated.
+            // Each reconnect runs another fetch. InitViews clears the day cards already shown
+            // before adding the new ones.
             InitRequestsAsync();
         }
 
@@ -91,6 +91,8 @@ namespace BRIMEVEL.AndroidApp.Student.Screens
             // These margins are raw pixels, not dp, so the spacing varies with screen density.
             rlp.SetMargins(18, 18, 18, 18);
             rlp.AddRule(LayoutRules.Below, Resource.Id.txtdayofWeek);
+
+            weekliesContainer.RemoveAllViews();
 
             foreach (StudentWeekly studentWeekly in studentWeeklies)
             {
