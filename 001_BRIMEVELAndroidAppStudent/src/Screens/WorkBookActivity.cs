@@ -466,8 +466,9 @@ namespace BRIMEVEL.AndroidApp.Student.Screens
                         BtnSubmit.SetImageResource(WorkbookDownloadIcon);
                     }
 
-                    // Each call adds another handler, so running InitViews twice, as after a
-                    // reconnect, starts duplicate downloads on one tap.
+                    // The handler is detached first, so running InitViews again, as after a
+                    // reconnect, leaves a single handler on the button.
+                    BtnSubmit.Click -= BtnSubmit_Click;
                     BtnSubmit.Click += BtnSubmit_Click;
                     BtnSubmit.SetPadding(0, 0, 0, 0);
                 }
