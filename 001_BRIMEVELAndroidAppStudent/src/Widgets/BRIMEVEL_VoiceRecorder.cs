@@ -219,8 +219,7 @@ namespace BRIMEVEL.AndroidApp.Student.Widgets
         }
 
         /// <summary>
-        /// The UI resets only if StopRecording cleared the flag. If Stop throws, the flag stays
-        /// true and the button keeps its recording state.
+        /// The UI resets only if StopRecording cleared the flag.
         /// </summary>
         public void StopIfIsRecording()
         {
@@ -586,6 +585,8 @@ namespace BRIMEVEL.AndroidApp.Student.Widgets
                         mediaPlayer = null;
                         seekBar.Progress = 0;
                         tvCurrentStep.Text = "0:00";
+                        downloadUrl = null;
+                        ivPlay.SetImageResource(Resource.Drawable.ic_play);
                         tvDuration.Text = AudioPlayer.GetAudioLength(AudioPlayer.GetOGGDuration(audioFilePath));
                     }
                     else
@@ -604,18 +605,22 @@ namespace BRIMEVEL.AndroidApp.Student.Widgets
         }
 
         /// <summary>
-        /// Errors are swallowed. If Stop throws, recordingStarted stays true.
+        /// Errors are swallowed. The recorder is released and the flag cleared even if Stop throws.
         /// </summary>
         void StopRecording()
         {
             try
             {
                 mediaRecorder?.Stop();
-                mediaRecorder?.Release();
-                mediaRecorder = null;
-                recordingStarted = false;
             }
             catch { }
+            try
+            {
+                mediaRecorder?.Release();
+            }
+            catch { }
+            mediaRecorder = null;
+            recordingStarted = false;
         }
 
         protected override void Dispose(bool disposing)
@@ -624,6 +629,7 @@ namespace BRIMEVEL.AndroidApp.Student.Widgets
             {
                 // Set first so the playback loop exits on its next check.
                 disposed = true;
+                timerRecordingCanceled = true;
                 StopIfIsRecording();
                 mediaPlayer?.Stop();
                 mediaPlayer?.Dispose();
