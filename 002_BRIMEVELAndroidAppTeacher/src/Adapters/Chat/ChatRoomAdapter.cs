@@ -392,6 +392,11 @@ namespace BRIMEVEL.AndroidApp.Teacher.Adapters.Chat
                             holder.tvUser.Text = _contact.FullName;
                             Utils.SetUserPicture(holder.ivUser, _contact);
                         }
+                        else
+                        {
+                            holder.tvUser.Text = "";
+                            holder.ivUser.Visibility = ViewStates.Invisible;
+                        }
 
                     }
                     else
@@ -511,6 +516,11 @@ namespace BRIMEVEL.AndroidApp.Teacher.Adapters.Chat
                             holder.tvUser.Text = _contact.FullName;
                             Utils.SetUserPicture(holder.ivUser, _contact);
                         }
+                        else
+                        {
+                            holder.tvUser.Text = "";
+                            holder.ivUser.Visibility = ViewStates.Invisible;
+                        }
 
                     }
                     else
@@ -614,6 +624,11 @@ namespace BRIMEVEL.AndroidApp.Teacher.Adapters.Chat
                             holder.tvUser.Text = _contact.FullName;
                             Utils.SetUserPicture(holder.ivUser, _contact);
                         }
+                        else
+                        {
+                            holder.tvUser.Text = "";
+                            holder.ivUser.Visibility = ViewStates.Invisible;
+                        }
 
                     }
                     else
@@ -695,10 +710,11 @@ namespace BRIMEVEL.AndroidApp.Teacher.Adapters.Chat
             else
                 holder.llChat.SetPadding(110, 0, 0, 0);
 
-            // tvTitle is only hidden here, never shown again. Rows with text depend on the
-            // layout's default visibility.
+            // tvTitle is hidden when there is no text and shown otherwise.
             if (string.IsNullOrEmpty(chat.Text))
                 holder.tvTitle.Visibility = ViewStates.Gone;
+            else
+                holder.tvTitle.Visibility = ViewStates.Visible;
 
             if ((chat.Downloading) || (chat.Sending))
             {
@@ -786,6 +802,8 @@ namespace BRIMEVEL.AndroidApp.Teacher.Adapters.Chat
 
             if (string.IsNullOrEmpty(chat.Text))
                 holder.tvTitle.Visibility = ViewStates.Gone;
+            else
+                holder.tvTitle.Visibility = ViewStates.Visible;
 
             if ((chat.Downloading) || (chat.Sending))
             {
@@ -846,7 +864,7 @@ namespace BRIMEVEL.AndroidApp.Teacher.Adapters.Chat
                 else
                 {
 
-                    if (chat.ChatType == 1)
+                    if (chat.ChatType == 1 || chat.ChatType == 2)
                         holder.ivDownload.Visibility = ViewStates.Visible;
 
 
@@ -879,6 +897,8 @@ namespace BRIMEVEL.AndroidApp.Teacher.Adapters.Chat
 
             if (string.IsNullOrEmpty(chat.Text))
                 holder.tvTitle.Visibility = ViewStates.Gone;
+            else
+                holder.tvTitle.Visibility = ViewStates.Visible;
 
             if ((chat.Downloading) || (chat.Sending))
             {
@@ -916,6 +936,7 @@ namespace BRIMEVEL.AndroidApp.Teacher.Adapters.Chat
                 else
                 {
                     holder.tvAudioLength.Text = GetFileSizeString(chat);
+                    holder.ivDownload.Visibility = ViewStates.Visible;
 
                     if (chat.Incomming)
                     {
