@@ -52,6 +52,8 @@ namespace BRIMEVEL.AndroidApp.Teacher.Adapters
             internal set
             {
                 autoDownload = value;
+                if (value)
+                    failedDownloads.Clear();
                 // Rebinding is needed only while some file is neither downloaded nor downloading,
                 // because binding is what starts the automatic downloads.
                 if (files != null && files.Any(x => !x.Downloaded && !x.Downloading))
@@ -63,6 +65,7 @@ namespace BRIMEVEL.AndroidApp.Teacher.Adapters
 
 
         List<WebClientItem> Downloads = new List<WebClientItem>();
+        HashSet<EducationalFileModel> failedDownloads = new HashSet<EducationalFileModel>();
 
         public FilesAdapter(Context context, List<EducationalFileModel> files, int width, SessionFileModel selectedSession, bool allowOpenInDevice)
         {
@@ -99,12 +102,13 @@ namespace BRIMEVEL.AndroidApp.Teacher.Adapters
 
             if (!model.Downloaded)
             {
-                // Only teacher files are matched here: the second clause requires IsTeacherFile,
-                // so a file lands in this lookup only when its calendar file id already has a
-                // local row.
+                // Teacher files are matched by calendar file id and session files by session file
+                // name id, so a file lands in this lookup only when that id already has a local
+                // row.
                 var founded = db.Table<Database.Tbl_File>().
             FirstOrDefault(x => x.IsEducationalCalendarFile == model.IsTeacherFile
-            && (model.IsTeacherFile && x.EducationalCalendarFileId == model.EducationalCalendarFileId));
+            && ((model.IsTeacherFile && x.EducationalCalendarFileId == model.EducationalCalendarFileId)
+            || (!model.IsTeacherFile && x.SessionFileNameId == model.SessionFileNameId)));
 
                 if (founded != null)
                 {
@@ -158,10 +162,10 @@ namespace BRIMEVEL.AndroidApp.Teacher.Adapters
 
             // Auto download fires through the same click handler a user would press. That handler
             // skips the choice sheet while autoDownload is set, so no dialog appears for each
-            // tile.
+            // tile. A file whose download failed is not retried by binding.
             if (!model.Downloaded && !model.Downloading)
             {
-                if (autoDownload)
+                if (autoDownload && !failedDownloads.Contains(model))
                 {
                     son.ivDownload.CallOnClick();
                 }
@@ -678,6 +682,8 @@ namespace BRIMEVEL.AndroidApp.Teacher.Adapters
                     // NotifyItemChanged looks the model up again because this holder may now show
                     // another position.
                     var result = await DownloadTeacherFileAsync(model);
+                    if (!result && model.Downloading)
+                        Adapter.failedDownloads.Add(model);
 
                     model.Downloading = false;
                     model.Downloaded = result;
@@ -773,6 +779,8 @@ namespace BRIMEVEL.AndroidApp.Teacher.Adapters
                             {
                                 result = SaveFile(model);
                             }
+                            if (!result && !e.Cancelled)
+                                Adapter.failedDownloads.Add(model);
 
                             model.Downloading = false;
                             model.Downloaded = result;
