@@ -347,16 +347,16 @@ namespace BRIMEVEL.AndroidApp.Teacher.Adapters
                         {
                             int index = itemView.Tag.ToInt(-1) + 1;
 
-                            // Child indexes of the parent only match adapter positions when the
-                            // first row is on screen; when that child is missing, the list scrolls
-                            // first and the code looks the row up again by adding the first
-                            // visible row's tag as an offset.
-                            View item = (itemView.Parent as ViewGroup).GetChildAt(index);
+                            // The next row is looked up by its adapter position among the rows
+                            // that are laid out; when it is missing, the list scrolls first and
+                            // the code looks the row up again by the same position.
+                            View item = (itemView.Parent as RecyclerView).FindViewHolderForAdapterPosition(index)?.ItemView;
 
                             if (item == null)
                             {
 
                                 int i = (((itemView.Parent as ViewGroup).GetChildAt(0).Tag).ToInt(-1));
+                                RecyclerView recyclerView = itemView.Parent as RecyclerView;
                                 (itemView.Parent as RecyclerView).ScrollToPosition(index);
                                 Task.Run(async () =>
                                 {
@@ -368,10 +368,8 @@ namespace BRIMEVEL.AndroidApp.Teacher.Adapters
                                             try
                                             {
                                                 // After the short delay the target should be laid
-                                                // out; its index among the children is its position
-                                                // minus the tag of the first child seen before
-                                                // scrolling.
-                                                item = (itemView.Parent as ViewGroup).GetChildAt(index - i);
+                                                // out; it is found by its adapter position.
+                                                item = recyclerView.FindViewHolderForAdapterPosition(index)?.ItemView;
                                                 if (item != null)
                                                 {
                                                     item.RequestFocus();

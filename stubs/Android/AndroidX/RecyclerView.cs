@@ -143,6 +143,8 @@ namespace AndroidX.RecyclerView.Widget
 			}
 		}
 
+		public ViewHolder FindViewHolderForAdapterPosition(int position) => bound.TryGetValue(position, out var holder) ? holder : null;
+
 		public void ScrollToPosition(int position)
 		{
 			if (adapter == null)
