@@ -95,9 +95,12 @@ namespace BRIMEVEL.AndroidApp.Teacher.Adapters
                 {
                     try
                     {
-                        // The callback's index picks the list entry whose picture is loaded, while
-                        // the target is the view captured at bind time, which may belong to
-                        // another row by the time the callback runs.
+                        // The callback's index picks the list entry whose picture is loaded; the
+                        // view captured at bind time is skipped if it now shows another row.
+                        if ((int)viewHolder.ivUser.Tag != index)
+                        {
+                            return;
+                        }
                         using (Bitmap bmp = list[index].Picture.ToBitmap())
                         {
                             if (bmp == null)
