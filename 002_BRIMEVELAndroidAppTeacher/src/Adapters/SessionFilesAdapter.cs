@@ -61,13 +61,21 @@ namespace BRIMEVEL.AndroidApp.Teacher.Adapters
                 vh.tvTitle.Text = model.SessionNumberText;
 
             // The locked check comes first, so a locked item gets the lock styling whatever its
-            // kind. The subtitle, count circles and subtitle width are not set in this branch.
+            // kind. The subtitle, count texts and count circles are cleared in this branch.
             if (model.IsLocked)
             {
                 // A colour resource used as the image fills the circle with that solid colour.
                 vh.ivIconBG.SetImageResource(Resource.Color.ColorPrimaryLightGray);
                 vh.ivIconBG.SetBorderColorResource(Resource.Color.ColorGray);
                 vh.ivIcon.SetImageResource(Resource.Drawable.icon_lock);
+                vh.tvSubTitle.Text = string.Empty;
+                vh.tvCountClass.Text = string.Empty;
+                vh.tvCountTeacher.Text = string.Empty;
+                vh.rl_subtitle.LayoutParameters.Width = ViewGroup.LayoutParams.WrapContent;
+                vh.tvSubTitle.Gravity = GravityFlags.Start;
+                vh.ci_count_teacher.SetImageBitmap(null);
+                vh.ci_count_class.SetImageBitmap(null);
+                vh.ci_subtitle.SetImageBitmap(null);
             }
             else if (model.IsTeacherFileItem)
             {
