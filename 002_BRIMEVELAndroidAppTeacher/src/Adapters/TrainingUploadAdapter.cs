@@ -44,7 +44,7 @@ namespace BRIMEVEL.AndroidApp.Teacher.Adapters
             vh.FileSize.Text = Utils.GetFileSize(long.Parse(model.FileSize));
             vh.FileName.Text = model.FileName;
             // These tags are written on every bind, but the click handlers use the holder's
-            // Position instead.
+            // AdapterPosition instead.
             vh.ivDelete.Tag = position;
             vh.ivCopy.Tag = position;
         }
@@ -69,18 +69,21 @@ namespace BRIMEVEL.AndroidApp.Teacher.Adapters
                 ivDelete = itemview.FindViewById<ImageView>(Resource.Id.ivDelete);
                 ivDelete.Click += (s, e) => {
                     var m = s as View;
-                    var p = (int)m.Tag;
+                    var p = this.AdapterPosition;
 
-                    // Position is the holder's bound position; it can be -1 while the row is being
-                    // removed, and indexing with it then throws.
-                    adapter.OnDeleteClicked?.Invoke(adapter.Model[this.Position]);
+                    // AdapterPosition reflects pending adapter changes; it is NoPosition while the row
+                    // is being removed, and the tap is then ignored.
+                    if (p == RecyclerView.NoPosition) return;
+                    adapter.OnDeleteClicked?.Invoke(adapter.Model[p]);
                 };
                 ivCopy = itemview.FindViewById<ImageView>(Resource.Id.ivCopy);
                 ivCopy.Click += (o, e) =>
                 {
+                    var p = this.AdapterPosition;
+                    if (p == RecyclerView.NoPosition) return;
                     var clipboard = (ClipboardManager)adapter.context.GetSystemService(Context.ClipboardService);
                     // The URL serves as both the clip label and the text that gets copied.
-                    var clip = ClipData.NewPlainText(adapter.Model[this.Position].Url, adapter.Model[this.Position].Url);
+                    var clip = ClipData.NewPlainText(adapter.Model[p].Url, adapter.Model[p].Url);
                     clipboard.PrimaryClip = clip;
                     Utils.ToastShow(adapter.context, Resource.String.Copy_Code); ;
                 };

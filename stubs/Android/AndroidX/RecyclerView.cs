@@ -15,6 +15,7 @@ namespace AndroidX.RecyclerView.Widget
 		public const int ScrollStateIdle = 0, ScrollStateDragging = 1, ScrollStateSettling = 2;
 		public const int Horizontal = 0, Vertical = 1;
 		public const int RowHeight = 40, DefaultRows = 12;
+		public const int NoPosition = -1;
 
 		Adapter adapter;
 		LayoutManager layoutManager;
