@@ -140,6 +140,7 @@ namespace BRIMEVEL.AndroidApp.Teacher.Fragments
                     {
                         Utils.ShowHideViewWithAnimation(mainForm, mainProgressBar, true, gotOffline: true);
                         Utils.ToastShow(Context, Resource.String.NoInternet, true);
+                        return;
                     }
                     else
                         Utils.ToastShow(Context, result.Message, true);
