@@ -50,8 +50,9 @@ namespace Tests
 			var screen = phone.Do("item recycler 1");
 			Assert.Contains("dialog FragmentClassHomeStudent", screen);
 			Assert.Contains("tvTitle WelnenexTextView \"Lateness\", tvValue WelnenexTextView \"1\"", screen);
-			Assert.Contains("[1] tvSkillTitle TextView \"Listening\", tvSkillScore TextView \"75 % \"", phone.Do("click BtnOk"));
-			Assert.Contains("tvTitle WelnenexTextView \"Lateness\"", phone.Do("click BtnOk"));
+			Assert.Contains("[1] tvSkillTitle TextView \"Listening\", tvSkillScore TextView \"75 % \"", phone.Do("click BtnDetails"));
+			Assert.Contains("tvTitle WelnenexTextView \"Lateness\"", phone.Do("click BtnDetails"));
+			Assert.DoesNotContain("dialog FragmentClassHomeStudent", phone.Do("click BtnOk"));
 		}
 
 		[Fact]

@@ -76,8 +76,8 @@ namespace BRIMEVEL.AndroidApp.Teacher.Fragments
             try
             {
                 //Get View From Layout
-                var BtnOk = view.FindViewById<Widgets.WelnenexTextView>(Resource.Id.BtnDetails);
-                var BtnDetails = view.FindViewById<Widgets.WelnenexTextView>(Resource.Id.BtnOk);
+                var BtnOk = view.FindViewById<Widgets.WelnenexTextView>(Resource.Id.BtnOk);
+                var BtnDetails = view.FindViewById<Widgets.WelnenexTextView>(Resource.Id.BtnDetails);
                 var TvStudentName = view.FindViewById<Widgets.WelnenexTextView>(Resource.Id.TvStudentName);
                     this.rvItems = view.FindViewById<RecyclerView>(Resource.Id.rvItems);
                 var imgStudentImage = view.FindViewById<CircleImageView>(Resource.Id.imgStudentImage);
