@@ -43,6 +43,13 @@ namespace BRIMEVEL.AndroidApp.Teacher.Fragments
 
         #region CTOR
         /// <summary>
+        /// Used when Android re-creates the fragment; OnCreateView then takes Fragment.Context.
+        /// </summary>
+        public FragmentCurrentClass()
+        {
+        }
+
+        /// <summary>
         /// The context passed here is used for the layout manager, adapter and toasts instead of
         /// Fragment.Context.
         /// </summary>
@@ -60,6 +67,8 @@ namespace BRIMEVEL.AndroidApp.Teacher.Fragments
 
         public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
         {
+            if (this.context == null)
+                this.context = this.Context;
             this.view = inflater.Inflate(Resource.Layout.fragment_current_class, container, false);
 
             InitWidget();
