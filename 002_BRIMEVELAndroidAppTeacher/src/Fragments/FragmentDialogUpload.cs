@@ -91,6 +91,8 @@ namespace BRIMEVEL.AndroidApp.Teacher.Fragments
                 Task.Run(async () =>
                 {
                     ListDownloads = new List<DownloadModel>();
+                    var canceled = false;
+                    var failed = false;
                     for (int i = 0; i < UploadModel.Files.Count; i++)
                     {
 
@@ -98,8 +100,8 @@ namespace BRIMEVEL.AndroidApp.Teacher.Fragments
                         var fileSize = GetFileSize(file.Src);
                         UploadInfoModel ftp = null;
                         // Each file gets a new progress object, and BtnCancel_Click cancels
-                        // whichever one is current. A cancel therefore stops only the file that is
-                        // uploading at that moment.
+                        // whichever one is current. A cancel stops the file that is uploading at
+                        // that moment, and the loop then ends.
                         uploadProgress = new UploadProgressEvents(new CancellationTokenSource());
                         var uploading = true;
                         uploadProgress.ProgressChanged += delegate (object s, int recivedBytes)
@@ -234,7 +236,7 @@ namespace BRIMEVEL.AndroidApp.Teacher.Fragments
                                         {
                                             ErrorManager.AddLog(ex);
                                         }
-                                        OperationResult.Success = true;
+                                        OperationResult.Success = !failed;
                                         ListDownloads.Add(new DownloadModel()
                                         {
                                             Key = file.Key,
@@ -251,8 +253,10 @@ namespace BRIMEVEL.AndroidApp.Teacher.Fragments
                                     // A failed upload records its message but does not set
                                     // uploadFinished. After cancel, the flag is set by
                                     // BtnCancel_Click instead.
+                                    failed = true;
                                     if (result.OperationCanceled)
                                     {
+                                        canceled = true;
                                         OperationResult.Success = false;
                                         OperationResult.Message = GetString(Resource.String.uploadCanceled);
                                     }
@@ -264,11 +268,16 @@ namespace BRIMEVEL.AndroidApp.Teacher.Fragments
 
                                 }
 
-                                uploading = false;
                             }
                             catch (Exception ex)
                             {
                                 ErrorManager.AddLog(ex, "Upload File");
+                                failed = true;
+                                OperationResult.Success = false;
+                            }
+                            finally
+                            {
+                                uploading = false;
                             }
                         }).GetAwaiter();
 
@@ -279,6 +288,10 @@ namespace BRIMEVEL.AndroidApp.Teacher.Fragments
                         {
                             Thread.Sleep(512);
                         }
+                        if (canceled || uploadFinished)
+                        {
+                            break;
+                        }
 
                         // Completion is signalled only after the last file. With an empty file
                         // list the loop never runs, so OnUploadCompleted waits until cancel is
@@ -288,6 +301,16 @@ namespace BRIMEVEL.AndroidApp.Teacher.Fragments
                             uploadFinished = true;
                         }
 
+                    }
+                }).ContinueWith(task =>
+                {
+                    // An exception in the loop (a failed validation request, a detached fragment)
+                    // ends the upload as failed, so OnUploadCompleted does not wait forever.
+                    if (task.IsFaulted)
+                    {
+                        ErrorManager.AddLog(task.Exception);
+                        OperationResult.Success = false;
+                        uploadFinished = true;
                     }
                 });
             }
