@@ -13,13 +13,16 @@ using View = Android.Views.View;
 namespace BRIMEVEL.AndroidApp.Teacher.Fragments
 {
     /// <summary>
-    /// Hosts the shared educational calendar with its own toolbar hidden. The activity is passed in
-    /// through the constructor instead of being taken from the fragment.
+    /// Hosts the shared educational calendar with its own toolbar hidden. The activity may be passed in
+    /// through the constructor; the fragment's current activity is used when the view is created.
     /// </summary>
     public class FragmentEducationalCalendar : Fragment, IMyFragment
     {
         private AppCompatActivity context;
         private SharedEducationalCalendar calendar;
+        public FragmentEducationalCalendar()
+        {
+        }
         public FragmentEducationalCalendar(AppCompatActivity context)
         {
             this.context = context;
@@ -37,6 +40,7 @@ namespace BRIMEVEL.AndroidApp.Teacher.Fragments
             {
                 toolbar.Visibility = ViewStates.Gone;
             }
+            context = (Activity as AppCompatActivity) ?? context;
             calendar = new SharedEducationalCalendar(context, true);
             // ClassId 0 is set before Load.
             calendar.ClassId = 0;
