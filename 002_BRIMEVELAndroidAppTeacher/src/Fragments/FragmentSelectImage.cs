@@ -491,8 +491,8 @@ namespace BRIMEVEL.AndroidApp.Teacher.Fragments
         bool okclicked = false;
         private async void BtnOk_Click(object sender, EventArgs e)
         {
-            // Blocks double submission. The flag is never cleared, so later taps do nothing even
-            // after the handler returns false and the dialog stays open.
+            // Blocks double submission. The flag is cleared again when the handler returns false,
+            // so the user can tap Ok once more while the dialog stays open.
             if (okclicked)
                 return;
 
@@ -501,6 +501,7 @@ namespace BRIMEVEL.AndroidApp.Teacher.Fragments
             // The list passed on still includes pages with HasPic false, including the trailing
             // empty slot, so the receiver has to filter on HasPic.
             var assigned = await OnPictureSelected?.Invoke(Images, Model);
+            okclicked = assigned;
             Utils.ShowHideViewWithAnimation(viMain, progressMain, true, false, 110);
             // The dialog closes only when the handler reports success. Otherwise the content is
             // shown again and the dialog stays open.
@@ -522,12 +523,9 @@ namespace BRIMEVEL.AndroidApp.Teacher.Fragments
                 {
                     if (grantResults.Any() && grantResults[0] == Permission.Granted)
                     {
-                        Intent intent = new Intent(Android.Provider.MediaStore.ActionImageCapture);
-                        // In this path the camera writes to the fixed temp file path, not to a
-                        // MediaStore entry as in BtnCamera_Click.
-                        Android.Net.Uri tmpImageUri = Android.Net.Uri.Parse(FragmentSelectImage.tmpImageUri);
-                        intent.PutExtra(Android.Provider.MediaStore.ExtraOutput, tmpImageUri);
-                        Activity.StartActivityForResult(intent, PICK_IMAGE_FROM_CAMERA);
+                        // With camera permission granted, the camera tap flow runs again, so the
+                        // camera writes to a MediaStore entry as in BtnCamera_Click.
+                        BtnCamera_Click(this, EventArgs.Empty);
                     }
                     else
                     {
