@@ -31,6 +31,10 @@ namespace BRIMEVEL.AndroidApp.Teacher.Fragments
         View mainForm;
         WelnenexTextView noDataForm;
 
+        public FragmentWeekly()
+        {
+        }
+
         public FragmentWeekly(Context context)
         {
             this.context = context;
@@ -39,6 +43,8 @@ namespace BRIMEVEL.AndroidApp.Teacher.Fragments
         public override void OnCreate(Bundle savedInstanceState)
         {
             base.OnCreate(savedInstanceState);
+            if (context == null)
+                context = Activity;
         }
 
         public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
