@@ -72,6 +72,7 @@ namespace BRIMEVEL.AndroidApp.Teacher.Fragments
         /// </summary>
         public override void OnDismiss(IDialogInterface dialog)
         {
+            base.OnDismiss(dialog);
             OnCancelClick?.Invoke(false);
         }
     }
