@@ -38,6 +38,7 @@ namespace BRIMEVEL.AndroidApp.Teacher.Fragments
         private ProgressBar progressLoadMore;
         private WelnenexTextView noDataForm;
         private bool isAllDataLoaded;
+        private bool isLoadingMore;
         /// <summary>
         /// The context is passed in and kept rather than taken from the host, so it is set before
         /// the fragment is attached.
@@ -47,9 +48,14 @@ namespace BRIMEVEL.AndroidApp.Teacher.Fragments
             this.context = context;
         }
 
+        public MessagesFragment()
+        {
+        }
+
         public override void OnCreate(Bundle savedInstanceState)
         {
             base.OnCreate(savedInstanceState);
+            context = context ?? Context;
         }
 
        
@@ -202,20 +208,23 @@ namespace BRIMEVEL.AndroidApp.Teacher.Fragments
 
         /// <summary>
         /// Page number is rebuilt from the item count so it stays in step with what was really
-        /// received: 20 items gives page 2, then incremented to 3.
+        /// received: 20 items gives page 2, then incremented to 3. Scroll-end events while a page
+        /// request is in flight are ignored.
         /// </summary>
         private async void Adapter_OnScrollEnded()
         {
 
             // اگر همه داده ها لود نشده بود اقدام به لود کردن بیشتر می کنیم
-            if (!isAllDataLoaded)
+            if (!isAllDataLoaded && !isLoadingMore)
             {
+                isLoadingMore = true;
 
                 page                       = items == null ? 0 : items.Count / perPage;
                 page++;
 
                 progressLoadMore.Visibility = ViewStates.Visible;
                 await InitRequestsAsync();
+                isLoadingMore = false;
                 progressLoadMore.Visibility = ViewStates.Gone;
             }
 
