@@ -176,9 +176,8 @@ namespace BRIMEVEL.AndroidApp.Teacher.Helpers
             }
             else
             {
-                cursor.MoveToFirst();
                 int idx = cursor.GetColumnIndex(MediaStore.Images.ImageColumns.Data);
-                return cursor.GetString(idx);
+                return idx >= 0 && cursor.MoveToFirst() ? cursor.GetString(idx) : contentUri.Path;
             }
         }
         /// <summary>
