@@ -106,7 +106,7 @@ class MyNotifications
                 // screens above it.
                 openIntent.SetFlags(ActivityFlags.ClearTop);
 
-                var pendingIntent = PendingIntent.GetActivity(Application.Context, CHAT_ID, openIntent, PendingIntentFlags.Immutable);
+                var pendingIntent = PendingIntent.GetActivity(Application.Context, CHAT_ID, openIntent, PendingIntentFlags.Immutable | PendingIntentFlags.UpdateCurrent);
                 builder.SetContentIntent(pendingIntent);
 
                 var subText = item.NotifyType == NotifyItems.NotifyTypes.ChatMessage ? Context.GetString(Resource.String.Lbl_ChatMessages) : Context.GetString(Resource.String.Lbl_GroupMessages);
@@ -278,7 +278,7 @@ class MyNotifications
         {
             string text;
             int notificationId;
-            var id = Context.GetString(Resource.String.replies_notification_channel_Silent_id);
+            var id = Context.GetString(Resource.String.reminders_notification_channel_Silent_id);
             var builder = new NotificationCompat.Builder(Context, id);
 
             if (InUseType == ShowNotificationInUseTypes.Audio)
