@@ -181,7 +181,7 @@ namespace BRIMEVEL.AndroidApp.Teacher.Helpers
                     portalPath = "https://portal.example/";
 
                 // Plain http is upgraded to https and saved, except for 192.168. addresses.
-                if (portalPath.StartsWith("http://") && !portalPath.Contains("http://192.168."))
+                if (portalPath.StartsWith("http://") && !portalPath.Contains("http://192.168.") && !AppConstant.IsTest)
                 {
                     portalPath = portalPath.Replace("http://", "https://");
                     preferences.Edit().PutString(AppConstant.PORTAL_PATH, portalPath).Apply();
