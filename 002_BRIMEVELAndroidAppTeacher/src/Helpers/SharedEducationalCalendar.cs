@@ -301,11 +301,11 @@ namespace BRIMEVEL.AndroidApp.Teacher.Helpers
         private void BtnNextWeek_Click(object sender, EventArgs e)
         {
             ShowDate = true;
-            // Next week starts at day 6 and ends at day 12, sharing its first day with the current
-            // week's last day (0 to 6). SetTitle matches these exact offsets, so they must change
+            // Next week starts at day 7 and ends at day 13, right after the current week
+            // (0 to 6). SetTitle matches these exact offsets, so they must change
             // together.
-            FromDate = WeekFirstDay.AddDays(6).ToShamsi();
-            ToDate = WeekFirstDay.AddDays(12).ToShamsi();
+            FromDate = WeekFirstDay.AddDays(7).ToShamsi();
+            ToDate = WeekFirstDay.AddDays(13).ToShamsi();
             tvFromDate.Text = FromDate.ToPersianNumberIfNeed();
             tvToDate.Text = ToDate.ToPersianNumberIfNeed();
             SetTitle();
@@ -371,7 +371,7 @@ namespace BRIMEVEL.AndroidApp.Teacher.Helpers
                 btnCurentWeek.SetCardBackgroundColor(Android.Graphics.Color.ParseColor("#D8F5FF"));
                 tvFilterTitle.Text = context.GetString(Resource.String.currentWeek);
             }
-            else if (FromDate == WeekFirstDay.AddDays(6).ToShamsi() && ToDate == WeekFirstDay.AddDays(12).ToShamsi())
+            else if (FromDate == WeekFirstDay.AddDays(7).ToShamsi() && ToDate == WeekFirstDay.AddDays(13).ToShamsi())
             {
                 btnNextWeek.SetCardBackgroundColor(Android.Graphics.Color.ParseColor("#D8F5FF"));
                 tvFilterTitle.Text = context.GetString(Resource.String.WeekNextTitle);
