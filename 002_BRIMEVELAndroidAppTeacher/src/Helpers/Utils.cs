@@ -963,9 +963,9 @@ namespace BRIMEVEL.AndroidApp.Teacher.Helpers
                             var str = result.Content;
                             if (str==null)
                             {
-                                // This return leaves only the result block; the token is still
-                                // cleared and exit still runs below.
-                                return;
+                                // No content is read as an empty list, so the stored schools stay;
+                                // the token is still cleared and exit still runs below.
+                                str = "[]";
                             }
                             var academys = JsonConvert.DeserializeObject<List<AcademyModel>>(str);
                             // An empty or missing list keeps the stored schools as they are.
