@@ -14,7 +14,17 @@ namespace BRIMEVEL.AndroidApp.Teacher.Models
 
         public static implicit operator Java.Lang.Object(ChartScore v)
         {
-            return ((Java.Lang.Object)v);
+            return new JavaHolder(v);
+        }
+
+        private class JavaHolder : Java.Lang.Object
+        {
+            public readonly object Instance;
+
+            public JavaHolder(object instance)
+            {
+                Instance = instance;
+            }
         }
     }
 }
