@@ -12,15 +12,14 @@ namespace BRIMEVEL.AndroidApp.Teacher.Models
         internal class SessionScoreModel
         {
             /// <summary>
-            /// The backing fields carry the same JsonProperty names as the properties. A rename
-            /// must change both or the two can disagree.
+            /// The backing fields are not serialized; only the properties carry the JSON names.
             /// </summary>
-            [JsonProperty("SkillTitle")] private string skillTitle;
-            [JsonProperty("SkillScore")] private int skillScore;
-            [JsonProperty("FromScore")] private int fromScore;
-            [JsonProperty("BestScore")] private int bestScore;
-            [JsonProperty("Rate")] private int rate;
-            [JsonProperty("Status")] private int status;
+            [JsonIgnore] private string skillTitle;
+            [JsonIgnore] private int skillScore;
+            [JsonIgnore] private int fromScore;
+            [JsonIgnore] private int bestScore;
+            [JsonIgnore] private int rate;
+            [JsonIgnore] private int status;
 
             [JsonProperty("SkillTitle")]
             public string SkillTitle
