@@ -33,8 +33,8 @@ namespace BRIMEVEL.AndroidApp.Teacher.Screens
         }
 
         /// <summary>
-        /// Blocks on .Result while the requests await the user's answer. When called on the UI
-        /// thread, that wait can stall until the request completes. Unknown codes return false.
+        /// Off the UI thread, blocks on .Result while the requests await the user's answer. On the UI
+        /// thread, a request still pending returns false instead of waiting. Unknown codes return false.
         /// </summary>
         public bool OnRequestPermissionEvent(int request)
         {
@@ -42,12 +42,19 @@ namespace BRIMEVEL.AndroidApp.Teacher.Screens
             {
                 // Code 413 takes the combined camera and storage path, not only the camera
                 // permission.
-                case 413: { return this.GetCameraAccess().Result; }
-                case Helpers.ReadExternalStoragePermission.REQUEST_READ_EXTERNAL_STORAGE: { return this.GetReadExternalStorageAccess().Result; }
-                case Helpers.ReadExternalStoragePermission.REQUEST_WRITE_EXTERNAL_STORAGE: { return this.GetWriteExternalStorageAccess().Result; }
-                case Helpers.ReadExternalStoragePermission.REQUEST_RECORD_AUDIO: { return this.GetRecordAudioAccess().Result; }
+                case 413: { return WaitResult(this.GetCameraAccess()); }
+                case Helpers.ReadExternalStoragePermission.REQUEST_READ_EXTERNAL_STORAGE: { return WaitResult(this.GetReadExternalStorageAccess()); }
+                case Helpers.ReadExternalStoragePermission.REQUEST_WRITE_EXTERNAL_STORAGE: { return WaitResult(this.GetWriteExternalStorageAccess()); }
+                case Helpers.ReadExternalStoragePermission.REQUEST_RECORD_AUDIO: { return WaitResult(this.GetRecordAudioAccess()); }
                 default: return false;
             }
+        }
+
+        private static bool WaitResult(Task<bool> task)
+        {
+            if (!task.IsCompleted && Android.OS.Looper.MyLooper() == Android.OS.Looper.MainLooper)
+                return false;
+            return task.Result;
         }
 
         /// <summary>
