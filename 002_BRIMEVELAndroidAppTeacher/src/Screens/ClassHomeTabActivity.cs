@@ -70,26 +70,32 @@ namespace BRIMEVEL.AndroidApp.Teacher.Screens
         }
         /// <summary>
         /// Maps a request code to an access check: 413 is camera, 410 read storage, 411 write
-        /// storage, 412 record audio. Any other code returns false. The call blocks on the task's
-        /// Result until the check finishes.
+        /// storage, 412 record audio. Any other code returns false. Off the UI thread the call waits
+        /// for the check; on the UI thread a request still pending returns false instead.
         /// </summary>
         public bool OnRequestPermissionEvent(int request)
         {
             switch (request)
             {
                 case 413:
-                    return GetCameraAccess().Result;
+                    return WaitResult(GetCameraAccess());
                 case 410:
-                    return GetReadExternalStorageAccess().Result;
+                    return WaitResult(GetReadExternalStorageAccess());
                 case 411:
-                    return GetWriteExternalStorageAccess().Result;
+                    return WaitResult(GetWriteExternalStorageAccess());
                 case 412:
-                    return GetRecordAudioAccess().Result;
+                    return WaitResult(GetRecordAudioAccess());
                 default:
                     break;
             }
 
             return false;
+        }
+        private static bool WaitResult(Task<bool> task)
+        {
+            if (!task.IsCompleted && Android.OS.Looper.MyLooper() == Android.OS.Looper.MainLooper)
+                return false;
+            return task.Result;
         }
         public async Task<bool> GetCameraAccess()
         {
