@@ -82,7 +82,7 @@ namespace BRIMEVEL.AndroidApp.Teacher.Screens
             {
                 // An alpha below 1 means the list is still loading or a reload started; Reload
                 // sets the buttons to alpha 0 until Fill_Info fades them back in.
-                if (ivSubmit.Alpha < 1)
+                if (ivSubmit.Alpha < 1 || ivSubmit.Visibility != ViewStates.Visible)
                 {
                     Utils.ToastShow(this, GetString((Resource.String.save_button_not_active_hint)), true);
                     return;
