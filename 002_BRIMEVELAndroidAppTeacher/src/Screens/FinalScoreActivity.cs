@@ -116,7 +116,10 @@ namespace BRIMEVEL.AndroidApp.Teacher.Screens
 
             // InitViews reads fsModel without a null check, so a failed request or a result of
             // another type stops here.
-            fsModel = res.Object as FinalScoreBaseModel;
+            var loadedModel = res?.Object as FinalScoreBaseModel;
+            if (loadedModel == null)
+                return;
+            fsModel = loadedModel;
             InitViews();
         }
 
@@ -205,9 +208,10 @@ namespace BRIMEVEL.AndroidApp.Teacher.Screens
 
         public override void TestIsOnline()
         {
-            // Returning online reloads the whole class from the server, replacing unsaved edits in
-            // fsModel.
-            InitRequestsAsync();
+            // Returning online reloads the class from the server only when nothing was loaded yet,
+            // so unsaved edits in fsModel are kept.
+            if (fsModel == null)
+                InitRequestsAsync();
         }
 
         public void OnClickStudent(FinalScoreModel model, CircleImageView ivScore, WelnenexTextView tvScore)
