@@ -662,11 +662,19 @@ namespace BRIMEVEL.AndroidApp.Teacher.Screens
                 else
                 {
                     Utils.ShowAlert(this, result.Message, InteractiveAlertStyle.Error, null);
+                    if (isFromLoad)
+                    {
+                        Finish();
+                    }
                 }
             }
             catch
             {
                 Utils.ShowAlert(this, GetString(Resource.String.operationFailed), InteractiveAlertStyle.Error, null);
+                if (isFromLoad)
+                {
+                    Finish();
+                }
             }
             finally
             {
