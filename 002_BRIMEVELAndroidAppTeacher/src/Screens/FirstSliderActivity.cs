@@ -97,10 +97,9 @@ namespace BRIMEVEL.AndroidApp.Teacher.Screens
                                 {
                                     var db2 = new DB();
                                     db2.CreateTable<Tbl_Academy>();
-                                    // Every saved academy is deleted before the server's list is
-                                    // inserted; if InsertAll then fails, the catch below closes
-                                    // the screen with the table left empty.
-                                    db2.DeleteAll(db2.Table<Tbl_Academy>().Table);
+                                    // The saved academies are replaced by the server's list in
+                                    // one transaction; if InsertAll fails, the delete is rolled
+                                    // back and the catch below closes the screen.
 
                                     var academies = new List<Tbl_Academy>();
                                     foreach (var item in list)
@@ -118,7 +117,11 @@ namespace BRIMEVEL.AndroidApp.Teacher.Screens
                                         });
                                     }
 
-                                    db2.InsertAll(academies);
+                                    db2.RunInTransaction(() =>
+                                    {
+                                        db2.DeleteAll(db2.Table<Tbl_Academy>().Table);
+                                        db2.InsertAll(academies);
+                                    });
 
                                     Intent intent = new Intent(this, typeof(LoginActivity));
                                     // ClearTop with NewTask starts login as the root, so Back does
