@@ -78,10 +78,10 @@ namespace BRIMEVEL.AndroidApp.Teacher.Screens
                 buttonDeleteAll.Click += (a, e) =>
                 {
                     DB db = new DB();
-                    // Deletes only rows whose MethodName is the empty string. The adapter still
+                    // Deletes all logged rows. The adapter still
                     // holds the list loaded earlier, so notifying it does not remove items from
                     // view.
-                    db.Table<Tbl_Error>().Delete(x => x.MethodName == "");
+                    db.Table<Tbl_Error>().Delete();
 
                     adapter.NotifyDataSetChanged();
                 };
