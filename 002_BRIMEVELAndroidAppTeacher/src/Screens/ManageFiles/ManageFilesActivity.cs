@@ -116,7 +116,7 @@ public class ManageFilesActivity : BaseActivity
 
     /// <summary>
     /// Saves the choice and passes it to the adapter. rvFiles stays null until a file request
-    /// succeeds, so toggling before that point throws.
+    /// succeeds, so toggling before that point only saves the choice.
     /// </summary>
     private void SwitchAutoDownload_CheckedChange(object sender, CompoundButton.CheckedChangeEventArgs e)
     {
@@ -128,7 +128,8 @@ public class ManageFilesActivity : BaseActivity
 
         Helpers.Settings.SetValue(SettingsKeys.AutoDownloadFiles, value);
 
-        (rvFiles.GetAdapter() as FilesAdapter).AutoDownload = switchAutoDownload.Checked;
+        var adapter = rvFiles?.GetAdapter() as FilesAdapter;
+        if (adapter != null) adapter.AutoDownload = switchAutoDownload.Checked;
     }
 
     /// <summary>
@@ -146,7 +147,7 @@ public class ManageFilesActivity : BaseActivity
 
         if (result.Success == true)
         {
-            files = result.Files;
+            files = result.Files ?? new List<EducationalFileModel>();
             InitViews();
         }
         else
@@ -168,7 +169,7 @@ public class ManageFilesActivity : BaseActivity
         var result = await Utils.Communication.AppTeacherGetFilesAsync(file);
         if (result.Success == true)
         {
-            files = result.Files;
+            files = result.Files ?? new List<EducationalFileModel>();
             // Online-class entries are links, not files: marking them as downloaded makes them
             // count as available, and InitViews skips them when matching against stored files.
             files.ForEach(x =>
@@ -198,7 +199,7 @@ public class ManageFilesActivity : BaseActivity
 
         if (result.Success == true)
         {
-            files = result.Files;
+            files = result.Files ?? new List<EducationalFileModel>();
             InitViews();
         }
         else
