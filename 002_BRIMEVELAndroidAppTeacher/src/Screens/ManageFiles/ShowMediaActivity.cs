@@ -73,14 +73,14 @@ namespace BRIMEVEL.AndroidApp.Teacher.Screens.ManageFiles
             viewPager.PageSelected += ViewPager_PageSelected;
 
             // Tapping the music image toggles the controller: it hides it if shown, otherwise
-            // shows it again through OnPrepared.
+            // shows it again through OnPrepared while a player exists.
             adapter.OnMusicImageViewClick += delegate {
 
                 if (mediaController.IsShowing == true)
                 {
                     mediaController.Hide();
                 }
-                else
+                else if (mediaPlayer != null)
                 {
                     OnPrepared(mediaPlayer);
                 }
@@ -203,6 +203,7 @@ namespace BRIMEVEL.AndroidApp.Teacher.Screens.ManageFiles
                 }
             }
             catch { }
+            mediaPlayer = null;
         }
 
         /// <summary>
