@@ -34,11 +34,19 @@ namespace BRIMEVEL.AndroidApp.Teacher.Screens.OfflineClass.Fragment
         string mParam;
 
         /// <summary>
+        /// Used when Android re-creates the fragment; OnCreateView then reads the saved Arguments.
+        /// </summary>
+        public EducationalFilesFrag()
+        {
+        }
+
+        /// <summary>
         /// Reads the session JSON and entry id from the given bundle. OnCreateView reads Arguments
         /// again and overwrites both whenever Arguments is set.
         /// </summary>
         public EducationalFilesFrag(Bundle bundle)
         {
+            Arguments = bundle;
             this.mParam = bundle.GetString("currentSession");
             this.entryId = bundle.GetString("EntryId");
             currentSession = JsonConvert.DeserializeObject<TermOfSessionModel>(mParam);
