@@ -26,7 +26,7 @@ using Google.Android.Material.FloatingActionButton;
 namespace BRIMEVEL.AndroidApp.Teacher.Screens.OfflineClass
 {
     [Activity(Theme = "@style/AppTheme.NoActionBar", ScreenOrientation = Android.Content.PM.ScreenOrientation.Portrait)]
-    public class LearnerDetailsActivity : BaseActivity
+    public class LearnerDetailsActivity : BasePracticeActivity
     {
         TextView tvSelectSession;
 

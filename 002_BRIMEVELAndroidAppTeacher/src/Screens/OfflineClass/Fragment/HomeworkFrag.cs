@@ -170,7 +170,8 @@ namespace BRIMEVEL.AndroidApp.Teacher.Screens.OfflineClass.Fragment
                         ReadOnly = true,
                     };
 
-                    transaction.Add(Resource.Id.llHomeWorkMessages_homework, fragmentPractice);
+                    fragmentPractice = FragmentPractice.Instance(data, Activity as IBasePractice);
+                    transaction.Add(Resource.Id.llHomeWorkMessages_homework, fragmentPractice, TAG);
                     transaction.Commit();
                 }
             }
@@ -261,7 +262,8 @@ namespace BRIMEVEL.AndroidApp.Teacher.Screens.OfflineClass.Fragment
                     ReadOnly = true,
                 };
 
-                transaction2.Add(Resource.Id.llLocalPracticeAnswer_homework, fragmentPracticeAnswer);
+                fragmentPracticeAnswer = FragmentPractice.Instance(data, Activity as IBasePractice);
+                transaction2.Add(Resource.Id.llLocalPracticeAnswer_homework, fragmentPracticeAnswer, TAG + "answer");
                 transaction2.Commit();
                 ((TextView)EvAnswer).Text = operationResult.Items.FirstOrDefault(x => x.IsAnswerText)?.TeacherCheckText;
 
