@@ -214,6 +214,7 @@ namespace BRIMEVEL.AndroidApp.Teacher.Screens.OfflineClass
         {
             progressBar.Visibility = ViewStates.Visible;
             listOfLearners.Clear();
+            rvLearnerList.GetAdapter()?.NotifyDataSetChanged();
             SetDetailsModel();
             GetData();
             ivDelete.Visibility = ViewStates.Visible;
@@ -271,7 +272,10 @@ namespace BRIMEVEL.AndroidApp.Teacher.Screens.OfflineClass
                 }
                 if ((output.Items?.Count ?? 0) == 0)
                 {
-                    Utils.ShowHideViewWithAnimation(tvNoData, progressBar, true, false);
+                    isLoading = true;
+                    progressBarMore.Visibility = ViewStates.Gone;
+                    if (listOfLearners.Count == 0)
+                        Utils.ShowHideViewWithAnimation(tvNoData, progressBar, true, false);
                     return;
                 }
                 if (output.Items.Count < model.PerPage)
