@@ -82,11 +82,11 @@ namespace BRIMEVEL.AndroidApp.Teacher.Screens
             };
             recycler.Alpha = 0.5f;
 
-            // After 3000 ms the saved browser opens unless Cancel was pressed. The callback checks
-            // the flag only, so it will not run after a cancel.
+            // After 3000 ms the saved browser opens unless Cancel was pressed or the screen is
+            // finishing, so it will not run after a cancel or once the screen is closed.
             new Handler(Android.OS.Looper.MainLooper).PostDelayed(() =>
             {
-                if (isCanceled)
+                if (isCanceled || IsFinishing || IsDestroyed)
                     return;
                 btnCancel.Visibility = ViewStates.Gone;
                 Adapter_OnClick(lastBrowser);
