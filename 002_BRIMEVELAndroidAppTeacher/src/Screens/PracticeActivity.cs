@@ -167,7 +167,7 @@ namespace BRIMEVEL.AndroidApp.Teacher.Screens
                 // Files already on the server and new uploads are sent together as one list, so
                 // the server receives the full current set.
                 sessionFiles.AddRange(model.TeacherTipFiles.Where(x=>x.File!=null));
-                var audios = model.TeacherTipAudios.Where(x => x.File != null);
+                var audios = (model.TeacherTipAudios ?? new List<FileModel>()).Where(x => x.File != null);
                 // Each existing audio is flagged as voice on the shared objects, so the flag also
                 // shows in the serialized list.
                 audios.ToList().ForEach(x => { x.IsVoice = true; });
@@ -370,6 +370,8 @@ namespace BRIMEVEL.AndroidApp.Teacher.Screens
         /// </summary>
         private bool CheckIsTipEdited()
         {
+            if (fragmentTip == null || model == null)
+                return false;
             var listUpload = new List<UploadFileModel>();
             FragmentPracticeModel res = fragmentTip.GetFragmentResult(ref listUpload);
 
@@ -425,6 +427,8 @@ namespace BRIMEVEL.AndroidApp.Teacher.Screens
         }
         private bool CheckIsTipFilesEdited()
         {
+            if (fragmentAnswer == null || model == null)
+                return false;
             var listUpload = new List<UploadFileModel>();
             FragmentPracticeModel res = fragmentAnswer.GetFragmentResult(ref listUpload);
 
@@ -444,8 +448,8 @@ namespace BRIMEVEL.AndroidApp.Teacher.Screens
         }
 
         /// <summary>
-        /// Called again after a submit and when the device comes back online. Each call replaces
-        /// the model and re-adds the fragments.
+        /// Called again after a submit, and from the retry view while no model is loaded. Each call
+        /// replaces the model and the fragments.
         /// </summary>
         async void InitRequestsAsync()
         {
@@ -511,8 +515,8 @@ namespace BRIMEVEL.AndroidApp.Teacher.Screens
             FragmentPracticeModel fragmentModel;
             #region fragment Practice
 
-            // Fragments already in the containers are not removed here, because fragments are
-            // added without the TAG. Only the upload dialog tagged with TAG is removed.
+            // Each fragment replaces the one already in its container; the upload dialog tagged
+            // with TAG is removed as well.
             trans = this.SupportFragmentManager.BeginTransaction();
             AndroidX.Fragment.App.Fragment prev = this.SupportFragmentManager.FindFragmentByTag(TAG);
             if (prev is object) trans.Remove(prev);
@@ -528,7 +532,7 @@ namespace BRIMEVEL.AndroidApp.Teacher.Screens
                 PrivatePractice = model.PrivatePractice,
             };
             fragmentPractice = FragmentPractice.Instance(fragmentModel, this);
-            trans.Add(Resource.Id.fragmentContainerPractice, fragmentPractice);
+            trans.Replace(Resource.Id.fragmentContainerPractice, fragmentPractice);
             trans.Commit();
             #endregion
 
@@ -548,7 +552,7 @@ namespace BRIMEVEL.AndroidApp.Teacher.Screens
                 Title = csModel.StudentFullName
             };
             fragmentAnswer = FragmentPractice.Instance(fragmentModel, this);
-            trans.Add(Resource.Id.fragmentContainerAnswer, fragmentAnswer);
+            trans.Replace(Resource.Id.fragmentContainerAnswer, fragmentAnswer);
             trans.Commit();
             #endregion
 
@@ -569,7 +573,7 @@ namespace BRIMEVEL.AndroidApp.Teacher.Screens
                 
             };
             fragmentTip = FragmentPractice.Instance(fragmentModel, this);
-            trans.Add(Resource.Id.fragmentContainerTip, fragmentTip);
+            trans.Replace(Resource.Id.fragmentContainerTip, fragmentTip);
             trans.Commit();
             #endregion
 
@@ -593,7 +597,8 @@ namespace BRIMEVEL.AndroidApp.Teacher.Screens
 
         public override void TestIsOnline()
         {
-            InitRequestsAsync();
+            if (model == null)
+                InitRequestsAsync();
         }
 
         /// <summary>
