@@ -90,7 +90,7 @@ namespace BRIMEVEL.AndroidApp.Teacher.Screens
             sendPassImageView.Click += (s, e) => InitRequest();
 
             // Timer settings
-            timer.Elapsed += (s, e) => progressView.Rotation += 7;
+            timer.Elapsed += (s, e) => RunOnUiThread(() => progressView.Rotation += 7);
         }
 
         /// <summary>
