@@ -34,7 +34,7 @@ namespace BRIMEVEL.AndroidApp.Teacher.Screens
         RollcallModel oldDataModel;
         RecyclerView recycler;
         ProgressBar mainProgressBar;
-        long ec_id;
+        long ec_id, loadedEcId;
         string sessionTitle;
         //------ ------Widgets------ -------
         WelnenexTextView tvTitle;
@@ -164,6 +164,7 @@ namespace BRIMEVEL.AndroidApp.Teacher.Screens
                     // snapshot. IsDataChangedAndNotSave compares it with the edited model.
                     model = Newtonsoft.Json.JsonConvert.DeserializeObject<RollcallModel>(result.Content);
                     oldDataModel = Newtonsoft.Json.JsonConvert.DeserializeObject<RollcallModel>(result.Content);
+                    loadedEcId = ec_id;
                     if (model == null || !model.Success || model.ListRollcallDetailsModel == null || model.ListRollcallDetailsModel.Count == 0)
                     {
                         ivHomework.Visibility = ViewStates.Gone;
@@ -214,6 +215,11 @@ namespace BRIMEVEL.AndroidApp.Teacher.Screens
                 }
                 else
                 {
+                    if (model != null)
+                    {
+                        ec_id = loadedEcId;
+                        Fill_Info();
+                    }
                     if (!result.Online)
                     {
                         Utils.ToastShow(this, Resource.String.msgNoConnection, true);
@@ -224,6 +230,11 @@ namespace BRIMEVEL.AndroidApp.Teacher.Screens
             }
             catch
             {
+                if (model != null)
+                {
+                    ec_id = loadedEcId;
+                    Fill_Info();
+                }
                 Utils.ToastShow(this, Resource.String.general_connection_error_message, false);
             }
         }
@@ -558,15 +569,15 @@ namespace BRIMEVEL.AndroidApp.Teacher.Screens
             {
                 // Re-checked here because SaveChanges is also reached from the delayed click
                 // handler and from the unsaved-changes alert.
-                if (ivSubmit.Alpha < 1f)
+                if (ivSubmit.Alpha < 1f || ivSubmit.Visibility != ViewStates.Visible)
                 {
                     Utils.ToastShow(this, GetString(Resource.String.msgSessionSaving), true);
                     return;
                 }
                 var progressBar = FindViewById<ProgressBar>(Resource.Id.saveProgressBar);
 
-                // Only Visibility is changed. The Alpha-based busy check therefore does not block
-                // a second save during this request.
+                // Only Visibility is changed; the check above also looks at it, so a second save
+                // (e.g. a second tap within the 250 ms delay) is refused during this request.
                 ivSubmit.Visibility = tvSubmit.Visibility = ViewStates.Gone;
                 progressBar.Visibility = ViewStates.Visible;
 
@@ -687,6 +698,32 @@ namespace BRIMEVEL.AndroidApp.Teacher.Screens
                         SessionHomeWorkFiles = sessionFilesJson,
                     });
 
+                    foreach (var item in uploadedFiles)
+                    {
+                        // Records the server URL against the local file with value 1.
+                        dbData.SetValue(item.Url, item.LocalFile, 1);
+                        //----------------Change DriveFile Path In Model---------------
+                        if (!string.IsNullOrEmpty(item.LocalFile))
+                        {
+                            // New attachments still have no server path. They are matched
+                            // by local file, first among files and then among audios, and
+                            // given the uploaded URL.
+                            var fileToChange = model.SessionHomeWorkFiles?.Where(x => (x.File ?? "") == ""
+                                && (x.LocalFile ?? "") == item.LocalFile)?.FirstOrDefault();
+
+                            if (fileToChange == null)
+                            {
+                                fileToChange = model.SessionHomeWorkAudios?.Where(x => (x.File ?? "") == ""
+                                && (x.LocalFile ?? "") == item.LocalFile)?.FirstOrDefault();
+                            }
+                            if (fileToChange != null)
+                            {
+                                fileToChange.File = item.Url;
+                            }
+                        }
+
+                    }
+
                     var result = await HttpClientHelper.RequestWebApiAsync(AppConstant.SetRollcallBranchNew, RequestTypes.SendDataByDynamic, requestBody);
 
                     if (result.Success)
@@ -698,31 +735,6 @@ namespace BRIMEVEL.AndroidApp.Teacher.Screens
                         var r = Newtonsoft.Json.JsonConvert.DeserializeObject<DataBaseResult>(result.Content);
                         if (r.Result)
                         {
-                            foreach (var item in uploadedFiles)
-                            {
-                                // Records the server URL against the local file with value 1.
-                                dbData.SetValue(item.Url, item.LocalFile, 1);
-                                //----------------Change DriveFile Path In Model---------------
-                                if (!string.IsNullOrEmpty(item.LocalFile))
-                                {
-                                    // New attachments still have no server path. They are matched
-                                    // by local file, first among files and then among audios, and
-                                    // given the uploaded URL.
-                                    var fileToChange = model.SessionHomeWorkFiles?.Where(x => (x.File ?? "") == ""
-                                        && (x.LocalFile ?? "") == item.LocalFile)?.FirstOrDefault();
-
-                                    if (fileToChange == null)
-                                    {
-                                        fileToChange = model.SessionHomeWorkAudios?.Where(x => (x.File ?? "") == ""
-                                        && (x.LocalFile ?? "") == item.LocalFile)?.FirstOrDefault();
-                                    }
-                                    if (fileToChange != null)
-                                    {
-                                        fileToChange.File = item.Url;
-                                    }
-                                }
-
-                            }
                             RefreshRollcall();
                             // The score prompt returns without reloading. The session is reloaded
                             // only on the plain success path.
