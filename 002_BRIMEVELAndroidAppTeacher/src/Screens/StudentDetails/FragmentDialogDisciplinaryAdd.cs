@@ -80,6 +80,8 @@ namespace BRIMEVEL.AndroidApp.Teacher.Screens.StudentDetails
 
 
             var result = await HttpClientHelper.RequestWebApiAsync("Api/Teacher/GetDisciplinaryCaseTypes");
+            if (View == null)
+                return;
             // The dialog closes if the category list cannot be loaded, since no tab could offer
             // choices.
             if (!result.Success)
