@@ -69,6 +69,7 @@ namespace BRIMEVEL.AndroidApp.Teacher.Screens
                     return;
                 }
                 InitView();
+                progress.Visibility = Android.Views.ViewStates.Gone;
             }
             else
             {
