@@ -162,8 +162,16 @@ namespace BRIMEVEL.AndroidApp.Teacher.Screens
             {
                 progressBar.Progress = 0;
                 tvUpdateSize.Text = updateInfo.Size;
-                if (e.Cancelled || e.Error != null)
+                if (e.Cancelled)
                 {
+                    return;
+                }
+                if (e.Error != null)
+                {
+                    ErrorManager.AddLog(e.Error);
+                    btnUpdate.Text = GetString(Resource.String.DownloadBazaar);
+                    tvCaption.Text = GetString(Resource.String.Error_Try_again);
+                    Utils.ToastShow(this, GetString(Resource.String.Error_Try_again), true);
                     return;
                 }
 
@@ -173,6 +181,7 @@ namespace BRIMEVEL.AndroidApp.Teacher.Screens
                 var fromFile = Path.Combine(tempPath, fileName);
                 var toFile = Path.Combine(tempPath, Environment.DirectoryDownloads, fileName.Replace("txt", "apk"));
 
+                Directory.CreateDirectory(Path.GetDirectoryName(toFile));
                 if (System.IO.File.Exists(toFile))
                 {
                     System.IO.File.Delete(toFile);
@@ -184,8 +193,12 @@ namespace BRIMEVEL.AndroidApp.Teacher.Screens
                 StartActivity(intent);
                 Finish();
             }
-            catch
+            catch (Exception ex)
             {
+                ErrorManager.AddLog(ex);
+                btnUpdate.Text = GetString(Resource.String.DownloadBazaar);
+                tvCaption.Text = GetString(Resource.String.Error_Try_again);
+                Utils.ToastShow(this, GetString(Resource.String.Error_Try_again), true);
             }
         }
 
