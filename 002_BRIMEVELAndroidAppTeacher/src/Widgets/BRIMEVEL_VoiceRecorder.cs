@@ -282,17 +282,20 @@ namespace BRIMEVEL.AndroidApp.Teacher.Widgets
             else
             {
                 StopRecording();
-                // If Stop throws, StopRecording swallows it and recordingStarted stays true. The
-                // button then stays in recording state.
+                // If Stop throws, StopRecording logs it, releases the recorder and drops the file,
+                // so audioFilePath is null and the recorder stays shown.
                 if (!recordingStarted)
                 {
                     ivRecord.Tag = 0;
                     ivRecord.SetImageResource(Resource.Drawable.ic_circle);
-                    tvDuration.Text =
-                        AudioPlayer.GetAudioLength(AudioPlayer.GetOGGDuration(audioFilePath));
                     StopRecordingTimer();
-                    ShowRecorder(false);
-                    IsNew = true;
+                    if (audioFilePath != null)
+                    {
+                        tvDuration.Text =
+                            AudioPlayer.GetAudioLength(AudioPlayer.GetOGGDuration(audioFilePath));
+                        ShowRecorder(false);
+                        IsNew = true;
+                    }
                 }
             }
         }
@@ -584,14 +587,20 @@ namespace BRIMEVEL.AndroidApp.Teacher.Widgets
         {
             try
             {
-                // If Stop throws, Release is skipped and the state is left as it was.
+                // If Stop throws, the recorder is still released and the unusable file is dropped.
                 mediaRecorder?.Stop();
                 mediaRecorder?.Release();
                 mediaRecorder = null;
                 recordingStarted = false;
             }
-            catch
+            catch (Exception ex)
             {
+                ErrorManager.AddLog(ex);
+                mediaRecorder?.Release();
+                mediaRecorder = null;
+                recordingStarted = false;
+                FileManager.DeleteFile(audioFilePath);
+                audioFilePath = null;
             }
         }
 
@@ -601,6 +610,7 @@ namespace BRIMEVEL.AndroidApp.Teacher.Widgets
             {
                 // This is set first, so the playback loop exits on its next check.
                 disposed = true;
+                timerRecordingCanceled = true;
                 if (recordingStarted)
                     StopRecording();
                 mediaPlayer?.Stop();
