@@ -69,18 +69,19 @@ namespace VallaDor.DatePicker
 					// only because dates are zero-padded as yyyy/MM/dd.
 					string firstMilady = dates.Where(x => x.Date != null).OrderBy(x => x.Date).First().Date;
 					firstMilady = firstMilady.ToMiladi().AddShamsiMonth(-1);
-					// The list is shared with the span lookup and the dialog, so inserting here
+					// The list is shared with the span lookup and the dialog, so inserting
 					// changes what they see at once.
-					dates.InsertRange(0, context.GetCalendar(firstMilady, false));
-					// Notifying is posted to the view because the adapter must not be told about
-					// changes while it is in the middle of a bind.
+					var prependItems = context.GetCalendar(firstMilady, false);
+					// Inserting and notifying are posted to the view because the adapter must not
+					// be changed or told about changes while it is in the middle of a bind.
 					rv.Post(() =>
 					{
 						try
 						{
+							dates.InsertRange(0, prependItems);
 							// With the previous count of 50 and 96 after prepending, this reports
 							// 46 items inserted at position 0.
-							this.NotifyItemRangeInserted(0, dates.Count - count);
+							this.NotifyItemRangeInserted(0, prependItems.Count);
 						}
 						catch (System.Exception ex)
 						{
@@ -92,12 +93,12 @@ namespace VallaDor.DatePicker
 				else if (position == count - 30)
 				{
 					string backMilady = dates.Where(x => x.Date != null).OrderBy(x => x.Date).Last().Date;
-					int startPosition = dates.Count;
 					backMilady = backMilady.ToMiladi().AddShamsiMonth(1);
 					var newItems = context.GetCalendar(backMilady, false);
-					dates.AddRange(newItems);
 					rv.Post(() =>
 					{
+						int startPosition = dates.Count;
+						dates.AddRange(newItems);
 						this.NotifyItemRangeInserted(startPosition, newItems.Count);
 					});
 
