@@ -118,6 +118,7 @@ namespace VallaDor.DatePicker
 		private void TvYear_Click(object sender, EventArgs e)
 		{
 			var layoutMgr = new LinearLayoutManager(Activity);
+			recycler.ClearOnScrollListeners();
 			recycler.SetLayoutManager(layoutMgr);
 			List<TitleModel> models = new List<TitleModel>();
 			// Years are listed from the current year down to 1361.
@@ -203,7 +204,7 @@ namespace VallaDor.DatePicker
 				{
 					if (month + 1 == 13)
 					{
-						collection.Add(new CalendarModel { Day = 1.ToShamsiStringMonth() + " " + (year + 1).ToString().ToPersianNumber(), IsDesc = true, ScrollHere = scrollHere, Tag = (year + 1).ToString() + "/" + month.ToString("00") + "/01" });
+						collection.Add(new CalendarModel { Day = 1.ToShamsiStringMonth() + " " + (year + 1).ToString().ToPersianNumber(), IsDesc = true, ScrollHere = scrollHere, Tag = (year + 1).ToString() + "/01/01" });
 
 					}
 					else

@@ -66,6 +66,7 @@ namespace AndroidX.RecyclerView.Widget
 		public LayoutManager GetLayoutManager() => layoutManager;
 		public void AddOnScrollListener(OnScrollListener listener) => scrollListeners.Add(listener);
 		public void RemoveOnScrollListener(OnScrollListener listener) => scrollListeners.Remove(listener);
+		public void ClearOnScrollListeners() => scrollListeners.Clear();
 		public void SetHasFixedSize(bool hasFixedSize) => HasFixedSize = hasFixedSize;
 		public bool HasFixedSize { get; set; }
 
