@@ -76,13 +76,13 @@ namespace BRIMEVEL.AndroidApp.Student.Adapters
         }
 
         /// <summary>
-        /// Only the exact lowercase suffixes listed change the icon. Others keep the current image.
+        /// Only the suffixes listed, in any letter case, set an icon. Others clear the image.
         /// </summary>
         private void SetIconImageFile(RecyclerView.ViewHolder holder, string suffix)
         {
             var vh = holder as PracticeAnswerViewHolder;
 
-            switch (suffix)
+            switch (suffix.ToLowerInvariant())
             {
                 case "mp3":
                     vh.ivFile.SetImageResource(Resource.Drawable.img_sound);
@@ -104,6 +104,9 @@ namespace BRIMEVEL.AndroidApp.Student.Adapters
                     break;
                 case "mp4":
                     vh.ivFile.SetImageResource(Resource.Drawable.img_video);
+                    break;
+                default:
+                    vh.ivFile.SetImageDrawable(null);
                     break;
             }
         }

@@ -73,14 +73,14 @@ namespace BRIMEVEL.AndroidApp.Teacher.Adapters.OfflineClass
         }
 
         /// <summary>
-        /// Matching is exact and case-sensitive, so "PDF" matches no case. An unmatched suffix
-        /// leaves whatever icon the view already shows.
+        /// Matching ignores letter case, so "PDF" matches "pdf". An unmatched suffix clears the
+        /// icon on the view.
         /// </summary>
         private void SetIconImageFile(RecyclerView.ViewHolder holder, string suffix)
         {
             var vh = holder as EducationalFileViewHolder;
 
-            switch (suffix)
+            switch (suffix.ToLowerInvariant())
             {
                 case "mp3":
                     vh.ivFile.SetImageResource(Resource.Drawable.img_sound);
@@ -102,6 +102,9 @@ namespace BRIMEVEL.AndroidApp.Teacher.Adapters.OfflineClass
                     break;
                 case "mp4":
                     vh.ivFile.SetImageResource(Resource.Drawable.img_video);
+                    break;
+                default:
+                    vh.ivFile.SetImageDrawable(null);
                     break;
             }
         }
