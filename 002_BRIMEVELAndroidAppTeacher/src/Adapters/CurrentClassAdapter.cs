@@ -128,7 +128,9 @@ namespace BRIMEVEL.AndroidApp.Teacher.Adapters
 				{
 					// The callback indexes the list with the index it is handed, not the captured
 					// position, and falls back to the avatar drawable when the picture gives no
-					// bitmap.
+					// bitmap. The view captured at bind time is skipped if it now shows another row.
+					if ((int)viewHolder.ivUser.Tag != index)
+						return;
 					using (Bitmap bitmap = classes[index].Picture.ToBitmap())
 					{
 						if (bitmap == null)

@@ -83,6 +83,11 @@ namespace BRIMEVEL.AndroidApp.Teacher.Adapters
                 {
                     try
                     {
+                        // The view captured at bind time is skipped if it now shows another row.
+                        if ((int)viewHolder.ivUser.Tag != index)
+                        {
+                            return;
+                        }
                         using Bitmap bitmap = list[index].Picture.ToBitmap();
                         if (bitmap == null)
                         {
