@@ -76,11 +76,11 @@ namespace BRIMEVEL.AndroidApp.Student.Fragments
 
         /// <summary>
         /// Any dismissal raises OnCancelClick(false), including after a button tap, so a cancel tap
-        /// can report twice: first with the checkbox value, then false. base.OnDismiss is not
-        /// called here.
+        /// can report twice: first with the checkbox value, then false.
         /// </summary>
         public override void OnDismiss(IDialogInterface dialog)
         {
+            base.OnDismiss(dialog);
             OnCancelClick?.Invoke(false);
         }
     }
