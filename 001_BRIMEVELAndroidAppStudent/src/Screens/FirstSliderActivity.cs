@@ -84,12 +84,17 @@ namespace BRIMEVEL.AndroidApp.Student.Screens
                                         // outer using block.
                                         DB cur = new DB();
                                         cur.CreateTable<Tbl_Academy>();
-                                        cur.DeleteAll(cur.Table<Tbl_Academy>().Table);
                                         var dbAcademies = new List<Tbl_Academy>();
 
                                         foreach (var model in academies)
                                             dbAcademies.Add(new Tbl_Academy() { AcademyId = model.AcademyId, AcademyName = model.AcademyName, AcademyLogo = model.AcademyLogo, BranchId = model.BranchId, IsLogin = model.IsLogin, Password = model.Password, UserName = model.UserName, PortalUrl = model.PortalUrl });
-                                        cur.InsertAll(dbAcademies, true);
+                                        // Replaced in one transaction, so a failed insert
+                                        // keeps the saved academies.
+                                        cur.RunInTransaction(() =>
+                                        {
+                                            cur.DeleteAll(cur.Table<Tbl_Academy>().Table);
+                                            cur.InsertAll(dbAcademies, true);
+                                        });
 
                                         var intent = new Intent(this, typeof(LoginActivity));
                                         PreferencesManager.Language = academies[0].DefaultLanguage;
