@@ -134,7 +134,20 @@ namespace BRIMEVEL.AndroidApp.Student.Helpers
             if ((int)Build.VERSION.SdkInt >= 29)
                 collection = MediaStore.Downloads.GetContentUri(MediaStore.VolumeExternalPrimary);
             else
-                collection = MediaStore.Downloads.ExternalContentUri;
+            {
+                // Below API 29 there is no Downloads collection, so the file is copied into the
+                // public Downloads folder; a taken name gets "(n)" instead of failing.
+                bytes.Close();
+#pragma warning disable CS0618 // Type or member is obsolete
+                var downloadsDir = Environment.GetExternalStoragePublicDirectory(Environment.DirectoryDownloads).AbsolutePath;
+#pragma warning restore CS0618 // Type or member is obsolete
+                Directory.CreateDirectory(downloadsDir);
+                var target = System.IO.Path.Combine(downloadsDir, fileName);
+                for (int n = 1; System.IO.File.Exists(target); n++)
+                    target = System.IO.Path.Combine(downloadsDir, System.IO.Path.GetFileNameWithoutExtension(fileName) + "(" + n + ")" + System.IO.Path.GetExtension(fileName));
+                System.IO.File.Copy(_localFilePath, target);
+                return;
+            }
 
 
             var newFile = new ContentValues();
