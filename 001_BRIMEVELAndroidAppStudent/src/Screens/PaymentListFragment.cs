@@ -103,6 +103,11 @@ namespace BRIMEVEL.AndroidApp.Student.Screens
 
             // اجرای ریکوئست
             var response = await HttpClientHelper.RequestWebApiAsync(Context, "Api/Student/Payments", RequestTypes.GetData, null, null, true, false, false);
+            if (Context == null || View == null)
+            {
+                return;
+            }
+
             if (response.Success)
             {
                 var jsonResult = response.Content;

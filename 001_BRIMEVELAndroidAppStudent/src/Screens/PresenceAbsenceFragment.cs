@@ -126,6 +126,11 @@ namespace BRIMEVEL.AndroidApp.Student.Screens
 
             // The request always appends 0 to the path, so one fixed period is fetched every time.
             var response = await HttpClientHelper.RequestWebApiAsync(Context, AppConstant.GET_PRESENCE + 0.ToString(), RequestTypes.GetData, null, null, true, false, false);
+            if (Context == null || View == null)
+            {
+                return;
+            }
+
             if (response.Success)
             {
                 var jsonResult = response.Content;
