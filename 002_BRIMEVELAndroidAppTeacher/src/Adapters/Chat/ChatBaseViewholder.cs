@@ -143,10 +143,10 @@ namespace BRIMEVEL.AndroidApp.Teacher.Adapters.Chat
                     {
                         try
                         {
-                            // The client is disposed when this block exits, while the download
-                            // itself is started later on a background task; the completion handler
-                            // is what records the result.
-                            using (var client = new WebClient())
+                            // The download is started later on a background task, so the client
+                            // is disposed by the completion handler, which also records the
+                            // result.
+                            var client = new WebClient();
                             {
                                 var path = Adapter.GetFilePath(chat);
                                 var id = chat.ID;
@@ -191,6 +191,8 @@ namespace BRIMEVEL.AndroidApp.Teacher.Adapters.Chat
                                     {
                                         ErrorManager.AddLog(exception, "DownloadFileCompleted VoiceChat");
                                     }
+
+                                    client.Dispose();
                                 };
 
                                 // The short delays let the row redraw into its downloading state
@@ -262,17 +264,19 @@ namespace BRIMEVEL.AndroidApp.Teacher.Adapters.Chat
                                 var url = "Api/Teacher/ValidateUploadChat/?" + $"fileName={Path.GetFileName(localModel.AttachedFile)}&fileSize={length}&isVoice={chat.IsVoice}";
 
                                 var result = await HttpClientHelper.RequestWebApiAsync(ItemView.Context, url, RequestTypes.GetData);
-                                // When validation fails, a legacy validation endpoint is also
-                                // called, but its result is ignored and the upload is always
-                                // abandoned.
+                                // When validation fails, the legacy validation endpoint is tried;
+                                // the upload is abandoned only if that fails too.
                                 if (!result.Success)
                                 {
                                     url = string.Format(AppConstant.ValidateChatUploadOld, Path.GetFileName(localModel.AttachedFile), length);
                                     result = await HttpClientHelper.RequestWebApiAsync(ItemView.Context, url, RequestTypes.GetData);
 
-                                    chat.Downloading = false;
-                                    NotifyItemChanged(position, "cancel_upload");
-                                    return;
+                                    if (!result.Success)
+                                    {
+                                        chat.Downloading = false;
+                                        NotifyItemChanged(position, "cancel_upload");
+                                        return;
+                                    }
                                 }
 
                                 // An empty or null response body becomes a default model, which
