@@ -134,13 +134,21 @@ namespace BRIMEVEL.AndroidApp.Student.Adapters
             else
                 sessionHolder.tvTitle.Text = session.SessionNumberText;
 
-            // The lock check runs before the kind checks, so a locked row of any kind gets only
-            // the gray lock icon from this block.
+            // The lock check runs before the kind checks, so a locked row of any kind gets the
+            // gray lock icon from this block, with the subtitle, counts and circles cleared.
             if (session.IsLocked)
             {
                 sessionHolder.ivIconBG.SetImageResource(Resource.Color.circle_gray);
                 sessionHolder.ivIconBG.SetBorderColorResource(Resource.Color.gray);
                 sessionHolder.ivIcon.SetImageResource(Resource.Drawable.ic_lock_img);
+                sessionHolder.tvSubTitle.Text = string.Empty;
+                sessionHolder.tvCountClass.Text = string.Empty;
+                sessionHolder.tvCountTeacher.Text = string.Empty;
+                sessionHolder.rl_subtitle.LayoutParameters.Width = LinearLayout.LayoutParams.WrapContent;
+                sessionHolder.tvSubTitle.Gravity = GravityFlags.Start;
+                sessionHolder.ci_count_teacher.SetImageBitmap(null);
+                sessionHolder.ci_count_class.SetImageBitmap(null);
+                sessionHolder.ci_subtitle.SetImageBitmap(null);
             }
             else if (session.IsTeacherFileItem)
             {
