@@ -283,7 +283,7 @@ namespace BRIMEVEL.AndroidApp.Teacher.Screens
                     tvFilterTitle.Text = GetString(Resource.String.TuitionsIncantMonth);
                     break;
                 case SetDateTypes.PreMonth:
-                    fromDate = $"{currentDate.ToMiladi().AddMonths(-1).ToShamsi().Substring(0, 8)}01";
+                    fromDate = $"{new System.Globalization.PersianCalendar().AddMonths(currentDate.ToMiladi(), -1).ToShamsi().Substring(0, 8)}01";
                     toDate = $"{fromDate.ToMiladi().AddMonths(1).ToShamsi()}";
                     btnPreMonth.SetCardBackgroundColor((int)Color.ParseColor("#D8F5FF"));
                     tvFilterTitle.Text = GetString(Resource.String.TuitionsPreMonth);
