@@ -71,10 +71,9 @@ namespace BRIMEVEL.AndroidApp.Teacher.Fragments
                 btnOk.Click += (s, e) =>
                 {
                     Dismiss();
-                    // Ok_Click is invoked without a null check, so a handler must be attached
-                    // before OK is pressed; otherwise the exception goes unhandled at click time,
-                    // outside this try.
-                    Ok_Click.Invoke(s, new OkClick()
+                    // Does nothing if nobody subscribed to Ok_Click, as after the dialog is
+                    // recreated.
+                    Ok_Click?.Invoke(s, new OkClick()
                     {
                         BaseEvent = e,
                         Text = tvText.Text
