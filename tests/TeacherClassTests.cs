@@ -54,6 +54,11 @@ namespace Tests
 			int fromSaturday = ((int)System.DateTime.Today.DayOfWeek + 1) % 7;
 			Assert.Equal(fromSaturday >= 1, screen.Contains("tv_title TextView \"English B2 - Group D\", tv_id TextView \"7\""));
 			Assert.Equal(fromSaturday <= 5, screen.Contains("tv_title TextView \"English B2 - Group D\", tv_id TextView \"8\""));
+			// Next week runs from next Saturday to the Friday after it.
+			var persian = new System.Globalization.PersianCalendar();
+			System.Func<int, string> shamsi = days => { var d = System.DateTime.Today.AddDays(days - fromSaturday); return persian.GetYear(d) + "/" + persian.GetMonth(d).ToString("00") + "/" + persian.GetDayOfMonth(d).ToString("00"); };
+			screen = phone.Do("click btnNextWeek");
+			Assert.Contains("tvFromDate TextView \"" + shamsi(7) + "\"\n  btnToDate ImageView\n  tvToDate TextView \"" + shamsi(13) + "\"", screen);
 			screen = phone.Do("click btnRedFilter");
 			Assert.Contains("tvFilterTitle TextView \"Roll call not entered\"", screen);
 			Assert.DoesNotContain("tv_id TextView \"5\"", screen);
@@ -333,6 +338,72 @@ namespace Tests
 			Assert.Contains("tv_teacher_tip_title WelnenexTextView \"Teacher's remark\"\n  fl_teacher_tip FrameLayout\n  SCROLLVIEW1 ScrollView\n  txtPracticeReadOnly WelnenexTextView \"See the attached plan.\"\n  llAttachFiles LinearLayout\n  llAttachFile LinearLayout\n  ivMain ImageView", student.Do("item item_recycler 5"));
 			student.Do("click ivTeacherDesc");
 			Assert.Contains("TextView \"Name the furniture too.\"", student.Do("dialog Teacher's remark"));
+		}
+
+		[Fact]
+		public void T21_FinalScoreTabWithThePortalOfflineDoesNotCrash()
+		{
+			using var phone = new Phone("teacher").SignIn("18001", "1801");
+			phone.Do("swipe viewPager 1");
+			phone.Do("click btnRedFilter");
+			phone.Do("item educationalCalendarRecycler 1 ll_Rollcal");
+			portal.Offline("portal.example", true);
+			string screen;
+			try
+			{
+				screen = phone.Do("item Tabs 4");
+			}
+			finally
+			{
+				portal.Offline("portal.example", false);
+			}
+			Assert.DoesNotContain("crash", screen);
+			Assert.Contains("tvCTitle WelnenexTextView \"English B1 - Group E-1802\"", screen);
+		}
+
+		[Fact]
+		public void T17_RollcallCanBeSavedAfterTheNextSessionFailedToLoad()
+		{
+			using var phone = new Phone("teacher").SignIn("18001", "1801");
+			phone.Do("swipe viewPager 1");
+			phone.Do("click btnRedFilter");
+			// Session 2 of the ended class 1802, whose roll call no other test saves.
+			phone.Do("item educationalCalendarRecycler 1 ll_Rollcal");
+			portal.Offline("portal.example", true);
+			try
+			{
+				phone.Do("click btnNextSession");
+			}
+			finally
+			{
+				portal.Offline("portal.example", false);
+			}
+			int from = portal.Output.Length;
+			Assert.Contains("dialog Roll call saved", phone.Do("click ivSubmit"));
+			portal.Printed(@"(roll call of session 1802002:)", from);
+		}
+
+		[Fact]
+		public void T20_BackAfterThePracticeFailedToLoadLeavesIt()
+		{
+			using var phone = OpenHub();
+			phone.Do("item Tabs 1");
+			var screen = phone.Do("click btnOrangeFilter");
+			phone.Do("item educationalCalendarRecycler " + Row(screen, 2) + " ll_Score");
+			portal.Offline("portal.example", true);
+			try
+			{
+				phone.Do("item recycler 0 ivPractice");
+				Assert.Contains("dialog Could not connect to the server.", phone.Do("wait"));
+			}
+			finally
+			{
+				portal.Offline("portal.example", false);
+			}
+			phone.Do("dialog OK");
+			screen = phone.Do("back");
+			Assert.DoesNotContain("crash", screen);
+			Assert.Contains("Screens.ClassHomeTabActivity\n", screen);
 		}
 	}
 }
