@@ -34,6 +34,23 @@ namespace Tests
 		}
 
 		[Fact]
+		public void S17_WeekLoadedAgainWhenTheNetworkReturnsShowsEachDayOnce()
+		{
+			// The network drops under a live class opened from a push, and returns on the week.
+			using var phone = new Phone("student").SignIn("10003", "3333");
+			phone.Do("click btnCancel");
+			phone.Do("menu nav_menu");
+			Assert.Single(Regex.Matches(phone.Do("click li_main_weekly"), "txtdayofWeek "));
+			var push = Path.Combine(phone.Data, "push-live.json");
+			File.WriteAllText(push, "{\"notify_item_json\": {\"QNId\": 1501, \"NotifyId\": 1, \"Title\": \"Speaking club (online)\", \"Text\": \"Your class is live.\", \"ChannelId\": \"online\", \"NotifyType\": 2, \"AcademyId\": 1024, \"BranchId\": 11, \"CodedSigninId\": \"st-103\"}}");
+			phone.Do("push " + push);
+			Assert.Contains("Screens.OnlineTrainingActivity\n", phone.Do("notification 1"));
+			phone.Do("network off");
+			phone.Do("back");
+			Assert.Single(Regex.Matches(phone.Do("network on"), "txtdayofWeek "));
+		}
+
+		[Fact]
 		public void S18_CalendarShowsUpcomingOrPastSessions()
 		{
 			using var phone = SignIn();
@@ -107,6 +124,12 @@ namespace Tests
 			Assert.Contains("txtPracticeReadOnly WelnenexTextView \"My bedroom is small and bright.\"", screen);
 			Assert.Contains("tv_teacher_tip_title WelnenexTextView \"Teacher's remark\"", screen);
 			Assert.Contains("txtPracticeReadOnly WelnenexTextView \"Good description; use more adjectives.\"", screen);
+			// Back on line the details load again and replace, not add to, the homework, answer and remark.
+			phone.Do("network off");
+			screen = phone.Do("network on");
+			Assert.Single(Regex.Matches(screen, "Describe your bedroom in 100 words"));
+			Assert.Single(Regex.Matches(screen, "My bedroom is small and bright"));
+			Assert.Single(Regex.Matches(screen, "Good description; use more adjectives"));
 		}
 
 		[Fact]

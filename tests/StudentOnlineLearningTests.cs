@@ -76,6 +76,16 @@ namespace Tests
 		}
 
 		[Fact]
+		public void S31_QuizMenuReloadedOnReconnectOpensOneScreenPerTap()
+		{
+			using var phone = AtQuizzes("10001", "1234");
+			phone.Do("network off");
+			phone.Do("network on");
+			phone.Do("click pastQuizLayout/quizResultButton");
+			Assert.Contains("Screens.Quiz.QuizSelectorActivity\n", phone.Do("back"));
+		}
+
+		[Fact]
 		public void S32_QuizResultsLeadToTheAttemptsResultPage()
 		{
 			using var phone = AtQuizzes("10001", "1234");
@@ -183,6 +193,19 @@ namespace Tests
 			phone.Do("back");
 			phone.Do("item rvRegisteredOfflineClass 0");
 			Assert.Contains("btnSubmitPrice Button \"Pay for this session\"", phone.Do("click ivNextButton"));
+		}
+
+		[Fact]
+		public void S34_RegisteredCoursesThatFillTheFirstPageShowNoNoDataText()
+		{
+			// 12003 is only in the North branch, where her five courses fill the first page; the second is empty.
+			using var phone = SignIn("12003", "1203");
+			phone.Do("click btnLogin");
+			phone.Do("menu nav_menu");
+			var screen = phone.Do("click li_main_registeredOfflineClasses");
+			Assert.Contains("[4] PieChart PieChart Time passed 0, Time remaining 0, tvTitle TextView \"North reading 5\"", screen);
+			Assert.DoesNotContain("No data to show.", screen);
+			Assert.DoesNotContain("progressbarmore", screen);
 		}
 
 		[Fact]
