@@ -1,5 +1,6 @@
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using Xunit;
 
 namespace Tests
@@ -31,6 +32,20 @@ namespace Tests
 			var picture = Directory.GetFiles(phone.Data, "9102", SearchOption.AllDirectories).Single();
 			Assert.Equal(new byte[] { 0x89, (byte)'P', (byte)'N', (byte)'G' }, File.ReadAllBytes(picture).Take(4));
 			Assert.Contains("Screens.PhotoViewerActivity\n", phone.Do("click btnSubmit"));
+		}
+
+		[Fact]
+		public void S26_WorkbookTapAfterTheNetworkCameBackSubmitsOnce()
+		{
+			using var phone = Open("10002", "5555", "li_main_workbook");
+			phone.Do("network off");
+			phone.Do("network on");
+			int from = portal.Output.Length;
+			phone.Do("click btnSubmit");
+			phone.Do("wait");
+			phone.Do("click btnSubmit");
+			Assert.Single(Regex.Matches(portal.Output.Substring(from), @"GetWorkBookImage/\?EntryId=9102\b"));
+			Assert.Contains("Screens.WorkBookActivity\n", phone.Do("back"));
 		}
 
 		[Fact]
@@ -156,6 +171,30 @@ namespace Tests
 		}
 
 		[Fact]
+		public void S29_AutoDownloadAsksForAFailingFileOnce()
+		{
+			using var phone = SessionFiles(1);
+			int from = portal.Output.Length;
+			phone.Do("click switch_auto_download");
+			var screen = phone.Do("wait");
+			Assert.Contains("[1] ivFile ImageView, ivDownload ImageView, tvTitle WelnenexTextView \"Unit 4 slides (removed)\"", screen);
+			// One download: the app sends a failing request three times.
+			Assert.Equal(3, Regex.Matches(portal.Output.Substring(from), @"Api/Student/DownloadTeacherFile/?\?EducationalCalendarFileId=1407\b").Count);
+		}
+
+		[Fact]
+		public void S29_AudioControllerAfterReturningToTheMediaViewerDoesNotCrash()
+		{
+			using var phone = SessionFiles(0);
+			phone.Do("item rvMain 1 ivDownload");
+			phone.Do("wait");
+			Assert.Contains("Screens.ManageFiles.ShowMediaActivity\n", phone.Do("item rvMain 1"));
+			phone.Do("link brimevel://Ir.ixdelixcomplex.student/SurveyListActivity/2");
+			Assert.Contains("Screens.ManageFiles.ShowMediaActivity\n", phone.Do("back"));
+			Assert.DoesNotContain("crash", phone.Do("click musicImageView"));
+		}
+
+		[Fact]
 		public void S26_PendingSurveyComesFirstAndSkipOpensTheWorkbook()
 		{
 			using var phone = Open("14002", "1402", "li_main_workbook");
@@ -180,6 +219,20 @@ namespace Tests
 			Assert.Contains("Screens.SelectUserForSurveyActivity\n", screen);
 			Assert.Contains("[0] FragmentSelectUser_IvPic CircleImageView, item_select_term_tvTitle WelnenexTextView \"Ali Moradi\", FragmentSelectUser_TvDesc WelnenexTextView \"Conversation C1\"", screen);
 			Assert.DoesNotContain("English B1 - Group A", screen);
+		}
+
+		[Fact]
+		public void S36_SurveyKeepsItsAnswersWhenTheNetworkComesBack()
+		{
+			using var phone = Open("10004", "4444", "li_menu_10");
+			phone.Do("item rv 0");
+			phone.Do("click linearLayoutAnswer/0");
+			phone.Do("network off");
+			Assert.Contains("tvQuestionText WelnenexTextView \"Does the teacher start and end on time?\"", phone.Do("network on"));
+			int from = portal.Output.Length;
+			phone.Do("click linearLayoutAnswer/2");
+			Assert.Contains("\"Your answers to the survey have been recorded.\"", phone.Do("click btnSubmit"));
+			Assert.Single(Regex.Matches(portal.Output.Substring(from), @"POST \S+/SetWorkBookSurveyBranch "));
 		}
 
 		[Fact]

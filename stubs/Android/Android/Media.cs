@@ -114,7 +114,8 @@ namespace Android.Media
 		public bool Looping { get; set; }
 		public int Duration { get; private set; }
 
-		public bool IsPlaying => state == State.Started;
+		/// <summary>As on Android, a released player throws.</summary>
+		public bool IsPlaying => state == State.Released ? throw new Java.Lang.IllegalStateException("MediaPlayer released") : state == State.Started;
 
 		public int CurrentPosition
 		{

@@ -125,6 +125,8 @@ namespace Android.Widget
 		{
 			if (anchor == null)
 				return;
+			// As on Android (updatePausePlay), showing reads the player's state.
+			_ = player?.IsPlaying;
 			IsShowing = true;
 			Visibility = ViewStates.Visible;
 			if (timeout > 0)
