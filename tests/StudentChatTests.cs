@@ -245,6 +245,22 @@ namespace Tests
 		}
 
 		[Fact]
+		public void S39_RefusedFileKeepsItsUploadButtonAfterTheNextMessage()
+		{
+			using var phone = InChatWithTeacher();
+			PutFile(phone, "Download", "essay.pdf", System.Text.Encoding.ASCII.GetBytes("%PDF-1.4\n% essay\n"));
+			phone.Do("click imageViewAttachment");
+			phone.Do("item recyclerViewAttachmentOptions 0");
+			PutFile(phone, "Download", "lecture.pdf", new byte[3000000]);
+			phone.Do("click imageViewAttachment");
+			phone.Do("item recyclerViewAttachmentOptions 0");
+			phone.Do("dialog OK");
+			phone.Do("type editTextMessage " + Unique("It is too big"));
+			var chat = phone.Do("click imageViewSend");
+			Assert.Matches(@"\[" + (LastRow(chat) - 1) + @"\] [^\n]*ivDownload ImageView, tvAudioLength TextView ""2\.9 MB""", chat);
+		}
+
+		[Fact]
 		public void S39_GroupTitleListsItsMembersAndContactInformationMutesAChat()
 		{
 			using var phone = SignIn();

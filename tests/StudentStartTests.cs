@@ -115,6 +115,25 @@ namespace Tests
 		}
 
 		[Fact]
+		public void S04_MobileFormShowsWhenThePortalIsDownAfterAnSms()
+		{
+			using var phone = new Phone("student");
+			AskSmsCode(phone);
+			phone.Do("back");
+			portal.Offline("portal.example", true);
+			try
+			{
+				var screen = phone.Do("click btnLoginByOTP");
+				Assert.Contains("Screens.LoginByMobileNumberActivity\n", screen);
+				Assert.Contains("btnSend Button", screen);
+			}
+			finally
+			{
+				portal.Offline("portal.example", false);
+			}
+		}
+
+		[Fact]
 		public void S05_RecoversThePasswordByNationalCode()
 		{
 			using var phone = new Phone("student");

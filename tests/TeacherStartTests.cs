@@ -99,6 +99,21 @@ namespace Tests
 		}
 
 		[Fact]
+		public void T03_PortalDownAtFirstEntryClosesTheApp()
+		{
+			portal.Offline("portal.example", true);
+			try
+			{
+				using var phone = new Phone("teacher");
+				Assert.Contains("(no activity)", phone.Do("wait"));
+			}
+			finally
+			{
+				portal.Offline("portal.example", false);
+			}
+		}
+
+		[Fact]
 		public void T03_FindsTheAcademyByNationalCode()
 		{
 			using var phone = AtFirstEnter();
