@@ -160,6 +160,49 @@ namespace Tests
 		}
 
 		[Fact]
+		public void T29_FailedAutomaticDownloadIsNotRequestedAgainAndAgain()
+		{
+			using var phone = new Phone("teacher").SignIn("30001", "5678");
+			phone.Do("menu nav_manage_files");
+			phone.Do("item rv 0");
+			Assert.Contains("[1] ivFile ImageView, ivDownload ImageView, tv_titleplan WelnenexTextView \"Unit 4 slides (removed)\"", phone.Do("item rv 1"));
+			int from = portal.Output.Length;
+			phone.Do("click switchAutoDownload");
+			var screen = phone.Do("wait");
+			// One download, which the app's request helper tries three times.
+			Assert.Equal(3, System.Text.RegularExpressions.Regex.Matches(portal.Output.Substring(from), @"DownloadTeacherFile/\?EducationalCalendarFileId=1407&").Count);
+			Assert.Contains("[1] ivFile ImageView, ivDownload ImageView, tv_titleplan WelnenexTextView \"Unit 4 slides (removed)\"", screen);
+		}
+
+		[Fact]
+		public void T29_MusicImageTappedAfterComingBackToTheAudioDoesNotCrash()
+		{
+			using var phone = new Phone("teacher").SignIn("30001", "5678");
+			phone.Do("menu nav_manage_files");
+			phone.Do("item rv 0");
+			Assert.Contains("[1] ivFile ImageView, ivDownload ImageView, tv_titleplan WelnenexTextView \"Unit 5 listening\"", phone.Do("item rv 0"));
+			phone.Do("item rvFiles 1 ivDownload");
+			phone.Do("dialog Download");
+			phone.Do("item rvFiles 1");
+			Assert.Contains("mImageView ImageView", phone.Do("dialog Open in the app"));
+			int from = portal.Output.Length;
+			using (var student = SarasChatWithAli())
+			{
+				student.Do("type editTextMessage Is the listening on the test?");
+				student.Do("click imageViewSend");
+			}
+			var file = System.IO.Path.Combine(phone.Data, "push.json");
+			System.IO.File.WriteAllText(file, portal.Printed(@"push to te-301: (\{""notify_item_json"".*Is the listening on the test\?.*\})\n", from));
+			// The chat the notification opens covers the player; back comes to it again.
+			phone.Do("push " + file);
+			Assert.Contains("Screens.ChatRoom.ChatRoomActivity\n", phone.Do("notification 1"));
+			Assert.Contains("Screens.ManageFiles.ShowMediaActivity\n", phone.Do("back"));
+			var screen = phone.Do("click mImageView");
+			Assert.DoesNotContain("crash", screen);
+			Assert.Contains("Screens.ManageFiles.ShowMediaActivity\n", screen);
+		}
+
+		[Fact]
 		public void T30_MessageSentToAStudentShowsInTheStudentsChat()
 		{
 			using (var teacher = new Phone("teacher"))
@@ -268,6 +311,38 @@ namespace Tests
 			System.IO.File.WriteAllText(file, push);
 			teacher.Do("push " + file);
 			Assert.Contains("(no notifications)", teacher.Do("notification"));
+		}
+
+		[Fact]
+		public void T30_StudentsFileKeepsItsDownloadButtonAfterTheTeacherSendsAFile()
+		{
+			int from = portal.Output.Length;
+			using (var student = new Phone("student").SignIn("10002", "5555"))
+			{
+				student.Do("menu nav_menu");
+				student.Do("click li_main_tab_chat_room");
+				student.Do("click fabBtn_chat_contacts");
+				Assert.Contains("[0] ivProfile CircleImageView, tvTitle WelnenexTextView \"Ali Moradi\"", student.Do("wait"));
+				student.Do("item chat_contact 0");
+				var download = System.IO.Path.Combine(student.Data, "storage", "Download");
+				System.IO.Directory.CreateDirectory(download);
+				System.IO.File.WriteAllText(System.IO.Path.Combine(download, "essay.pdf"), "%PDF-1.4\n% Reza's essay.\n");
+				student.Do("click imageViewAttachment");
+				student.Do("item recyclerViewAttachmentOptions 0");
+				portal.Printed(@"upload (Files/Chat/\d+_25\.pdf) ", from);
+			}
+			using var teacher = new Phone("teacher").SignIn("30001", "5678");
+			var chats = teacher.Do("menu action_chat");
+			var chat = teacher.Do("item recycler_chat " + System.Text.RegularExpressions.Regex.Match(chats, @"\[(\d+)\] ivUser CircleImageView, tvName WelnenexTextView ""Reza Karimi""").Groups[1].Value);
+			Assert.Contains("iv_main ImageView, iv_download ImageView, tv_audio_length TextView \"25.0 bytes\"", chat);
+			var storage = System.IO.Path.Combine(teacher.Data, "storage", "Download");
+			System.IO.Directory.CreateDirectory(storage);
+			System.IO.File.WriteAllText(System.IO.Path.Combine(storage, "plan.pdf"), "%PDF-1.4\n% plan\n");
+			teacher.Do("click imageViewAttachment");
+			teacher.Do("click layoutAttachmentOptions/0");
+			// Laid out again for the next message, the two file rows swap their views.
+			teacher.Do("type editTextMessage Here is the plan");
+			Assert.Contains("iv_main ImageView, iv_download ImageView, tv_audio_length TextView \"25.0 bytes\"", teacher.Do("click imageViewSend"));
 		}
 	}
 }
