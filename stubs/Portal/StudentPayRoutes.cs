@@ -143,7 +143,7 @@ namespace StandIn.Portal
 
 		public static void Map(WebApplication app, Store store)
 		{
-			// S22: the debts (and the next instalment) to pay online.
+			// The debts (and the next instalment) to pay online.
 			app.Get(prefix + "GetOnlinePayment{v}/{id?}", call =>
 			{
 				var u = call.User;
@@ -236,7 +236,7 @@ namespace StandIn.Portal
 				return ToGateway(call, u, amount, string.Join(", ", titles), call["BackUrl"]);
 			});
 
-			// S23: the instalments, paid ones first as their history.
+			// The instalments, paid ones first as their history.
 			app.Get(prefix + "GetPayPartList", call =>
 			{
 				var u = call.User;
@@ -266,7 +266,7 @@ namespace StandIn.Portal
 				return ToGateway(call, u, part.Amount, part.Title, "PayPartActivity");
 			});
 
-			// S24: classes open for registration, their weekly programme, their fees, registering.
+			// Classes open for registration, their weekly programme, their fees, registering.
 			app.Get(prefix + "GetClassesForRegisterClass", call => Offered(store, call, false));
 			app.Get(prefix + "GetClassesForPreRegisterClass", call => Offered(store, call, true));
 
@@ -345,7 +345,7 @@ namespace StandIn.Portal
 				return new { Result = true, Message = "You are registered in " + c.Title + ".", CatchMessage = "", ResultID = 110m };
 			});
 
-			// S25: extra classes of the student's classes, by term.
+			// Extra classes of the student's classes, by term.
 			app.Get(prefix + "GetExtraclass_Term_Class", call =>
 			{
 				var classes = store.ClassesOf(call.User, call.Branch).ToList();
