@@ -170,14 +170,14 @@ namespace BRIMEVEL.AndroidApp.Student.Screens.Quiz
                         if (string.IsNullOrEmpty(model.Message))
                             model.Message = GetString(Resource.String.error_on_get_data);
 
-                        ((View)progressBar).Visibility = ViewStates.Gone;
+                        progressBar.Visibility = ViewStates.Gone;
                         Utils.ShowAlert(this, model.Message);
                         return;
                     }
                     else if (model.Data?.Any() != true)
                     {
-                        ((View)noDataForm).Visibility = ViewStates.Visible;
-                        ((View)progressBar).Visibility = ViewStates.Gone;
+                        noDataForm.Visibility = ViewStates.Visible;
+                        progressBar.Visibility = ViewStates.Gone;
                         return;
                     }
                     // InitViews is reached only when Data has at least one item.
@@ -185,7 +185,7 @@ namespace BRIMEVEL.AndroidApp.Student.Screens.Quiz
                 }
                 else
                 {
-                    ((View)progressBar).Visibility = ViewStates.Gone;
+                    progressBar.Visibility = ViewStates.Gone;
                     if (!response.Online)
                         Utils.ShowAlert(this, Resource.String.must_be_online_error);
                     else
@@ -197,10 +197,10 @@ namespace BRIMEVEL.AndroidApp.Student.Screens.Quiz
 
         private void BeginReciveData()
         {
-            ((View)rvMain).Visibility = ViewStates.Gone;
-            ((View)noDataForm).Visibility = ViewStates.Gone;
-            ((View)progressBar).Visibility = ViewStates.Visible;
-            ((View)progressBar).Alpha = 1;
+            rvMain.Visibility = ViewStates.Gone;
+            noDataForm.Visibility = ViewStates.Gone;
+            progressBar.Visibility = ViewStates.Visible;
+            progressBar.Alpha = 1;
         }
         #region [ ـ\:MethodsWork:/ـ ]
         private void InitViews()
@@ -213,7 +213,7 @@ namespace BRIMEVEL.AndroidApp.Student.Screens.Quiz
             adapter.OpenResultAsync = OpenResultAsync;
             adapter.ItemClicked += Adapter_ItemClicked;
             rvMain.SetAdapter(adapter);
-            ((View)rvMain).Visibility = ViewStates.Visible;
+            rvMain.Visibility = ViewStates.Visible;
             Utils.ShowHideViewWithAnimation(mainForm, progressBar, true);
         }
 
