@@ -68,7 +68,6 @@ namespace BRIMEVEL.AndroidApp.Teacher.Adapters
                 FileSize = itemview.FindViewById<TextView>(Resource.Id.tvDuration);
                 ivDelete = itemview.FindViewById<ImageView>(Resource.Id.ivDelete);
                 ivDelete.Click += (s, e) => {
-                    var m = s as View;
                     var p = this.AdapterPosition;
 
                     // AdapterPosition reflects pending adapter changes; it is NoPosition while the row
