@@ -355,9 +355,8 @@ namespace BRIMEVEL.AndroidApp.Teacher.Adapters
                             if (item == null)
                             {
 
-                                int i = (((itemView.Parent as ViewGroup).GetChildAt(0).Tag).ToInt(-1));
                                 RecyclerView recyclerView = itemView.Parent as RecyclerView;
-                                (itemView.Parent as RecyclerView).ScrollToPosition(index);
+                                recyclerView.ScrollToPosition(index);
                                 Task.Run(async () =>
                                 {
                                     await Task.Delay(59);
