@@ -54,8 +54,7 @@ namespace BRIMEVEL.AndroidApp.Student.Adapters.Quiz
                     {
                         try
                         {
-                            var param = btnDetails;
-                            int position = (int)param.Tag;
+                            int position = (int)btnDetails.Tag;
                             adapter.ItemClicked(adapter.Items[position]);
                         }
                         catch (Java.Lang.Exception ex)
