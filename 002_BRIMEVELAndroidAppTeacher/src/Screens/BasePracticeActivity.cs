@@ -105,12 +105,12 @@ namespace BRIMEVEL.AndroidApp.Teacher.Screens
                 await PermissionsHandler.RequestPermissionsAsync(Activity);
             }
 
-            if (BRIMEVEL.AndroidApp.Teacher.Helpers.ReadExternalStoragePermission.NeedsPermissionRequest(this, (int)BRIMEVEL.AndroidApp.Teacher.Helpers.ReadExternalStoragePermission.REQUEST_READ_EXTERNAL_STORAGE))
+            if (BRIMEVEL.AndroidApp.Teacher.Helpers.ReadExternalStoragePermission.NeedsPermissionRequest(this, BRIMEVEL.AndroidApp.Teacher.Helpers.ReadExternalStoragePermission.REQUEST_READ_EXTERNAL_STORAGE))
             {
                 await BRIMEVEL.AndroidApp.Teacher.Helpers.ReadExternalStoragePermission.RequestPermissionsAsync(this, BRIMEVEL.AndroidApp.Teacher.Helpers.ReadExternalStoragePermission.REQUEST_READ_EXTERNAL_STORAGE);
             }
 
-            if (BRIMEVEL.AndroidApp.Teacher.Helpers.ReadExternalStoragePermission.NeedsPermissionRequest(this, (int)BRIMEVEL.AndroidApp.Teacher.Helpers.ReadExternalStoragePermission.REQUEST_WRITE_EXTERNAL_STORAGE))
+            if (BRIMEVEL.AndroidApp.Teacher.Helpers.ReadExternalStoragePermission.NeedsPermissionRequest(this, BRIMEVEL.AndroidApp.Teacher.Helpers.ReadExternalStoragePermission.REQUEST_WRITE_EXTERNAL_STORAGE))
             {
                 await BRIMEVEL.AndroidApp.Teacher.Helpers.ReadExternalStoragePermission.RequestPermissionsAsync(this, BRIMEVEL.AndroidApp.Teacher.Helpers.ReadExternalStoragePermission.REQUEST_WRITE_EXTERNAL_STORAGE);
             }
@@ -120,32 +120,32 @@ namespace BRIMEVEL.AndroidApp.Teacher.Screens
 
         public async Task<bool> GetReadExternalStorageAccess()
         {
-            if (BRIMEVEL.AndroidApp.Teacher.Helpers.ReadExternalStoragePermission.NeedsPermissionRequest(this, (int)BRIMEVEL.AndroidApp.Teacher.Helpers.ReadExternalStoragePermission.REQUEST_READ_EXTERNAL_STORAGE))
+            if (BRIMEVEL.AndroidApp.Teacher.Helpers.ReadExternalStoragePermission.NeedsPermissionRequest(this, BRIMEVEL.AndroidApp.Teacher.Helpers.ReadExternalStoragePermission.REQUEST_READ_EXTERNAL_STORAGE))
             {
                 await BRIMEVEL.AndroidApp.Teacher.Helpers.ReadExternalStoragePermission.RequestPermissionsAsync(this, BRIMEVEL.AndroidApp.Teacher.Helpers.ReadExternalStoragePermission.REQUEST_READ_EXTERNAL_STORAGE);
             }
             // Re-checks after the request, so denying it returns false.
-            return !BRIMEVEL.AndroidApp.Teacher.Helpers.ReadExternalStoragePermission.NeedsPermissionRequest(this, (int)BRIMEVEL.AndroidApp.Teacher.Helpers.ReadExternalStoragePermission.REQUEST_READ_EXTERNAL_STORAGE);
+            return !BRIMEVEL.AndroidApp.Teacher.Helpers.ReadExternalStoragePermission.NeedsPermissionRequest(this, BRIMEVEL.AndroidApp.Teacher.Helpers.ReadExternalStoragePermission.REQUEST_READ_EXTERNAL_STORAGE);
         }
 
         public async Task<bool> GetWriteExternalStorageAccess()
         {
-            if (BRIMEVEL.AndroidApp.Teacher.Helpers.ReadExternalStoragePermission.NeedsPermissionRequest(this, (int)BRIMEVEL.AndroidApp.Teacher.Helpers.ReadExternalStoragePermission.REQUEST_WRITE_EXTERNAL_STORAGE))
+            if (BRIMEVEL.AndroidApp.Teacher.Helpers.ReadExternalStoragePermission.NeedsPermissionRequest(this, BRIMEVEL.AndroidApp.Teacher.Helpers.ReadExternalStoragePermission.REQUEST_WRITE_EXTERNAL_STORAGE))
             {
                 await BRIMEVEL.AndroidApp.Teacher.Helpers.ReadExternalStoragePermission.RequestPermissionsAsync(this, BRIMEVEL.AndroidApp.Teacher.Helpers.ReadExternalStoragePermission.REQUEST_WRITE_EXTERNAL_STORAGE);
             }
-            return !BRIMEVEL.AndroidApp.Teacher.Helpers.ReadExternalStoragePermission.NeedsPermissionRequest(this, (int)BRIMEVEL.AndroidApp.Teacher.Helpers.ReadExternalStoragePermission.REQUEST_WRITE_EXTERNAL_STORAGE);
+            return !BRIMEVEL.AndroidApp.Teacher.Helpers.ReadExternalStoragePermission.NeedsPermissionRequest(this, BRIMEVEL.AndroidApp.Teacher.Helpers.ReadExternalStoragePermission.REQUEST_WRITE_EXTERNAL_STORAGE);
         }
 
         public async Task<bool> GetRecordAudioAccess()
         {
 
-            if (BRIMEVEL.AndroidApp.Teacher.Helpers.ReadExternalStoragePermission.NeedsPermissionRequest(this, (int)BRIMEVEL.AndroidApp.Teacher.Helpers.ReadExternalStoragePermission.REQUEST_RECORD_AUDIO))
+            if (BRIMEVEL.AndroidApp.Teacher.Helpers.ReadExternalStoragePermission.NeedsPermissionRequest(this, BRIMEVEL.AndroidApp.Teacher.Helpers.ReadExternalStoragePermission.REQUEST_RECORD_AUDIO))
             {
                 await BRIMEVEL.AndroidApp.Teacher.Helpers.ReadExternalStoragePermission.RequestPermissionsAsync(this, BRIMEVEL.AndroidApp.Teacher.Helpers.ReadExternalStoragePermission.REQUEST_RECORD_AUDIO);
             }
 
-            return !BRIMEVEL.AndroidApp.Teacher.Helpers.ReadExternalStoragePermission.NeedsPermissionRequest(this, (int)BRIMEVEL.AndroidApp.Teacher.Helpers.ReadExternalStoragePermission.REQUEST_RECORD_AUDIO);
+            return !BRIMEVEL.AndroidApp.Teacher.Helpers.ReadExternalStoragePermission.NeedsPermissionRequest(this, BRIMEVEL.AndroidApp.Teacher.Helpers.ReadExternalStoragePermission.REQUEST_RECORD_AUDIO);
         }
 
         /// <summary>
