@@ -77,13 +77,13 @@ namespace BRIMEVEL.AndroidApp.Teacher.Screens
         {
             switch (request)
             {
-                case 413:
+                case ReadExternalStoragePermission.REQUEST_CAMERA:
                     return WaitResult(GetCameraAccess());
-                case 410:
+                case ReadExternalStoragePermission.REQUEST_READ_EXTERNAL_STORAGE:
                     return WaitResult(GetReadExternalStorageAccess());
-                case 411:
+                case ReadExternalStoragePermission.REQUEST_WRITE_EXTERNAL_STORAGE:
                     return WaitResult(GetWriteExternalStorageAccess());
-                case 412:
+                case ReadExternalStoragePermission.REQUEST_RECORD_AUDIO:
                     return WaitResult(GetRecordAudioAccess());
                 default:
                     break;
@@ -111,10 +111,10 @@ namespace BRIMEVEL.AndroidApp.Teacher.Screens
             if (PermissionsHandler.NeedsPermissionRequest(this))
                 return false;
 
-            if (ReadExternalStoragePermission.NeedsPermissionRequest(this, 410))
+            if (ReadExternalStoragePermission.NeedsPermissionRequest(this, ReadExternalStoragePermission.REQUEST_READ_EXTERNAL_STORAGE))
                 return false;
 
-            if (ReadExternalStoragePermission.NeedsPermissionRequest(this, 411))
+            if (ReadExternalStoragePermission.NeedsPermissionRequest(this, ReadExternalStoragePermission.REQUEST_WRITE_EXTERNAL_STORAGE))
                 return false;
 
             return true;
@@ -128,34 +128,34 @@ namespace BRIMEVEL.AndroidApp.Teacher.Screens
             if (PermissionsHandler.NeedsPermissionRequest(this))
                 await PermissionsHandler.RequestPermissionsAsync(this);
 
-            if (ReadExternalStoragePermission.NeedsPermissionRequest(this, 410))
-                await ReadExternalStoragePermission.RequestPermissionsAsync(this, 410);
+            if (ReadExternalStoragePermission.NeedsPermissionRequest(this, ReadExternalStoragePermission.REQUEST_READ_EXTERNAL_STORAGE))
+                await ReadExternalStoragePermission.RequestPermissionsAsync(this, ReadExternalStoragePermission.REQUEST_READ_EXTERNAL_STORAGE);
 
-            if (ReadExternalStoragePermission.NeedsPermissionRequest(this, 411))
-                await ReadExternalStoragePermission.RequestPermissionsAsync(this, 411);
+            if (ReadExternalStoragePermission.NeedsPermissionRequest(this, ReadExternalStoragePermission.REQUEST_WRITE_EXTERNAL_STORAGE))
+                await ReadExternalStoragePermission.RequestPermissionsAsync(this, ReadExternalStoragePermission.REQUEST_WRITE_EXTERNAL_STORAGE);
 
             return HasAllPermissions();
         }
         public async Task<bool> GetReadExternalStorageAccess()
         {
-            if (ReadExternalStoragePermission.NeedsPermissionRequest(this, 410))
-                await ReadExternalStoragePermission.RequestPermissionsAsync(this, 410);
+            if (ReadExternalStoragePermission.NeedsPermissionRequest(this, ReadExternalStoragePermission.REQUEST_READ_EXTERNAL_STORAGE))
+                await ReadExternalStoragePermission.RequestPermissionsAsync(this, ReadExternalStoragePermission.REQUEST_READ_EXTERNAL_STORAGE);
 
-            return !ReadExternalStoragePermission.NeedsPermissionRequest(this, 410);
+            return !ReadExternalStoragePermission.NeedsPermissionRequest(this, ReadExternalStoragePermission.REQUEST_READ_EXTERNAL_STORAGE);
         }
         public async Task<bool> GetWriteExternalStorageAccess()
         {
-            if (ReadExternalStoragePermission.NeedsPermissionRequest(this, 411))
-                await ReadExternalStoragePermission.RequestPermissionsAsync(this, 411);
+            if (ReadExternalStoragePermission.NeedsPermissionRequest(this, ReadExternalStoragePermission.REQUEST_WRITE_EXTERNAL_STORAGE))
+                await ReadExternalStoragePermission.RequestPermissionsAsync(this, ReadExternalStoragePermission.REQUEST_WRITE_EXTERNAL_STORAGE);
 
-            return !ReadExternalStoragePermission.NeedsPermissionRequest(this, 411);
+            return !ReadExternalStoragePermission.NeedsPermissionRequest(this, ReadExternalStoragePermission.REQUEST_WRITE_EXTERNAL_STORAGE);
         }
         public async Task<bool> GetRecordAudioAccess()
         {
-            if (ReadExternalStoragePermission.NeedsPermissionRequest(this, 412))
-                await ReadExternalStoragePermission.RequestPermissionsAsync(this, 412);
+            if (ReadExternalStoragePermission.NeedsPermissionRequest(this, ReadExternalStoragePermission.REQUEST_RECORD_AUDIO))
+                await ReadExternalStoragePermission.RequestPermissionsAsync(this, ReadExternalStoragePermission.REQUEST_RECORD_AUDIO);
 
-            return !ReadExternalStoragePermission.NeedsPermissionRequest(this, 412);
+            return !ReadExternalStoragePermission.NeedsPermissionRequest(this, ReadExternalStoragePermission.REQUEST_RECORD_AUDIO);
         }
 
 
