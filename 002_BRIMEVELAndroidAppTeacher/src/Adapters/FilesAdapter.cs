@@ -439,9 +439,9 @@ namespace BRIMEVEL.AndroidApp.Teacher.Adapters
                         {
                             // 411 is the request code used for this permission request. The PDF is
                             // opened only on a later click once the permission is held.
-                            if (ReadExternalStoragePermission.NeedsPermissionRequest(this.ItemView.Context, 411))
+                            if (ReadExternalStoragePermission.NeedsPermissionRequest(this.ItemView.Context, ReadExternalStoragePermission.REQUEST_WRITE_EXTERNAL_STORAGE))
                             {
-                                ReadExternalStoragePermission.RequestPermissionsAsync(this.ItemView.Context, 411);
+                                ReadExternalStoragePermission.RequestPermissionsAsync(this.ItemView.Context, ReadExternalStoragePermission.REQUEST_WRITE_EXTERNAL_STORAGE);
                             }
                             else
                             {

@@ -42,7 +42,7 @@ namespace BRIMEVEL.AndroidApp.Teacher.Screens
             {
                 // Code 413 takes the combined camera and storage path, not only the camera
                 // permission.
-                case 413: { return WaitResult(this.GetCameraAccess()); }
+                case Helpers.ReadExternalStoragePermission.REQUEST_CAMERA: { return WaitResult(this.GetCameraAccess()); }
                 case Helpers.ReadExternalStoragePermission.REQUEST_READ_EXTERNAL_STORAGE: { return WaitResult(this.GetReadExternalStorageAccess()); }
                 case Helpers.ReadExternalStoragePermission.REQUEST_WRITE_EXTERNAL_STORAGE: { return WaitResult(this.GetWriteExternalStorageAccess()); }
                 case Helpers.ReadExternalStoragePermission.REQUEST_RECORD_AUDIO: { return WaitResult(this.GetRecordAudioAccess()); }

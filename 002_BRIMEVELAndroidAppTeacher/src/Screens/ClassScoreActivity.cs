@@ -404,10 +404,10 @@ namespace BRIMEVEL.AndroidApp.Teacher.Screens
             var parent = (ClassHomeTabActivity)Parent;
 
             // Result blocks the calling thread until the permission task ends.
-            if (request == 410)
+            if (request == ReadExternalStoragePermission.REQUEST_READ_EXTERNAL_STORAGE)
                 return (parent.GetReadExternalStorageAccess()).Result;
 
-            if (request == 411)
+            if (request == ReadExternalStoragePermission.REQUEST_WRITE_EXTERNAL_STORAGE)
                 return (parent.GetWriteExternalStorageAccess()).Result;
 
             return false;

@@ -444,7 +444,7 @@ namespace BRIMEVEL.AndroidApp.Teacher.Widgets
                     {
                         // The permission handler runs on a thread-pool thread and receives the
                         // request code 412.
-                        if (!RequestPermissionEvent.Invoke(412))
+                        if (!RequestPermissionEvent.Invoke(ReadExternalStoragePermission.REQUEST_RECORD_AUDIO))
                         {
                             Utils.ToastShow(activity, activity.GetString(Resource.String.caution_allowRecord),
                                 true);
