@@ -264,9 +264,9 @@ namespace BRIMEVEL.AndroidApp.Student.Adapters
                     {
                         // Request code 411 identifies this request in the permission result.
                         // Nothing resumes after it is granted, so the user has to tap again.
-                        if (ReadExternalStoragePermission.NeedsPermissionRequest(ItemView.Context, 411))
+                        if (ReadExternalStoragePermission.NeedsPermissionRequest(ItemView.Context, ReadExternalStoragePermission.REQUEST_WRITE_EXTERNAL_STORAGE))
                         {
-                            ReadExternalStoragePermission.RequestPermissionsAsync(ItemView.Context, 411);
+                            ReadExternalStoragePermission.RequestPermissionsAsync(ItemView.Context, ReadExternalStoragePermission.REQUEST_WRITE_EXTERNAL_STORAGE);
                             return;
                         }
 

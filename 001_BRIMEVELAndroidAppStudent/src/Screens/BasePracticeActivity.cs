@@ -36,21 +36,21 @@ namespace BRIMEVEL.AndroidApp.Student.Screens
         /// </summary>
         protected bool OnRequestPermissionEvent(int request)
         {
-            if (request == 413)
+            if (request == ReadExternalStoragePermission.REQUEST_CAMERA)
             {
                 // Off the UI thread, blocks on the asynchronous request until the user answers, so
                 // the caller gets a plain bool. On the UI thread, a request still open gives false.
                 return WaitResult(GetCameraAccess());
             }
-            else if (request == 410)
+            else if (request == ReadExternalStoragePermission.REQUEST_READ_EXTERNAL_STORAGE)
             {
                 return WaitResult(GetReadExternalStorageAccess());
             }
-            else if (request == 411)
+            else if (request == ReadExternalStoragePermission.REQUEST_WRITE_EXTERNAL_STORAGE)
             {
                 return WaitResult(GetWriteExternalStorageAccess());
             }
-            else if (request == 412)
+            else if (request == ReadExternalStoragePermission.REQUEST_RECORD_AUDIO)
             {
                 return WaitResult(GetRecordAudioAccess());
             }
@@ -89,11 +89,11 @@ namespace BRIMEVEL.AndroidApp.Student.Screens
             {
                 return false;
             }
-            if (ReadExternalStoragePermission.NeedsPermissionRequest(this, 410))
+            if (ReadExternalStoragePermission.NeedsPermissionRequest(this, ReadExternalStoragePermission.REQUEST_READ_EXTERNAL_STORAGE))
             {
                 return false;
             }
-            if (ReadExternalStoragePermission.NeedsPermissionRequest(this, 411))
+            if (ReadExternalStoragePermission.NeedsPermissionRequest(this, ReadExternalStoragePermission.REQUEST_WRITE_EXTERNAL_STORAGE))
             {
                 return false;
             }
@@ -110,43 +110,43 @@ namespace BRIMEVEL.AndroidApp.Student.Screens
             {
                 await ZXing.Net.Mobile.Android.PermissionsHandler.RequestPermissionsAsync(this);
             }
-            if (ReadExternalStoragePermission.NeedsPermissionRequest(this, 410))
+            if (ReadExternalStoragePermission.NeedsPermissionRequest(this, ReadExternalStoragePermission.REQUEST_READ_EXTERNAL_STORAGE))
             {
-                await ReadExternalStoragePermission.RequestPermissionsAsync(this, 410);
+                await ReadExternalStoragePermission.RequestPermissionsAsync(this, ReadExternalStoragePermission.REQUEST_READ_EXTERNAL_STORAGE);
             }
-            if (ReadExternalStoragePermission.NeedsPermissionRequest(this, 411))
+            if (ReadExternalStoragePermission.NeedsPermissionRequest(this, ReadExternalStoragePermission.REQUEST_WRITE_EXTERNAL_STORAGE))
             {
-                await ReadExternalStoragePermission.RequestPermissionsAsync(this, 411);
+                await ReadExternalStoragePermission.RequestPermissionsAsync(this, ReadExternalStoragePermission.REQUEST_WRITE_EXTERNAL_STORAGE);
             }
             return HasAllPermissions();
         }
 
         public async Task<bool> GetReadExternalStorageAccess()
         {
-            if (ReadExternalStoragePermission.NeedsPermissionRequest(this, 410))
+            if (ReadExternalStoragePermission.NeedsPermissionRequest(this, ReadExternalStoragePermission.REQUEST_READ_EXTERNAL_STORAGE))
             {
-                await ReadExternalStoragePermission.RequestPermissionsAsync(this, 410);
+                await ReadExternalStoragePermission.RequestPermissionsAsync(this, ReadExternalStoragePermission.REQUEST_READ_EXTERNAL_STORAGE);
             }
             // Checks the permission again after the request instead of trusting the request call,
             // so a denied answer returns false.
-            return !ReadExternalStoragePermission.NeedsPermissionRequest(this, 410);
+            return !ReadExternalStoragePermission.NeedsPermissionRequest(this, ReadExternalStoragePermission.REQUEST_READ_EXTERNAL_STORAGE);
         }
         public async Task<bool> GetWriteExternalStorageAccess()
         {
-            if (ReadExternalStoragePermission.NeedsPermissionRequest(this, 411))
+            if (ReadExternalStoragePermission.NeedsPermissionRequest(this, ReadExternalStoragePermission.REQUEST_WRITE_EXTERNAL_STORAGE))
             {
-                await ReadExternalStoragePermission.RequestPermissionsAsync(this, 411);
+                await ReadExternalStoragePermission.RequestPermissionsAsync(this, ReadExternalStoragePermission.REQUEST_WRITE_EXTERNAL_STORAGE);
             }
-            return !ReadExternalStoragePermission.NeedsPermissionRequest(this, 411);
+            return !ReadExternalStoragePermission.NeedsPermissionRequest(this, ReadExternalStoragePermission.REQUEST_WRITE_EXTERNAL_STORAGE);
         }
 
         public async Task<bool> GetRecordAudioAccess()
         {
-            if (ReadExternalStoragePermission.NeedsPermissionRequest(this, 412))
+            if (ReadExternalStoragePermission.NeedsPermissionRequest(this, ReadExternalStoragePermission.REQUEST_RECORD_AUDIO))
             {
-                await ReadExternalStoragePermission.RequestPermissionsAsync(this, 412);
+                await ReadExternalStoragePermission.RequestPermissionsAsync(this, ReadExternalStoragePermission.REQUEST_RECORD_AUDIO);
             }
-            return !ReadExternalStoragePermission.NeedsPermissionRequest(this, 412);
+            return !ReadExternalStoragePermission.NeedsPermissionRequest(this, ReadExternalStoragePermission.REQUEST_RECORD_AUDIO);
         }
 
         public override void GotToOffLineMode()

@@ -329,14 +329,14 @@ namespace BRIMEVEL.AndroidApp.Student.Screens
                 PermissionsHandler.RequestPermissionsAsync(this);
                 return;
             }
-            if (ReadExternalStoragePermission.NeedsPermissionRequest(this, 410))
+            if (ReadExternalStoragePermission.NeedsPermissionRequest(this, ReadExternalStoragePermission.REQUEST_READ_EXTERNAL_STORAGE))
             {
-                ReadExternalStoragePermission.RequestPermissionsAsync(this, 410);
+                ReadExternalStoragePermission.RequestPermissionsAsync(this, ReadExternalStoragePermission.REQUEST_READ_EXTERNAL_STORAGE);
                 return;
             }
-            if (ReadExternalStoragePermission.NeedsPermissionRequest(this, 411))
+            if (ReadExternalStoragePermission.NeedsPermissionRequest(this, ReadExternalStoragePermission.REQUEST_WRITE_EXTERNAL_STORAGE))
             {
-                ReadExternalStoragePermission.RequestPermissionsAsync(this, 411);
+                ReadExternalStoragePermission.RequestPermissionsAsync(this, ReadExternalStoragePermission.REQUEST_WRITE_EXTERNAL_STORAGE);
                 return;
             }
             ShowCamera();
@@ -347,11 +347,11 @@ namespace BRIMEVEL.AndroidApp.Student.Screens
             {
                 return false;
             }
-            if (ReadExternalStoragePermission.NeedsPermissionRequest(this, 410))
+            if (ReadExternalStoragePermission.NeedsPermissionRequest(this, ReadExternalStoragePermission.REQUEST_READ_EXTERNAL_STORAGE))
             {
                 return false;
             }
-            if (ReadExternalStoragePermission.NeedsPermissionRequest(this, 411))
+            if (ReadExternalStoragePermission.NeedsPermissionRequest(this, ReadExternalStoragePermission.REQUEST_WRITE_EXTERNAL_STORAGE))
             {
                 return false;
             }

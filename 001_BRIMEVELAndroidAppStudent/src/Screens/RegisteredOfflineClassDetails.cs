@@ -173,12 +173,12 @@ namespace BRIMEVEL.AndroidApp.Student.Screens
             {
                 try
                 {
-                    if (!OnRequestPermissionEvent(410))
+                    if (!OnRequestPermissionEvent(ReadExternalStoragePermission.REQUEST_READ_EXTERNAL_STORAGE))
                     {
                         Utils.ToastShow(this, GetString(Resource.String.requiredPermission), true);
                         return false;
                     }
-                    if (!OnRequestPermissionEvent(411))
+                    if (!OnRequestPermissionEvent(ReadExternalStoragePermission.REQUEST_WRITE_EXTERNAL_STORAGE))
                     {
                         Utils.ToastShow(this, GetString(Resource.String.requiredPermission), true);
                         return false;

@@ -401,7 +401,7 @@ namespace BRIMEVEL.AndroidApp.Student.Widgets
                         // 412 is passed as the request code. The handler must return whether the
                         // permission is granted. A missing handler throws here and counts as
                         // denied.
-                        if (!RequestPermissionEvent(412))
+                        if (!RequestPermissionEvent(ReadExternalStoragePermission.REQUEST_RECORD_AUDIO))
                         {
                             Helpers.Utils.ToastShow(activity, Application.Context.GetString(Resource.String.BRIMEVEL_AllowMicAccess));
                             return false;
