@@ -550,7 +550,7 @@ namespace BRIMEVEL.AndroidApp.Student.Screens
             {
                 send = false;
 
-                btnSend.Text = GetString(Resource.String.btn_send_mobileno_text); ;
+                btnSend.Text = GetString(Resource.String.btn_send_mobileno_text);
 
                 etMobile.Hint = GetString(Resource.String.enter_mobileno);
 

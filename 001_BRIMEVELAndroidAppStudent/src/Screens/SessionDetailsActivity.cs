@@ -113,7 +113,7 @@ namespace BRIMEVEL.AndroidApp.Student.Screens
 
             if (Edited)
             {
-                string title = GetString(Resource.String.Warning); ;
+                string title = GetString(Resource.String.Warning);
                 string content = GetString(Resource.String.ChangesNotSave);
 
                 Alert.ShowAlert(this, title, content, InteractiveAlertStyle.Warning, GetConfirmButton(), GetCancelButton());

@@ -84,7 +84,7 @@ namespace BRIMEVEL.AndroidApp.Teacher.Adapters
                     // The URL serves as both the clip label and the text that gets copied.
                     var clip = ClipData.NewPlainText(adapter.Model[p].Url, adapter.Model[p].Url);
                     clipboard.PrimaryClip = clip;
-                    Utils.ToastShow(adapter.context, Resource.String.Copy_Code); ;
+                    Utils.ToastShow(adapter.context, Resource.String.Copy_Code);
                 };
                 // Bound to the same view as FileSize.
                 file_size = itemview.FindViewById<TextView>(Resource.Id.tvDuration);
