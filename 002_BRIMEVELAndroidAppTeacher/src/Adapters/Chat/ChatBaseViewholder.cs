@@ -147,69 +147,67 @@ namespace BRIMEVEL.AndroidApp.Teacher.Adapters.Chat
                             // is disposed by the completion handler, which also records the
                             // result.
                             var client = new WebClient();
+                            var path = Adapter.GetFilePath(chat);
+                            var id = chat.ID;
+
+                            chat.AllBytes = Adapter.GetFileSize(chat);
+
+                            client.DownloadProgressChanged += (s, ev) =>
                             {
-                                var path = Adapter.GetFilePath(chat);
-                                var id = chat.ID;
-
-                                chat.AllBytes = Adapter.GetFileSize(chat);
-
-                                client.DownloadProgressChanged += (s, ev) =>
+                                // Cancellation is polled from the progress callback, so a
+                                // transfer stops only once the next progress event arrives
+                                // after the flag is cleared or the adapter is disposed.
+                                if (!chat.Downloading || ChatRoomAdapter.Disposed)
                                 {
-                                    // Cancellation is polled from the progress callback, so a
-                                    // transfer stops only once the next progress event arrives
-                                    // after the flag is cleared or the adapter is disposed.
-                                    if (!chat.Downloading || ChatRoomAdapter.Disposed)
-                                    {
-                                        client.CancelAsync();
-                                        return;
-                                    }
-
-                                    chat.RecivedBytes = ev.BytesReceived;
-                                    Adapter.Context.RunOnUiThread(() => { Adapter.NotifyItemChanged(position, "u_p"); });
-                                };
-                                client.DownloadFileCompleted += (s, ev) =>
-                                {
-                                    try
-                                    {
-                                        // Only a finished, uncancelled download is recorded in the
-                                        // local database; otherwise the partial file is deleted so
-                                        // a later check does not treat it as downloaded.
-                                        if (ev.Error == null && !ev.Cancelled)
-                                        {
-                                            var db = new ChatLocalDB();
-                                            db.InsertLocalDB(chat, path);
-                                        }
-                                        else
-                                        {
-                                            FileManager.DeleteFile(path);
-                                        }
-
-                                        chat.Downloading = false;
-                                        NotifyItemChanged(position);
-                                    }
-                                    catch (Exception exception)
-                                    {
-                                        ErrorManager.AddLog(exception, "DownloadFileCompleted VoiceChat");
-                                    }
-
-                                    client.Dispose();
-                                };
-
-                                // The short delays let the row redraw into its downloading state
-                                // before the transfer begins, and position is captured once at
-                                // click time, so it refers to the index when the tap happened.
-                                async Task RunAsync()
-                                {
-                                    await Task.Delay(110);
-                                    chat.Downloading = true;
-                                    NotifyItemChanged(position, "begin_upload");
-
-                                    await Task.Delay(110);
-                                    client.DownloadFileAsync(new Uri(chat.AttachedFile), path);
+                                    client.CancelAsync();
+                                    return;
                                 }
 
-                                Task.Run(() => RunAsync());
+                                chat.RecivedBytes = ev.BytesReceived;
+                                Adapter.Context.RunOnUiThread(() => { Adapter.NotifyItemChanged(position, "u_p"); });
+                            };
+                            client.DownloadFileCompleted += (s, ev) =>
+                            {
+                                try
+                                {
+                                    // Only a finished, uncancelled download is recorded in the
+                                    // local database; otherwise the partial file is deleted so
+                                    // a later check does not treat it as downloaded.
+                                    if (ev.Error == null && !ev.Cancelled)
+                                    {
+                                        var db = new ChatLocalDB();
+                                        db.InsertLocalDB(chat, path);
+                                    }
+                                    else
+                                    {
+                                        FileManager.DeleteFile(path);
+                                    }
+
+                                    chat.Downloading = false;
+                                    NotifyItemChanged(position);
+                                }
+                                catch (Exception exception)
+                                {
+                                    ErrorManager.AddLog(exception, "DownloadFileCompleted VoiceChat");
+                                }
+
+                                client.Dispose();
+                            };
+
+                            // The short delays let the row redraw into its downloading state
+                            // before the transfer begins, and position is captured once at
+                            // click time, so it refers to the index when the tap happened.
+                            async Task RunAsync()
+                            {
+                                await Task.Delay(110);
+                                chat.Downloading = true;
+                                NotifyItemChanged(position, "begin_upload");
+
+                                await Task.Delay(110);
+                                client.DownloadFileAsync(new Uri(chat.AttachedFile), path);
                             }
+
+                            Task.Run(() => RunAsync());
                         }
                         catch (Exception exception)
                         {
