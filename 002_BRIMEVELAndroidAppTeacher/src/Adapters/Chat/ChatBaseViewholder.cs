@@ -148,7 +148,6 @@ namespace BRIMEVEL.AndroidApp.Teacher.Adapters.Chat
                             // result.
                             var client = new WebClient();
                             var path = Adapter.GetFilePath(chat);
-                            var id = chat.ID;
 
                             chat.AllBytes = Adapter.GetFileSize(chat);
 
