@@ -94,11 +94,11 @@ namespace BRIMEVEL.AndroidApp.Student.Adapters.Chat
 				MyDrawableCompat.SetIndeterminateColor(seekBar, Adapter.ChatRoomAccentColor);
 			}
 
-			((itemView.Context as AppCompatActivity) as Activity).RegisterForContextMenu(cardChat);
+			(itemView.Context as AppCompatActivity).RegisterForContextMenu(cardChat);
 
 			if (ivMain != null)
 			{
-				((itemView.Context as AppCompatActivity) as Activity).RegisterForContextMenu(ivMain);
+				(itemView.Context as AppCompatActivity).RegisterForContextMenu(ivMain);
 
 				ivMain.Click += IvMain_Click;
 			}
