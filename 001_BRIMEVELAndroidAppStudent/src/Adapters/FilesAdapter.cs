@@ -603,7 +603,7 @@ namespace BRIMEVEL.AndroidApp.Student.Adapters
                                     // example, 2,500,000 of 10,000,000 bytes gives 25. Failures,
                                     // such as a Tag that is not a double or a size of zero, are
                                     // swallowed and leave the bar unchanged.
-                                    valueProgress.Progress = (int)(((double)e.BytesReceived / (double)((double)valueProgress.Tag)) * 100);
+                                    valueProgress.Progress = (int)(((double)e.BytesReceived / (double)valueProgress.Tag) * 100);
                                 }
                                 catch { }
                             });

@@ -245,7 +245,7 @@ namespace BRIMEVEL.AndroidApp.Teacher.Adapters.Chat
                 // Percent is stored back on the model so a later full bind (SetImageChatNeeds /
                 // SetFileChatNeeds) shows the same value. For example, 512 of 2,048 bytes gives
                 // 25.
-                itemModel.Percent = (int)((double)((double)itemModel.RecivedBytes / (double)itemModel.AllBytes) * 100.0);
+                itemModel.Percent = (int)(((double)itemModel.RecivedBytes / (double)itemModel.AllBytes) * 100.0);
                 viewHolder.valProgress.Progress = itemModel.Percent;
                 viewHolder.tvAudioLength.Text = Utils.GetFileSize(itemModel.RecivedBytes) + "/" + Utils.GetFileSize(itemModel.AllBytes);
                 // While sending, the indeterminate spinner is shown and the percentage bar stays
