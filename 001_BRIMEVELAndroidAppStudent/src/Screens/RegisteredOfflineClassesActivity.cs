@@ -162,7 +162,7 @@ namespace BRIMEVEL.AndroidApp.Student.Screens
                     return;
                 }
 
-                var dataResult = JsonConvert.DeserializeObject<OfflineClassModel>(result.Content) as OfflineClassModel;
+                var dataResult = JsonConvert.DeserializeObject<OfflineClassModel>(result.Content);
 
                 if (!dataResult.Success)
                 {

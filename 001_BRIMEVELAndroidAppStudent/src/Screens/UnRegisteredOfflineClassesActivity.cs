@@ -140,7 +140,7 @@ namespace BRIMEVEL.AndroidApp.Student.Screens
                 }
 
                 
-                var dataResult = JsonConvert.DeserializeObject<OfflineClassModel>(result.Content) as OfflineClassModel;
+                var dataResult = JsonConvert.DeserializeObject<OfflineClassModel>(result.Content);
 
                 if (!dataResult.Success)
                 {
