@@ -695,7 +695,7 @@ namespace BRIMEVEL.AndroidApp.Teacher.Adapters.Chat
             // The thumb tint and the starting progress come from the model, so a recycled bar does
             // not show another message's position.
             holder.seekBar.Thumb.SetColorFilter(ChatRoomAccentColor, PorterDuff.Mode.SrcIn);
-            (holder.seekBar as ProgressBar).Progress = (int)(chat.Audio.AudioCurrentPosition / 100);
+            holder.seekBar.Progress = chat.Audio.AudioCurrentPosition / 100;
 
             holder.llVoice.Visibility = ViewStates.Visible;
 
@@ -744,7 +744,7 @@ namespace BRIMEVEL.AndroidApp.Teacher.Adapters.Chat
                 if (this.CheckIsDownloaded(chat))
                 {
                     var x = holder.GetOGGDuration(GetFilePath(chat));
-                    (holder.seekBar as ProgressBar).Max = (int)(x / 100);
+                    holder.seekBar.Max = (int)(x / 100);
                     if ((chat.Audio?.AudioCurrentPosition ?? 0) > 0)
                         holder.tvAudioLength.Text = GetTimeByDuration(chat.Audio.AudioCurrentPosition);
                     else
@@ -771,7 +771,7 @@ namespace BRIMEVEL.AndroidApp.Teacher.Adapters.Chat
                         // Before download, the duration comes from the model-based overload,
                         // because there is no local file yet.
                         var y = holder.GetOGGDuration(chat);
-                        (holder.seekBar as ProgressBar).Max = (int)(y / 100);
+                        holder.seekBar.Max = (int)(y / 100);
                         holder.tvAudioLength.Text = GetTimeByDuration(y);
                         holder.ivDownload.SetImageResource(Resource.Drawable.baseline_cloud_download_24);
                     }
@@ -784,7 +784,7 @@ namespace BRIMEVEL.AndroidApp.Teacher.Adapters.Chat
                         else
                         {
                             var z = holder.GetOGGDuration(chat);
-                            (holder.seekBar as ProgressBar).Max = (int)(z / 100);
+                            holder.seekBar.Max = (int)(z / 100);
                             holder.tvAudioLength.Text = GetTimeByDuration(z);
                             holder.ivDownload.SetImageResource(Resource.Drawable.baseline_cloud_download_24);
                         }
