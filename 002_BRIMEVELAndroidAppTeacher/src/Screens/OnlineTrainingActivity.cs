@@ -108,12 +108,11 @@ namespace BRIMEVEL.AndroidApp.Teacher.Screens
                     {
                         try
                         {
-                            var p = mainProgress as Android.Widget.ProgressBar;
-                            p.Progress = i;
+                            mainProgress.Progress = i;
                         }
                         catch
                         {
-                            ((Android.Widget.ProgressBar)mainProgress).SetProgress(i, true);
+                            mainProgress.SetProgress(i, true);
                         }
                     });
                 }
