@@ -43,7 +43,6 @@ namespace BRIMEVEL.AndroidApp.Student.Adapters
 
         public override void OnBindViewHolder(RecyclerView.ViewHolder holder, int position)
         {
-            var vh = holder as HomeworkViewHolder;
             var item = Items[position];
             // The click handler reads this position to find the item once the view has been
             // recycled.
