@@ -36,7 +36,6 @@ namespace BRIMEVEL.AndroidApp.Teacher.Fragments
         {
             var frag = new FragmentHomeWork();
             var args = new Bundle();
-            var strModel = JsonConvert.SerializeObject(model);
             args.PutString(MODEL, JsonConvert.SerializeObject(model));
             frag.Arguments = args;
             return frag;
