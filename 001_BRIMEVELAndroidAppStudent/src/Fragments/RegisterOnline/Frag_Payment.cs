@@ -82,11 +82,10 @@ namespace BRIMEVEL.AndroidApp.Student.Fragments.RegisterOnline
         }
         /// <summary>
         /// Runs from OnViewCreated, where View is already set; calling it earlier would find no
-        /// view. The WebView lookup here is not kept.
+        /// view.
         /// </summary>
         void Initwidget()
         {
-            var wb = View.FindViewById<WebView>(Resource.Id.wvMain);
             mainForm = View.FindViewById<ViewGroup>(Resource.Id.mainForm);
             progressbar = View.FindViewById<ProgressBar>(Resource.Id.progressbar);
         }
