@@ -2168,7 +2168,7 @@ namespace BRIMEVEL.AndroidApp.Student.Screens
             Intent intent = null;
 
             // Returns 0 when no drawable with that name exists.
-            var xxx = this.Resources.GetIdentifier(LiGHT + view.Tag.ToString(), "drawable", this.PackageName);
+            var logoId = this.Resources.GetIdentifier(LiGHT + view.Tag.ToString(), "drawable", this.PackageName);
             string[] denyPages = homePage?.DenyPages ?? new string[0];
             string denyTitle = GetString(Resource.String.not_allow_to_come_here_title);
             string denyText = string.IsNullOrEmpty(homePage?.DenyText) ? GetString(Resource.String.not_allow_to_come_here_sub) : homePage.DenyText;
@@ -2180,7 +2180,7 @@ namespace BRIMEVEL.AndroidApp.Student.Screens
                         Utils.ShowAlert(this, denyTitle, denyText, InteractiveAlertStyle.Error);
                     else
                     {
-                        intent = new Intent(this, typeof(OnlinePaymentActivity)).PutExtra(LOGO_OF_PAGE, xxx);
+                        intent = new Intent(this, typeof(OnlinePaymentActivity)).PutExtra(LOGO_OF_PAGE, logoId);
                         StartActivity(intent);
                     }
                     break;
@@ -2189,7 +2189,7 @@ namespace BRIMEVEL.AndroidApp.Student.Screens
                         Utils.ShowAlert(this, denyTitle, denyText, InteractiveAlertStyle.Error);
                     else
                     {
-                        intent = new Intent(this, typeof(PreRegisterClassActivity)).PutExtra(LOGO_OF_PAGE, xxx);
+                        intent = new Intent(this, typeof(PreRegisterClassActivity)).PutExtra(LOGO_OF_PAGE, logoId);
                         StartActivity(intent);
                     }
                     break;
@@ -2198,7 +2198,7 @@ namespace BRIMEVEL.AndroidApp.Student.Screens
                         Utils.ShowAlert(this, denyTitle, denyText, InteractiveAlertStyle.Error);
                     else
                     {
-                        intent = new Intent(this, typeof(RegisterClassActivity)).PutExtra(LOGO_OF_PAGE, xxx);
+                        intent = new Intent(this, typeof(RegisterClassActivity)).PutExtra(LOGO_OF_PAGE, logoId);
                         StartActivity(intent);
                     }
                     break;
@@ -2207,7 +2207,7 @@ namespace BRIMEVEL.AndroidApp.Student.Screens
                         Utils.ShowAlert(this, denyTitle, denyText, InteractiveAlertStyle.Error);
                     else
                     {
-                        intent = new Intent(this, typeof(ExtraclassSelectTermActivity)).PutExtra(LOGO_OF_PAGE, xxx);
+                        intent = new Intent(this, typeof(ExtraclassSelectTermActivity)).PutExtra(LOGO_OF_PAGE, logoId);
                         StartActivity(intent);
                     }
                     break;
@@ -2216,7 +2216,7 @@ namespace BRIMEVEL.AndroidApp.Student.Screens
                         Utils.ShowAlert(this, denyTitle, denyText, InteractiveAlertStyle.Error);
                     else
                     {
-                        intent = new Intent(this, typeof(WeeklyActivity)).PutExtra(LOGO_OF_PAGE, xxx);
+                        intent = new Intent(this, typeof(WeeklyActivity)).PutExtra(LOGO_OF_PAGE, logoId);
                         StartActivity(intent);
                     }
                     break;
@@ -2225,7 +2225,7 @@ namespace BRIMEVEL.AndroidApp.Student.Screens
                         Utils.ShowAlert(this, denyTitle, denyText, InteractiveAlertStyle.Error);
                     else
                     {
-                        intent = new Intent(this, typeof(ShowCertificateActivity)).PutExtra(LOGO_OF_PAGE, xxx);
+                        intent = new Intent(this, typeof(ShowCertificateActivity)).PutExtra(LOGO_OF_PAGE, logoId);
                         StartActivity(intent);
                     }
                     break;
@@ -2234,7 +2234,7 @@ namespace BRIMEVEL.AndroidApp.Student.Screens
                         Utils.ShowAlert(this, denyTitle, denyText, InteractiveAlertStyle.Error);
                     else
                     {
-                        intent = new Intent(this, typeof(StudentEducationalCalendarActivity)).PutExtra(LOGO_OF_PAGE, xxx);
+                        intent = new Intent(this, typeof(StudentEducationalCalendarActivity)).PutExtra(LOGO_OF_PAGE, logoId);
                         StartActivity(intent);
                     }
                     break;
@@ -2243,7 +2243,7 @@ namespace BRIMEVEL.AndroidApp.Student.Screens
                         Utils.ShowAlert(this, denyTitle, denyText, InteractiveAlertStyle.Error);
                     else
                     {
-                        intent = new Intent(this, typeof(WorkBookActivity)).PutExtra(LOGO_OF_PAGE, xxx);
+                        intent = new Intent(this, typeof(WorkBookActivity)).PutExtra(LOGO_OF_PAGE, logoId);
                         StartActivity(intent);
                     }
                     break;
@@ -2252,7 +2252,7 @@ namespace BRIMEVEL.AndroidApp.Student.Screens
                         Utils.ShowAlert(this, denyTitle, denyText, InteractiveAlertStyle.Error);
                     else
                     {
-                        intent = new Intent(this, typeof(EducationalHistoryActivity)).PutExtra(LOGO_OF_PAGE, xxx);
+                        intent = new Intent(this, typeof(EducationalHistoryActivity)).PutExtra(LOGO_OF_PAGE, logoId);
                         StartActivity(intent);
                     }
                     break;
@@ -2318,7 +2318,7 @@ namespace BRIMEVEL.AndroidApp.Student.Screens
                         Utils.ShowAlert(this, denyTitle, denyText, InteractiveAlertStyle.Error);
                     else
                     {
-                        intent = new Intent(this, typeof(SurveyListActivity)).PutExtra(LOGO_OF_PAGE, xxx);
+                        intent = new Intent(this, typeof(SurveyListActivity)).PutExtra(LOGO_OF_PAGE, logoId);
                         StartActivity(intent);
                     }
                     break;
@@ -2339,7 +2339,7 @@ namespace BRIMEVEL.AndroidApp.Student.Screens
                         Utils.ShowAlert(this, denyTitle, denyText, InteractiveAlertStyle.Error);
                     else
                     {
-                        intent = new Intent(this, typeof(ManageFilesClassesActivity)).PutExtra(LOGO_OF_PAGE, xxx);
+                        intent = new Intent(this, typeof(ManageFilesClassesActivity)).PutExtra(LOGO_OF_PAGE, logoId);
                         StartActivity(intent);
                     }
                     break;
