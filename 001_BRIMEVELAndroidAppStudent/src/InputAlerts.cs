@@ -52,17 +52,17 @@ namespace BRIMEVEL.AndroidApp.Student
                 });
                 // Button1 and Button2 exist only once the dialog is shown, so all button styling
                 // must come after Show.
-                var aa = baseDialog.Show();
+                var dialog = baseDialog.Show();
                 // Width, height, margins and padding are raw pixels, not dp. Both buttons share
                 // this one params object.
                 var btnOkLayout = new LinearLayout.LayoutParams(250, 110);
                 btnOkLayout.SetMargins(14, 0, 14, 0);
-                var btnOk = (Button)aa.FindViewById(Android.Resource.Id.Button1);
+                var btnOk = (Button)dialog.FindViewById(Android.Resource.Id.Button1);
                 btnOk.SetPadding(59, 0, 59, 0);
                 btnOk.Typeface = en;
                 btnOk.Background = mContext.GetDrawable(Resource.Drawable.main_button_bg_unpressed);
                 btnOk.LayoutParameters = btnOkLayout;
-                var btnCancel = (Button)aa.FindViewById(Android.Resource.Id.Button2);
+                var btnCancel = (Button)dialog.FindViewById(Android.Resource.Id.Button2);
                 btnCancel.SetPadding(59, 0, 59, 0);
                 btnCancel.Typeface = en;
                 btnCancel.Background = mContext.GetDrawable(Resource.Drawable.border_button_bg_unpressed);
