@@ -119,9 +119,9 @@ namespace BRIMEVEL.AndroidApp.Student.Screens
                     txtClassTitle.Text = weekly.ClassTitle;
                     // Times are cut to their first five characters, such as "08:30:00" becoming
                     // "08:30". Strings of up to four characters are shown as given.
-                    string k = weekly.StartTime.Length > 4 ? weekly.StartTime.Substring(0, 5) : weekly.StartTime;
-                    string k2 = weekly.EndTime.Length > 4 ? weekly.EndTime.Substring(0, 5) : weekly.EndTime;
-                    txtTimes.Text = GetString(Resource.String.timeWeekLy) + " " + k + " " + GetString(Resource.String.to) + " " + k2;
+                    string startTime = weekly.StartTime.Length > 4 ? weekly.StartTime.Substring(0, 5) : weekly.StartTime;
+                    string endTime = weekly.EndTime.Length > 4 ? weekly.EndTime.Substring(0, 5) : weekly.EndTime;
+                    txtTimes.Text = GetString(Resource.String.timeWeekLy) + " " + startTime + " " + GetString(Resource.String.to) + " " + endTime;
                     txtPlace.Text = weekly.Place;
 
                     weeklyContainer.AddView(classLayout);
