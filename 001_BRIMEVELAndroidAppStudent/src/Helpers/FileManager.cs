@@ -43,7 +43,7 @@ namespace BRIMEVEL.AndroidApp.Student.Helpers
                 }
 
 
-                bool fileoopen = false;
+                bool fileOpened = false;
                 try
                 {
                     // getPath can yield a path the app cannot open, so the open check below
@@ -52,16 +52,16 @@ namespace BRIMEVEL.AndroidApp.Student.Helpers
                     if (!string.IsNullOrEmpty(FilePath))
                     {
                         File.Open(FilePath, FileMode.Open).Close();
-                        fileoopen = true;
+                        fileOpened = true;
                     }
                 }
                 catch (Exception ex)
                 {
                     ErrorManager.AddLog(ex);
-                    fileoopen = false;
+                    fileOpened = false;
                 }
 
-                if (fileoopen && !string.IsNullOrEmpty(FilePath))
+                if (fileOpened && !string.IsNullOrEmpty(FilePath))
                 {
                     return FilePath;
                 }
@@ -74,14 +74,14 @@ namespace BRIMEVEL.AndroidApp.Student.Helpers
                 string name;
                 if (displayNameType == null)
                 {
-                    string FilePathhh = ImageFilePath.getPath(context, uri);
-                    if (FilePathhh == null)
+                    string resolvedPath = ImageFilePath.getPath(context, uri);
+                    if (resolvedPath == null)
                     {
                         name = Path.GetFileName(uri.ToString());
                     }
                     else
                     {
-                        Java.IO.File file = new Java.IO.File(FilePathhh);
+                        Java.IO.File file = new Java.IO.File(resolvedPath);
                         name = file.Name;
                     }
 
