@@ -85,12 +85,12 @@ class MyNotifications
 
                         // This key must match the Notify call below (tag = title, id =
                         // SYS_MSG_ID).
-                        var notifyy = activeNotifications?.FirstOrDefault(x => x.Id == SYS_MSG_ID && x.Tag == item.Title);
-                        if (notifyy != null)
+                        var shownNotification = activeNotifications?.FirstOrDefault(x => x.Id == SYS_MSG_ID && x.Tag == item.Title);
+                        if (shownNotification != null)
                         {
                             // Appends to the text already shown, so "A" then "B" becomes "A\nB".
                             // It keeps growing until the notification is dismissed.
-                            bigText = notifyy.Notification.Extras.GetCharSequence(Android.App.Notification.ExtraBigText) + Environment.NewLine + item.Text;
+                            bigText = shownNotification.Notification.Extras.GetCharSequence(Android.App.Notification.ExtraBigText) + Environment.NewLine + item.Text;
                         }
                     }
                 }
@@ -125,10 +125,10 @@ class MyNotifications
                         // DesNewSigninId 7 gives tag "7" with id 1. Keep this in step with the key
                         // used for Notify.
                         var tag = (item.ChatGroupId > 0 ? item.ChatGroupId : item.DesNewSigninId).ToString();
-                        var notifyy = activeNotifications?.FirstOrDefault(x => x.Id == chatId && x.Tag == tag);
-                        if (notifyy != null)
+                        var shownNotification = activeNotifications?.FirstOrDefault(x => x.Id == chatId && x.Tag == tag);
+                        if (shownNotification != null)
                         {
-                            bigText = notifyy.Notification.Extras.GetCharSequence(Android.App.Notification.ExtraBigText) + Environment.NewLine + item.Text;
+                            bigText = shownNotification.Notification.Extras.GetCharSequence(Android.App.Notification.ExtraBigText) + Environment.NewLine + item.Text;
                         }
                     }
                 }
