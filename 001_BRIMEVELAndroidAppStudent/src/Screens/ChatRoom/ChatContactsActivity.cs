@@ -82,8 +82,8 @@ namespace BRIMEVEL.AndroidApp.Student.Screens.ChatRoom
                           var filter=  txtSearch.Text;
                             // A case-sensitive substring match on name or user type; an empty box
                             // matches every contact, since Contains("") is true.
-                            var listt = contacts.Where(x => (x.FullName ?? "").Contains(filter) || (x.UserType ?? "").Contains(filter)).ToList();
-                            InitViews(listt);
+                            var matches = contacts.Where(x => (x.FullName ?? "").Contains(filter) || (x.UserType ?? "").Contains(filter)).ToList();
+                            InitViews(matches);
                         }
                     }
                     catch (Java.Lang.Exception exp) { ErrorManager.AddLog(exp); }
