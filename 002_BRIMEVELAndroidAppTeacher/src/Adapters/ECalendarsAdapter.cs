@@ -282,8 +282,8 @@ namespace BRIMEVEL.AndroidApp.Teacher.Adapters
                         var activity = ItemView.Context as AppCompatActivity;
                         var trans = activity.SupportFragmentManager.BeginTransaction();
 
-                        var recyvlerAdptter = DialogFrag_RecordedFilm.Instance(model.Urls);
-                        recyvlerAdptter.Show(trans, "DialogFrag_RecordedFilm");
+                        var recordedFilmDialog = DialogFrag_RecordedFilm.Instance(model.Urls);
+                        recordedFilmDialog.Show(trans, "DialogFrag_RecordedFilm");
                     }
                 }
                 catch (Exception ex)
