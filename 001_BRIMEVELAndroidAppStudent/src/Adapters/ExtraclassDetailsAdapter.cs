@@ -118,7 +118,7 @@ namespace BRIMEVEL.AndroidApp.Student.Adapters
                 btnSubmit.SetTypeface(FontSystem.Get_iran_sans(extraclassDetailsAdapter.context), Android.Graphics.TypefaceStyle.Normal);
 
                 // The price button and the submit button share this booking action.
-                Action heightchangingd_event = () =>
+                Action bookingAction = () =>
                 {
                     // The submit area is hidden 150 ms after the tap rather than at once. It stays
                     // hidden until OnBindViewHolder sets it again.
@@ -135,11 +135,11 @@ namespace BRIMEVEL.AndroidApp.Student.Adapters
                 };
                 btnPrice.Click += (s, e) =>
                 {
-                    heightchangingd_event();
+                    bookingAction();
                 };
                 btnSubmit.Click += (s, e) =>
                 {
-                    heightchangingd_event();
+                    bookingAction();
                 };
                 
                 btnCancel.Click += (s, e) =>
