@@ -126,8 +126,7 @@ namespace BRIMEVEL.AndroidApp.Student.Adapters
                     {
                         (btnSubmit.Parent as ViewGroup).Visibility = ViewStates.Gone;
                     }, 150);
-                    var v = ((View)itemView);
-                    var pos = (int)v.Tag;
+                    var pos = (int)itemView.Tag;
                     var extraclass = extraclassDetailsAdapter.listExtraclass[pos];
                     // The booking event is raised with a null sender and a null BaseEvent.
                     // Subscribers must not depend on either.
