@@ -83,13 +83,13 @@ namespace BRIMEVEL.AndroidApp.Student
             }
 
             string path = System.Environment.GetFolderPath(System.Environment.SpecialFolder.MyDocuments);
-            string uif = System.IO.Path.Combine(path, "userinfo");
+            string userInfoPath = System.IO.Path.Combine(path, "userinfo");
 
-            if (System.IO.File.Exists(uif))
+            if (System.IO.File.Exists(userInfoPath))
             {
                 // The file holds three CRLF-separated lines: credential, full name, standard code.
-                // Fewer lines make fr[1] or fr[2] throw.
-                string[] fr = System.Text.RegularExpressions.Regex.Split(System.IO.File.ReadAllText(uif), "\r\n");
+                // Fewer lines make userInfoLines[1] or userInfoLines[2] throw.
+                string[] userInfoLines = System.Text.RegularExpressions.Regex.Split(System.IO.File.ReadAllText(userInfoPath), "\r\n");
 
                 // The string "null" means the login type was never detected; detection runs once
                 // and the result is stored.
@@ -123,16 +123,16 @@ namespace BRIMEVEL.AndroidApp.Student
                 // Any value other than "cookie" is treated as token login.
                 if (loginType == "cookie")
                 {
-                    PreferencesManager.AddCookie(fr[0]);
-                    PreferencesManager.FullName = fr[1];
-                    PreferencesManager.StandardCode = fr[2];
+                    PreferencesManager.AddCookie(userInfoLines[0]);
+                    PreferencesManager.FullName = userInfoLines[1];
+                    PreferencesManager.StandardCode = userInfoLines[2];
                     userCookie = PreferencesManager.Cookie;
                 }
                 else
                 {
-                    PreferencesManager.AddSessionToken(fr[0]);
-                    PreferencesManager.FullName = fr[1];
-                    PreferencesManager.StandardCode = fr[2];
+                    PreferencesManager.AddSessionToken(userInfoLines[0]);
+                    PreferencesManager.FullName = userInfoLines[1];
+                    PreferencesManager.StandardCode = userInfoLines[2];
                     sessionToken = PreferencesManager.SessionToken;
                 }
             }
