@@ -232,17 +232,17 @@ namespace BRIMEVEL.AndroidApp.Teacher.Screens.OfflineClass
 
         private void CivDate_Click(object sender, EventArgs e)
         {
-            var peDa = new PersianDatePicker();
-            peDa.Font = FontSystem.Get_iran_sans(this);
+            var datePicker = new PersianDatePicker();
+            datePicker.Font = FontSystem.Get_iran_sans(this);
 
             string today = tvDate.Text.ToEnglishNumber();
-            peDa.TodayPersianDate = today;
-            peDa.OnDateSelected += (date) =>
+            datePicker.TodayPersianDate = today;
+            datePicker.OnDateSelected += (date) =>
             {
                 selectedDate = date.ToPersianNumber();
                 tvDate.Text = selectedDate;
             };
-            peDa.ShowDialog(this);
+            datePicker.ShowDialog(this);
         }
 
         private void Adapter_ItemClick(EntryTermOfSessionModel model)
