@@ -156,8 +156,6 @@ namespace BRIMEVEL.AndroidApp.Student.Adapters.Chat
 
 								var path = Adapter.GetFilePath(chat);
 
-								var id = chat.ID;
-
 								chat.AllBytes = Adapter.GetFileSize(chat);
 
 								client.DownloadProgressChanged += (s, ev) =>
