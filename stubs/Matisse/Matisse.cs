@@ -1,5 +1,5 @@
 // Stand-in for the image-picker library's Java side (com.welvozo.matisse), which the binding in
-// 004_WelvozoMatisseLib calls through the JNI stand-in: Matisse starts a selection for an
+// Welvozo.MatisseLib calls through the JNI stand-in: Matisse starts a selection for an
 // activity, MimeType names the file types, SelectionCreator keeps the settings and opens the
 // picker (MatisseActivity), and Matisse.obtainResult reads the chosen files' Uris from its result.
 // Written from the binding's signatures and the apps' calls; methods answer to their Java names.
