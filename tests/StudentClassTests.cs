@@ -89,7 +89,7 @@ namespace Tests
 		[Fact]
 		public void S19_HomeworkIsAnsweredWithTextPicturesFileAndVoice()
 		{
-			// An Android 9 phone, where the app's gallery is the 004 picker.
+			// An Android 9 phone, where the app's gallery is the Welvozo.MatisseLib picker.
 			using var phone = SignIn("10011", "1111", "--sdk 28", DeviceWithFiles("answer.pdf", 2000));
 			var screen = phone.Do("item rv_chart 0");
 			Assert.Contains("Screens.SessionDetailsActivity\n", screen);

@@ -41,7 +41,7 @@ namespace Tests
 		{
 			using var phone = OpenHub();
 			phone.Do("item Tabs 1");
-			// A range picked with the 003 date picker: from the first day of this month to today.
+			// A range picked with the VallaDor.DatePicker date picker: from the first day of this month to today.
 			var screen = phone.Do("click btnFromDate");
 			screen = phone.Do("item rv_calendar " + Regex.Match(screen, @"\[(\d+)\] tv_day TextView ""۱""").Groups[1].Value + " tv_day");
 			Assert.Matches("tvFilterTitle TextView \"\\d{4}/\\d\\d/01  to  ", screen);
@@ -275,7 +275,7 @@ namespace Tests
 		[Fact]
 		public void T18_HomeworkFilesFromGalleryCameraFileAndVoiceReachTheStudent()
 		{
-			// An Android 9 phone, where the app's gallery is the 004 picker; session 5 already has its roll call.
+			// An Android 9 phone, where the app's gallery is the Welvozo.MatisseLib picker; session 5 already has its roll call.
 			using (var phone = OpenHub("--sdk 28", StudentClassTests.DeviceWithFiles("words.pdf", 2000)))
 			{
 				phone.Do("item Tabs 1");

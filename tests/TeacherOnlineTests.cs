@@ -89,7 +89,7 @@ namespace Tests
 		public void T28_GalleryPictureAndFileAreUploadedAndListAgain()
 		{
 			int from = portal.Output.Length;
-			// An Android 9 phone, where the gallery is the 004 picker.
+			// An Android 9 phone, where the gallery is the Welvozo.MatisseLib picker.
 			using var phone = AtTodaysOnlineClasses("--sdk 28", StudentClassTests.DeviceWithFiles("notes.pdf", 3000));
 			phone.Do("click btnUpload");
 			phone.Do("click btnUpload");
