@@ -215,7 +215,7 @@ namespace AndroidX.RecyclerView.Widget
 				ScrollToPosition(position);
 				Looper.MainLooper.RunUntilIdle();
 			}
-			return bound.TryGetValue(position, out var holder) ? holder.ItemView : null;
+			return FindViewHolderForAdapterPosition(position)?.ItemView;
 		}
 
 		public abstract partial class Adapter : Java.Lang.Object
@@ -255,11 +255,11 @@ namespace AndroidX.RecyclerView.Widget
 			protected ViewHolder(View itemView) { ItemView = itemView ?? throw new ArgumentNullException(nameof(itemView), "itemView may not be null"); }
 			public View ItemView { get; }
 			/// <summary>The item's position (the old name of LayoutPosition).</summary>
-			public int Position { get; internal set; } = -1;
+			public int Position { get; internal set; } = NoPosition;
 			internal Adapter Owner { get; set; }
 			public int ItemViewType { get; internal set; }
-			/// <summary>The item's position, or -1 once it is no longer bound.</summary>
-			public int AdapterPosition => Owner == null ? -1 : Position;
+			/// <summary>The item's position, or NoPosition once it is no longer bound.</summary>
+			public int AdapterPosition => Owner == null ? NoPosition : Position;
 			public int LayoutPosition => Position;
 			public int BindingAdapterPosition => AdapterPosition;
 			public int AbsoluteAdapterPosition => AdapterPosition;
