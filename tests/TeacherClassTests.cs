@@ -32,6 +32,20 @@ namespace Tests
 
 		static string Persian(string text) => new string(text.Select(c => c >= '0' && c <= '9' ? (char)('۰' + c - '0') : c).ToArray());
 
+		/// <summary>The screen after a command done while the Portal is off line.</summary>
+		string Offline(Phone phone, string command)
+		{
+			portal.Offline("portal.example", true);
+			try
+			{
+				return phone.Do(command);
+			}
+			finally
+			{
+				portal.Offline("portal.example", false);
+			}
+		}
+
 		/// <summary>The row of the calendar's list that shows session number n.</summary>
 		static string Row(string screen, int session) =>
 			Regex.Match(screen, @"\[(\d+)\] cv_color CardView, tv_title TextView ""[^""]*"", tv_id TextView """ + session + @"""").Groups[1].Value;
@@ -102,15 +116,7 @@ namespace Tests
 			var screen = phone.Do("click btnRedFilter");
 			phone.Do("item educationalCalendarRecycler " + Row(screen, 4) + " ll_Rollcal");
 			phone.Do("item recycler 1 rlRollcall");
-			portal.Offline("portal.example", true);
-			try
-			{
-				screen = phone.Do("click ivSubmit");
-			}
-			finally
-			{
-				portal.Offline("portal.example", false);
-			}
+			screen = Offline(phone, "click ivSubmit");
 			Assert.Contains("dialog Error", screen);
 			Assert.Contains("TextView \"Could not connect to the server.\"", screen);
 		}
@@ -256,16 +262,7 @@ namespace Tests
 			phone.Do("item recycler 0");
 			phone.Do("type etSkillValue 12");
 			phone.Do("click btnOk");
-			portal.Offline("portal.example", true);
-			string screen;
-			try
-			{
-				screen = phone.Do("click ivSubmit");
-			}
-			finally
-			{
-				portal.Offline("portal.example", false);
-			}
+			var screen = Offline(phone, "click ivSubmit");
 			Assert.Contains("TextView \"The data was stored offline.\"", screen);
 			var kept = System.IO.Directory.GetFiles(phone.Data, "HL_FINAL_SCORE.json", System.IO.SearchOption.AllDirectories);
 			Assert.Single(kept);
@@ -347,16 +344,7 @@ namespace Tests
 			phone.Do("swipe viewPager 1");
 			phone.Do("click btnRedFilter");
 			phone.Do("item educationalCalendarRecycler 1 ll_Rollcal");
-			portal.Offline("portal.example", true);
-			string screen;
-			try
-			{
-				screen = phone.Do("item Tabs 4");
-			}
-			finally
-			{
-				portal.Offline("portal.example", false);
-			}
+			var screen = Offline(phone, "item Tabs 4");
 			Assert.DoesNotContain("crash", screen);
 			Assert.Contains("tvCTitle WelnenexTextView \"English B1 - Group E-1802\"", screen);
 		}
@@ -369,15 +357,7 @@ namespace Tests
 			phone.Do("click btnRedFilter");
 			// Session 2 of the ended class 1802, whose roll call no other test saves.
 			phone.Do("item educationalCalendarRecycler 1 ll_Rollcal");
-			portal.Offline("portal.example", true);
-			try
-			{
-				phone.Do("click btnNextSession");
-			}
-			finally
-			{
-				portal.Offline("portal.example", false);
-			}
+			Offline(phone, "click btnNextSession");
 			int from = portal.Output.Length;
 			Assert.Contains("dialog Roll call saved", phone.Do("click ivSubmit"));
 			portal.Printed(@"(roll call of session 1802002:)", from);
