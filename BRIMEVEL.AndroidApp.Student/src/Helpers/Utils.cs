@@ -584,9 +584,11 @@ namespace BRIMEVEL.AndroidApp.Student.Helpers
                     {
                         var academy = db.Table<Tbl_Academy>().Where(x => x.IsLogin).FirstOrDefault();
 
-                        // With no logged-in academy, this returns from the lambda before the token
-                        // is cleared and before the activities are finished.
+                        // With no logged-in academy there is nothing to tell the server: the token
+                        // is cleared and the activities are finished at once.
                         if(academy == null){
+                            PreferencesManager.ClearSessionToken();
+                            if (exit) { context.FinishAffinity(); }
                             return ;
                         }
                         // The login flag is saved locally before the server call, so the device
@@ -684,8 +686,7 @@ namespace BRIMEVEL.AndroidApp.Student.Helpers
                     }
                 }
                 catch { }
-                // Runs even if the database or network steps threw, but not on the early return
-                // above.
+                // Runs even if the database or network steps threw.
                 PreferencesManager.ClearSessionToken();
 
                 if (exit) { context.FinishAffinity(); }
