@@ -405,9 +405,9 @@ namespace BRIMEVEL.AndroidApp.Student.Screens.ChatRoom
                 else
                     saveType = SaveTypes.Downloads;
 
+                currentChat = chat;
                 if (checkPermissionWRITE_EXTERNAL_STORAGE(this, WRITE_EXTERNAL_STORAGE_PERMISSION_FOR_GALLERY_CODE))
                 {
-                    currentChat = chat;
                     var path = chatLocalDB.AttachedFileByServerId(currentChat.ID)?.AttachedFile;
                     gallerySaver.SetFilePath(path);
                     gallerySaver.SaveToGallery((FileManager.FileTypes)currentChat.ChatType, saveType);
