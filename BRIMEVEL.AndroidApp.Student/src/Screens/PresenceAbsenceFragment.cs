@@ -160,6 +160,7 @@ namespace BRIMEVEL.AndroidApp.Student.Screens
             else
             {
                 Utils.ToastShow(Context, response.Message, toastLong: true);
+                Utils.ShowHideViewWithAnimation(noDataForm, progressBar, hasData: true);
             }
         }
 
