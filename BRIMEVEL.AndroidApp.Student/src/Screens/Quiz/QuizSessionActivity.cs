@@ -66,8 +66,7 @@ namespace BRIMEVEL.AndroidApp.Student.Screens.Quiz
 
         /// <summary>
         /// This marks a filter as active when either a course or a class is chosen, then reloads
-        /// the list. The reload request sends no course or class id, so the filter only changes the
-        /// base-class state, not the query.
+        /// the list with the chosen course and class ids.
         /// </summary>
         protected override void FilterChanged(bool hasFilter = false)
         {
