@@ -75,15 +75,24 @@ namespace BRIMEVEL.AndroidApp.Teacher.Screens
             var result = await HttpClientHelper.RequestWebApiAsync(AppConstant.GetFreeTime, RequestTypes.GetData);
             if (result.Success)
             {
-                DataBaseResult dr = JsonConvert.DeserializeObject<DataBaseResult>(result.Content);
-                // If Result is false, the no-data view takes the place of the progress bar.
-                if (dr.Result)
+                try
                 {
-                    list = JsonConvert.DeserializeObject<List<FreeTimeModel>>(dr.Message);
-                    Fill_Info();
+                    DataBaseResult dr = JsonConvert.DeserializeObject<DataBaseResult>(result.Content);
+                    // If Result is false, the no-data view takes the place of the progress bar.
+                    if (dr.Result)
+                    {
+                        list = JsonConvert.DeserializeObject<List<FreeTimeModel>>(dr.Message);
+                        Fill_Info();
+                    }
+                    else
+                    {
+                        Utils.ShowHideViewWithAnimation(this.noDataForm, mainProgressBar, true, false);
+                    }
                 }
-                else
+                catch (System.Exception ex)
                 {
+                    // An empty or unreadable reply shows the no-data view as well.
+                    ErrorManager.AddLog(ex);
                     Utils.ShowHideViewWithAnimation(this.noDataForm, mainProgressBar, true, false);
                 }
             }
