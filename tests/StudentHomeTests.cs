@@ -87,7 +87,7 @@ namespace Tests
 			Assert.Contains("tvAvailableVersion Button \"Available version : 2.0\"", phone.Screen);
 			var screen = phone.Do("click btnUpdate");
 			var apk = Path.Combine(phone.Data, "external", "files", "Download", "student-2.0.apk");
-			Assert.Contains("opened Intent { act=android.intent.action.VIEW dat=file://" + apk + " typ=application/vnd.android.package-archive }", screen);
+			Assert.Contains("opened Intent { act=android.intent.action.VIEW dat=content://Ir.exampleacademy.student.provider/root" + apk + " typ=application/vnd.android.package-archive }", screen);
 			Assert.True(File.Exists(apk));
 			Assert.Contains("(no activity)", screen);
 		}

@@ -24,7 +24,7 @@ namespace Tests
 			Assert.Contains("Screens.UpdateAppActivity\n", phone.Screen);
 			var screen = phone.Do("click btnUpdate");
 			var apk = Path.Combine(phone.Data, "external", "files", "Download", "teacher-2.0.apk");
-			Assert.Contains("opened Intent { act=android.intent.action.VIEW dat=file://" + apk + " typ=application/vnd.android.package-archive }", screen);
+			Assert.Contains("opened Intent { act=android.intent.action.VIEW dat=content://Ir.exampleacademy.teacher.provider/root" + apk + " typ=application/vnd.android.package-archive }", screen);
 			Assert.Equal(Convert.FromBase64String("UEsFBgAAAAAAAAAAAAAAAAAAAAAAAA=="), File.ReadAllBytes(apk));
 			Assert.Contains("(no activity)", screen);
 		}

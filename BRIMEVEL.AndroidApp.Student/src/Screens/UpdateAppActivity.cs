@@ -197,8 +197,8 @@ namespace BRIMEVEL.AndroidApp.Student.Screens
                     return;
                 }
 
-                Intent intent = new Intent(Intent.ActionView).SetDataAndType(Android.Net.Uri.FromFile(new Java.IO.File(newPath)), "application/vnd.android.package-archive");
-                intent.AddFlags(ActivityFlags.NewTask);
+                Intent intent = new Intent(Intent.ActionView).SetDataAndType(AndroidX.Core.Content.FileProvider.GetUriForFile(this, PackageName + ".provider", new Java.IO.File(newPath)), "application/vnd.android.package-archive");
+                intent.AddFlags(ActivityFlags.NewTask | ActivityFlags.GrantReadUriPermission);
                 StartActivity(intent);
                 Finish();
             }

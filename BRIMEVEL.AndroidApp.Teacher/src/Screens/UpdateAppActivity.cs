@@ -188,8 +188,8 @@ namespace BRIMEVEL.AndroidApp.Teacher.Screens
                 }
                 System.IO.File.Move(fromFile, toFile);
 
-                Intent intent = new Intent(Intent.ActionView).SetDataAndType(Android.Net.Uri.FromFile(new Java.IO.File(toFile)), "application/vnd.android.package-archive");
-                intent.AddFlags(ActivityFlags.NewTask);
+                Intent intent = new Intent(Intent.ActionView).SetDataAndType(FileProvider.GetUriForFile(this, PackageName + ".provider", new Java.IO.File(toFile)), "application/vnd.android.package-archive");
+                intent.AddFlags(ActivityFlags.NewTask | ActivityFlags.GrantReadUriPermission);
                 StartActivity(intent);
                 Finish();
             }
