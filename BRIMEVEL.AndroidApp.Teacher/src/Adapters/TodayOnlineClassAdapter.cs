@@ -269,9 +269,9 @@ namespace BRIMEVEL.AndroidApp.Teacher.Adapters
             {
                 var context = this.ItemView.Context as Activity;
 
-                // Recordings open only when there is more than one URL, so a single URL still
-                // shows the no-file alert. The row's position is the item view's Tag, set on bind.
-                if (Adapter.Model.List[(ItemView.Tag).ToInt(-1)].Urls.Count() > 1)
+                // Any recording opens the recordings dialog; with none, the no-file alert shows.
+                // The row's position is the item view's Tag, set on bind.
+                if (Adapter.Model.List[(ItemView.Tag).ToInt(-1)].Urls.Count() > 0)
                     Adapter.OnUrlClick?.Invoke(Adapter.Model.List[(ItemView.Tag).ToInt(-1)].Urls);
                 else
                 {
