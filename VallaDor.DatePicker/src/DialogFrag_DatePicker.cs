@@ -32,6 +32,14 @@ namespace VallaDor.DatePicker
 				this.currentDate = PersianDatePicker.Instance.TodayPersianDate;
 		}
 
+		/// <summary>
+		/// The constructor Android calls when it recreates the dialog, after a rotation for
+		/// example; the dialog then opens on today's date.
+		/// </summary>
+		public DialogFrag_DatePicker() : this(null)
+		{
+		}
+
 		public override Android.App.Dialog OnCreateDialog(Android.OS.Bundle savedInstanceState)
 		{
 			var dialog = base.OnCreateDialog(savedInstanceState);

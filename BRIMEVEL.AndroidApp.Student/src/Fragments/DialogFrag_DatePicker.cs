@@ -46,6 +46,14 @@ namespace BRIMEVEL.AndroidApp.Student.Fragments
             }
         }
 
+        /// <summary>
+        /// The constructor Android calls when it recreates the dialog, after a rotation for
+        /// example; the dialog then opens on the server date.
+        /// </summary>
+        public DialogFrag_DatePicker() : this(null)
+        {
+        }
+
         public override void OnResume()
         {
             base.OnResume();
